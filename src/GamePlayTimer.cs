@@ -1,0 +1,32 @@
+using Prime31.MessageKitNamespace;
+
+/// <summary>
+/// Counts play time from a GAME_START message until a GAME_OVER message.
+/// </summary>
+public class GamePlayTimer : Timer
+{
+    /// <summary>
+    /// The timer does not run until a game starts, because StartTimer is only called from the
+    /// GAME_START handler.
+    /// </summary>
+    void Awake()
+    {
+        MessageKit.addObserver((int)MessageKitEventType.GAME_START, OnGameStart);
+        MessageKit.addObserver((int)MessageKitEventType.GAME_OVER, OnGameOver);
+    }
+    
+    void OnGameStart()
+    {
+        InitializeTimer();
+    }
+
+    void OnGameOver()
+    {
+        StopTimer();
+    }
+
+    public override void InitializeTimer()
+    {
+        StartTimer();
+    }
+}

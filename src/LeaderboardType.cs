@@ -1,0 +1,7 @@
+public enum LeaderboardType
+{
+	/// <summary>
+	/// Only member, so default(LeaderboardType) is BestChallenger1.
+	/// </summary>
+	BestChallenger1
+}

@@ -1,0 +1,40 @@
+using Prime31.MessageKitNamespace;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Shows the mineral count of whichever player's turn it is, refreshed on every turn-state change
+/// and on each player change.
+/// </summary>
+public class MineralCountView : MonoBehaviour
+{
+    public Text CountText;
+
+    private Player _currentPlayer;
+
+    private void Start()
+    {
+        MessageKit<TurnState>.addObserver(OnNotificationType.OnTurnStateChanged, InstanceOnOnTurnStateChanged);
+        MessageKit<Player>.addObserver(OnNotificationType.OnNextPlayerTurn, InstanceOnOnNextPlayerTurn);
+
+        // Seeded here because no turn notification may arrive before the first refresh.
+        _currentPlayer = Singleton<GameWorkflow>.Instance.CurrentPlayerTurn;
+    }
+
+    private void InstanceOnOnNextPlayerTurn(Player currentPlayer)
+    {
+        _currentPlayer = currentPlayer;
+
+        Refresh();
+    }
+
+    private void InstanceOnOnTurnStateChanged(TurnState state)
+    {
+        Refresh();
+    }
+
+    private void Refresh()
+    {
+        CountText.text = _currentPlayer.MineralsCount.ToString();
+    }
+}

@@ -1,0 +1,29 @@
+using Prime31.MessageKitNamespace;
+using PlayFab.ClientModels;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Shows Prefix followed by the virtual currency balance stored under Key. The label updates every
+/// time the inventory-refreshed message arrives.
+/// </summary>
+public class PlayerInventoryText : MonoBehaviour {
+
+    public Text Text;
+    public string Prefix;
+    public string Key;
+
+    void Start()
+    {
+        MessageKit<GetUserInventoryResult>.addObserver(GameMessageType.PLAYER_INVENTORY_REFRESHED, OnGetUserInventory);
+
+        if(GOTNetworkManager.Economy != null)
+            GOTNetworkManager.Economy.RefreshUserInventory();
+    }
+
+    void OnGetUserInventory(GetUserInventoryResult result)
+    {
+        // The dictionary indexer throws if Key is missing from the result.
+        Text.text = Prefix +" "+ result.VirtualCurrency[Key];
+    }
+}

@@ -1,0 +1,10 @@
+public class PlayerNetworkTemplate
+{
+    /// <summary>
+    /// Holds no data; constructing it has no effect.
+    /// </summary>
+    public PlayerNetworkTemplate()
+    {
+
+    }
+}

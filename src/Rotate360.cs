@@ -1,0 +1,29 @@
+using UnityEngine;
+
+using Prime31.ZestKit;
+
+public class Rotate360 : MonoBehaviour
+{
+	public float time;
+
+	void OnEnable()
+	{
+		Rotate(null);
+	}
+	/// <summary>
+	/// Turns 90 degrees per quarter of time and chains itself, so one full turn takes time seconds
+	/// and never ends.
+	/// </summary>
+	void Rotate(ITween<Vector3> obj)
+	{
+		this.transform.ZKlocalEulersTo(
+			new Vector3(
+					this.transform.localEulerAngles.x,
+					this.transform.localEulerAngles.y,
+					this.transform.localEulerAngles.z + 90),
+			 time/4)
+			 .setEaseType(EaseType.Linear)
+			  .setCompletionHandler(Rotate)
+			 .start();
+	}
+}

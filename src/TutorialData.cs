@@ -1,0 +1,18 @@
+using System;
+using Tutorial;
+
+[Serializable]
+public class TutorialData
+{
+    public TutorialItemType Type;
+
+    public bool IsCompleted;
+
+    public TutorialData()
+    { }
+
+    public TutorialData(TutorialItemType type)
+    {
+        Type = type;
+    }
+}

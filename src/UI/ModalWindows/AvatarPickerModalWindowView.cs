@@ -1,0 +1,30 @@
+namespace UI.ModalWindows
+{
+    public class AvatarPickerModalWindowView : ModalWindowView
+    {
+        #region Public/Serialized
+
+        public AvatarPicker AvatarPicker;
+
+        #endregion Public/Serialized
+
+        #region public methods
+
+        public override void Show()
+        {
+            base.Show();
+            AvatarPicker.Show();
+            // Message 59 reports the chosen avatar; the handler unsubscribes itself and closes the
+            // window, so one selection ends one showing.
+            Prime31.MessageKitNamespace.MessageKit<int, string>.addObserver(59, OnAvatarSelected);
+        }
+
+        private void OnAvatarSelected(int arg1, string arg2)
+        {
+            Prime31.MessageKitNamespace.MessageKit<int, string>.removeObserver(59, OnAvatarSelected);
+            Hide();
+        }
+
+        #endregion
+    }
+}

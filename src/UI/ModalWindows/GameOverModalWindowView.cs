@@ -1,0 +1,41 @@
+using Campaign.Logic;
+using UnityEngine;
+using System.Collections;
+using Prime31.MessageKitNamespace;
+
+namespace UI.ModalWindows
+{
+    public class GameOverModalWindowView : ModalWindowView
+    {
+        public GameOverModalWindowView()
+        {
+        }
+
+        public void Start()
+        {
+            MessageKit.addObserver(8, Show);
+        }
+
+        public override void Show()
+        {
+            if (!CampaignManager.IsCampaignGame)
+            {
+                base.Show();
+            }
+        }
+
+        public void GoToMainMenu()
+        {
+            StartCoroutine(Reload());
+        }
+
+        private IEnumerator Reload()
+        {
+            yield return new WaitForEndOfFrame();
+            Singleton<UIManager>.Instance._ShowModalWindow(ModalWindowType.RefreshingBoard, 0);
+            yield return new WaitForSeconds(5);
+            Singleton<GameWorkflow>.Instance.RestartToMainMenu();
+            yield return new WaitForEndOfFrame();
+        }
+    }
+}
