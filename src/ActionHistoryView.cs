@@ -5,9 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using GameBoard.Logic;
 using GameBoard.Logic.Areas;
-using GameBoard.Logic.MonoBehaviours;
 using Prime31.MessageKitNamespace;
-using GameResource;
 
 /// <summary>
 /// Cast to int for the animator parameter, so reordering or inserting values changes the animations

@@ -10,7 +10,7 @@ using PlayFab.ClientModels;
 using Prime31.MessageKitNamespace;
 using Tools;
 using Catalog = PlayFab.ClientModels.CatalogItem;
-using LinqTools;
+using System.Linq;
  
 /// <summary>
 /// One cosmetic item. Each sprite stays null until it is loaded, and FetchItemAsync loads only the
@@ -46,7 +46,7 @@ public class AddonManager : Singleton<AddonManager>
     void OnDisable()
     {
         MessageKit<GetCatalogItemsResult>.removeObserver(19, OnGetCatalogItems);
-        MessageKit<AddonItem>.removeObserver(Messages.FETCH_FINISHED, OnItemFetched);
+        MessageKit<AddonItem>.removeObserver(MessageTypes.OnAddonManagerItemFetched, OnItemFetched);
     }
 
     void OnEnable()
@@ -194,24 +194,24 @@ public class AddonManager : Singleton<AddonManager>
     /// </summary>
     IEnumerator FetchCatalogItems()
     {
-        MessageKit.post(Messages.ADDON_FETCH_STARTED);
+        MessageKit.post(MessageTypes.OnAddonManagerStartFetchingCatalog);
         foreach (var item in NetworkEconomy.Catalog)
         {
             if (item.ItemClass.Equals("backgrounds"))
             {
-                MivoNexLog.Log("[AddonManager]: Start Fetching Background");
+                GoTrianLog.Log("[AddonManager]: Start Fetching Background");
                 yield return StartCoroutine(FetchItemAsync(item.ItemId, true, false, false));
             }
             else if (item.ItemClass.Equals("avatars"))
             {
-                MivoNexLog.Log("[AddonManager]: Start Fetching Avatars");
+                GoTrianLog.Log("[AddonManager]: Start Fetching Avatars");
                 yield return StartCoroutine(FetchItemAsync(item.ItemId, true, false, false));
 
             }
 
         }
 
-        MessageKit.post(Messages.ADDONS_FETCHED);
+        MessageKit.post(MessageTypes.OnAddonManagerFinishedFetchingCatalog);
 
         StartCoroutine("FetchInventoryItems");
     }
@@ -242,7 +242,7 @@ public class AddonManager : Singleton<AddonManager>
             }
         }
 
-        MessageKit.post(Messages.FETCH_PLAYER_ADDONS_FINISHED);
+        MessageKit.post(MessageTypes.OnAddonManagerFinishedFetchingInventory);
     }
 
     public string GetDefaultAvatarId()
@@ -317,7 +317,7 @@ public class AddonManager : Singleton<AddonManager>
         var item = Items.Find(i => i.Id == id) ?? new AddonItem();
 
         item.Id = id;
-        item.Type = id.Contains("background") ? AddonType.BACKGROUND : AddonType.AVATAR;
+        item.Type = id.Contains("background") ? AddonType.Background : AddonType.Avatar;
 
         var customData = string.Empty;
         PlayFab.ClientModels.CatalogItem el = NetworkEconomy.Catalog.Find(i => i.ItemId == item.Id);
@@ -343,7 +343,7 @@ public class AddonManager : Singleton<AddonManager>
                 "[AddonManager]: Fetching full: " + attributes["iconFilename"];
 
             if (Debug.isDebugBuild)
-                MivoNexLog.Log(debug);
+                GoTrianLog.Log(debug);
 
             www = File.Exists(path) ? new WWW("file:///" + path) : new WWW(ContentUrl[id + "Icon"]);
             yield return www;
@@ -383,7 +383,7 @@ public class AddonManager : Singleton<AddonManager>
                 "[AddonManager]: Local full: " + attributes["miniFilename"] :
                 "[AddonManager]: Fetching full: " + attributes["miniFilename"];
 
-            MivoNexLog.Log(debug);
+            GoTrianLog.Log(debug);
 
             www = File.Exists(path) ? new WWW("file:///" + path) : new WWW(ContentUrl[id + "Mini"]);
             yield return www;
@@ -420,7 +420,7 @@ public class AddonManager : Singleton<AddonManager>
                 "[AddonManager]: Local full: " + attributes["fullFilename"] :
                 "[AddonManager]: Fetching full: " + attributes["fullFilename"];
 
-            MivoNexLog.Log(debug);
+            GoTrianLog.Log(debug);
 
             www = File.Exists(pathFull) ? new WWW("file:///" + pathFull) : new WWW(ContentUrl[id + "Full"]);
 
@@ -451,7 +451,7 @@ public class AddonManager : Singleton<AddonManager>
 
         // Posted even when no sprite was requested or every sprite was already loaded.
         // OnItemFetched adds the item to Items.
-        MessageKit<AddonItem>.post(Messages.FETCH_FINISHED, item);
+        MessageKit<AddonItem>.post(MessageTypes.OnAddonManagerItemFetched, item);
     }
 
     void SaveToLocal(string filename, byte[] bytes)

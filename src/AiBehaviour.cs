@@ -1,9 +1,7 @@
 using System;
-using LinqTools;
-using Assets.Scripts.Player.Campaign_Manager;
+using System.Linq;
 using GameBoard.Logic;
 using GameBoard.Logic.Decks.Tile;
-using GameBoard.Logic.SlotManagement;
 public abstract class AiBehaviour
 {
     protected Tile tileOnStack1;

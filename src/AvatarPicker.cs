@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using LinqTools;
+using System.Linq;
 
 using Configuration;
 using Prime31.MessageKitNamespace;
@@ -21,8 +21,8 @@ public class AvatarPicker : MonoBehaviour
 	{
 		// Only ids that start with avatar_0 are offered.
 		var av = Singleton<AddonManager>.Instance.Items.FindAll(j => j.Type == AddonType.Avatar).Where(x => x.Id.StartsWith("avatar_0")).ToList();
-		MessageKit<bool>.addObserver(MessageType.RECIEVED_AVATAR_PACKAGES, RefilterAvatars);
-		var temp = Configuration.AccessConfiguration.IsAccessAllowedFor(AccessOptionType.AllContent, false);
+		MessageKit<bool>.addObserver(MessageTypes.AccessDetermined, RefilterAvatars);
+		Configuration.AccessConfiguration.IsAccessAllowedFor(AccessOptionType.AllContent, false);
 
 		_avatars = av;
 		_loaded = true;
@@ -30,7 +30,7 @@ public class AvatarPicker : MonoBehaviour
 
     void RefilterAvatars(bool obj)
     {
-	    MessageKit<bool>.removeObserver(MessageType.RECIEVED_AVATAR_PACKAGES, RefilterAvatars);
+	    MessageKit<bool>.removeObserver(MessageTypes.AccessDetermined, RefilterAvatars);
         // Parses the part of the id after its first seven characters, so that part must be
         // numeric, and keeps only numbers below 5.
         _avatars = _avatars.Where(x => int.Parse(x.Id.Substring(7)) < 5).ToList();
@@ -114,7 +114,7 @@ public class AvatarPicker : MonoBehaviour
 
 	public void OnAvatarSelected(int playerID, string avatarID)
 	{
-		MessageKit<int, string>.post(MessageType.AVATAR_SELECTED, playerID, avatarID);
+		MessageKit<int, string>.post(MessageTypes.OnAvatarSelected, playerID, avatarID);
         gameObject.SetActive(false);
 	}
 

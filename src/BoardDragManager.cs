@@ -35,10 +35,10 @@ public class BoardDragManager : Singleton<BoardDragManager>
         base.Start();
         // A NewTileOnBoard move ends the drag session; TurnSwitchEnded clears _isActionChosen for
         // the next player.
-        MessageKit<MoveData>.addObserver(EventType.NewMove, new Action<MoveData>(this.OnNewMove));
-        MessageKit.addObserver(EventType.TileActionChosen, () => this._isActionChosen = true);
-        MessageKit.addObserver(EventType.TileActionUndo, () => this._isActionChosen = false);
-        MessageKit<Player>.addObserver(EventType.TurnSwitchEnded, new Action<Player>(this.Instance_OnNextPlayerTurn));
+        MessageKit<MoveData>.addObserver(MessageTypes.OnBoardNewMove, new Action<MoveData>(this.OnNewMove));
+        MessageKit.addObserver(MessageTypes.OnActionChosen, () => this._isActionChosen = true);
+        MessageKit.addObserver(MessageTypes.OnActionCanceled, () => this._isActionChosen = false);
+        MessageKit<Player>.addObserver(MessageTypes.OnNextPlayerTurn, new Action<Player>(this.Instance_OnNextPlayerTurn));
         _mainCamera = Camera.main;
     }
 
@@ -55,7 +55,7 @@ public class BoardDragManager : Singleton<BoardDragManager>
         tile.EnableSpriteRendererWithoutBlink();
         _currentTile = tile;
         IsDragEnable = true;
-        MessageKit.post(EventType.AnyTileDrag);
+        MessageKit.post(MessageTypes.OnDragTileStart);
     }
 
     public void ResetDragManager()
@@ -161,7 +161,7 @@ public class BoardDragManager : Singleton<BoardDragManager>
             return;
         }
         _draggingFinger = finger;
-        MessageKit.post(EventType.AnyTileDrag);
+        MessageKit.post(MessageTypes.OnDragTileStart);
     }
 
     private void OnFingerUp(LeanFinger finger)
@@ -171,7 +171,7 @@ public class BoardDragManager : Singleton<BoardDragManager>
             return;
         }
         _draggingFinger = null;
-        MessageKit.post(EventType.AnyTileUnDrag);
+        MessageKit.post(MessageTypes.OnDragTileStop);
         // IsDragEnable is cleared on release, so a later drag of a tile on a slot needs the hit
         // test above to re-arm it.
         IsDragEnable = false;

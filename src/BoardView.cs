@@ -4,10 +4,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Ad;
 using Assets.Scripts;
-using Assets.Scripts.GameWorkflowScripts.WorkflowManagement;
 using Assets.Scripts.Workflow.Actions;
 using Campaign.Logic;
-using DG.Tweening;
 using GameBoard.Logic;
 using GameBoard.Logic.Areas;
 using GameBoard.Logic.Decks.Tile;
@@ -82,7 +80,7 @@ public class BoardView : Singleton<BoardView>
 
         AnimatedTilesEnabled = false;
 
-        MessageKit.post(FWMessage.ScreenChanged);
+        MessageKit.post(MessageTypes.OnScreenChanged);
 
         // Banners show only when the game is neither a challenge nor part of a campaign.
         if (!GameWorkflow.Configuration.IsChallangeGame  && !CampaignManager.IsCampaignGame)
@@ -112,22 +110,22 @@ public class BoardView : Singleton<BoardView>
     /// </summary>
     protected override void OnEnable()
     {
-        MessageKit.addObserver(FWMessage.GameOver, instance_OnGameOver);
-        MessageKit.addObserver(FWMessage.TurnEnd, InstanceOnOnTurnEnd);
-        MessageKit.addObserver(FWMessage.BoardInit, Board_OnBoardInit);
-        MessageKit<MoveData>.addObserver(BoardMsg.NewMove, BoardViewOnOnBoardNewMove);
-        MessageKit.addObserver(FWMessage.TurnClear, RefreshResources);
-        MessageKit.addObserver(FWMessage.ClearBoard, OnClear);
+        MessageKit.addObserver(MessageTypes.OnGameOver, instance_OnGameOver);
+        MessageKit.addObserver(MessageTypes.OnTurnEnd, InstanceOnOnTurnEnd);
+        MessageKit.addObserver(MessageTypes.OnBoardInit, Board_OnBoardInit);
+        MessageKit<MoveData>.addObserver(MessageTypes.OnBoardNewMove, BoardViewOnOnBoardNewMove);
+        MessageKit.addObserver(MessageTypes.OnClearLevel2, RefreshResources);
+        MessageKit.addObserver(MessageTypes.OnClearLevel, OnClear);
     }
 
     protected override void OnDisable()
     {
-        MessageKit.removeObserver(FWMessage.GameOver, instance_OnGameOver);
-        MessageKit.removeObserver(FWMessage.TurnEnd, InstanceOnOnTurnEnd);
-        MessageKit.removeObserver(FWMessage.BoardInit, Board_OnBoardInit);
-        MessageKit<MoveData>.removeObserver(BoardMsg.NewMove, BoardViewOnOnBoardNewMove);
-        MessageKit.removeObserver(FWMessage.TurnClear, RefreshResources);
-        MessageKit.removeObserver(FWMessage.ClearBoard, OnClear);
+        MessageKit.removeObserver(MessageTypes.OnGameOver, instance_OnGameOver);
+        MessageKit.removeObserver(MessageTypes.OnTurnEnd, InstanceOnOnTurnEnd);
+        MessageKit.removeObserver(MessageTypes.OnBoardInit, Board_OnBoardInit);
+        MessageKit<MoveData>.removeObserver(MessageTypes.OnBoardNewMove, BoardViewOnOnBoardNewMove);
+        MessageKit.removeObserver(MessageTypes.OnClearLevel2, RefreshResources);
+        MessageKit.removeObserver(MessageTypes.OnClearLevel, OnClear);
     }
 
     private void OnClear()
@@ -413,7 +411,7 @@ public class BoardView : Singleton<BoardView>
         }
         catch (Exception e)
         {
-            MivoNexLog.LogError(e.Message);
+            GoTrianLog.LogError(e.Message);
         }
     }
 
@@ -725,9 +723,3 @@ public class BoardView : Singleton<BoardView>
     #endregion
 }
 
-[System.Serializable]
-public class BorderBlinkRange
-{
-    public Vector3 FromVector;
-    public Vector3 ToVector;
-}

@@ -61,10 +61,10 @@ public class CameraMove : Singleton<CameraMove>
     protected override void OnEnable()
     {
         base.OnEnable();
-        MessageKit.addObserver(MessageKitMessageType.DragStart, OnDragStart);
-        MessageKit.addObserver(MessageKitMessageType.DragStop, OnDragStop);
-        MessageKit<Player>.addObserver(MessageKitMessageType.BoardNextTurn, OnNextTurn);
-        MessageKit.addObserver(MessageKitMessageType.BoardLatestTileWasViewed, OnBoardLoadFinished);
+        MessageKit.addObserver(MessageTypes.OnDragTileStart, OnDragStart);
+        MessageKit.addObserver(MessageTypes.OnDragTileStop, OnDragStop);
+        MessageKit<Player>.addObserver(MessageTypes.OnNextPlayerTurn, OnNextTurn);
+        MessageKit.addObserver(MessageTypes.OnBoardLoadFromSaveFinished, OnBoardLoadFinished);
 
         // Min values start high and max values low, so the first cell position read in
         // FindCameraBoundaries replaces both ends.
@@ -79,9 +79,9 @@ public class CameraMove : Singleton<CameraMove>
     protected override void OnDisable()
     {
         base.OnDisable();
-        MessageKit.removeObserver(MessageKitMessageType.DragStart, OnDragStart);
-        MessageKit.removeObserver(MessageKitMessageType.DragStop, OnDragStop);
-        MessageKit.removeObserver(MessageKitMessageType.BoardLatestTileWasViewed, OnBoardLoadFinished);
+        MessageKit.removeObserver(MessageTypes.OnDragTileStart, OnDragStart);
+        MessageKit.removeObserver(MessageTypes.OnDragTileStop, OnDragStop);
+        MessageKit.removeObserver(MessageTypes.OnBoardLoadFromSaveFinished, OnBoardLoadFinished);
     }
 
     protected override void Update()

@@ -7,7 +7,6 @@ using Tools;
 using UnityEngine.Analytics;
 using System.Collections.Generic;
 using UnityEngine;
-using mAdvert;
 using System.Collections;
 using UnityEngine.SceneManagement;
 using System.Globalization;
@@ -15,7 +14,7 @@ using GameBoard.Logic.LoadAndSave;
 using MiniJSON;
 using SaveData;
 using GameBoard.Logic;
-using LinqTools;
+using System.Linq;
 
 public class ChallangeManager : IConfirmation
 {
@@ -217,7 +216,7 @@ public class ChallangeManager : IConfirmation
 
                                                 if ((Boolean)_result["operationStatus"])
                                                 {
-                                                    MessageKit<string>.post(MessageType.MATCHMAKING_FOUNDED_PLAYER_TO_CHALLANGE, (string)_result["playerToChallange"] );
+                                                    MessageKit<string>.post(MessageTypes.OnPlayerFoundInMatchmaking, (string)_result["playerToChallange"] );
                                                     CreateChallange((string)_result["playerToChallange"], dlcAvailable, avatarId, backgroundId, true);
                                                 }
                                                 
@@ -239,7 +238,7 @@ public class ChallangeManager : IConfirmation
         PlayFab.PlayFabClientAPI.RunCloudScript(new PlayFab.ClientModels.RunCloudScriptRequest() { ActionId = "addUserToMatchmakingSharedGroupList" }, 
                                                             (PlayFab.ClientModels.RunCloudScriptResult scriptResult) =>
                                                             {
-                                                                MessageKit.post(MessageType.ADD_TO_MATCHMAKING_SUCEED);
+                                                                MessageKit.post(MessageTypes.OnAddedToMatchmaking);
 
                                                                 if (Debug.isDebugBuild)
                                                                     GoTrianLog.Log("[GOTNetworkManager]: Added user to matchmaking shared group: " + scriptResult.Results);
@@ -252,7 +251,7 @@ public class ChallangeManager : IConfirmation
         PlayFab.PlayFabClientAPI.RunCloudScript(new PlayFab.ClientModels.RunCloudScriptRequest() { ActionId = "removeUserFromMatchmakingSharedGroupList" }, 
                                                             (PlayFab.ClientModels.RunCloudScriptResult scriptResult) =>
                                                             {
-                                                                MessageKit.post(MessageType.REMOVE_FROM_MATCHMAKING_SUCEED);
+                                                                MessageKit.post(MessageTypes.OnRemovedFromMatchmaking);
 
                                                                 if (Debug.isDebugBuild)
                                                                     GoTrianLog.Log("[GOTNetworkManager]: Remove user from matchmaking shared group: " + scriptResult.Results);
@@ -304,7 +303,7 @@ public class ChallangeManager : IConfirmation
 
         while(string.IsNullOrEmpty(_challangePlayerDisplayName) || _challangePlayerAvatar == 0)
         {
-            yield return new Tools.WaitForSeconds(0.1f);
+            yield return new UnityEngine.WaitForSeconds(0.1f);
         }
 
         List<ChallangePlayer> tmp_list = new List<ChallangePlayer>();
@@ -356,7 +355,7 @@ public class ChallangeManager : IConfirmation
             //No challangr to the same dude twice mate.
             if (GetChallangeForTwoPlayers(tmp_challangeRequest.Players[0].PlayFabId, tmp_challangeRequest.Players[1].PlayFabId) != null)
             {
-                MessageKit.post(MessageType.CREATE_CHALLANGE_FAILED);
+                MessageKit.post(MessageTypes.OnChallangeExist);
                 yield break;
             }
         }
@@ -365,7 +364,7 @@ public class ChallangeManager : IConfirmation
             if (Debug.isDebugBuild)
                 GoTrianLog.Log("[ChallangeManager]: Challange was created");
 
-            MessageKit.post(MessageType.CREATE_CHALLANGE_SUCCEED);
+            MessageKit.post(MessageTypes.OnChallangeCreated);
             FetchAllChallanges();
 
         }, GOTNetworkManager.OnPlayFabError, null);
@@ -405,11 +404,11 @@ public class ChallangeManager : IConfirmation
             SharedGroupId = "ChallangeAsyncList"
         }, (UpdateSharedGroupDataResult a) => {
         Debug.Log("[ChallangeManager]: Updated challenge data");
-            MessageKit.post(MessageType.GAME_SERVER_UPDATED);
+            MessageKit.post(MessageTypes.OnChallengeUpdateDataSuccessful);
             SendNotificationToEnemy();
 
         }, error => {
-            MessageKit.post(MessageType.GAME_SERVER_FAILED);
+            MessageKit.post(MessageTypes.OnChallengeUpdateDataTimeout);
             Singleton<UIManager>.Instance._ShowConfirmationWindow(this, Translate.GetTranslate("CHALLENGE_SYNC_TIMEOUT_TITLE"), Translate.GetTranslate("CHALLENGE_SYNC_TIMEOUT_DESC"), Translate.GetTranslate("CONFIRUMATION_BUTTON_TRYAGAIN"));
         }, null);
     }
@@ -435,7 +434,7 @@ public class ChallangeManager : IConfirmation
             SharedGroupId = "ChallangeAsyncList"
         }, (UpdateSharedGroupDataResult a) => {
             GoTrianLog.Log("[ChallangeManager]: Challange status changed");
-            MessageKit<ChallangeRequest>.post( challange.Status == ChallangeStatus.Accepted.ToString() ? MessageType.CHALLANGE_ACCEPTED_SUCCEED : MessageType.CHALLANGE_DECLINED_SUCCEED, challange);
+            MessageKit<ChallangeRequest>.post( challange.Status == ChallangeStatus.Accepted.ToString() ? MessageTypes.OnChallangeWasAccepted : MessageTypes.OnChallangeWasDeclined, challange);
             FetchAllChallanges();
         }, GOTNetworkManager.OnPlayFabError, null);
 
@@ -635,7 +634,7 @@ public class ChallangeManager : IConfirmation
     {
         while(!GOTNetworkManager.CloudScriptUrlRecieved)
         {
-            yield return new Tools.WaitForSeconds(0.1f);
+            yield return new UnityEngine.WaitForSeconds(0.1f);
         }
 
 
@@ -654,8 +653,8 @@ public class ChallangeManager : IConfirmation
                         }
 
                         GoTrianLog.Log("[ChallangeManager]: Challanges list fetched. ChallangesInWorld count: " + ChallangesInWorldCount + " Challanges Player: " + PlayerChallangesCount);
-                        MessageKit<Dictionary<string, SharedGroupDataRecord>>.post(MessageType.CHALLANGES_FETCHED, Challanges);
-                        MessageKit.post(MessageType.CHALLANGES_FETCHED);
+                        MessageKit<Dictionary<string, SharedGroupDataRecord>>.post(MessageTypes.OnChallangesListRecievied, Challanges);
+                        MessageKit.post(MessageTypes.OnChallangesListRecievied);
 
                         RefreshCurrentChallangeBoard();
                         if (_clearOldChallangeFinished)

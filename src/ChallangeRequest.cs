@@ -1,9 +1,7 @@
-using LitJson;
 using System;
 using System.Xml.Serialization;
 using GameBoard.Logic.LoadAndSave;
 using GameBoard;
-using Dialog;
 using PlayFab.ClientModels;
 using System.Linq;
 

@@ -44,7 +44,7 @@ public class ColorPicker : MonoBehaviour
 
     public void OnColorSelected(int playerID, Color c)
     {
-		MessageKit<int, Color>.post(MessageType.PLAYER_COLOR_SELECTED, playerID, c);
+		MessageKit<int, Color>.post(MessageTypes.OnColorSelected, playerID, c);
 		gameObject.SetActive(false);
     }
 

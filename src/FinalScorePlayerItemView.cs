@@ -1,6 +1,6 @@
 using System;
 using GameBoard.Logic.Areas;
-using LinqTools;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using LogicArea = GameBoard.Logic.Areas;

@@ -1,6 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using LinqTools;
+using System.Linq;
 using Prime31.MessageKitNamespace;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -32,7 +32,7 @@ public class FinalScoreView : MonoBehaviour
     private void Start()
 	{
 		// Pressing the O key in Update reaches the same handler without a GAME_OVER message.
-		MessageKit.addObserver(GameEvents.GAME_OVER, InstanceOnOnGameOver);
+		MessageKit.addObserver(MessageTypes.OnGameOver, InstanceOnOnGameOver);
 		CleanScoreBoard();
 	}
 

@@ -3,7 +3,6 @@ using PlayFab;
 using PlayFab.ClientModels;
 using System;
 using System.Collections.Generic;
-using Dialog;
 using System.Globalization;
 using GameBoard;
 using Prime31;
@@ -107,7 +106,7 @@ public class GOTNetworkManager : Singleton<GOTNetworkManager>
 
     public static void LoginToNetwork(string username, string password){
         if (Debug.isDebugBuild) {
-            MivoNexLog.Log ("[GOTNetworkManager]: Start login username: " + username);
+            GoTrianLog.Log ("[GOTNetworkManager]: Start login username: " + username);
         }
         // Credentials are kept until login succeeds so SaveLoginData can remember them; a
         // device-ID login leaves them empty, and nothing is saved.
@@ -184,9 +183,9 @@ public class GOTNetworkManager : Singleton<GOTNetworkManager>
             // Offline if the last operation is more than 5 minutes old, e.g. 12:00 stored and
             // 12:06 now posts playerWentOffline.
             if(DateTime.Compare(lastOnlineOperation, DateTime.UtcNow.AddMinutes(-5)) == -1){
-                MessageKit<string>.post(MessageKitConstants.playerWentOffline, playFabId);
+                MessageKit<string>.post(MessageTypes.OnPlayerIsOffline, playFabId);
             }else{
-                MessageKit<string>.post(MessageKitConstants.playerWentOnline, playFabId);
+                MessageKit<string>.post(MessageTypes.OnPlayerIsOnline, playFabId);
             }
         }, OnPlayFabError);
     }
@@ -201,7 +200,7 @@ public class GOTNetworkManager : Singleton<GOTNetworkManager>
 
     public static void OnLoginSuccess(LoginResult result){
         if (Debug.isDebugBuild) {
-            MivoNexLog.Log ("[GOTNetworkManager]: login successfull");
+            GoTrianLog.Log ("[GOTNetworkManager]: login successfull");
         }
 
         if (OnPlayerLoginSuccess != null) {
@@ -233,7 +232,7 @@ public class GOTNetworkManager : Singleton<GOTNetworkManager>
 
     private static void OnAccountInfoSuccess(GetAccountInfoResult result){
         if (Debug.isDebugBuild) {
-            MivoNexLog.Log ("[GOTNetworkManager]:Account info successfull recieved");
+            GoTrianLog.Log ("[GOTNetworkManager]:Account info successfull recieved");
         }
         PlayerAccount = new NetworkAccount (result.AccountInfo);
         // Calls RefreshPlayerTitleData by name via reflection after 1 s, then every 60 s; renaming
@@ -242,7 +241,7 @@ public class GOTNetworkManager : Singleton<GOTNetworkManager>
         if (OnPlayerAccountInvoReceived != null) {
             OnPlayerAccountInvoReceived (result);
             // Posted only when at least one event subscriber exists.
-            MessageKit.post (MessageKitConstants.playFabAccountInfo);
+            MessageKit.post (MessageTypes.OnPlayerAccountInfoReceived);
         }
     }
 
@@ -256,12 +255,12 @@ public class GOTNetworkManager : Singleton<GOTNetworkManager>
 
     public static void OnPlayFabError(PlayFabError error){
         if (Debug.isDebugBuild) {
-            MivoNexLog.LogError ("[GOTNetworkmanager]: PlayFabError: " + error.Error + " " + error.ErrorMessage);
+            GoTrianLog.LogError ("[GOTNetworkmanager]: PlayFabError: " + error.Error + " " + error.ErrorMessage);
         }
         // ServiceUnavailable errors are not shown to the user, but OnNetworkError listeners still
         // receive them.
         if (error.Error != PlayFabErrorCode.ServiceUnavailable) {
-            MessageKit<PlayFabError>.post (MessageKitConstants.popupErrorMessage, error);
+            MessageKit<PlayFabError>.post (MessageTypes.OnPlayFabError, error);
         }
         if (OnNetworkError != null) {
             OnNetworkError (error);
@@ -283,7 +282,7 @@ public class GOTNetworkManager : Singleton<GOTNetworkManager>
         request.ActionId = "addUserToChallangeSharegGroupList";
         PlayFabClientAPI.RunCloudScript (request, (scriptResult) => {
             if (Debug.isDebugBuild) {
-                MivoNexLog.Log("[GOTNetworkManager]: Added user do shared challange group: " + scriptResult.Results);
+                GoTrianLog.Log("[GOTNetworkManager]: Added user do shared challange group: " + scriptResult.Results);
             }
         }, OnPlayFabError);
     }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using Campaign.Logic;
-using UI.Components;
 using UnityEngine;
 using UnityEngine.UI;
 using Prime31;

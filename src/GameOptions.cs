@@ -4,7 +4,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using Assets.Scripts.NetworkGame.NetworkView.Events;
 using Prime31.MessageKitNamespace;
 using SaveData;
 using Tools;
@@ -30,10 +29,10 @@ public static class GameOptions
     {
         Load();
 
-        MessageKit.addObserver(MessageId.CheckForChallengesCountSync, UpdateChallengesCount);
+        MessageKit.addObserver(MessageTypes.OnCheckForChallengesCountSync, UpdateChallengesCount);
 
         MessageKit.addObserver(
-            MessageId.CheckForChallengesCountSync,
+            MessageTypes.OnCheckForChallengesCountSync,
             () => IsMatchmakingEnabled = GOTNetworkManager.PlayerAccount.MatchmakingEnabled);
     }
 
@@ -185,7 +184,7 @@ public static class GameOptions
         {
             if (value)
             {
-                MessageKit.post(MessageId.FreemiumContentUnlock);
+                MessageKit.post(MessageTypes.OnFreemiumContentUnlock);
             }
 
             SetValueByKey(OptionKeyType.IsFreemiumContentUnlocked, value);

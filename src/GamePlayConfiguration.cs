@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
-using DLC;
 using GameBoard.Logic.LoadAndSave;
 
 using Campaign.Logic;
 
-using DLC.Logic;
 
 public class GamePlayConfiguration
 {

@@ -11,8 +11,8 @@ public class GamePlayTimer : Timer
     /// </summary>
     void Awake()
     {
-        MessageKit.addObserver((int)MessageKitEventType.GAME_START, OnGameStart);
-        MessageKit.addObserver((int)MessageKitEventType.GAME_OVER, OnGameOver);
+        MessageKit.addObserver(MessageTypes.OnGameStart, OnGameStart);
+        MessageKit.addObserver(MessageTypes.OnGameOver, OnGameOver);
     }
     
     void OnGameStart()

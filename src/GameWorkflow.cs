@@ -3,8 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using GameBoard.Logic;
 using GameBoard.Logic.Areas;
-using GameBoard.Logic.Board;
-using LinqTools;
+using System.Linq;
 using Prime31.MessageKitNamespace;
 using UI.ModalWindows;
 using UI.ModalWindows.CloseArea;
@@ -55,7 +54,7 @@ public class GameWorkflow : Singleton<GameWorkflow>
             if (Debug.isDebugBuild)
                 Tools.GoTrianLog.Log("[GameWorkflow][StateChanged][Logic]: " + _turnState + " => " + value);
             _turnState = value;
-            MessageKit<TurnState>.post(MessageKitMessages.TurnState, _turnState);
+            MessageKit<TurnState>.post(MessageTypes.OnTurnStateChanged, _turnState);
         }
     }
 
@@ -93,10 +92,10 @@ public class GameWorkflow : Singleton<GameWorkflow>
     /// </summary>
     private void DelayGameStart()
     {
-        MessageKit.post(MessageKitMessages.RunGameCounter);
-        MessageKit<Player>.post(MessageKitMessages.SwitchTurn, CurrentPlayerTurn);
-        MessageKit.addObserver(MessageKitMessages.OnTurnTimeoutIn10, OnTurnTimeoutIn10);
-        MessageKit.addObserver(MessageKitMessages.OnTurnTimeout, OnTurnTimeout);
+        MessageKit.post(MessageTypes.OnRunGameCounter);
+        MessageKit<Player>.post(MessageTypes.OnNextPlayerTurn, CurrentPlayerTurn);
+        MessageKit.addObserver(MessageTypes.OnTurnTimeoutIn10, OnTurnTimeoutIn10);
+        MessageKit.addObserver(MessageTypes.OnTurnTimout, OnTurnTimeout);
         if (Configuration.SaveData == null)
         {
             if (Players[0].IsAi)
@@ -149,7 +148,7 @@ public class GameWorkflow : Singleton<GameWorkflow>
 
     public static void RefreshScore()
     {
-        MessageKit.post(MessageKitMessages.RefreshPlayerScore);
+        MessageKit.post(MessageTypes.OnScoreRefresh);
     }
 
     /// <summary>
@@ -195,14 +194,14 @@ public class GameWorkflow : Singleton<GameWorkflow>
     /// </summary>
     private void NextPlayerTurn()
     {
-        MessageKit.post(MessageKitMessages.SwitchingTurn);
+        MessageKit.post(MessageTypes.OnTurnEnd);
         var index = Players.IndexOf(CurrentPlayerTurn);
         if (Debug.isDebugBuild)
             Tools.GoTrianLog.Log("[GameWorkflow][PlayerEndTurn][Logic]: Player End: " + CurrentPlayerTurn.PlayerId);
         if (index >= Players.Count - 1)
         {
             CurrentPlayerTurn = Players[0];
-            MessageKit.post(MessageKitMessages.NewTurn);
+            MessageKit.post(MessageTypes.OnAllPlayersTurnEnd);
         }
         else
         {
@@ -211,7 +210,7 @@ public class GameWorkflow : Singleton<GameWorkflow>
         // The game is saved after CurrentPlayerTurn changes, so a loaded save resumes with the
         // next player.
         SerializeMoveData.SaveGame();
-        MessageKit<Player>.post(MessageKitMessages.SwitchTurn, CurrentPlayerTurn);
+        MessageKit<Player>.post(MessageTypes.OnNextPlayerTurn, CurrentPlayerTurn);
         if (Debug.isDebugBuild)
             Tools.GoTrianLog.Log("[GameWorkflow][PlayerEndTurn][Logic]: Player Start: " + CurrentPlayerTurn.PlayerId);
         if (CurrentPlayerTurn.IsAi)
@@ -380,7 +379,7 @@ public class GameWorkflow : Singleton<GameWorkflow>
     {
         IsGameFinished = true;
         ProcessLogingForGameEnd();
-        MessageKit.post(MessageKitMessages.TurnTimerOff);
+        MessageKit.post(MessageTypes.OnTurnTimerOff);
     }
 
     private void ProcessLogingForGameEnd()
@@ -574,7 +573,7 @@ public class GameWorkflow : Singleton<GameWorkflow>
                     {
                         BoardView.Instance.RefreshResources();
                         Instance.TurnState = TurnState.ReturnEmissaries;
-                        MessageKit.post(MessageKitMessages.ShowingPopupInfoView);
+                        MessageKit.post(MessageTypes.OnShowEmissariesToReturn);
                         BoardView.Instance.PreviewEmissarToReturnOnTiles(area);
                     }
     }
@@ -694,7 +693,7 @@ public class GameWorkflow : Singleton<GameWorkflow>
         }
     }
 
-    public void InitGameplayForMission(Campaign.Missions.Mission mission)
+    public void InitGameplayForMission(Mission mission)
     {
         if (Campaign.Logic.CampaignManager.CurrentCampaign == null)
         {
@@ -722,13 +721,13 @@ public class GameWorkflow : Singleton<GameWorkflow>
     private IEnumerator RestartGameCoroutine(int missionId = -1, bool resetSaveData = false)
     {
         // Open windows are closed one per frame before the board is rebuilt.
-        MessageKit.post(MessageKitMessages.ClosedAreaCloseResultModalWindow);
+        MessageKit.post(MessageTypes.OnClearLevel);
         yield return new WaitForEndOfFrame();
-        MessageKit.post(MessageKitMessages.ClosedAreaCloseModalWindow);
+        MessageKit.post(MessageTypes.OnClearLevel2);
         yield return new WaitForEndOfFrame();
-        MessageKit.post(MessageKitMessages.ClosedPopupInfoView);
+        MessageKit.post(MessageTypes.OnClearLevel3);
         yield return new WaitForEndOfFrame();
-        MessageKit.post(MessageKitMessages.ClosedPopupInfoViewForEmissar);
+        MessageKit.post(MessageTypes.OnClearLevel4);
         yield return new WaitForEndOfFrame();
         // Clearing SaveData makes the restart begin a new game instead of resuming.
         if (resetSaveData)
@@ -748,8 +747,8 @@ public class GameWorkflow : Singleton<GameWorkflow>
 
     public void RestartToMainMenu()
     {
-        MessageKit.post(MessageKitMessages.RestartDragEvents);
-        MessageKit.post(MessageKitMessages.MakeEmissaryMoveStop);
+        MessageKit.post(MessageTypes.OnRestartDragEvents);
+        MessageKit.post(MessageTypes.OnMakeEmissaryMoveStop);
         MessageKitManager.clearAllMessageTables();
         UIManager.Instance._GetModalWindow(ModalWindowType.LaunchingGame).Show();
         SceneManager.LoadScene(Scenes.MENU);
@@ -874,15 +873,15 @@ public class GameWorkflow : Singleton<GameWorkflow>
             });
         }
 
-        MessageKit<MoveData>.addObserver(MessageKitMessages.OnNewMove, BoardOnOnBoardNewMove);
+        MessageKit<MoveData>.addObserver(MessageTypes.OnBoardNewMove, BoardOnOnBoardNewMove);
         // The game start is delayed by one second, which lets the board view settle first.
         Invoke("DelayGameStart", 1f);
         CameraMove.Instance.EnableMove();
-        MessageKit.addObserver(MessageKitMessages.OnDragTileInSlot, OnDragTileInSlot);
+        MessageKit.addObserver(MessageTypes.OnDragInSlot, OnDragTileInSlot);
         UIManager.Instance._ShowPanel(PanelType.GamePlay);
         // The loading flag is reset only after replay, so scoring and move handling stay off for
         // the whole load.
         Board.IsBoardLoadingFromSave = false;
-        MessageKit.post(MessageKitMessages.GameStart);
+        MessageKit.post(MessageTypes.OnGameStart);
     }
 }

@@ -14,8 +14,8 @@ public class MineralCountView : MonoBehaviour
 
     private void Start()
     {
-        MessageKit<TurnState>.addObserver(OnNotificationType.OnTurnStateChanged, InstanceOnOnTurnStateChanged);
-        MessageKit<Player>.addObserver(OnNotificationType.OnNextPlayerTurn, InstanceOnOnNextPlayerTurn);
+        MessageKit<TurnState>.addObserver(MessageTypes.OnTurnStateChanged, InstanceOnOnTurnStateChanged);
+        MessageKit<Player>.addObserver(MessageTypes.OnNextPlayerTurn, InstanceOnOnNextPlayerTurn);
 
         // Seeded here because no turn notification may arrive before the first refresh.
         _currentPlayer = Singleton<GameWorkflow>.Instance.CurrentPlayerTurn;

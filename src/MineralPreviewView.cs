@@ -36,7 +36,7 @@ public class MineralPreviewView : MonoBehaviour
     {
         // Turns on just the first hidden marker, so each call adds at most one; a full list stays
         // as it is.
-        foreach (var mineral in LinqTools.Enumerable.Where(slotList, t => t.activeSelf == false))
+        foreach (var mineral in System.Linq.Enumerable.Where(slotList, t => t.activeSelf == false))
         {
             mineral.SetActive(true);
             break;

@@ -1,9 +1,8 @@
 using System;
 using System.Collections.Generic;
-using LinqTools;
+using System.Linq;
 using GameBoard.Logic;
 using Prime31.MessageKitNamespace;
-using Tutorial;
 using UnityEngine;
 using UnityEngine.Analytics;
 
@@ -14,7 +13,7 @@ public class Mission
     { }
 
     public Mission(int index, Vector3 scenePosition, List<PlayerTemplate> playersList, List<ExcludeType> excludes,
-                TutorialData[] tutorialData, string initJson)
+                TutorialData[] tutorialData, string initJson = null)
     {
         MissionIndex = index;
         Excludes = excludes;
@@ -76,13 +75,13 @@ public class Mission
     
     public void SetupMission()
     {
-        MessageKit<Dictionary<List<int>, AreaType>>.addObserver(MessageKitMessageType.BoardAreaClosed, OnAreaWasClosed);
-        MessageKit.addObserver(MessageKitMessageType.GameOverTriggered, OnGameOver);
+        MessageKit<Dictionary<List<int>, AreaType>>.addObserver(MessageTypes.OnAreaWasClosed, OnAreaWasClosed);
+        MessageKit.addObserver(MessageTypes.OnGameOver, OnGameOver);
         // The new-move observer is needed only for missions that have a UseEmissary objective.
         // OnNewMove removes it after the first emissary move.
         if (TutorialsData.Any(x => x.Type == TutorialItemType.UseEmissary))
         {
-            MessageKit<MoveData>.addObserver(MessageKitMessageType.BoardNewMoveMade, OnNewMove);
+            MessageKit<MoveData>.addObserver(MessageTypes.OnBoardNewMove, OnNewMove);
             Analytics.CustomEvent("CampaignsDTO Started", null);
         }
     }
@@ -123,7 +122,7 @@ public class Mission
         }
         else
         {
-            MessageKit.post(MessageKitMessageType.BoardLosingPopup);
+            MessageKit.post(MessageTypes.OnMissionEnd);
         }
     }
 
@@ -138,7 +137,7 @@ public class Mission
             foreach (var type in areaTypes)
             {
                 var tutorialData = TutorialsData[i];
-                if(tutorialData.Type == TutorialItemType.CloseGassyArea && type.Value == AreaType.OuterSpace)
+                if(tutorialData.Type == TutorialItemType.CloseDarkArea && type.Value == AreaType.OuterSpace)
                 {
                     SetObjectiveComplete(tutorialData);
                 }
@@ -166,7 +165,7 @@ public class Mission
             // Passes null when the mission has no UseEmissary objective, but the observer is only
             // added when that objective exists.
             SetObjectiveComplete(TutorialsData.FirstOrDefault(x => x.Type == TutorialItemType.UseEmissary));
-            MessageKit<MoveData>.removeObserver(MessageKitMessageType.BoardNewMoveMade, OnNewMove);
+            MessageKit<MoveData>.removeObserver(MessageTypes.OnBoardNewMove, OnNewMove);
             IsCompleted = TutorialsData.All(i => i.IsCompleted);
             Campaign.Logic.CampaignManager.Save();
         }
@@ -175,7 +174,7 @@ public class Mission
     void SetObjectiveComplete(TutorialData item)
     {
         item.IsCompleted = true;
-        MessageKit.post(MessageKitMessageType.CampaignTutorialCompleted);
+        MessageKit.post(MessageTypes.OnTutorialObjectiveComplete);
     }
 
 }

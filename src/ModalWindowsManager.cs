@@ -39,7 +39,7 @@ public class ModalWindowsManager : ExtendedMonoBehaviour
             }
             default:
             {
-                Tools.MivoNexLog.Log("Showing modal window:" + modalWindowType);
+                Tools.GoTrianLog.Log("Showing modal window:" + modalWindowType);
                 var window = ModalWindowsView[modalWindowType];
                 window.Show();
                 break;

@@ -28,8 +28,8 @@ public class NetworkAccount
 
         // These observers are never removed, so each instance keeps receiving matchmaking messages
         // for as long as MessageKit holds it.
-        MessageKit.addObserver(MessageKitMessages.MultiplayerMatchmakingEnabled, OnAddedToMatchmaking);
-        MessageKit.addObserver(MessageKitMessages.MultiplayerMatchmakingDisabled, OnRemovedFromMatchmaking);
+        MessageKit.addObserver(MessageTypes.OnAddedToMatchmaking, OnAddedToMatchmaking);
+        MessageKit.addObserver(MessageTypes.OnRemovedFromMatchmaking, OnRemovedFromMatchmaking);
     }
 
     private string _displayNameCached;
@@ -248,7 +248,7 @@ public class NetworkAccount
             {"Win", WinCount },
             {"Lost", LoseCount },
         };
-        MessageKit<Dictionary<string, int>>.post(MessageKitMessages.NetworkAccountStatisticsInfoDownloaded, response);
+        MessageKit<Dictionary<string, int>>.post(MessageTypes.OnPlayerUserStatisticsRefresh, response);
     }
 
     /// <summary>
@@ -327,7 +327,7 @@ public class NetworkAccount
             {"AvatarId", _avatarId },
             {"MatchmakingEnabled", _matchmakingEnabled ? 1 : 0 },
         };
-        MessageKit<Dictionary<string, int>>.post(MessageKitMessages.NetworkAccountTitleInfoDownloaded, response);
+        MessageKit<Dictionary<string, int>>.post(MessageTypes.OnPlayerTitleDataRefresh, response);
     }
 
     public void UpdateUserName(string username)
@@ -364,7 +364,7 @@ public class NetworkAccount
 
     private static void OnUserTitleDisplayUpdated(UpdateUserTitleDisplayNameResult result)
     {
-        MessageKit.post(MessageKitMessages.NetworkUserDisplayUpdated);
+        MessageKit.post(MessageTypes.OnUserNameTitleUpdate);
         if (Debug.isDebugBuild)
         {
             GoTrianLog.Log("[NetworkAccount]: title username updated");
@@ -384,7 +384,7 @@ public class NetworkAccount
         };
         PlayFabClientAPI.SendAccountRecoveryEmail(resetPasswordRequest, result =>
         {
-            MessageKit.post(MessageKitMessages.NetworkAccountPasswordRecoveryInitiated);
+            MessageKit.post(MessageTypes.OnRecoveryEmailSended);
         }, GOTNetworkManager.OnPlayFabError);
     }
 
@@ -414,7 +414,7 @@ public class NetworkAccount
             GoTrianLog.Log("[NetworkAccount][Friends]: Friend added successful ");
         }
         Analytics.CustomEvent("newFriend", new Dictionary<string, object>());
-        MessageKit.post(MessageKitMessages.NetworkFriendAdded);
+        MessageKit.post(MessageTypes.OnFriendAddSuccessfull);
     }
 
     /// <summary>
@@ -435,7 +435,7 @@ public class NetworkAccount
         {
             GoTrianLog.Log("[NetworkAccount][Friends]: Friend remove successful");
         }
-        MessageKit.post(MessageKitMessages.NetworkFriendRemoved);
+        MessageKit.post(MessageTypes.OnFriendRemoveSuccessful);
     }
 
     /// <summary>
@@ -443,7 +443,7 @@ public class NetworkAccount
     /// </summary>
     /// <param name="includeSteamFriends"></param>
     /// <param name="includeFacebookFriends"></param>
-    public void GetFriendList(bool includeSteamFriends, bool includeFacebookFriends)
+    public void GetFriendList(bool includeSteamFriends = false, bool includeFacebookFriends = false)
     {
         PlayFabClientAPI.GetFriendsList(new GetFriendsListRequest
         {
@@ -505,9 +505,9 @@ public class NetworkAccount
         // Missing avatars are set to -1, never 0, so this posts on almost every reply.
         if (Friends.Any(i => i.AvatarId != 0))
         {
-            MessageKit<List<FriendInfo>>.post(MessageKitMessages.NetworkFriendListReceived, Friends);
+            MessageKit<List<FriendInfo>>.post(MessageTypes.OnFirendListRecieved, Friends);
         }
-        MessageKit.post(MessageKitMessages.FriendDataCached);
+        MessageKit.post(MessageTypes.OnFriendsListRecievedSuccessful);
     }
 
     public string PlayfabIDToFriendName(string playfabID)
@@ -532,6 +532,6 @@ public class NetworkAccount
 
     private void OnGetAccountInfoRecieved(GetAccountInfoResult result)
     {
-        MessageKit<string>.post(MessageKitMessages.FriendsOnGetUsernameFromPlayfabID, result.AccountInfo.TitleInfo.DisplayName);
+        MessageKit<string>.post(MessageTypes.OnDisplayNameRecived, result.AccountInfo.TitleInfo.DisplayName);
     }
 }

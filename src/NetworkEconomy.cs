@@ -38,7 +38,7 @@ public class NetworkEconomy
                            " items. GC: " + result.VirtualCurrency["GC"] + " VC: " + result.VirtualCurrency["VC"]);
         }
 
-        MessageKit<GetUserInventoryResult>.post(MessageKitMessages.NetworkEconomyUserInventoryDownloaded, Inventory);
+        MessageKit<GetUserInventoryResult>.post(MessageTypes.OnGetUserInventory, Inventory);
     }
 
     public void ReedemCoupon(string code)
@@ -55,7 +55,7 @@ public class NetworkEconomy
         // A redeemed coupon can change the inventory, so it is fetched again. The granted items
         // are posted at once, before the refresh completes.
         RefreshUserInventory();
-        MessageKit<List<ItemInstance>>.post(MessageKitMessages.NetworkEconomyCouponIsRedeemed, result.GrantedItems);
+        MessageKit<List<ItemInstance>>.post(MessageTypes.OnRedeemCoupon, result.GrantedItems);
     }
     /// <summary>
     /// Adds virtual currency to the user and refreshes the inventory.
@@ -88,7 +88,7 @@ public class NetworkEconomy
         // The inventory refresh and the purchase message are independent; the posted Items come
         // from the purchase result, not from Inventory.
         RefreshUserInventory();
-        MessageKit<List<ItemInstance>>.post(MessageKitMessages.NetworkEconomyPurchaseItemCompleted, result.Items);
+        MessageKit<List<ItemInstance>>.post(MessageTypes.OnPurchaseItem, result.Items);
         if (Debug.isDebugBuild)
         {
             GoTrianLog.Log("[NetworkEconomy]: Player successfull buy " + result.Items.Count + " items");
@@ -106,7 +106,7 @@ public class NetworkEconomy
     private static void OnGetCatalogItem(GetCatalogItemsResult result)
     {
         Catalog = result.Catalog;
-        MessageKit<GetCatalogItemsResult>.post(MessageKitMessages.NetworkEconomyCatalogItemsReceived, result);
+        MessageKit<GetCatalogItemsResult>.post(MessageTypes.OnGetCatalogItems, result);
         if (Debug.isDebugBuild)
         {
             GoTrianLog.Log("[NetworkEconomy]: CatalogItems downloaded. Items in catalog: " + result.Catalog.Count);
@@ -116,7 +116,7 @@ public class NetworkEconomy
     private static void OnPlayFabError(PlayFabError error)
     {
         // Economy errors go out on the account error channel, so one listener receives both kinds.
-        MessageKit<PlayFabError>.post(MessageKitMessages.NetworkAccountErrorReceived, error);
+        MessageKit<PlayFabError>.post(MessageTypes.OnPlayFabError, error);
         if (Debug.isDebugBuild)
         {
             GoTrianLog.Log("[NetworEconomy]: PlayFabError: " + error);

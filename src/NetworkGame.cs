@@ -1,7 +1,4 @@
 using Campaign.Logic;
-using Commander.Chanels;
-using Commander.Maps;
-using Randomizer;
 using Tools;
 
 public class NetworkGame

@@ -27,14 +27,14 @@ public class PanelView : ExtendedMonoBehaviour
 	{
 		base.OnEnable();
 		
-		MessageKit.addObserver(MessageType.STOP_UNITY_PROCESS, OnGameStart);
+		MessageKit.addObserver(MessageTypes.OnGameStart, OnGameStart);
 	}
 
 	protected override void OnDisable()
 	{
 		base.OnDisable();
 		
-		MessageKit.removeObserver(MessageType.STOP_UNITY_PROCESS, OnGameStart);
+		MessageKit.removeObserver(MessageTypes.OnGameStart, OnGameStart);
 	}
 
 	public virtual void GoBack()

@@ -15,7 +15,7 @@ public class PlayerInventoryText : MonoBehaviour {
 
     void Start()
     {
-        MessageKit<GetUserInventoryResult>.addObserver(GameMessageType.PLAYER_INVENTORY_REFRESHED, OnGetUserInventory);
+        MessageKit<GetUserInventoryResult>.addObserver(MessageTypes.OnGetUserInventory, OnGetUserInventory);
 
         if(GOTNetworkManager.Economy != null)
             GOTNetworkManager.Economy.RefreshUserInventory();

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using LinqTools;
+using System.Linq;
 
 using Assets.Scripts.Player;
 using Assets.Scripts.Player.Ai;
@@ -149,7 +149,7 @@ public class PlayerSelectItemView : MonoBehaviour, IColorPicker
 
 	    if (IsAI)
 	    {
-	        var ai = new AI(AiType);
+	        var ai = new AI(AiType, null);
 	        SetAvatar(ai.GetAvatarId());
 	        txtName.text = Translate.GetTranslate("AIPLAYER") + ": " + AiBehaviour.GetDisplayName(AiType);
 	    }

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Prime31.MessageKitNamespace;
-using UI.Adds;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -50,11 +49,11 @@ public class PlayerSelectView : Singleton<PlayerSelectView>
         dlcSelected = new bool[2];
 
         _canvasGroup = transform.GetChild(0).GetChild(0).GetComponent<CanvasGroup>();
-        MessageKit<int, string>.addObserver((int)Notifications.AvatarSelected, OnAvatarSelected);
-        MessageKit<int, Color>.addObserver((int)Notifications.ColorSelected, OnColorSelected);
-        MessageKit<string>.addObserver((int)Notifications.BackgroundSelected, OnBackgroundSelected);
+        MessageKit<int, string>.addObserver(MessageTypes.OnAvatarSelected, OnAvatarSelected);
+        MessageKit<int, Color>.addObserver(MessageTypes.OnColorSelected, OnColorSelected);
+        MessageKit<string>.addObserver(MessageTypes.OnBackgroundSelected, OnBackgroundSelected);
 
-        MessageKit.addObserver((int)Notifications.AccountLogInInventoryResponse, OnPlayerInventoryLoaded);
+        MessageKit.addObserver(MessageTypes.OnGetUserInventory, OnPlayerInventoryLoaded);
 
 
         // The first two slots are taken out of the list before Init, so the list loses its first
@@ -131,7 +130,7 @@ public class PlayerSelectView : Singleton<PlayerSelectView>
     {
         // The observer removes itself on the first reply, so each EnableNewPlayerItemView call
         // handles exactly one licence answer.
-        MessageKit<bool>.removeObserver((int)Notifications.ServerCheckAdditionalPlayersLicenseComplete,
+        MessageKit<bool>.removeObserver(MessageTypes.AccessDetermined,
             EnableNewPlayerAction);
 
         if (!allowed) return;
@@ -171,7 +170,7 @@ public class PlayerSelectView : Singleton<PlayerSelectView>
     public void EnableNewPlayerItemView()
     {
         // Subscribe before asking, so a reply raised during IsAccessAllowedFor is still caught.
-        MessageKit<bool>.addObserver((int)Notifications.ServerCheckAdditionalPlayersLicenseComplete, EnableNewPlayerAction);
+        MessageKit<bool>.addObserver(MessageTypes.AccessDetermined, EnableNewPlayerAction);
         Configuration.AccessConfiguration.IsAccessAllowedFor(Configuration.AccessOptionType.AdditionalPlayers, true);
     }
 
@@ -234,13 +233,13 @@ public class PlayerSelectView : Singleton<PlayerSelectView>
     public void StartGame()
     {
         // Unsubscribed in StartGameAction once the licence reply arrives.
-        MessageKit<bool>.addObserver((int)Notifications.ServerCheckDLCLicenseComplete, StartGameAction);
+        MessageKit<bool>.addObserver(MessageTypes.RewardAdsActionPerformed, StartGameAction);
         Configuration.AccessConfiguration.ShowAddToProceed();
     }
 
     private void StartGameAction(bool isAllowed)
     {
-        MessageKit<bool>.removeObserver((int) Notifications.ServerCheckDLCLicenseComplete, StartGameAction);
+        MessageKit<bool>.removeObserver((int) MessageTypes.RewardAdsActionPerformed, StartGameAction);
         if (!isAllowed)
             return;
 

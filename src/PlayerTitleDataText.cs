@@ -17,7 +17,7 @@ public class PlayerTitleDataText : MonoBehaviour
 
     void Start()
     {
-        MessageKit<Dictionary<string, int>>.addObserver(GameMessageType.PLAYER_TITLE_REFRESHED, OnGetUserInventory);
+        MessageKit<Dictionary<string, int>>.addObserver(MessageTypes.OnPlayerTitleDataRefresh, OnGetUserInventory);
 
         if (GOTNetworkManager.PlayerAccount != null)
             GOTNetworkManager.PlayerAccount.RefreshAllTitleData();

@@ -26,7 +26,7 @@ public class PlayerTurnActiveStateView : MonoBehaviour
 
     void Start()
     {
-        MessageKit<Player>.addObserver(MessageType.NEXT_PLAYER, InstanceOnOnNextPlayerTurn);
+        MessageKit<Player>.addObserver(MessageTypes.OnNextPlayerTurn, InstanceOnOnNextPlayerTurn);
     }
 
     private void InstanceOnOnNextPlayerTurn(Player currentPlayer)

@@ -18,7 +18,7 @@ public class PlayerTurnButtonActiveStateView : MonoBehaviour
     void Start()
     {
         _button = GetComponent<Button>();
-        MessageKit<TurnState>.addObserver(MessageType.TURN_CHANGED, InstanceOnOnTurnStateChanged);
+        MessageKit<TurnState>.addObserver(MessageTypes.OnTurnStateChanged, InstanceOnOnTurnStateChanged);
     }
 
     private void InstanceOnOnTurnStateChanged(TurnState state)

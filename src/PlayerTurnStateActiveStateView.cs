@@ -14,7 +14,7 @@ public class PlayerTurnStateActiveStateView : MonoBehaviour
 
 	void Start ()
 	{
-	    MessageKit<TurnState>.addObserver(MessageType.TURN_CHANGED, InstanceOnOnTurnStateChanged);
+	    MessageKit<TurnState>.addObserver(MessageTypes.OnTurnStateChanged, InstanceOnOnTurnStateChanged);
 	}
 
     private void InstanceOnOnTurnStateChanged(TurnState state)

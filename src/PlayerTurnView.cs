@@ -27,11 +27,11 @@ public class PlayerTurnView : MonoBehaviour, ITapAndHoldTrigger
         // Panels whose PlayerId has no matching player disable themselves and never subscribe.
         if (GameWorkflow.Instance.Players.Exists(i => i.PlayerId == PlayerId)) 
         {
-            MessageKit<Player>.addObserver((int)Notifications.NextPlayerTurn, InstanceOnOnNextPlayerTurn);
-            MessageKit.addObserver((int) Notifications.PlayerScoreRefresh, InstanceOnOnScoreRefresh);
-            MessageKit.addObserver((int)Notifications.AllPlayersTurnEnd, Instance_OnAllPlayersTurnEnd);
-            MessageKit<Dictionary<string, int>>.addObserver((int)Notifications.NetworkMessageFromPlayer, OnRecievedNetworkMessageFromPlayer);
-            MessageKit.addObserver((int)Notifications.MenuExitPanel,OnClearLevel4);
+            MessageKit<Player>.addObserver(MessageTypes.OnNextPlayerTurn, InstanceOnOnNextPlayerTurn);
+            MessageKit.addObserver((int) MessageTypes.OnScoreRefresh, InstanceOnOnScoreRefresh);
+            MessageKit.addObserver(MessageTypes.OnAllPlayersTurnEnd, Instance_OnAllPlayersTurnEnd);
+            MessageKit<Dictionary<string, int>>.addObserver(MessageTypes.OnRecievedMessageFromPlayer, OnRecievedNetworkMessageFromPlayer);
+            MessageKit.addObserver(MessageTypes.OnClearLevel4,OnClearLevel4);
 
             _player = GameWorkflow.Instance.Players.Find(i => i.PlayerId == PlayerId);
             EmissaryBackground.color = _player.Color;
@@ -87,7 +87,7 @@ public class PlayerTurnView : MonoBehaviour, ITapAndHoldTrigger
                 AddonManager.Instance.GetAvatarByAvatarId(GOTNetworkManager.ChallangeManager.CurrentChallange.Players[PlayerId - 1].AvatarId);
                 // The subscription is never removed. Every fetch result reaches this panel, so
                 // OnItemFetched compares IDs.
-                MessageKit<AddonItem>.addObserver((int)Notifications.AddonItemFetchComplete, OnItemFetched);
+                MessageKit<AddonItem>.addObserver(MessageTypes.OnAddonManagerItemFetched, OnItemFetched);
             }
         }
         else

@@ -1,7 +1,7 @@
 using System.Collections;
 using Assets.Scripts.Workflow.Actions;
 using GameBoard.Logic;
-using LinqTools;
+using System.Linq;
 using UI.ModalWindows.CloseArea;
 using UnityEngine;
 

@@ -27,7 +27,7 @@ public class SendFeedback : Singleton<SendFeedback>
 
     public void SendFeedbackByMail()
     {
-        MessageKit.post(GameEvents.SendErrorWindowShowed);
+        MessageKit.post(MessageTypes.OnSendErrorWindowShowed);
         _provider.ShowPreloader();
         // _inProgress blocks a second capture while one coroutine is still running.
         if (!_inProgress)
@@ -53,7 +53,7 @@ public class SendFeedback : Singleton<SendFeedback>
         _provider.SendMail(MailTitle, _mailBody, FeedbackEmail, texture);
         _inProgress = false;
 
-        MessageKit.post(GameEvents.SendErrorWindowHided);
+        MessageKit.post(MessageTypes.OnSendErrorWindowHided);
     }
 
     /// <summary>

@@ -4,14 +4,12 @@ using System.Collections.Generic;
 using System.Globalization;
 using GameBoard.Logic;
 using GameBoard.Logic.Decks.Tile;
-using GameBoard.Logic.Services;
 using UnityEngine;
 using Prime31.ZestKit;
 using Prime31.MessageKitNamespace;
 using Tools;
 using UI;
 using UI.ModalWindows.Actions;
-using UI.ModalWindows.PlayerInformation;
 using UnityEngine.UI;
 using Random = UnityEngine.Random;
 
@@ -44,8 +42,8 @@ public class StackPreviewView : ExtendedMonoBehaviour, IConfirmation
         base.Awake();
         // Registered in Awake rather than OnEnable, so a tutorial block or unblock is still
         // recorded while this object is disabled.
-        MessageKit.addObserver(AppMessages.BlockStack, BlockStack);
-        MessageKit.addObserver(AppMessages.UnblockStacks, UnblockStacks);
+        MessageKit.addObserver(MessageTypes.OnStackBlocked, BlockStack);
+        MessageKit.addObserver(MessageTypes.OnStackUnblocked, UnblockStacks);
     }
 
     private void BlockStack()
@@ -88,7 +86,7 @@ public class StackPreviewView : ExtendedMonoBehaviour, IConfirmation
     {
         // Null when the chosen stack has no tile left, in which case only the progress bar is
         // updated.
-        CurrentTile = this.SideStack == TileStackSide.First ? Board.Stack.GetNextFromFirstStack() : Board.Stack.GetNextFromSecoundStack();
+        CurrentTile = this.SideStack == TileStackSide.FIRST ? Board.Stack.GetNextFromFirstStack() : Board.Stack.GetNextFromSecoundStack();
         if (CurrentTile != null)
         {
             CurrentTileView = Singleton<BoardView>.Instance.Tiles.Find(i => i.key == CurrentTile.GetSide(side).Key);
@@ -107,7 +105,7 @@ public class StackPreviewView : ExtendedMonoBehaviour, IConfirmation
 		// OnBoardLoadFromSaveFinished refreshes once loading ends.
 		if (Board.IsBoardLoadingFromSave) { return; }
         
-        CurrentTile = this.SideStack == TileStackSide.First ? Board.Stack.GetNextFromFirstStack() : Board.Stack.GetNextFromSecoundStack();
+        CurrentTile = this.SideStack == TileStackSide.FIRST ? Board.Stack.GetNextFromFirstStack() : Board.Stack.GetNextFromSecoundStack();
         if (CurrentTile != null)
         {
             // find the exmiter and show the B side
@@ -150,8 +148,8 @@ public class StackPreviewView : ExtendedMonoBehaviour, IConfirmation
     /// </summary>
     void UpdateProgressBar()
     {
-        var totalCount = SideStack == TileStackSide.First ? Board.Stack.First.Count : Board.Stack.Secound.Count;
-        var stackCount = SideStack == TileStackSide.First ? Board.Stack.FirstStackAvailableCount : Board.Stack.SecoundStackAvailableCount;
+        var totalCount = SideStack == TileStackSide.FIRST ? Board.Stack.First.Count : Board.Stack.Secound.Count;
+        var stackCount = SideStack == TileStackSide.FIRST ? Board.Stack.FirstStackAvailableCount : Board.Stack.SecoundStackAvailableCount;
 
         ProgressImage.fillAmount = stackCount / (float)totalCount;
         if (DebugStackCount != null)
@@ -229,7 +227,7 @@ public class StackPreviewView : ExtendedMonoBehaviour, IConfirmation
 
     void ShowInformationWhenStackIsEmpty()
     {
-        var stackCount = SideStack == TileStackSide.First ? Board.Stack.FirstStackAvailableCount : Board.Stack.SecoundStackAvailableCount;
+        var stackCount = SideStack == TileStackSide.FIRST ? Board.Stack.FirstStackAvailableCount : Board.Stack.SecoundStackAvailableCount;
         if (stackCount > 0) { return; }
 
         tileEditorController.CleanTile();
@@ -257,15 +255,15 @@ public class StackPreviewView : ExtendedMonoBehaviour, IConfirmation
     protected override void OnEnable()
     {
         base.OnEnable();
-        MessageKit.addObserver(AppMessages.BoardInit, Board_OnBoardInit);
-        MessageKit<MoveData>.addObserver(AppMessages.NewMove, Board_OnBoardNewMove);
-        MessageKit<TurnState>.addObserver(AppMessages.TurnStateChanged, InstanceOnOnTurnStateChanged);
-        MessageKit.addObserver(AppMessages.EndTurn, OnTurnEnd);
-        MessageKit<Player>.addObserver(AppMessages.NextPlayerTurn, OnNextPlayerTurn);
-        MessageKit.addObserver(AppMessages.AnimationStateChanged, OnAnimationStateChanged);
-        MessageKit.addObserver(AppMessages.DebugInformationOn, OnDebugInformationOn);
-        MessageKit.addObserver(AppMessages.DebugInformationOff, OnDebugInformationOff);
-        MessageKit.addObserver(AppMessages.OnBoardLoadFromSaveFinished, OnBoardLoadFromSaveFinished);
+        MessageKit.addObserver(MessageTypes.OnBoardInit, Board_OnBoardInit);
+        MessageKit<MoveData>.addObserver(MessageTypes.OnBoardNewMove, Board_OnBoardNewMove);
+        MessageKit<TurnState>.addObserver(MessageTypes.OnTurnStateChanged, InstanceOnOnTurnStateChanged);
+        MessageKit.addObserver(MessageTypes.OnTurnEnd, OnTurnEnd);
+        MessageKit<Player>.addObserver(MessageTypes.OnNextPlayerTurn, OnNextPlayerTurn);
+        MessageKit.addObserver(MessageTypes.OnAnimateStatusUpdate, OnAnimationStateChanged);
+        MessageKit.addObserver(MessageTypes.OnDebugInformationOn, OnDebugInformationOn);
+        MessageKit.addObserver(MessageTypes.OnDebugInformationOff, OnDebugInformationOff);
+        MessageKit.addObserver(MessageTypes.OnBoardLoadFromSaveFinished, OnBoardLoadFromSaveFinished);
         // Refreshes at once because moves made while disabled were not observed.
         RefreshStack();
     }
@@ -273,15 +271,15 @@ public class StackPreviewView : ExtendedMonoBehaviour, IConfirmation
     protected override void OnDisable()
     {
         base.OnDisable();
-        MessageKit.removeObserver(AppMessages.BoardInit, Board_OnBoardInit);
-        MessageKit<MoveData>.removeObserver(AppMessages.NewMove, Board_OnBoardNewMove);
-        MessageKit<TurnState>.removeObserver(AppMessages.TurnStateChanged, InstanceOnOnTurnStateChanged);
-        MessageKit.removeObserver(AppMessages.EndTurn, OnTurnEnd);
-        MessageKit<Player>.removeObserver(AppMessages.NextPlayerTurn, OnNextPlayerTurn);
-        MessageKit.removeObserver(AppMessages.AnimationStateChanged, OnAnimationStateChanged);
-        MessageKit.removeObserver(AppMessages.DebugInformationOn, OnDebugInformationOn);
-        MessageKit.removeObserver(AppMessages.DebugInformationOff, OnDebugInformationOff);
-        MessageKit.removeObserver(AppMessages.OnBoardLoadFromSaveFinished, OnBoardLoadFromSaveFinished);
+        MessageKit.removeObserver(MessageTypes.OnBoardInit, Board_OnBoardInit);
+        MessageKit<MoveData>.removeObserver(MessageTypes.OnBoardNewMove, Board_OnBoardNewMove);
+        MessageKit<TurnState>.removeObserver(MessageTypes.OnTurnStateChanged, InstanceOnOnTurnStateChanged);
+        MessageKit.removeObserver(MessageTypes.OnTurnEnd, OnTurnEnd);
+        MessageKit<Player>.removeObserver(MessageTypes.OnNextPlayerTurn, OnNextPlayerTurn);
+        MessageKit.removeObserver(MessageTypes.OnAnimateStatusUpdate, OnAnimationStateChanged);
+        MessageKit.removeObserver(MessageTypes.OnDebugInformationOn, OnDebugInformationOn);
+        MessageKit.removeObserver(MessageTypes.OnDebugInformationOff, OnDebugInformationOff);
+        MessageKit.removeObserver(MessageTypes.OnBoardLoadFromSaveFinished, OnBoardLoadFromSaveFinished);
     }
 
     private void OnBoardLoadFromSaveFinished()

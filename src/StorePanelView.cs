@@ -36,7 +36,7 @@ public class StorePanelView : PanelView
 	{
 		base.Awake();
 
-		MessageKit<GetCatalogItemsResult>.addObserver(MessageType.RECIEVED_SHOP_ITEM_DATA, OnGetCatalogItems);
+		MessageKit<GetCatalogItemsResult>.addObserver(MessageTypes.OnGetCatalogItems, OnGetCatalogItems);
 	}
 
     void OnGetCatalogItems(GetCatalogItemsResult result)

@@ -1,8 +1,6 @@
 using System;
-using GameBoard.View;
 using UnityEngine;
 using Prime31.MessageKitNamespace;
-using DependencyInjection;
 
 /// <summary>
 /// A tile part with static art in Container and optional animated art in AnimationContainer. Which
@@ -35,13 +33,13 @@ public class TileElement : MonoBehaviour
     {
         TileEditor tileEditor = transform.GetComponentInParent<TileEditor>();
         tileEditor.AddNewTileElement(this);
-        MessageKit.addObserver((int)MessageKitEventType.ANIMATE_STATUS_UPDATE, OnAnimateStatusUpdate);
+        MessageKit.addObserver(MessageTypes.OnAnimateStatusUpdate, OnAnimateStatusUpdate);
 
         // Only crystals listen for board moves, so that they can reset their art rotation after
         // each new board state.
         if (Type == TileElementType.CRYSTAL)
         {
-            MessageKit<GameBoard.Logic.MoveData>.addObserver((int)MessageKitDataEventType.BOARD_NEW_STATE_UPDATE, OnBoardNewMove);
+            MessageKit<GameBoard.Logic.MoveData>.addObserver(MessageTypes.OnBoardNewMove, OnBoardNewMove);
         }
     }
 

@@ -48,12 +48,12 @@ public class TileStackView : Singleton<TileStackView>
 
     protected override void OnEnable()
     {
-        MessageKit<TurnState>.addObserver(AppMessages.TurnStateChanged, InstanceOnOnTurnStateChanged);
+        MessageKit<TurnState>.addObserver(MessageTypes.OnTurnStateChanged, InstanceOnOnTurnStateChanged);
     }
 
     protected override void OnDisable()
     {
-        MessageKit<TurnState>.removeObserver(AppMessages.TurnStateChanged, InstanceOnOnTurnStateChanged);
+        MessageKit<TurnState>.removeObserver(MessageTypes.OnTurnStateChanged, InstanceOnOnTurnStateChanged);
     }
 
     private void InstanceOnOnTurnStateChanged(TurnState turnState)
@@ -78,7 +78,7 @@ public class TileStackView : Singleton<TileStackView>
     public void ShowDetail(TileView tileView, Tile tile)
     {
         _currentTile = tile;
-        MessageKit.post(AppMessages.TileStackViewShown);
+        MessageKit.post(MessageTypes.OnStackSelected);
         Show();
         // Both previews start at zero width so the delayed UpdateTilePreview can grow them in.
         tileEditorControllerBack.transform.localScale = new Vector3(0, tileEditorControllerBack.transform.localScale.y, tileEditorControllerBack.transform.localScale.z);
@@ -131,7 +131,7 @@ public class TileStackView : Singleton<TileStackView>
 			rotationLocked = true;
 
 			CurrentTileSide = CurrentTileSide.key == _currentTileSideA.key ? _currentTileSideB : _currentTileSideA;
-			MessageKit.post(AppMessages.Rotation);
+			MessageKit.post(MessageTypes.OnTileOnStackRotated);
 
 			ChangeSpriteOnImages();
 			Rotate2DWithTween();

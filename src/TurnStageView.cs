@@ -24,9 +24,9 @@ public class TurnStageView : MonoBehaviour
     {
         // Instance is the last TurnStageView to start; observers are never removed.
         Instance = this;
-        MessageKit<TurnState>.addObserver(MessageType.TURN_CHANGED, InstanceOnOnTurnStateChanged);
-        MessageKit.addObserver(MessageType.ACTION_NEW_Emissary_Canceled, OnActioNNewEmissaryCanceled);
-        MessageKit.addObserver(MessageType.RETURN_EMMISERIES, OnReturnEmissaries);
+        MessageKit<TurnState>.addObserver(MessageTypes.OnTurnStateChanged, InstanceOnOnTurnStateChanged);
+        MessageKit.addObserver(MessageTypes.OnActionNewEmissaryCanceled, OnActioNNewEmissaryCanceled);
+        MessageKit.addObserver(MessageTypes.OnShowEmissariesToReturn, OnReturnEmissaries);
         
     }
 

@@ -17,7 +17,7 @@ public class TurnStatusView : MonoBehaviour, ITapAndHoldTrigger
     private int stateIndex = 1;
     void Start()
     {
-        MessageKit<TurnState>.addObserver(AppMessages.TurnStateChanged, InstanceOnOnTurnStateChanged);
+        MessageKit<TurnState>.addObserver(MessageTypes.OnTurnStateChanged, InstanceOnOnTurnStateChanged);
     }
 
     void InstanceOnOnTurnStateChanged(TurnState state)

@@ -1,5 +1,4 @@
 using System;
-using Tutorial;
 
 [Serializable]
 public class TutorialData

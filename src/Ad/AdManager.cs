@@ -44,9 +44,9 @@ namespace Ad
             if (DisableAds)
                 return;
 
-            Tools.MivoNexLog.Log("[AdManager][AdMod]: Interstitial Ad is ready");
+            Tools.GoTrianLog.Log("[AdManager][AdMod]: Interstitial Ad is ready");
             IsInterstitialAdReady = true;
-            MessageKit.post(Messages.ADMOD_INTERSTITIAL_ADLOADED);
+            MessageKit.post(MessageTypes.OnInterstitialReady);
         }
 
         private static void InterstitialAdOnOnAdClosed(object sender, EventArgs eventArgs)
@@ -54,8 +54,8 @@ namespace Ad
             if (DisableAds)
                 return;
 
-            Tools.MivoNexLog.Log("[AdManager][AdMod]: Interstitial was Opened");
-            MessageKit.post(Messages.ADMOD_INTERSTITIAL_CLOSED);
+            Tools.GoTrianLog.Log("[AdManager][AdMod]: Interstitial was Opened");
+            MessageKit.post(MessageTypes.OnInterstitialClosed);
             // The flag is cleared after CLOSED is posted. Any observer that MessageKit calls
             // during that post still sees IsInterstitialAdReady as true.
             IsInterstitialAdReady = false;
@@ -66,8 +66,8 @@ namespace Ad
             if (DisableAds)
                 return;
 
-            Tools.MivoNexLog.Log("[AdManager][AdMod]: Interstitial was open");
-            MessageKit.post(Messages.ADMOD_INTERSTITIAL_OPEN);
+            Tools.GoTrianLog.Log("[AdManager][AdMod]: Interstitial was open");
+            MessageKit.post(MessageTypes.OnInterstitialShown);
         }
 
         #region Banner Ad
@@ -94,7 +94,7 @@ namespace Ad
                 return;
 
             if (Debug.isDebugBuild)
-                MivoNexLog.Log("[AdManager][AdMod]: Show banners");
+                GoTrianLog.Log("[AdManager][AdMod]: Show banners");
         }
 
         /// <summary>
@@ -104,7 +104,7 @@ namespace Ad
         public static void HideBanners()
         {
             if (Debug.isDebugBuild)
-                MivoNexLog.Log("[AdManager][AdMod]: Hide banners");
+                GoTrianLog.Log("[AdManager][AdMod]: Hide banners");
         }
 
         public static void ShowInterstitialAd()
@@ -113,7 +113,7 @@ namespace Ad
                 return;
 
             if (Debug.isDebugBuild)
-                MivoNexLog.Log("[AdManager][AdMod]: Show interstitial Ad");
+                GoTrianLog.Log("[AdManager][AdMod]: Show interstitial Ad");
         }
 
         public static bool RewardVideoAdIsAvailable()
@@ -130,7 +130,7 @@ namespace Ad
 
             if (!Advertisement.IsReady())
             {
-                MessageKit.post(Messages.UNITYADS_VIDEOREWARD_FAILED); // to resume after false report
+                MessageKit.post(MessageTypes.OnRewardAdNotAvailable); // to resume after false report
                 return;
             }
 
@@ -145,18 +145,18 @@ namespace Ad
                     switch (result)
                     {
                         case ShowResult.Failed:
-                            MessageKit.post(Messages.UNITYADS_VIDEOREWARD_FAILED);
-                            MivoNexLog.Log("Add failed");
+                            MessageKit.post(MessageTypes.OnRewardAdNotAvailable);
+                            GoTrianLog.Log("Add failed");
                             Analytics.CustomEvent("AdRewardFailed");
                             break;
                         case ShowResult.Finished:
-                            MessageKit.post(Messages.UNITYADS_VIDEOREWARD_SUCCESS);
-                            MivoNexLog.Log("Add success");
+                            MessageKit.post(MessageTypes.OnRewardAdFinished);
+                            GoTrianLog.Log("Add success");
                             Analytics.CustomEvent("AdRewardSuccess");
                             break;
                         case ShowResult.Skipped:
-                            MessageKit.post(Messages.UNITYADS_VIDEOREWARD_SKIPPED);
-                            MivoNexLog.Log("Add skipped");
+                            MessageKit.post(MessageTypes.OnRewardAdSkipped);
+                            GoTrianLog.Log("Add skipped");
                             Analytics.CustomEvent("AdRewardSkipped");
                             break;
                     }

@@ -1,16 +1,11 @@
 using System;
 using System.Collections.Generic;
 
-using AI;
 
-using BarbarianManaging;
 
 using Campaign;
-using Campaign.Missions.Scripting;
 
-using ConnectivityManaging;
 
-using Data;
 
 using UnityEngine;
 

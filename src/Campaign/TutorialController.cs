@@ -1,11 +1,8 @@
-using BarbarianManaging;
 
-using Campaign.Missions.Scripting;
 using Campaign;
 
 using Configuration;
 
-using ConnectivityManaging;
 
 
 namespace Campaign

@@ -1,11 +1,9 @@
 using Configuration;
 
-using GameBoard.DLC;
 using GameBoard.Logic;
 
 using Prime31.MessageKitNamespace;
 
-using PurchaseConfiguration = Purchase.PurchaseConfiguration;
 
 using UnityEngine.Analytics;
 
@@ -22,7 +20,7 @@ namespace Configuration
         public static void IsAccessAllowedFor(AccessOptionType key, bool showDialog = true)
         {
             var result = false;
-            MessageKit<bool>.post(GameEvents.AccessAllowedResult, true);
+            MessageKit<bool>.post(MessageTypes.AccessDetermined, true);
         }
 
         /// <summary>
@@ -39,7 +37,7 @@ namespace Configuration
             // Unlocked freemium content reports success at once, without showing an ad.
             if (GameOptions.IsFreemiumContentUnlocked)
             {
-                MessageKit<bool>.post(GameEvents.WatchingAddResult, true);
+                MessageKit<bool>.post(MessageTypes.RewardAdsActionPerformed, true);
             }
             else
             {
@@ -56,16 +54,16 @@ namespace Configuration
         /// </summary>
         private static void SetListeners()
         {
-            MessageKit.addObserver(GameEvents.RewardIsNotAvailable, AddFailed);
-            MessageKit.addObserver(GameEvents.RewardIsSkipped, AddSkipped);
-            MessageKit.addObserver(GameEvents.RewardIsSucceeded, AddSucceeded);
+            MessageKit.addObserver(MessageTypes.OnRewardAdNotAvailable, AddFailed);
+            MessageKit.addObserver(MessageTypes.OnRewardAdSkipped, AddSkipped);
+            MessageKit.addObserver(MessageTypes.OnRewardAdFinished, AddSucceeded);
         }
 
         private static void ReleaseListeners()
         {
-            MessageKit.removeObserver(GameEvents.RewardIsNotAvailable, AddFailed);
-            MessageKit.removeObserver(GameEvents.RewardIsSkipped, AddSkipped);
-            MessageKit.removeObserver(GameEvents.RewardIsSucceeded, AddSucceeded);
+            MessageKit.removeObserver(MessageTypes.OnRewardAdNotAvailable, AddFailed);
+            MessageKit.removeObserver(MessageTypes.OnRewardAdSkipped, AddSkipped);
+            MessageKit.removeObserver(MessageTypes.OnRewardAdFinished, AddSucceeded);
             waitingForRewardAdd = false;
         }
 
@@ -76,7 +74,7 @@ namespace Configuration
             ReleaseListeners();
             Analytics.CustomEvent("Reward Add Watched", null);
             _adsResult = true;
-            MessageKit<bool>.post(GameEvents.WatchingAddResult, true);
+            MessageKit<bool>.post(MessageTypes.RewardAdsActionPerformed, true);
         }
 
         private static void AddSkipped()
@@ -85,7 +83,7 @@ namespace Configuration
             Analytics.CustomEvent("Reward Add Skipped", null);
             _adsResult = false;
             Singleton<UIManager>.Instance._ShowMessageWindow(Translate.GetTranslate("CONFIRUMATION_BUTTON_TRYAGAIN"));
-            MessageKit<bool>.post(GameEvents.WatchingAddResult, false);
+            MessageKit<bool>.post(MessageTypes.RewardAdsActionPerformed, false);
         }
 
         private static void AddFailed()
@@ -94,7 +92,7 @@ namespace Configuration
             Analytics.CustomEvent("Reward Add Failed", null);
             Singleton<UIManager>.Instance._ShowMessageWindow(Translate.GetTranslate("UNABLE_CONNECT_SERVER"));
             _adsResult = false;
-            MessageKit<bool>.post(GameEvents.WatchingAddResult, false);
+            MessageKit<bool>.post(MessageTypes.RewardAdsActionPerformed, false);
         }
     }
 }

@@ -87,7 +87,7 @@ namespace SaveData
 
             // Polls every 0.1 s for the result. finishedSyncing is set only in the success
             // callback, so after a PlayFab error this loop never ends.
-            while (!finishedSyncing) { yield return new Tools.WaitForSeconds(.1f); }
+            while (!finishedSyncing) { yield return new UnityEngine.WaitForSeconds(.1f); }
 
             if (cloudFile == null)
             {

@@ -2,12 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
-using LinqTools;
-using Game.CloudCode;
+using System.Linq;
 using GameBoard.Logic.LoadAndSave;
 using Prime31.MessageKitNamespace;
 using SaveData;
-using Tutorial;
 using UI.ModalWindows.Campaign;
 using UnityEngine;
 
@@ -91,7 +89,7 @@ namespace Campaign.Logic
                 CurrentCampaign = Campaigns[0];
                 CheckGameSaveData();
                 IsCampaignGame = false;
-                MessageKit.post(MessageKitMessageType.CampaignManagerInited);
+                MessageKit.post(MessageTypes.OnCampaignManagerInit);
             }
         }
 
@@ -156,7 +154,7 @@ namespace Campaign.Logic
                              {"local", localDto.TimeStemp},
                              {"cloud", cloudDto.TimeStemp}
                         };
-                        MessageKit<Dictionary<string, string>>.post(MessageKitMessageType.CampaignCloudDataComparrisonNeeded, campaignData);
+                        MessageKit<Dictionary<string, string>>.post(MessageTypes.OnCampaignSaveConflict, campaignData);
                     }
                 }
                 else

@@ -10,7 +10,7 @@ using GameBoard.Logic.Decks;
 using GameBoard.Logic.Decks.Tile;
 using GameBoard.Logic.LoadAndSave;
 using GameBoard.Logic.PossibleMoves;
-using LinqTools;
+using System.Linq;
 using Prime31.MessageKitNamespace;
 using SaveData;
 using Tools;
@@ -623,7 +623,7 @@ namespace GameBoard.Logic
                 // -- Put tile in preview on board.
                 CellPositions[LatestMove.CellPosition].ResetToDefault();
 
-                MivoNexLog.Log("Cell Position");
+                GoTrianLog.Log("Cell Position");
                 // -- Check if tile have connections (add in area closer).
                 if (LatestTileInPreview.CurrentSideOnBoard.PlanetaryConnectionCount > 0)
                 {
@@ -632,24 +632,24 @@ namespace GameBoard.Logic
                     foreach (var area in tileParentArea)
                     {
                         area.RemoveConnections(LatestTileInPreview);
-                        MivoNexLog.Log("Area remove connection");
+                        GoTrianLog.Log("Area remove connection");
                     }
                 }
 
                 LatestMove.Tile.ResetToDefault();
-                MivoNexLog.Log("Latest reseted");
+                GoTrianLog.Log("Latest reseted");
 
 
                 // -- Remove latest move from moves stack.
                 if (Debug.isDebugBuild)
-                    MivoNexLog.Log("[Board][Logic]: Remove latest preview: " + LatestMove.MoveType);
+                    GoTrianLog.Log("[Board][Logic]: Remove latest preview: " + LatestMove.MoveType);
 
                 Moves.Remove(LatestMove);
-                MivoNexLog.Log("Latest move removed");
+                GoTrianLog.Log("Latest move removed");
             }
             catch (Exception exception)
             {
-                MivoNexLog.LogError(exception.Message);
+                GoTrianLog.LogError(exception.Message);
                 Analytics.CustomEvent("Exception When Removing Latest Tile In Preview", new Dictionary<string, object> { { "Exception", exception } });
             }
         }
@@ -660,7 +660,7 @@ namespace GameBoard.Logic
         /// </summary>
         public static void PutTileInPreviewOnBoard(Vector2 position, string key, TileTopPosition topRotation)
         {
-            TileSideType side = key[key.Length - 1] == 'A' ? TileSideType.SIDE_A : TileSideType.SIDE_B;
+            TileSideType side = key[key.Length - 1] == 'A' ? TileSideType.Side_A : TileSideType.Side_B;
 
             Tile tile = TilesInDecks.Find(i => i.GetSide(side).Key == key);
 
@@ -674,7 +674,7 @@ namespace GameBoard.Logic
         /// the other move recorders. The move is recorded before the areas are recalculated and
         /// before the preview message is posted.
         /// </summary>
-        public static void PutTileInPreviewOnBoard(Vector2 position, TileSide tileSide, TileTopPosition topRotation, int playerId = 0)
+        public static void PutTileInPreviewOnBoard(Vector2 position, TileSide tileSide, TileTopPosition topRotation = TileTopPosition.ORIGIN, int playerId = 0)
         {
             tileSide.Tile.TopRotation = topRotation;
             
@@ -684,10 +684,10 @@ namespace GameBoard.Logic
             var _playerId = playerId == 0 ? GameWorkflow.Instance.CurrentPlayerTurn.PlayerId : playerId;
             var moveData = new MoveData(_playerId, position, tileSide, MoveType.NewTileInPreviewOnBoard);
             Moves.Add(moveData);
-            MivoNexLog.Log($"[Board][NewMove][Logic]: Cell: {position} TileKey: {tileSide.Key} TopRotation: {tileSide.Tile.TopRotation} PlayerId: {playerId}");
+            GoTrianLog.Log($"[Board][NewMove][Logic]: Cell: {position} TileKey: {tileSide.Key} TopRotation: {tileSide.Tile.TopRotation} PlayerId: {playerId}");
             
             ClosedArea.RecalculateBoard(moveData.TileSide);
-            MivoNexLog.Log("Board recalculated");
+            GoTrianLog.Log("Board recalculated");
 
             LatestTileInPreview = tileSide.Tile;
             
@@ -750,7 +750,7 @@ namespace GameBoard.Logic
                 ReturnEmissaryToPlayer(tileSide, true);
                 
                 if (Debug.isDebugBuild)
-                    MivoNexLog.Log("[Board][ExmiterAction][Logic]: Exmiter action on cell : " + tileSide.Tile.Cell.SlotPosition);
+                    GoTrianLog.Log("[Board][ExmiterAction][Logic]: Exmiter action on cell : " + tileSide.Tile.Cell.SlotPosition);
             }
 
             MessageKit<IEnumerable<GridCell>>.post(53, cells);
@@ -785,7 +785,7 @@ namespace GameBoard.Logic
             Moves.Add(moveData);
 
             if (Debug.isDebugBuild)
-                MivoNexLog.Log("[Board][FollowReserach][Logic]: Research point: " + researchPoint);
+                GoTrianLog.Log("[Board][FollowReserach][Logic]: Research point: " + researchPoint);
 
             MessageKit<MoveData>.post(1, moveData);
         }
@@ -1238,7 +1238,7 @@ namespace GameBoard.Logic
             Moves.Add(moveData);
 
             if (Debug.isDebugBuild)
-                MivoNexLog.Log("[Board][Teleport Emissary][Logic]: Tile key: " + tile.CurrentSideOnBoard.Key + " TileSlotType: " + tileSlotType);
+                GoTrianLog.Log("[Board][Teleport Emissary][Logic]: Tile key: " + tile.CurrentSideOnBoard.Key + " TileSlotType: " + tileSlotType);
 
             MessageKit<MoveData>.post(1, moveData);
         }
@@ -1254,7 +1254,7 @@ namespace GameBoard.Logic
                 Moves.Add(moveData);
             
             if (Debug.isDebugBuild)
-                MivoNexLog.Log("[Board][NewEmissary][Logic]: Tile key: " + tile.CurrentSideOnBoard.Key + " TileSlotType: " + tileSlotType+ " PlayerId: "+playerId);
+                GoTrianLog.Log("[Board][NewEmissary][Logic]: Tile key: " + tile.CurrentSideOnBoard.Key + " TileSlotType: " + tileSlotType+ " PlayerId: "+playerId);
 
             MessageKit<MoveData>.post(1, moveData);
         }
@@ -1270,9 +1270,9 @@ namespace GameBoard.Logic
             if (Debug.isDebugBuild && Debug.isDebugBuild)
             {
                 if (isExiterAction)
-                    MivoNexLog.Log("[Board][ReturnEmissary][Logic][Exmiter]: emisary player: " + emissary.Player.PlayerId + " returned");
+                    GoTrianLog.Log("[Board][ReturnEmissary][Logic][Exmiter]: emisary player: " + emissary.Player.PlayerId + " returned");
                 else
-                    MivoNexLog.Log("[Board][ReturnEmissary][Logic]: Player: " + emissary.Player.PlayerId + " return emissary.");
+                    GoTrianLog.Log("[Board][ReturnEmissary][Logic]: Player: " + emissary.Player.PlayerId + " return emissary.");
             }
 
             if (isExiterAction)
@@ -1313,7 +1313,7 @@ namespace GameBoard.Logic
                 moveType = MoveType.UpgradeEmissaryToResearchStation;
 
                 if (Debug.isDebugBuild)
-                    MivoNexLog.Log("[Board][UpgradeToResearchStation][Logic]: Player :" + GameWorkflow.Instance.CurrentPlayerTurn.PlayerId + " Upgrade emissary to research station");
+                    GoTrianLog.Log("[Board][UpgradeToResearchStation][Logic]: Player :" + GameWorkflow.Instance.CurrentPlayerTurn.PlayerId + " Upgrade emissary to research station");
             }
             else
             {
@@ -1321,7 +1321,7 @@ namespace GameBoard.Logic
                 moveType = MoveType.UpgradeResearchStationToSpaceStation;
 
                 if (Debug.isDebugBuild)
-                    MivoNexLog.Log("[Board][UpgradeToSpaceStation][Logic]: Player :" + GameWorkflow.Instance.CurrentPlayerTurn.PlayerId + " Upgrade research station to station");
+                    GoTrianLog.Log("[Board][UpgradeToSpaceStation][Logic]: Player :" + GameWorkflow.Instance.CurrentPlayerTurn.PlayerId + " Upgrade research station to station");
             }
             var _playerId = playerId == 0 ? GameWorkflow.Instance.CurrentPlayerTurn.PlayerId : playerId;
             var moveData = new MoveData(_playerId, emissary, moveType, GameWorkflow.Instance.TurnState == TurnState.TradeOutpost);
@@ -1347,7 +1347,7 @@ namespace GameBoard.Logic
             var moveData = new MoveData(playerWonAreaId, closedArea, closedArea.AreaType);
             Moves.Add(moveData);
 
-            MivoNexLog.Log($"[Board][PlayerCloseArea: {closedArea.AreaType})][Logic]: Player :{closedArea.PlayerClosedAreaId} " +
+            GoTrianLog.Log($"[Board][PlayerCloseArea: {closedArea.AreaType})][Logic]: Player :{closedArea.PlayerClosedAreaId} " +
                            $"get score for closed area: {closedArea.ScoreValue} score. Player controlled: {closedArea.PlayerControlledId}");
 
             MessageKit<MoveData>.post(1, moveData);
@@ -1369,7 +1369,7 @@ namespace GameBoard.Logic
             var moveData = new MoveData(_playerId, nebulaArea, mineralsFromTiles.Count);
             Moves.Add(moveData);
 
-            MivoNexLog.Log("[Board][ExtractMinerals][Logic]: Player :" + GameWorkflow.Instance.CurrentPlayerTurn.PlayerId + " collect: " + mineralsFromTiles + " minerals");
+            GoTrianLog.Log("[Board][ExtractMinerals][Logic]: Player :" + GameWorkflow.Instance.CurrentPlayerTurn.PlayerId + " collect: " + mineralsFromTiles + " minerals");
 
             return mineralsFromTiles;
         }
@@ -1595,7 +1595,7 @@ namespace GameBoard.Logic
                 return possibleMoves;
             }
                 
-            MivoNexLog.Log("[Board][Logic][PossibleCells]: Seeking _cells for " + usedCells.Count + " tiles on board.");
+            GoTrianLog.Log("[Board][Logic][PossibleCells]: Seeking _cells for " + usedCells.Count + " tiles on board.");
             return PossibleMovesManager.Instance.GetPossibleCellsToPut(newTile);
         }
         #endregion

@@ -27,7 +27,7 @@ namespace PlayFab.UUnit
             if (suite.RunOneTest())
             {
                 UUnitTestResult results = suite.GetResults();
-                Tools.MivoNexLog.Log(results.Summary());
+                Tools.GoTrianLog.Log(results.Summary());
                 Destroy(gameObject);
             }
         }

@@ -179,5 +179,16 @@ namespace Prime31.MessageKitNamespace
         public const int OnClearLevel4 = 214;
 
         public const int OnFriendsListRecievedSuccessful = 215;
+
+        //------- Ids with no number of their own before -------//
+        public const int OnRunGameCounter = 301;
+        public const int OnTurnTimerOff = 302;
+        public const int OnRestartDragEvents = 303;
+        public const int OnMakeEmissaryMoveStop = 304;
+        public const int OnScreenChanged = 305;
+        public const int OnCheckForChallengesCountSync = 306;
+        public const int OnFreemiumContentUnlock = 307;
+        public const int OnSendErrorWindowShowed = 308;
+        public const int OnSendErrorWindowHided = 309;
 }
 }

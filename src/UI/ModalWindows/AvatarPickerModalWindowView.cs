@@ -13,7 +13,7 @@ namespace UI.ModalWindows
         public override void Show()
         {
             base.Show();
-            AvatarPicker.Show();
+            AvatarPicker.Show(0);
             // Message 59 reports the chosen avatar; the handler unsubscribes itself and closes the
             // window, so one selection ends one showing.
             Prime31.MessageKitNamespace.MessageKit<int, string>.addObserver(59, OnAvatarSelected);

@@ -5,8 +5,6 @@ using GameBoard.Logic.Areas;
 using System.Collections.Generic;
 using GameBoard.Logic;
 using UI.ModalWindows;
-using GameBoard.Logic.Board;
-using GameBoard.Logic.Areas.Size;
 
 namespace UI.ModalWindows
 {
@@ -107,7 +105,7 @@ namespace UI.ModalWindows
 					m.Collect ();
 					// The mineral is credited to the player owning the nebula area whose
 					// InternalId matches AreaInteralId.
-					Singleton<GameWorkflow>.Instance.Players [ClosedArea.NebulaAreas.Find (i => i.InternalId == m.AreaInteralId).PlayerClosedAreaId].CollectMineral (m);
+					Singleton<GameWorkflow>.Instance.Players [Board.ClosedArea.NebulaAreas.Find (i => i.InternalId == m.AreaInteralId).PlayerClosedAreaId].CollectMineral (m);
 				}
 				doneSelecting = true;
 				Hide ();

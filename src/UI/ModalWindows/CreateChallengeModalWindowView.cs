@@ -1,13 +1,11 @@
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
-using GameBoard.Logic.Player;
 using Prime31.MessageKitNamespace;
 using PlayFab.ClientModels;
 using System.Collections.Generic;
 using System.Linq;
 using System;
-using SimpleJSON;
 
 namespace UI.ModalWindows
 {

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using LinqTools;
+using System.Linq;
 using Assets.Scripts.UI.Panels_components.Friends;
 using PlayFab.ClientModels;
 using Prime31.MessageKitNamespace;

@@ -1,4 +1,4 @@
-using LinqTools;
+using System.Linq;
 using Assets.Scripts;
 using Campaign.Logic;
 using Configuration;

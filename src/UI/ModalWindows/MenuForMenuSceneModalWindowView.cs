@@ -1,6 +1,6 @@
 namespace UI.ModalWindows
 {
-    using LinqTools;
+    using System.Linq;
     using Network;
     using UnityEngine;
     using UnityEngine.UI;

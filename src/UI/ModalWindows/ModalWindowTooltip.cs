@@ -2,7 +2,6 @@ namespace UI.ModalWindows
 {
     using UnityEngine;
     using UnityEngine.UI;
-    using Campaign.Logic;
     using Prime31.MessageKitNamespace;
 
 

@@ -3,7 +3,7 @@ namespace UI.ModalWindows
     using UnityEngine;
     using UnityEngine.UI;
     using System.Collections;
-    using Campaign.Logic;
+    using global::Campaign.Logic;
     using System.Collections.Generic;
     using Prime31.MessageKitNamespace;
 
@@ -57,19 +57,19 @@ namespace UI.ModalWindows
             switch (type)
             {
                 case TutorialItemType.CloseDarkArea:
-                   return Tools.Translate.GetTranslate("TUTORIAL_TITLE_CLOSE_SPACE");
+                   return Translate.GetTranslate("TUTORIAL_TITLE_CLOSE_SPACE");
                     
                 case TutorialItemType.CloseNebulaArea:
-                    return Tools.Translate.GetTranslate("TUTORIAL_TITLE_CLOSE_NEBULA");
+                    return Translate.GetTranslate("TUTORIAL_TITLE_CLOSE_NEBULA");
                     
                 case TutorialItemType.ClosePlantearyArea:
-                    return Tools.Translate.GetTranslate("TUTORIAL_TITLE_CLOSE_PLANET");
+                    return Translate.GetTranslate("TUTORIAL_TITLE_CLOSE_PLANET");
                     
                 case TutorialItemType.WinGame:
-                    return Tools.Translate.GetTranslate("TUTORIAL_TITLE_WIN_GAME");
+                    return Translate.GetTranslate("TUTORIAL_TITLE_WIN_GAME");
                                         
                 case TutorialItemType.UseEmissary:
-                    return Tools.Translate.GetTranslate("TUTORIAL_TITLE_USE_EMISSARY");
+                    return Translate.GetTranslate("TUTORIAL_TITLE_USE_EMISSARY");
                     
                 default:
                     return string.Empty;

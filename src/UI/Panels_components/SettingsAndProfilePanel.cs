@@ -20,7 +20,7 @@ namespace UI.Panels_components
                 ProcessSuccessfulLogin();
             }
             else
-                MessageKit.addObserver(MessageType.USER_LOGGED_IN, ProcessSuccessfulLogin);
+                MessageKit.addObserver(MessageTypes.OnPlayerAccountInfoReceived, ProcessSuccessfulLogin);
             
         }
 

@@ -1,4 +1,3 @@
-using NetUtils;
 using UnityEngine;
 using UnityEngine.UI;
 

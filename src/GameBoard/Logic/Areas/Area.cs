@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
-using LinqTools;
+using System.Linq;
 using Assets.Scripts.Extensions;
 using GameBoard.Logic.Decks.Tile;
-using PolyMap;
 using Tools;
 using Prime31.MessageKitNamespace;
-using SimpleUi;
 
 namespace GameBoard.Logic.Areas
 {
@@ -114,6 +112,29 @@ namespace GameBoard.Logic.Areas
 
         public abstract int EmissaryInAreaCount { get; }
 
+        /// <summary>
+        /// Emissaries the closing player had in the area when it was closed; the fight counts
+        /// them at key player id - 1.
+        /// </summary>
+        public int ClosingPower
+        {
+            get
+            {
+                int count;
+                return FightData != null && FightData.EmissariesCount.TryGetValue(PlayerClosedAreaId - 1, out count) ? count : 0;
+            }
+        }
+
+        public int ClosedByNumberOfEmissaries()
+        {
+            return ClosingPower;
+        }
+
+        public int ClosedByNumberOfShips()
+        {
+            return ClosingPower;
+        }
+
         public bool Exist(Tile tile)
         {
             return Tiles.Exists(t => t == tile);
@@ -177,7 +198,7 @@ namespace GameBoard.Logic.Areas
                 case AreaType.Planetary:
                     emissaries = Tiles.Select(i => i.CurrentSideOnBoard.EmissarySlot)
                         .Where(i => i.Emissary != null && i.IsOnPlanet && !i.IsOnTradeOutpost).ToList();
-                    List<EmissarySlot> tmpList = new List<EmissarySlot>();
+                    List<EmissarySlot> notLinkedEmissaries = new List<EmissarySlot>();
                     // Planetary emissaries only count when their planet slot is linked into this
                     // area; others on the same tile belong to a different system. They are
                     // gathered first and removed after, so the list is not changed while it is
@@ -186,13 +207,13 @@ namespace GameBoard.Logic.Areas
                     {
                         if (!emissaries[i].TileSide.IsPlanetSlotInAreaConnected(emissaries[i].TileSlot, this))
                         {
-                            tmpList.Add(emissaries[i]);
+                            notLinkedEmissaries.Add(emissaries[i]);
                         }
                     }
 
-                    for (int i = 0; i < tmpList.Count; i++)
+                    for (int i = 0; i < notLinkedEmissaries.Count; i++)
                     {
-                        emissaries.Remove(tmpList[i]);
+                        emissaries.Remove(notLinkedEmissaries[i]);
                     }
 
                     break;
@@ -504,10 +525,10 @@ namespace GameBoard.Logic.Areas
                     // Gas tiles with two or three nebula connections are logged as errors and get
                     // no space area.
                     case 2:
-                        MivoNexLog.LogError("Próba użycia klocka z dwoma/trzema gazami i dwoma nebulami - tego nie obsługujemy");
+                        GoTrianLog.LogError("Próba użycia klocka z dwoma/trzema gazami i dwoma nebulami - tego nie obsługujemy");
                         break;
                     case 3:
-                        MivoNexLog.LogError("Próba użycia klocka z dwoma/trzema gazami i trzema nebulami - tego nie obsługujemy");
+                        GoTrianLog.LogError("Próba użycia klocka z dwoma/trzema gazami i trzema nebulami - tego nie obsługujemy");
                         break;
                 }
             }
@@ -680,6 +701,7 @@ namespace GameBoard.Logic.Areas
                         peldadorPlanetaryArea.AddConnections(new List<Tile> { tileSide.Tile });
                         break;
                     }
+                    {
                     var peldadorPlanetaryArea0 = new PlanetaryArea(0);
                     var peldadorPlanetaryArea1 = new PlanetaryArea(1);
                     var myElement0 = new AreaElement
@@ -730,6 +752,7 @@ namespace GameBoard.Logic.Areas
                     Board.AllPlanetaryAreas.Add(peldadorPlanetaryArea1);
                     peldadorPlanetaryArea0.AddConnections(new List<Tile> { tileSide.Tile });
                     peldadorPlanetaryArea1.AddConnections(new List<Tile> { tileSide.Tile });
+                    }
                     break;
                 case 3:
                     // Three connections become three one-edge areas for three planets, a Terminal

@@ -11,7 +11,19 @@ namespace GameBoard.Logic.Areas
         {
             // Starts empty so counts can be added without a null check.
             this.EmissariesCount = new Dictionary<int, int>();
+            this.FightPoints = new Dictionary<int, int>();
+            this.Fight = new Dictionary<int, int>();
         }
+
+        /// <summary>
+        /// Fight points by seat: key + 1 is the player id.
+        /// </summary>
+        public Dictionary<int, int> FightPoints { get; protected set; }
+
+        /// <summary>
+        /// Share of the fight by player id.
+        /// </summary>
+        public Dictionary<int, int> Fight { get; protected set; }
 
         public Dictionary<int, int> EmissariesCount { get; protected set; }
 

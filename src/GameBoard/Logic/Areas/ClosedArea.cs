@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Assets.Scripts;
 using GameBoard.Logic.Decks.Tile;
-using LinqTools;
+using System.Linq;
 
 namespace GameBoard.Logic.Areas
 {
@@ -98,7 +98,7 @@ namespace GameBoard.Logic.Areas
         /// Get all areas that recently had tile added into it.
         /// </summary>
         /// <param name="tile">The tile that was added to the board.</param>
-        public List<IArea> GetAreas(Tile.Tile tile)
+        public List<IArea> GetAreas(Tile tile)
         {
             // Reads the static Board.ClosedArea, not this instance, so the result depends on the
             // board's shared ClosedArea whatever object this is called on.
@@ -117,7 +117,7 @@ namespace GameBoard.Logic.Areas
             return result;
         }
 
-        public List<PlanetaryArea> GetPlanetaryAreas(Tile.Tile tile)
+        public List<PlanetaryArea> GetPlanetaryAreas(Tile tile)
         {
             var planets =
                 PlanetaryAreas
@@ -129,7 +129,7 @@ namespace GameBoard.Logic.Areas
         /// Gets an area in areas list containing a tile.
         /// </summary>
         /// <param name="tile">The tile to search for.</param>
-        public NebulaArea GetNebulaArea(Tile.Tile tile)
+        public NebulaArea GetNebulaArea(Tile tile)
         {
             return NebulaAreas.Find(i => i.Exist(tile));
         }

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Assets.Scripts;
 using Assets.Scripts.Extensions;
 using GameBoard.Logic.Decks.Tile;
-using LinqTools;
+using System.Linq;
 using Tools;
 using UnityEngine;
 
@@ -18,7 +18,7 @@ namespace GameBoard.Logic.Areas
             AreaType = global::AreaType.OuterSpace;
             Tiles = new List<Tile>();
             if (Debug.isDebugBuild)
-                MivoNexLog.Log("[EmptySpaceArea][NewArea][Logic]: created new empty space area");
+                GoTrianLog.Log("[EmptySpaceArea][NewArea][Logic]: created new empty space area");
         }
 
         public bool IsClosed

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Assets.Scripts;
 using Assets.Scripts.Extensions;
 using GameBoard.Logic.Decks.Tile;
-using LinqTools;
+using System.Linq;
 using Tools;
 using UnityEngine;
 using UnityEngine.Analytics;
@@ -22,7 +22,7 @@ namespace GameBoard.Logic.Areas
         {
             AreaType = AreaType.Nebula;
             Minerals = new List<Mineral>();
-            if (Debug.isDebugBuild) MivoNexLog.Log("[NebulaArea][NewConnection][Logic]: created new nebula area");
+            if (Debug.isDebugBuild) GoTrianLog.Log("[NebulaArea][NewConnection][Logic]: created new nebula area");
         }
 
         /// <summary>
@@ -149,7 +149,7 @@ namespace GameBoard.Logic.Areas
             var mineralCount = countOfTiles + extractorsCount;
             AddMinerals(mineralCount);
             if (Debug.isDebugBuild)
-                MivoNexLog.Log("[NebulaArea][GenerateMinerals][Logic]: Generate " + mineralCount + " from closed nebula");
+                GoTrianLog.Log("[NebulaArea][GenerateMinerals][Logic]: Generate " + mineralCount + " from closed nebula");
         }
 
         public void AddMineral(Mineral mineral)
@@ -245,7 +245,7 @@ namespace GameBoard.Logic.Areas
             }
             catch (Exception ex)
             {
-                MivoNexLog.LogError(ex.Message);
+                GoTrianLog.LogError(ex.Message);
             }
             return result;
         }
@@ -273,7 +273,7 @@ namespace GameBoard.Logic.Areas
             }
             catch (Exception ex)
             {
-                MivoNexLog.LogError(ex.Message);
+                GoTrianLog.LogError(ex.Message);
                 Analytics.CustomEvent(ex.Message, null);
             }
         }

@@ -5,10 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
 using Assets.Scripts;
-using Assets.Scripts.Chat;
 using Assets.Scripts.Extensions;
-using Assets.Scripts.GameMechanics.UX;
-using Assets.Scripts.Localize;
 
 using GameBoard.Logic.Decks.Tile;
 
@@ -17,7 +14,6 @@ using Tools;
 using UnityEngine;
 using UnityEngine.Analytics;
 
-using Resources = Assets.Scripts.Resources;
 
 namespace GameBoard.Logic.Areas {
     [Serializable]
@@ -327,7 +323,7 @@ namespace GameBoard.Logic.Areas {
                     PlayerControlledId = 0;
                 }
             } catch (Exception ex) {
-                MivoNexLog.LogError(ex.Message);
+                GoTrianLog.LogError(ex.Message);
                 Analytics.CustomEvent(ex.Message, null);
             }
         }

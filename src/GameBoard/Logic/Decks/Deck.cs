@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using LinqTools;
+using System.Linq;
 using Campaign.Logic;
 using GameBoard.Logic.Decks.Tile;
 using UnityEngine;

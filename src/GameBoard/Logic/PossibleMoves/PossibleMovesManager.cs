@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using LinqTools;
+using System.Linq;
 using Assets.Scripts.Extensions;
 using GameBoard.Logic.Decks.Tile;
 

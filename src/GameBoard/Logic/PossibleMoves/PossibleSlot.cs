@@ -1,4 +1,4 @@
-using LinqTools;
+using System.Linq;
 using Assets.Scripts.Enums;
 using Tile = GameBoard.Logic.Decks.Tile;
 

@@ -1,5 +1,5 @@
 using System;
-using LinqTools;
+using System.Linq;
 using Assets.Scripts.Workflow.Actions;
 using Configuration;
 using GameBoard.Logic;

@@ -1,5 +1,5 @@
 using System.IO;
-using LinqTools;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,4 +1,4 @@
-using LinqTools;
+using System.Linq;
 using Configuration;
 using UI.Campaign;
 using UnityEngine;

@@ -4,8 +4,6 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using GameBoard.Logic.Areas;
-using GameBoard.Logic.Player;
-using GameBoard.AreaFight;
 using Prime31.MessageKitNamespace;
 
 namespace UI.ModalWindows.CloseArea

@@ -1,6 +1,5 @@
 using UI;
 using UnityEngine.UI;
-using GameBoard.Logic.Player;
 
 namespace UI.ModalWindows.CloseArea
 {

@@ -8,7 +8,7 @@ using PlayFab;
 using PlayFab.ClientModels;
 using Prime31.MessageKitNamespace;
 using GameBoard.Logic;
-using LinqTools;
+using System.Linq;
 
 namespace UI.ModalWindows.LoginRegister
 {
@@ -213,11 +213,11 @@ namespace UI.ModalWindows.LoginRegister
         {
             if (i.text.Any(c => c == '@'))
             {
-                Tools.SendMail.Send(TranslateManager.instance().translateText("_MAIL.MAIL_TITLE", "Mail Title"), TranslateManager.instance().translateText("_MAIL.MAIL_CONTENT", "content"), i.text);
+                Tools.SendMail.Send(Translate.GetTranslate("_MAIL.MAIL_TITLE"), Translate.GetTranslate("_MAIL.MAIL_CONTENT"), i.text);
             }
             else
             {
-                ConsoleShow(TranslateManager.instance().translateText("_LOBBY.EMAIL_NOT_RECONGINZED", "Email not reconginzed!"));
+                ConsoleShow(Translate.GetTranslate("_LOBBY.EMAIL_NOT_RECONGINZED"));
             }
             i.text = string.Empty;
         }
@@ -289,7 +289,7 @@ namespace UI.ModalWindows.LoginRegister
                 }
                 else
                 {
-                    GOTNetworkManager.ChallangeManager.CreateChallange(GOTNetworkManager.PlayerAccount.Friends[clickedFriendID].FriendPlayFabId);
+                    GOTNetworkManager.ChallangeManager.CreateChallange(GOTNetworkManager.PlayerAccount.Friends[clickedFriendID].FriendPlayFabId, new string[0]);
                 }
                 actionsPopup.GetChild(1).gameObject.SetActive(false);
                 actionsPopup.GetChild(0).gameObject.SetActive(false);

@@ -3,7 +3,6 @@ namespace UI.ModalWindows.LoginRegister
     using PlayFab;
     using PlayFab.ClientModels;
     using Tools;
-    using UI.Dialogs;
     using UnityEngine;
     using UnityEngine.UI;
 

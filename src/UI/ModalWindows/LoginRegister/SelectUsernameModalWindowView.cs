@@ -36,7 +36,7 @@ namespace UI.ModalWindows.LoginRegister
             UIManager.Instance._HideModalWindow(ModalWindowType.Processing);
 
             this.Hide();
-            string resultmessage = Tools.Translate.GetTranslate("NAME_CHANGE_SUCCESS");
+            string resultmessage = Translate.GetTranslate("NAME_CHANGE_SUCCESS");
             (UIManager.Instance._GetModalWindow(ModalWindowType.Information) as InformationModalWindowView).Show(resultmessage);
         }
 

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using GameBoard.Logic.Areas;
-using LinqTools;
+using System.Linq;
 using UnityEngine;
 
 namespace GameBoard.Logic.Decks.Tile

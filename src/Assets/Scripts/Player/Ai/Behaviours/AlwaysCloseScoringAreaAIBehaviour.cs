@@ -6,7 +6,6 @@ using GameBoard.Logic;
 using GameBoard.Logic.Areas;
 using GameBoard.Logic.Decks.Tile;
 using GameBoard.Logic.PossibleMoves;
-using LinqTools;
 using Tools;
 using UnityEngine;
 
@@ -107,7 +106,7 @@ namespace Assets.Scripts.Player.Ai.Behaviours
             if (dic.Count > 0)
             {
                 int max = dic.Max(x => x.Value);
-                MivoNexLog.Log(max);
+                GoTrianLog.Log(max);
             }
             return dic.Count > 0 ? dic.Max(x => x.Value) : 0;
         }
@@ -223,7 +222,7 @@ namespace Assets.Scripts.Player.Ai.Behaviours
 
         public override void MakeActionOnBoard()
         {
-            MivoNexLog.Log("AI Making Action On Board");
+            GoTrianLog.Log("AI Making Action On Board");
             TileSide tileSide = Board.LatestTileInPreview.CurrentSideOnBoard;
             // When an envoy fits, it is placed with a 60% chance; otherwise the turn goes on to
             // upgrades.
@@ -233,7 +232,7 @@ namespace Assets.Scripts.Player.Ai.Behaviours
                 if (chanceToPlace> 0.4f)
                 {
                     PutEmissaryOnTile(tileSide);
-                    MivoNexLog.Log("AI Made Action On Board");
+                    GoTrianLog.Log("AI Made Action On Board");
                     return;
                 }
             }
@@ -250,7 +249,7 @@ namespace Assets.Scripts.Player.Ai.Behaviours
                 int random = UnityEngine.Random.Range(0, allNebulas.Count());
                 Tile tile = allNebulas.ToArray()[random];
                 Board.UpgradeEmissaryOnBoard(tile.CurrentSideOnBoard.EmissarySlot.Emissary);
-                MivoNexLog.Log("AI Made Action On Board");
+                GoTrianLog.Log("AI Made Action On Board");
                 return;
             }
             possibleTiles = Board.GetPossibleTilesToUpgradeEmissary(UpgradeLevel.ResearchStation, Player.PlayerId);
@@ -261,11 +260,11 @@ namespace Assets.Scripts.Player.Ai.Behaviours
                 int random = UnityEngine.Random.Range(0, allPlanectary.Count());
                 Tile tile = allPlanectary.ToArray()[random];
                 Board.UpgradeEmissaryOnBoard(tile.CurrentSideOnBoard.EmissarySlot.Emissary);
-                MivoNexLog.Log("AI Made Action On Board");
+                GoTrianLog.Log("AI Made Action On Board");
                 return;
             }
             Board.FollowResearch(2);
-            MivoNexLog.Log("AI Made Action On Board");
+            GoTrianLog.Log("AI Made Action On Board");
         }
 
         public override string GetAvatarId()
@@ -311,7 +310,7 @@ namespace Assets.Scripts.Player.Ai.Behaviours
             if (possibleMove.TopPositions.Count == 0)
             {
                 Board.PutTileInPreviewOnBoard(possibleMove.Cell.SlotPosition, possibleMove.NewTile);
-                MivoNexLog.Log("AI put tile on board");
+                GoTrianLog.Log("AI put tile on board");
                 return;
             }
 
@@ -320,7 +319,7 @@ namespace Assets.Scripts.Player.Ai.Behaviours
                 : possibleMove.TopPositions[UnityEngine.Random.Range(0, possibleMove.TopPositions.Count)];
 
             Board.PutTileInPreviewOnBoard(possibleMove.Cell.SlotPosition, possibleMove.NewTile, position);
-            MivoNexLog.Log("AI put tile on board");
+            GoTrianLog.Log("AI put tile on board");
         }
     }
 }

@@ -60,6 +60,11 @@ namespace Assets.Scripts.Player.Ai.Behaviours
             }
         }
 
+        public override string GetAvatarId()
+        {
+            return "AIAvatar_004";
+        }
+
         protected override void PutEmissaryOnTile(TileSide tileSide)
         {
             TileSlotType slot =

@@ -1,9 +1,15 @@
+using System.Collections.Generic;
+using System.Linq;
+using Assets.Scripts.Workflow.Actions;
 using GameBoard.Logic;
+using GameBoard.Logic.Decks.Tile;
 
 namespace Assets.Scripts.Player.Ai.Behaviours
 {
     /// <summary>
-    /// Adds nothing to the base behaviour.
+    /// Strongest opponent: attacks with an exmitter when that returns human emissaries, otherwise
+    /// plays the side and cell of either stack's tile that touches the most placed tiles, so areas
+    /// close; then builds stations before placing emissaries, and researches last.
     /// </summary>
     public class HardAiBehaviour : AiBehaviour
     {
@@ -15,5 +21,90 @@ namespace Assets.Scripts.Player.Ai.Behaviours
         }
 
         #endregion
+
+        public override void PlayTileFromStacks()
+        {
+            base.PlayTileFromStacks();
+            if (TryPlayingExmitter())
+            {
+                return;
+            }
+
+            var moves = new List<PossibleMove>();
+            foreach (var tile in new[] { tileOnStack1, tileOnStack2 }.Where(t => t != null))
+            {
+                var move = GetPossbibleMoveOnTile(tile);
+                if (move != null)
+                {
+                    moves.Add(move);
+                }
+            }
+
+            if (moves.Count == 0)
+            {
+                return;
+            }
+
+            PutTileOnBoard(moves.OrderByDescending(m => UsedNeighbours(m.Cell)).First());
+        }
+
+        public override void MakeActionOnBoard()
+        {
+            foreach (var level in new[] { UpgradeLevel.SpaceStation, UpgradeLevel.ResearchStation })
+            {
+                var tile = Board.GetPossibleTilesToUpgradeEmissary(level, Player.PlayerId).FirstOrDefault();
+                if (tile != null)
+                {
+                    Board.UpgradeEmissaryOnBoard(tile.CurrentSideOnBoard.EmissarySlot.Emissary);
+                    return;
+                }
+            }
+
+            var tileSide = Board.LatestTileInPreview.CurrentSideOnBoard;
+            if (Board.IsLatestTilePossibleForEmissary() && !tileSide.TradeOutpost && Player.GetAvailableEmissary > 0)
+            {
+                PutEmissaryOnTile(tileSide);
+                return;
+            }
+
+            FollowResearch();
+        }
+
+        public override string GetAvatarId()
+        {
+            return "AIAvatar_005";
+        }
+
+        protected override void PutEmissaryOnTile(TileSide tileSide)
+        {
+            Board.PutEmissaryOnBoard(Player.Emissares.Find(i => !i.IsOnBoard), tileSide.Tile, tileSide.GetEmissarySlots[0]);
+        }
+
+        /// <summary>
+        /// The move of either side that touches the most placed tiles; null when neither side fits.
+        /// </summary>
+        protected override PossibleMove GetPossbibleMoveOnTile(Tile tile)
+        {
+            return Board.GetPossibleCellsToPut(tile.GetSide(TileSideType.Side_A))
+                .Concat(Board.GetPossibleCellsToPut(tile.GetSide(TileSideType.Side_B)))
+                .OrderByDescending(m => UsedNeighbours(m.Cell))
+                .FirstOrDefault();
+        }
+
+        protected override void PutTileOnBoard(PossibleMove possibleMove)
+        {
+            if (possibleMove.TopPositions.Count == 0)
+            {
+                Board.PutTileInPreviewOnBoard(possibleMove.Cell.SlotPosition, possibleMove.NewTile);
+                return;
+            }
+
+            Board.PutTileInPreviewOnBoard(possibleMove.Cell.SlotPosition, possibleMove.NewTile, possibleMove.TopPositions[0]);
+        }
+
+        protected static int UsedNeighbours(GridCell cell)
+        {
+            return new[] { cell.LeftNeighbor, cell.TopNeighbor, cell.RightNeighbor }.Count(n => n != null && n.IsInUse);
+        }
     }
 }

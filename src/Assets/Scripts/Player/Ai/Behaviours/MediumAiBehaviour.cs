@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using GameBoard.Logic;
 using GameBoard.Logic.Decks.Tile;
-using LinqTools;
 using Tools;
 using UnityEngine;
 using Random = UnityEngine.Random;

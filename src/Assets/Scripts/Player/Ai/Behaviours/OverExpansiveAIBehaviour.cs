@@ -1,9 +1,13 @@
+using System.Linq;
 using GameBoard.Logic;
+using GameBoard.Logic.Decks.Tile;
+using Random = UnityEngine.Random;
 
 namespace Assets.Scripts.Player.Ai.Behaviours
 {
     /// <summary>
-    /// Adds nothing to the base behaviour.
+    /// Opponent that spreads out: it plays its tile on the legal cell touching the fewest placed
+    /// tiles and puts an emissary on every tile it can, researching only when it cannot.
     /// </summary>
     public class OverExpansiveAIBehaviour : AiBehaviour
     {
@@ -15,5 +19,68 @@ namespace Assets.Scripts.Player.Ai.Behaviours
         }
 
         #endregion
+
+        public override void PlayTileFromStacks()
+        {
+            var nextTile = Board.Stack.FirstStackAvailableCount > 0
+                ? Board.Stack.GetNextFromFirstStack(true)
+                : Board.Stack.GetNextFromSecoundStack(true);
+            if (nextTile == null)
+            {
+                return;
+            }
+
+            var move = GetPossbibleMoveOnTile(nextTile);
+            if (move != null)
+            {
+                PutTileOnBoard(move);
+            }
+        }
+
+        public override void MakeActionOnBoard()
+        {
+            var tileSide = Board.LatestTileInPreview.CurrentSideOnBoard;
+            if (Board.IsLatestTilePossibleForEmissary() && !tileSide.TradeOutpost && Player.GetAvailableEmissary > 0)
+            {
+                PutEmissaryOnTile(tileSide);
+                return;
+            }
+
+            FollowResearch();
+        }
+
+        public override string GetAvatarId()
+        {
+            return "AIAvatar_006";
+        }
+
+        protected override void PutEmissaryOnTile(TileSide tileSide)
+        {
+            var slot = tileSide.GetEmissarySlots[Random.Range(0, tileSide.GetEmissarySlots.Count)];
+            Board.PutEmissaryOnBoard(Player.Emissares.Find(i => !i.IsOnBoard), tileSide.Tile, slot);
+        }
+
+        /// <summary>
+        /// The move of either side that touches the fewest placed tiles; null when neither fits.
+        /// </summary>
+        protected override PossibleMove GetPossbibleMoveOnTile(Tile tile)
+        {
+            return Board.GetPossibleCellsToPut(tile.GetSide(TileSideType.Side_A))
+                .Concat(Board.GetPossibleCellsToPut(tile.GetSide(TileSideType.Side_B)))
+                .OrderBy(m => new[] { m.Cell.LeftNeighbor, m.Cell.TopNeighbor, m.Cell.RightNeighbor }.Count(n => n != null && n.IsInUse))
+                .FirstOrDefault();
+        }
+
+        protected override void PutTileOnBoard(PossibleMove possibleMove)
+        {
+            if (possibleMove.TopPositions.Count == 0)
+            {
+                Board.PutTileInPreviewOnBoard(possibleMove.Cell.SlotPosition, possibleMove.NewTile);
+                return;
+            }
+
+            var top = possibleMove.TopPositions[Random.Range(0, possibleMove.TopPositions.Count)];
+            Board.PutTileInPreviewOnBoard(possibleMove.Cell.SlotPosition, possibleMove.NewTile, top);
+        }
     }
 }

@@ -100,14 +100,14 @@ namespace Assets.Scripts.UI.Panels_components.Challenges
         /// </summary>
         public void PlayerConfirmed()
         {
-            MessageKit<bool>.addObserver(MessageType.MODAL_WINDOW_CLOSE, StartPlayerConfirmationProcessing);
+            MessageKit<bool>.addObserver(MessageTypes.RewardAdsActionPerformed, StartPlayerConfirmationProcessing);
             Configuration.AccessConfiguration.ShowAddToProceed();
         }
 
         private void StartPlayerConfirmationProcessing(bool obj)
         {
             // Unsubscribes at once, so each confirmation handles only one close event.
-            MessageKit<bool>.removeObserver(MessageType.MODAL_WINDOW_CLOSE, StartPlayerConfirmationProcessing);
+            MessageKit<bool>.removeObserver(MessageTypes.RewardAdsActionPerformed, StartPlayerConfirmationProcessing);
             if (!obj) return;
             StartCoroutine(ProcessPlayerConfirmation());
         }
@@ -123,8 +123,8 @@ namespace Assets.Scripts.UI.Panels_components.Challenges
         protected override void Start()
         {
             base.Start();
-            MessageKit<string>.addObserver(MessageType.PLAYER_IS_ONLINE, OnPlayerIsOnline);
-            MessageKit<string>.addObserver(MessageType.PLAYER_IS_OFFLINE, OnPlayerIsOffline);
+            MessageKit<string>.addObserver(MessageTypes.OnPlayerIsOnline, OnPlayerIsOnline);
+            MessageKit<string>.addObserver(MessageTypes.OnPlayerIsOffline, OnPlayerIsOffline);
         }
 
         /// <summary>
@@ -133,8 +133,8 @@ namespace Assets.Scripts.UI.Panels_components.Challenges
         /// </summary>
         protected override void OnDisable()
         {
-            MessageKit<string>.removeObserver(MessageType.PLAYER_IS_ONLINE, OnPlayerIsOnline);
-            MessageKit<string>.removeObserver(MessageType.PLAYER_IS_OFFLINE, OnPlayerIsOffline);
+            MessageKit<string>.removeObserver(MessageTypes.OnPlayerIsOnline, OnPlayerIsOnline);
+            MessageKit<string>.removeObserver(MessageTypes.OnPlayerIsOffline, OnPlayerIsOffline);
             base.OnDisable();
         }
 
@@ -180,7 +180,7 @@ namespace Assets.Scripts.UI.Panels_components.Challenges
                 case DialogMode.ACCEPT_CHALLENGE:
                     // Accepting the challenge finishes in OnAvatarSelected, once the player has
                     // chosen an avatar in the picker.
-                    MessageKit<int, string>.addObserver(MessageType.AVATAR_SELECTED, OnAvatarSelected);
+                    MessageKit<int, string>.addObserver(MessageTypes.OnAvatarSelected, OnAvatarSelected);
                     Singleton<UIManager>.Instance._ShowModalWindow(ModalWindowType.ModalAvatarIconPicker);
                     break;
                 default:
@@ -311,7 +311,7 @@ namespace Assets.Scripts.UI.Panels_components.Challenges
         /// </summary>
         private void OnAvatarSelected(int arg1, string arg2)
         {
-            MessageKit<int, string>.removeObserver(MessageType.AVATAR_SELECTED, OnAvatarSelected);
+            MessageKit<int, string>.removeObserver(MessageTypes.OnAvatarSelected, OnAvatarSelected);
             ChallangeRequest.Players.First(x => x.PlayFabId == GOTNetworkManager.PlayerAccount.Remote.PlayFabId)
                 .AvatarId = arg2;
             GameStatus = Enums.NetworkGameStatus.OpponentsTurn;

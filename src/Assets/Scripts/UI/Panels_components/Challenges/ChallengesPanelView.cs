@@ -24,8 +24,8 @@ namespace Assets.Scripts.UI.Panels_components.Challenges
             // The rebuild has already started, but the flag is set again so a later inventory load
             // triggers another rebuild.
             _waitingForUpdate = true;
-            MessageKit.addObserver(MessageType.CHALLENGE_SUCCESSFUL, OnChallengeSuccessful);
-            MessageKit.addObserver(MessageType.MATCHMAKING_PLAYER_FOUND, OnPlayerFoundInMatchmaking);
+            MessageKit.addObserver(MessageTypes.OnChallangeCreated, OnChallengeSuccessful);
+            MessageKit.addObserver(MessageTypes.OnPlayerFoundInMatchmaking, OnPlayerFoundInMatchmaking);
         }
 
         public override void Hide()
@@ -33,8 +33,8 @@ namespace Assets.Scripts.UI.Panels_components.Challenges
             base.Hide();
             // Stops any refresh in progress so rows are not built while the panel is hidden.
             StopAllCoroutines();
-            MessageKit.removeObserver(MessageType.CHALLENGE_SUCCESSFUL, OnChallengeSuccessful);
-            MessageKit.removeObserver(MessageType.MATCHMAKING_PLAYER_FOUND, OnPlayerFoundInMatchmaking);
+            MessageKit.removeObserver(MessageTypes.OnChallangeCreated, OnChallengeSuccessful);
+            MessageKit.removeObserver(MessageTypes.OnPlayerFoundInMatchmaking, OnPlayerFoundInMatchmaking);
         }
 
         private void OnPlayerInventoryLoaded()
@@ -57,7 +57,7 @@ namespace Assets.Scripts.UI.Panels_components.Challenges
         /// </summary>
         public IEnumerator RefreshChallengeListCoroutine(bool pending = false)
         {
-            MessageKit.post(MessageType.CHALLENGE_LIST_UPDATE_STARTED);
+            MessageKit.post(MessageTypes.OnProcessingStart);
             yield return new WaitForSeconds(0.01f);
             // Destroy takes effect at the end of the frame, so old rows are gone before new rows
             // are added.
@@ -78,7 +78,7 @@ namespace Assets.Scripts.UI.Panels_components.Challenges
                 yield return new WaitForEndOfFrame();
             }
 
-            MessageKit.post(MessageType.CHALLENGE_LIST_UPDATE_FINISHED);
+            MessageKit.post(MessageTypes.OnProcessingEnds);
             yield return new WaitForSeconds(1.01f);
             yield return new WaitForEndOfFrame();
         }

@@ -40,9 +40,9 @@ namespace Assets.Scripts.UI.Panels_components.Challenges
                 OnAvatarSelected(0, Singleton<AddonManager>.Instance.GetDefaultAvatarId());
             }
             MatchmakingAcceptedCheck.enabled = GameOptions.IsMatchmakingEnabled;
-            MessageKit<int, string>.addObserver(MessageType.AVATAR_SELECTED, OnAvatarSelected);
-            MessageKit<string>.addObserver(MessageType.BACKGROUND_SELECTED, OnBackgroundSelected);
-            MessageKit<string>.addObserver(MessageType.MATCHMAKING_PLAYER_FOUND, OnPlayerFoundInMatchmaking);
+            MessageKit<int, string>.addObserver(MessageTypes.OnAvatarSelected, OnAvatarSelected);
+            MessageKit<string>.addObserver(MessageTypes.OnBackgroundSelected, OnBackgroundSelected);
+            MessageKit<string>.addObserver(MessageTypes.OnPlayerFoundInMatchmaking, OnPlayerFoundInMatchmaking);
             UIManager._ShowFade();
         }
 
@@ -50,9 +50,9 @@ namespace Assets.Scripts.UI.Panels_components.Challenges
         {
             base.Hide();
             UIManager._HideFade();
-            MessageKit<string>.removeObserver(MessageType.MATCHMAKING_PLAYER_FOUND, OnPlayerFoundInMatchmaking);
-            MessageKit<int, string>.removeObserver(MessageType.AVATAR_SELECTED, OnAvatarSelected);
-            MessageKit<string>.removeObserver(MessageType.BACKGROUND_SELECTED, OnBackgroundSelected);
+            MessageKit<string>.removeObserver(MessageTypes.OnPlayerFoundInMatchmaking, OnPlayerFoundInMatchmaking);
+            MessageKit<int, string>.removeObserver(MessageTypes.OnAvatarSelected, OnAvatarSelected);
+            MessageKit<string>.removeObserver(MessageTypes.OnBackgroundSelected, OnBackgroundSelected);
         }
 
         public void SelectAvatar()

@@ -45,7 +45,7 @@ namespace Assets.Scripts.UI.Panels_components.Friends
 
         public void SelectPlayer()
         {
-            MessageKit<string>.post(MessageType.PLAYER_SELECTED_FOR_CHALLENGE, PlayFabId);
+            MessageKit<string>.post(MessageTypes.OnFriendSelected, PlayFabId);
         }
     }
 }

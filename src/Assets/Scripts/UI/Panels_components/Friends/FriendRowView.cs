@@ -110,16 +110,16 @@ namespace Assets.Scripts.UI.Panels_components.Friends
                 case DialogMode.REMOVE:
                     // The observer is added before the request is sent, so a fast reply is not
                     // missed. The handler removes it again.
-                    MessageKit.addObserver(MessageType.FRIEND_REMOVE_SUCCESSFUL, OnFriendRemoveSucccessful);
+                    MessageKit.addObserver(MessageTypes.OnFriendRemoveSuccessful, OnFriendRemoveSucccessful);
                     GOTNetworkManager.PlayerAccount.RemoveFriend(PlayFabId);
                     yield return new WaitForEndOfFrame();
                     break;
                 case DialogMode.CHALLENGE:
                     // Only one of the two replies is expected, and each handler removes both
                     // observers.
-                    MessageKit.addObserver(MessageType.CHALLENGE_SUCCESSFUL, OnChallengeSuccessful);
-                    MessageKit.addObserver(MessageType.CHALLENGE_ALREADY_EXIST, OnChallengeExist);
-                    GOTNetworkManager.ChallangeManager.CreateChallange(PlayFabId);
+                    MessageKit.addObserver(MessageTypes.OnChallangeCreated, OnChallengeSuccessful);
+                    MessageKit.addObserver(MessageTypes.OnChallangeExist, OnChallengeExist);
+                    GOTNetworkManager.ChallangeManager.CreateChallange(PlayFabId, new string[0]);
                     yield return new WaitForEndOfFrame();
                     break;
             }
@@ -129,16 +129,16 @@ namespace Assets.Scripts.UI.Panels_components.Friends
 
         private void OnChallengeSuccessful()
         {
-            MessageKit.removeObserver(MessageType.CHALLENGE_SUCCESSFUL, OnChallengeSuccessful);
-            MessageKit.removeObserver(MessageType.CHALLENGE_ALREADY_EXIST, OnChallengeExist);
+            MessageKit.removeObserver(MessageTypes.OnChallangeCreated, OnChallengeSuccessful);
+            MessageKit.removeObserver(MessageTypes.OnChallangeExist, OnChallengeExist);
             Singleton<UIManager>.Instance._HideProcessingWindow();
             Singleton<UIManager>.Instance._ShowMessageWindow(Translate.GetTranslate("CHALLENGESEND"));
         }
 
         private void OnChallengeExist()
         {
-            MessageKit.removeObserver(MessageType.CHALLENGE_SUCCESSFUL, OnChallengeSuccessful);
-            MessageKit.removeObserver(MessageType.CHALLENGE_ALREADY_EXIST, OnChallengeExist);
+            MessageKit.removeObserver(MessageTypes.OnChallangeCreated, OnChallengeSuccessful);
+            MessageKit.removeObserver(MessageTypes.OnChallangeExist, OnChallengeExist);
             Singleton<UIManager>.Instance._HideProcessingWindow();
             Singleton<UIManager>.Instance._ShowMessageWindow(Translate.GetTranslate("CHALLENGE_ALREADY_EXIST"));
         }
@@ -149,7 +149,7 @@ namespace Assets.Scripts.UI.Panels_components.Friends
             // rebuilt.
             Container.SetActive(false);
             GOTNetworkManager.PlayerAccount.GetFriendList();
-            MessageKit.removeObserver(MessageType.FRIEND_REMOVE_SUCCESSFUL, OnFriendRemoveSucccessful);
+            MessageKit.removeObserver(MessageTypes.OnFriendRemoveSuccessful, OnFriendRemoveSucccessful);
             Singleton<UIManager>.Instance._HideProcessingWindow();
         }
 
@@ -165,7 +165,7 @@ namespace Assets.Scripts.UI.Panels_components.Friends
 
         public void SelectPlayer()
         {
-            MessageKit<string>.post(MessageType.PLAYER_SELECTED_FOR_CHALLENGE, PlayFabId);            
+            MessageKit<string>.post(MessageTypes.OnFriendSelected, PlayFabId);            
         }
 
         private enum DialogMode

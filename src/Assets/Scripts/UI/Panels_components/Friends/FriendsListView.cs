@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using LinqTools;
+using System.Linq;
 using PlayFab.ClientModels;
 using Prime31.MessageKitNamespace;
 using UnityEngine;
@@ -31,20 +31,20 @@ namespace Assets.Scripts.UI.Panels_components.Friends
         {
             // Observers are registered only while the panel is enabled, so list and status
             // messages posted while it is disabled are missed.
-            MessageKit<List<FriendInfo>>.addObserver(MessageType.RECIVED_FRIEND_LIST, OnFriendListRecieved);
-            MessageKit.addObserver(MessageType.FRIEND_LIST_RECIEVED_SUCCESSFULL, OnFirendListRecievedSuccessful);
+            MessageKit<List<FriendInfo>>.addObserver(MessageTypes.OnFirendListRecieved, OnFriendListRecieved);
+            MessageKit.addObserver(MessageTypes.OnFriendsListRecievedSuccessful, OnFirendListRecievedSuccessful);
 
-            MessageKit<string>.addObserver(MessageType.PLAYER_ONLINE, OnPlayerIsOnline);
-            MessageKit<string>.addObserver(MessageType.PLAYER_OFFLINE, OnPlayerIsOffline);
+            MessageKit<string>.addObserver(MessageTypes.OnPlayerIsOnline, OnPlayerIsOnline);
+            MessageKit<string>.addObserver(MessageTypes.OnPlayerIsOffline, OnPlayerIsOffline);
         }
 
         void OnDisable()
         {
-            MessageKit<List<FriendInfo>>.removeObserver(MessageType.RECIVED_FRIEND_LIST, OnFriendListRecieved);
-            MessageKit.removeObserver(MessageType.FRIEND_LIST_RECIEVED_SUCCESSFULL, OnFirendListRecievedSuccessful);
+            MessageKit<List<FriendInfo>>.removeObserver(MessageTypes.OnFirendListRecieved, OnFriendListRecieved);
+            MessageKit.removeObserver(MessageTypes.OnFriendsListRecievedSuccessful, OnFirendListRecievedSuccessful);
 
-            MessageKit<string>.removeObserver(MessageType.PLAYER_ONLINE, OnPlayerIsOnline);
-            MessageKit<string>.removeObserver(MessageType.PLAYER_OFFLINE, OnPlayerIsOffline);
+            MessageKit<string>.removeObserver(MessageTypes.OnPlayerIsOnline, OnPlayerIsOnline);
+            MessageKit<string>.removeObserver(MessageTypes.OnPlayerIsOffline, OnPlayerIsOffline);
         }
 
         public override void Show()

@@ -1,6 +1,6 @@
 using GameBoard.Logic;
 using GameBoard.Logic.Decks.Tile;
-using LinqTools;
+using System.Linq;
 using Tools;
 using Random = UnityEngine.Random;
 
@@ -122,6 +122,19 @@ namespace Assets.Scripts.Player.Ai.Behaviours.Tutorial
             // Research is always followed with 0; this opponent never places or upgrades
             // emissaries.
             Board.FollowResearch(0);
+        }
+
+        public override string GetAvatarId()
+        {
+            return "AIAvatar_007";
+        }
+
+        /// <summary>
+        /// Not used by this opponent's own turns; places the first free emissary on the first slot.
+        /// </summary>
+        protected override void PutEmissaryOnTile(TileSide tileSide)
+        {
+            Board.PutEmissaryOnBoard(Player.Emissares.Find(i => !i.IsOnBoard), tileSide.Tile, tileSide.GetEmissarySlots[0]);
         }
 
         protected override PossibleMove GetPossbibleMoveOnTile(Tile tile)

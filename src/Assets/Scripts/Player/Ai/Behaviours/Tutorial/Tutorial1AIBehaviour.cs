@@ -50,6 +50,19 @@ namespace Assets.Scripts.Player.Ai.Behaviours.Tutorial
             Board.FollowResearch(0);
         }
 
+        public override string GetAvatarId()
+        {
+            return "AIAvatar_008";
+        }
+
+        /// <summary>
+        /// Not used by this opponent's own turns; places the first free emissary on the first slot.
+        /// </summary>
+        protected override void PutEmissaryOnTile(TileSide tileSide)
+        {
+            Board.PutEmissaryOnBoard(Player.Emissares.Find(i => !i.IsOnBoard), tileSide.Tile, tileSide.GetEmissarySlots[0]);
+        }
+
         protected override PossibleMove GetPossbibleMoveOnTile(Tile tile)
         {
             var randomSide = Random.Range(0, 2);

@@ -98,7 +98,12 @@ namespace Assets.Scripts.Player.Ai.Behaviours.Tutorial
             }
 
             // Fallback when no emissary was placed and no upgrade was made.
-            Board.FollowResearch();
+            FollowResearch();
+        }
+
+        public override string GetAvatarId()
+        {
+            return "AIAvatar_009";
         }
 
         protected override void PutEmissaryOnTile(TileSide tileSide)
@@ -141,10 +146,10 @@ namespace Assets.Scripts.Player.Ai.Behaviours.Tutorial
 
         protected override void PutTileOnBoard(PossibleMove possibleMove)
         {
-            // With no rotation choices the tile is placed at TopLeft.
+            // With no rotation choices the tile is placed in its default rotation.
             if (possibleMove.TopPositions.Count == 0)
             {
-                Board.PutTileInPreviewOnBoard(possibleMove.Cell.SlotPosition, possibleMove.NewTile, TileTopPosition.TopLeft);
+                Board.PutTileInPreviewOnBoard(possibleMove.Cell.SlotPosition, possibleMove.NewTile, TileTopPosition.ORIGIN);
                 return;
             }
 

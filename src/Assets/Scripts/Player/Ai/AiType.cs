@@ -1,0 +1,18 @@
+/// <summary>
+/// Who plays a seat: None is a human, the rest name the AI behaviour. Saved by name.
+/// </summary>
+public enum AiType
+{
+    None,
+    Manual,
+    Easy,
+    Medium,
+    Hard,
+    ExmitterOverUserSimple,
+    AlwaysCloseScoringArea,
+    OverExpansive,
+    CloseOrExmitter,
+    Tutorial0,
+    Tutorial1,
+    TutorialDummy
+}

@@ -1,0 +1,18 @@
+/// <summary>
+/// Buildings, actions and pieces a game variant or campaign mission leaves out.
+/// </summary>
+public enum ExcludeType
+{
+    Emissary,
+    Accept,
+    Energy,
+    Exmiter,
+    Extractor,
+    Minerals,
+    ResearchStation,
+    ResearchStationOnNebula,
+    ResearchStationOnPlanet,
+    SpaceStation,
+    Teleport,
+    TradeStation
+}

@@ -1,0 +1,11 @@
+namespace SaveData
+{
+    /// <summary>
+    /// Where a save lives.
+    /// </summary>
+    public enum SaveDataType
+    {
+        Local,
+        Cloud
+    }
+}

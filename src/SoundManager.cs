@@ -1,0 +1,24 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Plays the game's registered sounds, one clip per SoundType in its order.
+/// </summary>
+public class SoundManager : Singleton<SoundManager>
+{
+    public List<AudioClip> Sounds;
+
+    public AudioSource Source;
+
+    public void PlaySound(SoundType sound)
+    {
+        var index = (int)sound;
+        if (index >= Sounds.Count)
+        {
+            Tools.GoTrianLog.LogWarning("[SoundManager]: no clip for " + sound);
+            return;
+        }
+
+        Source.PlayOneShot(Sounds[index]);
+    }
+}
