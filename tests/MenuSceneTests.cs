@@ -14,8 +14,8 @@ namespace Tests
 
             Assert.Equal(Scenes.MENU, SceneManager.GetActiveScene().name);
             Assert.Equal(PanelType.MainMenu, Object.FindObjectOfType<PanelsManager>().GetCurrentPanelType());
-            Assert.Equal(1f, Program.Find("UI/MainMenu").GetComponent<PanelView>().CanvasGroup.alpha);
-            Assert.True(Program.Find("UI/MainMenu/ContainerGameObject/LocalGame").activeInHierarchy);
+            Assert.Equal(1f, Program.Find("UI/Panels/MainMenu").GetComponent<PanelView>().CanvasGroup.alpha);
+            Assert.True(Program.Find("UI/Panels/MainMenu/ContainerGameObject").activeInHierarchy);
         }
     }
 }

@@ -2,7 +2,7 @@
 // Update, LateUpdate, FixedUpdate, OnDisable, OnDestroy), the frame loop with simulated time, Destroy at the end of
 // a frame, Instantiate, scene loading from what the host registers, and the inspector data of a complete scene:
 // a null public or [SerializeField] field of a component the stand-in adds gets what a scene would have put there
-// (a child object of the field's name holding a GameObject, Transform or other component; a blank Sprite,
+// (an empty string; a child object of the field's name holding a GameObject, Transform or other component; a blank Sprite,
 // Texture2D, Material or AudioClip; an empty array or list; an instance of a [Serializable] class).
 using System;
 using System.Collections;
@@ -232,8 +232,21 @@ namespace UnityEngine.Standin
 
         internal static Component AddComponent(GameObject g, Type type)
         {
+            return AddComponent(g, type, null);
+        }
+
+        /// <summary>
+        /// Adds a component as a scene holds it: the host's inspector values are set first, then
+        /// the fields still empty get what a complete scene would have given them.
+        /// </summary>
+        public static Component AddComponent(GameObject g, Type type, Action<Component> inspector)
+        {
             var component = (Component)Activator.CreateInstance(type, true);
             Attach(g, component);
+            if (inspector != null)
+            {
+                inspector(component);
+            }
             Fill(component);
             if (loading == 0)
             {
@@ -531,6 +544,10 @@ namespace UnityEngine.Standin
                     return child.transform;
                 }
                 return AddComponent(child, type);
+            }
+            if (type == typeof(string))
+            {
+                return string.Empty;
             }
             if (type == typeof(Sprite) || type == typeof(Texture2D) || type == typeof(Material) || type == typeof(AudioClip))
             {
