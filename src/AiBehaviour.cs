@@ -165,6 +165,14 @@ public abstract class AiBehaviour
         return maxDmg;
     }
 
+    /// <summary>
+    /// How many of a cell's three neighbours hold a tile.
+    /// </summary>
+    protected static int UsedNeighbours(GridCell cell)
+    {
+        return new[] { cell.LeftNeighbor, cell.TopNeighbor, cell.RightNeighbor }.Count(n => n != null && n.IsInUse);
+    }
+
     protected Tile CheckTileOnStack(int stackNo)
     {
         var tiles = new System.Collections.Generic.List<Tile>();

@@ -101,10 +101,5 @@ namespace Assets.Scripts.Player.Ai.Behaviours
 
             Board.PutTileInPreviewOnBoard(possibleMove.Cell.SlotPosition, possibleMove.NewTile, possibleMove.TopPositions[0]);
         }
-
-        protected static int UsedNeighbours(GridCell cell)
-        {
-            return new[] { cell.LeftNeighbor, cell.TopNeighbor, cell.RightNeighbor }.Count(n => n != null && n.IsInUse);
-        }
     }
 }

@@ -67,7 +67,7 @@ namespace Assets.Scripts.Player.Ai.Behaviours
         {
             return Board.GetPossibleCellsToPut(tile.GetSide(TileSideType.Side_A))
                 .Concat(Board.GetPossibleCellsToPut(tile.GetSide(TileSideType.Side_B)))
-                .OrderBy(m => new[] { m.Cell.LeftNeighbor, m.Cell.TopNeighbor, m.Cell.RightNeighbor }.Count(n => n != null && n.IsInUse))
+                .OrderBy(m => UsedNeighbours(m.Cell))
                 .FirstOrDefault();
         }
 
