@@ -5,7 +5,6 @@ public enum ExcludeType
 {
     Emissary,
     Accept,
-    Energy,
     Exmiter,
     Extractor,
     Minerals,

@@ -96,7 +96,7 @@ namespace GameBoard.Logic.Decks
 		{
 			foreach (var excludeType in excludes)
 			{
-				if (excludeType == ExcludeType.Energy)
+				if (excludeType == ExcludeType.Exmiter)
                 {
                     if (tile.Sides[0].Exmiter || tile.Sides[1].Exmiter)
                         return false;

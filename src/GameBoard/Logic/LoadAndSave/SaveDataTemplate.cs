@@ -92,8 +92,8 @@ namespace GameBoard.Logic.LoadAndSave
                 Color color = new Color(float.Parse(temp[0]), float.Parse(temp[1]), float.Parse(temp[2]), float.Parse(temp[3]));
 
                 // AiType is parsed only for AI players; a name not in the enum throws. Human
-                // players become Manual.
-                playConfig.Players.Add(new PlayerTemplate { AiType = t.IsAi ? (AiType)Enum.Parse(typeof(AiType), t.AiType) : AiType.Manual, PlayerColor = color, PlayerId = t.PlayerId, AvatarId = t.AvatarId }); 
+                // players get None, which marks a seat as human.
+                playConfig.Players.Add(new PlayerTemplate { AiType = t.IsAi ? (AiType)Enum.Parse(typeof(AiType), t.AiType) : AiType.None, PlayerColor = color, PlayerId = t.PlayerId, AvatarId = t.AvatarId }); 
             }
 
             playConfig.Excludes = new List<ExcludeType>();

@@ -4,7 +4,6 @@
 public enum AiType
 {
     None,
-    Manual,
     Easy,
     Medium,
     Hard,
