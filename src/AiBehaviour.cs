@@ -173,6 +173,30 @@ public abstract class AiBehaviour
         return new[] { cell.LeftNeighbor, cell.TopNeighbor, cell.RightNeighbor }.Count(n => n != null && n.IsInUse);
     }
 
+    /// <summary>
+    /// Every legal placement of either side of a tile.
+    /// </summary>
+    protected static System.Collections.Generic.IEnumerable<PossibleMove> MovesOfBothSides(Tile tile)
+    {
+        return Board.GetPossibleCellsToPut(tile.GetSide(TileSideType.Side_A))
+            .Concat(Board.GetPossibleCellsToPut(tile.GetSide(TileSideType.Side_B)));
+    }
+
+    /// <summary>
+    /// Puts an emissary on the tile just placed when the rules and the player's pieces allow it.
+    /// </summary>
+    protected bool TryPutEmissaryOnLatestTile()
+    {
+        var tileSide = Board.LatestTileInPreview.CurrentSideOnBoard;
+        if (!Board.IsLatestTilePossibleForEmissary() || tileSide.TradeOutpost || Player.GetAvailableEmissary <= 0)
+        {
+            return false;
+        }
+
+        PutEmissaryOnTile(tileSide);
+        return true;
+    }
+
     protected Tile CheckTileOnStack(int stackNo)
     {
         var tiles = new System.Collections.Generic.List<Tile>();

@@ -60,14 +60,10 @@ namespace Assets.Scripts.Player.Ai.Behaviours
                 }
             }
 
-            var tileSide = Board.LatestTileInPreview.CurrentSideOnBoard;
-            if (Board.IsLatestTilePossibleForEmissary() && !tileSide.TradeOutpost && Player.GetAvailableEmissary > 0)
+            if (!TryPutEmissaryOnLatestTile())
             {
-                PutEmissaryOnTile(tileSide);
-                return;
+                FollowResearch();
             }
-
-            FollowResearch();
         }
 
         public override string GetAvatarId()
@@ -85,8 +81,7 @@ namespace Assets.Scripts.Player.Ai.Behaviours
         /// </summary>
         protected override PossibleMove GetPossbibleMoveOnTile(Tile tile)
         {
-            return Board.GetPossibleCellsToPut(tile.GetSide(TileSideType.Side_A))
-                .Concat(Board.GetPossibleCellsToPut(tile.GetSide(TileSideType.Side_B)))
+            return MovesOfBothSides(tile)
                 .OrderByDescending(m => UsedNeighbours(m.Cell))
                 .FirstOrDefault();
         }

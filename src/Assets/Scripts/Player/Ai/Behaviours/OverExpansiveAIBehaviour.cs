@@ -39,14 +39,10 @@ namespace Assets.Scripts.Player.Ai.Behaviours
 
         public override void MakeActionOnBoard()
         {
-            var tileSide = Board.LatestTileInPreview.CurrentSideOnBoard;
-            if (Board.IsLatestTilePossibleForEmissary() && !tileSide.TradeOutpost && Player.GetAvailableEmissary > 0)
+            if (!TryPutEmissaryOnLatestTile())
             {
-                PutEmissaryOnTile(tileSide);
-                return;
+                FollowResearch();
             }
-
-            FollowResearch();
         }
 
         public override string GetAvatarId()
@@ -65,8 +61,7 @@ namespace Assets.Scripts.Player.Ai.Behaviours
         /// </summary>
         protected override PossibleMove GetPossbibleMoveOnTile(Tile tile)
         {
-            return Board.GetPossibleCellsToPut(tile.GetSide(TileSideType.Side_A))
-                .Concat(Board.GetPossibleCellsToPut(tile.GetSide(TileSideType.Side_B)))
+            return MovesOfBothSides(tile)
                 .OrderBy(m => UsedNeighbours(m.Cell))
                 .FirstOrDefault();
         }
