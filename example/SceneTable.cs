@@ -1,6 +1,11 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using Assets.Scripts.UI.Panels_components.Challenges;
 using Assets.Scripts.UI.Panels_components.Friends;
+using GameBoard.Logic;
+using GameBoard.Logic.Decks;
+using GameBoard.Logic.Decks.Tile;
 using Network;
 using UI.ModalWindows;
 using UI.ModalWindows.Actions;
@@ -23,6 +28,15 @@ namespace Example
     /// </summary>
     public static class SceneTable
     {
+        /// <summary>
+        /// The avatars the game ships with: the players' own, the campaign's and the AI's.
+        /// </summary>
+        private static readonly string[] Avatars =
+        {
+            "avatar_001", "avatar_002", "avatar_003", "avatar_004", "avatar_5", "avatar_6", "avatar_7",
+            "AIAvatar_001", "AIAvatar_002", "AIAvatar_003", "AIAvatar_004", "AIAvatar_005", "AIAvatar_006", "AIAvatar_007", "AIAvatar_008", "AIAvatar_009"
+        };
+
         public static void Register()
         {
             Engine.RegisterScene(Scenes.MENU, BuildMenu);
@@ -33,7 +47,7 @@ namespace Example
         {
             BuildServices();
             new GameObject("Network", typeof(GOTNetworkManager), typeof(NotificationManager), typeof(GameServiceManager));
-            new GameObject("AddonManager", typeof(AddonManager));
+            BuildAddons();
             var ui = BuildUi(typeof(UIMenuManager));
 
             var panels = Child(ui, "Panels");
@@ -42,8 +56,8 @@ namespace Example
                 var mainMenu = (GameModeSelectPanelView)p;
                 mainMenu.panelsManager = ui.GetComponent<PanelsManager>();
                 mainMenu.ModesIcons = Art<Sprite>(4);
-                mainMenu.ModesImages = Images(p.gameObject, "ModeImage", 4);
-                mainMenu.ModesButtonsImages = Images(p.gameObject, "ModeButton", 4);
+                mainMenu.ModesImages = Parts<Image>(p.gameObject, "ModeImage", 4).ToArray();
+                mainMenu.ModesButtonsImages = Parts<Image>(p.gameObject, "ModeButton", 4).ToArray();
             });
             Panel(panels, "PlayersSelect", PanelType.PlayersSelect);
             Panel(panels, "Campaign", PanelType.Campaign);
@@ -85,19 +99,76 @@ namespace Example
             var camera = new GameObject("Main Camera", typeof(Camera), typeof(CameraMove));
             camera.tag = "MainCamera";
             new GameObject("GameWorkflow", typeof(GameWorkflow));
-            new GameObject("Board", typeof(BoardView), typeof(BoardDragManager));
+            BuildAddons();
+            BuildBoard();
             var ui = BuildUi(typeof(UIGameManager));
-
             var panels = Child(ui, "Panels");
             var hud = Panel(panels, "GamePlay", PanelType.GamePlay).ContainerGameObject;
-            var tileStack = Child(hud, "TileStack", typeof(TileStackView)).GetComponent<TileStackView>();
+            var turnStage = Child(hud, "TurnStage");
+
+            var windows = Child(ui, "Windows");
+            BuildCommonWindows(windows);
+            var actions = Window(windows, "Actions", ModalWindowType.Actions, typeof(ModalWindowView));
+            var actionsPanel = Child(actions.ContainerGameObject, "ActionsPanel");
+            var cancel = Child(actions.ContainerGameObject, "CancelButton", typeof(Button));
+            EmissaryActionOperationView emissaryAction = null;
+            foreach (var action in new[] { ActionType.PutEmissary, ActionType.UpgradeEmissaryToResearchStation, ActionType.UpgradeResearchStationToSpaceStatcion, ActionType.Teleport, ActionType.Research })
+            {
+                var type = action;
+                var view = (ActionOperationView)Add(Child(actionsPanel, action.ToString(), typeof(Button)), type == ActionType.PutEmissary ? typeof(EmissaryActionOperationView) : typeof(ActionOperationView), c =>
+                {
+                    ((ActionOperationView)c).ActionType = type;
+                    ((ActionOperationView)c).ActionsPanel = actionsPanel;
+                    ((ActionOperationView)c).CancelButton = cancel;
+                });
+                emissaryAction = view as EmissaryActionOperationView ?? emissaryAction;
+            }
+            var tradeOutpost = Window(windows, "TradeOutpost", ModalWindowType.TradeOutpost, typeof(ModalWindowView));
+            Add(Child(tradeOutpost.ContainerGameObject, "Upgrade", typeof(Button)), typeof(TradeOutpostActionOperationView), c =>
+            {
+                ((ActionOperationView)c).ActionType = ActionType.UpgradeEmissaryToResearchStation;
+                ((TradeOutpostActionOperationView)c).MainCanvasGroup = tradeOutpost.ContainerGameObject.AddComponent<CanvasGroup>();
+            });
+            // The fight window and the turn stage view point at each other.
+            var fight = (CloseAreaFightView)Window(windows, "CloseArea", ModalWindowType.CloseArea, typeof(CloseAreaFightView), w =>
+            {
+                var view = (CloseAreaFightView)w;
+                view.Players = Enumerable.Range(1, 4).Select(id => (CloseAreaPlayerView)Add(Child(w.gameObject, "Player" + id), typeof(CloseAreaPlayerView), c => ((CloseAreaPlayerView)c).PlayerId = id)).ToList();
+                view.turnStageWindow = (TurnStageView)Add(turnStage, typeof(TurnStageView), c => ((TurnStageView)c).fightViewWindow = view);
+            });
+            fight.gameObject.AddComponent<Animator>();
+            var minerals = (CollectedMineralsModalWindow)Window(windows, "CollectingMinerals", ModalWindowType.CollectingMinerals, typeof(CollectedMineralsModalWindow));
+            var mineralButton = Engine.Prefab("MineralButton", typeof(Image), typeof(Button));
+            mineralButton.GetComponent<Button>().targetGraphic = mineralButton.GetComponent<Image>();
+            Window(windows, "CollectBigMinerals", ModalWindowType.CollectBigMinerals, typeof(CollectBigMineralsModalWindowView), w =>
+                ((CollectBigMineralsModalWindowView)w).buttonPrefab = mineralButton.GetComponent<RectTransform>());
+            Window(windows, "IngameMenu", ModalWindowType.IngameMenu, typeof(IngameMenuModalWindowView));
+            Window(windows, "GameOver", ModalWindowType.EndgameDialog, typeof(GameOverModalWindowView));
+            Window(windows, "MissionEnd", ModalWindowType.MissionEnd, typeof(MissionEndModalWindowView));
+            Window(windows, "TapAndHold", ModalWindowType.TapAndHold, typeof(TapAndHoldModalWindow));
+            Window(windows, "PlayerDisconnect", ModalWindowType.PlayerDisconnect, typeof(PlayerDisconnectedModalWindowView));
+            Window(windows, "RevertMoves", ModalWindowType.RevertMoves, typeof(RevertMovesModalWindowView));
+
+            var tileStack = (TileStackView)Add(Child(hud, "TileStack"), typeof(TileStackView), c =>
+            {
+                var view = (TileStackView)c;
+                view.Container = Child(c.gameObject, "Container", typeof(CanvasGroup));
+                view.tileEditorControllerFront = Child(view.Container, "Front", typeof(TileEditorController));
+                view.tileEditorControllerBack = Child(view.Container, "Back", typeof(TileEditorController));
+                view.emissaryActionOperationView = emissaryAction;
+            });
+            var stacks = new[] { Child(hud, "StackFIRST"), Child(hud, "StackSECOUND") };
             foreach (var side in new[] { TileStackSide.FIRST, TileStackSide.SECOUND })
             {
                 var stackSide = side;
-                Add(Child(hud, "Stack" + side), typeof(StackPreviewView), c =>
+                Add(stacks[(int)side], typeof(StackPreviewView), c =>
                 {
-                    ((StackPreviewView)c).SideStack = stackSide;
-                    ((StackPreviewView)c).TileStackView = tileStack;
+                    var view = (StackPreviewView)c;
+                    view.SideStack = stackSide;
+                    view.TileStackView = tileStack;
+                    view.FirstStackRectTransform = stacks[0].GetComponent<RectTransform>();
+                    view.SecondStackRectTransform = stacks[1].GetComponent<RectTransform>();
+                    view.DebugStackCount = Child(c.gameObject, "DebugStackCount", typeof(Text));
                 });
             }
             for (var playerId = 1; playerId <= 4; playerId++)
@@ -105,33 +176,151 @@ namespace Example
                 var id = playerId;
                 Add(Child(hud, "Player" + playerId), typeof(PlayerTurnView), c => ((PlayerTurnView)c).PlayerId = id);
             }
-            Child(hud, "Resources", typeof(ResourcesView));
-            var turnStage = Child(hud, "TurnStage");
-            Child(hud, "TurnStatus", typeof(TurnStatusView));
-            Child(hud, "History", typeof(ActionsHistoryView));
-            Panel(panels, "GameOver", PanelType.GameOver).ContainerGameObject.AddComponent<FinalScoreView>();
-
-            var windows = Child(ui, "Windows");
-            BuildCommonWindows(windows);
-            var actions = Window(windows, "Actions", ModalWindowType.Actions, typeof(ModalWindowView));
-            foreach (var action in new[] { ActionType.PutEmissary, ActionType.UpgradeEmissaryToResearchStation, ActionType.UpgradeResearchStationToSpaceStatcion, ActionType.Teleport, ActionType.Research })
+            foreach (var resource in new[] { ResourcesType.Emissary, ResourcesType.ResearchStation, ResourcesType.SpaceStation })
             {
-                var type = action;
-                Add(Child(actions.ContainerGameObject, action.ToString()), typeof(ActionOperationView), c => ((ActionOperationView)c).ActionType = type);
+                var type = resource;
+                Add(Child(hud, "Resources" + resource), typeof(ResourcesView), c => ((ResourcesView)c).type = type);
             }
-            var tradeOutpost = Window(windows, "TradeOutpost", ModalWindowType.TradeOutpost, typeof(ModalWindowView));
-            Add(Child(tradeOutpost.ContainerGameObject, "TradeOutpost"), typeof(TradeOutpostActionOperationView), c => ((ActionOperationView)c).ActionType = ActionType.TradeOutpost);
-            // The fight window and the turn stage view point at each other.
-            Window(windows, "CloseArea", ModalWindowType.CloseArea, typeof(CloseAreaFightView), w =>
-                ((CloseAreaFightView)w).turnStageWindow = (TurnStageView)Add(turnStage, typeof(TurnStageView), c => ((TurnStageView)c).fightViewWindow = (CloseAreaFightView)w));
-            Window(windows, "CollectingMinerals", ModalWindowType.CollectingMinerals, typeof(CollectedMineralsModalWindow));
-            Window(windows, "CollectBigMinerals", ModalWindowType.CollectBigMinerals, typeof(CollectBigMineralsModalWindowView));
-            Window(windows, "IngameMenu", ModalWindowType.IngameMenu, typeof(IngameMenuModalWindowView));
-            Window(windows, "GameOver", ModalWindowType.EndgameDialog, typeof(GameOverModalWindowView));
-            Window(windows, "MissionEnd", ModalWindowType.MissionEnd, typeof(MissionEndModalWindowView));
-            Window(windows, "TapAndHold", ModalWindowType.TapAndHold, typeof(TapAndHoldModalWindow));
-            Window(windows, "PlayerDisconnect", ModalWindowType.PlayerDisconnect, typeof(PlayerDisconnectedModalWindowView));
-            Window(windows, "RevertMoves", ModalWindowType.RevertMoves, typeof(RevertMovesModalWindowView));
+            Child(hud, "Minerals", typeof(MineralCountView));
+            Child(hud, "TurnStatus", typeof(TurnStatusView));
+            Add(Child(hud, "History"), typeof(ActionsHistoryView), c =>
+            {
+                ((ActionsHistoryView)c).mineralsWindow = minerals;
+                ((ActionsHistoryView)c).buttonPrefab = Engine.Prefab("HistoryButton", typeof(EventTrigger));
+                Add(((ActionsHistoryView)c).buttonPrefab, typeof(ActionHistoryButton), b => ((ActionHistoryButton)b).mineralsWindow = minerals);
+            });
+            var confirmation = Child(hud, "ResourcePlacementConfirmation");
+            Add(confirmation, typeof(ResourcePlacementConfirmationView), c => ((ResourcePlacementConfirmationView)c).Container = Child(confirmation, "Container"));
+            // The scoreboard sits on the game-over panel itself, so it listens from the start; its
+            // first child is the panel's container, which it shows at the end of the game.
+            var gameOver = Panel(panels, "GameOver", PanelType.GameOver, null, p => p.ContainerGameObject = Child(p.gameObject, "ContainerGameObject"));
+            Add(gameOver.gameObject, typeof(FinalScoreView), c =>
+            {
+                var view = (FinalScoreView)c;
+                view.PrefabItemTransform = BuildFinalScoreRow().transform;
+                view.WindowContainerTransform = gameOver.ContainerGameObject;
+                view.Grid = Child(gameOver.ContainerGameObject, "Grid", typeof(VerticalLayoutGroup)).GetComponent<VerticalLayoutGroup>();
+                view.GridTransform = view.Grid.transform;
+                view.restartBtn = Child(gameOver.ContainerGameObject, "Restart", typeof(Button));
+            });
+        }
+
+        /// <summary>
+        /// A row of the final scoreboard, as its prefab holds it: child 0 is the frame whose first
+        /// child is the highlighted background.
+        /// </summary>
+        private static GameObject BuildFinalScoreRow()
+        {
+            var row = Engine.Prefab("FinalScoreRow", typeof(CanvasGroup));
+            Child(Child(row, "Frame"), "Background", typeof(Image));
+            row.AddComponent<FinalScorePlayerItemView>();
+            return row;
+        }
+
+        /// <summary>
+        /// The board: its view with the cell prefab, the drag manager, and a view for each side of
+        /// every tile of the decks.
+        /// </summary>
+        private static void BuildBoard()
+        {
+            var board = new GameObject("Board");
+            Add(board, typeof(BoardView), c =>
+            {
+                var view = (BoardView)c;
+                view.GridCellTemplate = new List<GridTemplate>
+                {
+                    new GridTemplate { Position = new Vector3(0.5f, 0f, 0f) },
+                    new GridTemplate { Position = new Vector3(0.5f, 0.45f, 0f), Rotation = new Vector3(0f, 0f, 180f) }
+                };
+                view.CellPrefab = BuildCell().transform;
+            });
+            board.AddComponent<BoardDragManager>();
+            var tiles = Child(board, "Tiles");
+            foreach (var config in UnityEngine.Object.FindObjectOfType<GameConfiguration>().DecksConfiguration)
+            {
+                foreach (var side in new Deck(config.CvsFile, config.Key, null).Tiles.SelectMany(t => t.Sides))
+                {
+                    BuildTileView(tiles, side);
+                }
+            }
+        }
+
+        /// <summary>
+        /// A cell of the board grid, as its prefab holds it: the slots an emissary can stand on,
+        /// the mineral markers and the score texts.
+        /// </summary>
+        private static GameObject BuildCell()
+        {
+            var cell = Engine.Prefab("Cell", typeof(SpriteRenderer));
+            Add(cell, typeof(GridCellView), c =>
+            {
+                var view = (GridCellView)c;
+                view.ScoresTextList = Parts<Text>(cell, "Score", 3);
+                view.ScoresTextList.ForEach(t => t.gameObject.SetActive(false));
+                view.MineralPreview = (MineralPreviewView)Add(Child(cell, "MineralPreview"), typeof(MineralPreviewView), m =>
+                {
+                    var minerals = (MineralPreviewView)m;
+                    minerals.GridCellView = view;
+                    minerals.TopMinerals = Parts<Transform>(m.gameObject, "TopMineral", 4).Select(t => t.gameObject).ToList();
+                    minerals.RightMinerals = Parts<Transform>(m.gameObject, "RightMineral", 4).Select(t => t.gameObject).ToList();
+                    minerals.LeftMinerals = Parts<Transform>(m.gameObject, "LeftMineral", 4).Select(t => t.gameObject).ToList();
+                });
+                view.PreviewResources = (ResourcePreviewView)Add(Child(cell, "PreviewResources"), typeof(ResourcePreviewView), r =>
+                {
+                    var resources = (ResourcePreviewView)r;
+                    resources.GridCellView = view;
+                    resources.ResourcesSprite = Parts<SpriteRenderer>(r.gameObject, "ResourceSprite", 3);
+                    resources.SlotsTile = new[] { TileSlotType.TopLeft, TileSlotType.TopRight, TileSlotType.Bottom, TileSlotType.Center, TileSlotType.Top, TileSlotType.Left, TileSlotType.Right }
+                        .Select(slot => (ResourceSlotView)Add(Child(r.gameObject, "Slot" + slot), typeof(ResourceSlotView), s =>
+                        {
+                            ((ResourceSlotView)s).TileSlotType = slot;
+                            ((ResourceSlotView)s).ResourcePreviewView = resources;
+                        })).ToList();
+                });
+            });
+            return cell;
+        }
+
+        /// <summary>
+        /// The view of one tile side: child 0 takes taps, child 2 holds the tile's art.
+        /// </summary>
+        private static void BuildTileView(GameObject parent, TileSide side)
+        {
+            var tile = Child(parent, side.Key);
+            var collider = Child(tile, "Collider", typeof(BoxCollider2D));
+            var art = Child(tile, "Art", typeof(SpriteRenderer));
+            Child(tile, "TileEditor", typeof(TileEditor));
+            Add(tile, typeof(TileView), c =>
+            {
+                var view = (TileView)c;
+                view.key = side.Key;
+                view.SlotCollider2D = collider.GetComponent<BoxCollider2D>();
+                view.SpriteRenderer = art.GetComponent<SpriteRenderer>();
+                view.currSide = side.Side;
+                view.BorderBlink = (TileBorderBlinkView)Add(Child(tile, "BorderBlink"), typeof(TileBorderBlinkView), b =>
+                {
+                    var blink = (TileBorderBlinkView)b;
+                    blink.ParticleEffects = Parts<ParticleSystem>(b.gameObject, "Particle", 3);
+                    blink.Ranges = new List<BorderBlinkRange> { new BorderBlinkRange(), new BorderBlinkRange(), new BorderBlinkRange() };
+                    blink.RandomTimeRange = new Vector2(5f, 10f);
+                });
+            });
+            tile.AddComponent<TileDragItem>();
+        }
+
+        /// <summary>
+        /// The addon manager with its placeholder emissary art, indexed by player id and level.
+        /// </summary>
+        private static void BuildAddons()
+        {
+            Add(new GameObject("AddonManager"), typeof(AddonManager), c =>
+            {
+                var addons = (AddonManager)c;
+                addons.emissaryBackground = Art<Sprite>(7);
+                addons.emissaryForeground = Art<Sprite>(7);
+                addons.emissaryIcon = Art<Sprite>(7);
+                addons.Items = Avatars.Select(id => new AddonItem { Id = id, Type = AddonType.Avatar, IconSprite = new Sprite { name = id }, IsDefault = true }).ToList();
+            });
         }
 
         /// <summary>
@@ -216,14 +405,12 @@ namespace Example
             return art;
         }
 
-        private static Image[] Images(GameObject parent, string name, int count)
+        /// <summary>
+        /// Numbered children of one object, each holding the given component.
+        /// </summary>
+        private static List<T> Parts<T>(GameObject parent, string name, int count) where T : Component
         {
-            var images = new Image[count];
-            for (var i = 0; i < count; i++)
-            {
-                images[i] = Child(parent, name + i, typeof(Image)).GetComponent<Image>();
-            }
-            return images;
+            return Enumerable.Range(0, count).Select(i => Child(parent, name + i, typeof(T)).GetComponent<T>()).ToList();
         }
 
         private static GameObject Child(GameObject parent, string name, params Type[] components)

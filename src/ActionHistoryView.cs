@@ -40,11 +40,9 @@ public class ActionsHistoryView : MonoBehaviour
         // Set in Start, so other scripts that read instance before this object starts see null.
         instance = this;
         myButtons = new List<ActionHistoryButton>();
+        MessageKit<Player>.addObserver(MessageTypes.OnNextPlayerTurn, OnNextPlayerTurn);
     }
 
-    /// <summary>
-    /// Not subscribed to any message in this class, so it only runs if something outside calls it.
-    /// </summary>
     private void OnNextPlayerTurn(Player p)
     {
         if (myButtons.Count > 0)

@@ -23,7 +23,10 @@ public class GameConfiguration : Singleton<GameConfiguration>
     /// <summary>
     /// The tile decks a game is dealt from; each key names a deck file in Resources/Decks.
     /// </summary>
-    public List<DeckConfiguration> DecksConfiguration = new List<DeckConfiguration>();
+    public List<DeckConfiguration> DecksConfiguration = new List<DeckConfiguration>
+    {
+        new DeckConfiguration { Key = "GoT", CvsFile = Resources.Load<TextAsset>("Decks/GoT") }
+    };
 
     /// <summary>
     /// Pieces each player starts with, for 2, 3 and 4 players.

@@ -380,6 +380,7 @@ public class GameWorkflow : Singleton<GameWorkflow>
         IsGameFinished = true;
         ProcessLogingForGameEnd();
         MessageKit.post(MessageTypes.OnTurnTimerOff);
+        MessageKit.post(MessageTypes.OnGameOver);
     }
 
     private void ProcessLogingForGameEnd()
@@ -390,7 +391,6 @@ public class GameWorkflow : Singleton<GameWorkflow>
 
         if (Configuration.IsChallangeGame)
             GOTNetworkManager.ChallangeManager.FinishChallenge(winnerPlayer);
-        ProcessAchievements(winnerPlayer);
         if (Instance.MyPlayer != null && winnerPlayer.PlayerId == Instance.MyPlayer.PlayerId)
         {
             Analytics.CustomEvent("gameFinished", new Dictionary<string, object>

@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine's runtime: the scene's objects, the lifecycle messages (Awake, OnEnable, Start,
 // Update, LateUpdate, FixedUpdate, OnDisable, OnDestroy), the frame loop with simulated time, Destroy at the end of
-// a frame, Instantiate, scene loading from what the host registers, and the inspector data of a complete scene:
-// a null public or [SerializeField] field of a component the stand-in adds gets what a scene would have put there
+// a frame, Instantiate, prefabs kept outside the scene, scene loading from what the host registers, and the
+// inspector data of a complete scene: a null public or [SerializeField] field of a component the stand-in adds gets what a scene would have put there
 // (an empty string; a child object of the field's name holding a GameObject, Transform or other component; a blank Sprite,
 // Texture2D, Material or AudioClip; an empty array or list; an instance of a [Serializable] class).
 using System;
@@ -23,9 +23,10 @@ namespace UnityEngine.Standin
         private static readonly List<KeyValuePair<float, Object>> pendingDestroy = new List<KeyValuePair<float, Object>>();
         private static readonly List<string> sceneNames = new List<string>();
         private static readonly Dictionary<string, Action> sceneBuilders = new Dictionary<string, Action>();
-        private static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
+        private static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
         private static readonly List<AsyncOperation> sceneRequests = new List<AsyncOperation>();
         private static readonly List<Action> nextFrame = new List<Action>();
+        private static readonly List<Behaviour> live = new List<Behaviour>();
         private static int loading;
         private static int fillDepth;
 
@@ -44,6 +45,17 @@ namespace UnityEngine.Standin
         }
 
         public static IEnumerable<GameObject> Roots { get { return roots.Where(g => !g.destroyed).ToList(); } }
+
+        /// <summary>
+        /// A prefab, made by a scene's builder: an object kept outside the scene, so it gets no
+        /// messages and no lookup finds it; Instantiate puts copies of it into the scene.
+        /// </summary>
+        public static GameObject Prefab(string name, params Type[] components)
+        {
+            var prefab = new GameObject(name, components);
+            roots.Remove(prefab);
+            return prefab;
+        }
 
         internal static AsyncOperation RequestScene(string name)
         {
@@ -109,9 +121,9 @@ namespace UnityEngine.Standin
             while (Time.fixedTime + Time.fixedDeltaTime <= Time.time + 1e-5f)
             {
                 Time.fixedTime += Time.fixedDeltaTime;
-                Broadcast("FixedUpdate");
+                Broadcast(0);
             }
-            Broadcast("Update");
+            Broadcast(1);
             var later = nextFrame.ToList();
             nextFrame.Clear();
             foreach (var call in later)
@@ -120,7 +132,7 @@ namespace UnityEngine.Standin
             }
             Coroutines.Step(false);
             Invokes.Run();
-            Broadcast("LateUpdate");
+            Broadcast(2);
             Coroutines.Step(true);
             foreach (var item in pendingDestroy.Where(p => p.Key <= Time.time).ToList())
             {
@@ -163,20 +175,38 @@ namespace UnityEngine.Standin
             while (Time.time < end - 1e-4f);
         }
 
-        private static void Broadcast(string message)
+        /// <summary>Sends FixedUpdate (0), Update (1) or LateUpdate (2) to every started behaviour that has it.</summary>
+        private static void Broadcast(int message)
         {
             foreach (var b in LiveBehaviours())
             {
                 if (b.live && b.started)
                 {
-                    Call(b, message);
+                    var call = FrameCall(b, message);
+                    if (call != null)
+                    {
+                        Run(call);
+                    }
                 }
             }
         }
 
+        private static Action FrameCall(Behaviour b, int message)
+        {
+            if (b.frameCalls == null)
+            {
+                b.frameCalls = new[] { "FixedUpdate", "Update", "LateUpdate" }.Select(name =>
+                {
+                    var method = Method(b.GetType(), name, 0);
+                    return method == null || method.ReturnType != typeof(void) ? null : (Action)Delegate.CreateDelegate(typeof(Action), b, method);
+                }).ToArray();
+            }
+            return b.frameCalls[message];
+        }
+
         private static List<Behaviour> LiveBehaviours()
         {
-            return AllObjects(false).SelectMany(g => g.components.OfType<Behaviour>()).Where(b => b.live).ToList();
+            return live.ToList();
         }
 
         public static IEnumerable<GameObject> AllObjects(bool includeInactive)
@@ -186,16 +216,22 @@ namespace UnityEngine.Standin
 
         internal static IEnumerable<GameObject> InChildren(GameObject top, bool includeInactive)
         {
-            if (top.destroyed || (!includeInactive && !top.activeInHierarchy))
+            var found = new List<GameObject>();
+            if (!top.destroyed && (includeInactive || top.activeInHierarchy))
             {
-                yield break;
+                Collect(top, includeInactive, found);
             }
-            yield return top;
-            foreach (var child in top.transform.children.ToList())
+            return found;
+        }
+
+        private static void Collect(GameObject g, bool includeInactive, List<GameObject> found)
+        {
+            found.Add(g);
+            foreach (var child in g.transform.children)
             {
-                foreach (var g in InChildren(child.gameObject, includeInactive))
+                if (!child.gameObject.destroyed && (includeInactive || child.gameObject.activeFlag))
                 {
-                    yield return g;
+                    Collect(child.gameObject, includeInactive, found);
                 }
             }
         }
@@ -342,11 +378,13 @@ namespace UnityEngine.Standin
             if (shouldLive && !b.live)
             {
                 b.live = true;
+                live.Add(b);
                 Call(b, "OnEnable");
             }
             else if (!shouldLive && b.live)
             {
                 b.live = false;
+                live.Remove(b);
                 Call(b, "OnDisable");
             }
         }
@@ -393,14 +431,19 @@ namespace UnityEngine.Standin
                     if (b.live)
                     {
                         b.live = false;
+                        live.Remove(b);
                         Call(b, "OnDisable");
                     }
                     if (b.awoken)
                     {
                         Call(b, "OnDestroy");
                     }
-                    Coroutines.Stop(b as MonoBehaviour, c => true);
-                    Invokes.Cancel(b as MonoBehaviour, null);
+                    var script = b as MonoBehaviour;
+                    if (!ReferenceEquals(script, null))
+                    {
+                        Coroutines.Stop(script, c => true);
+                        Invokes.Cancel(script, null);
+                    }
                 }
                 component.owner.components.Remove(component);
             }
@@ -446,7 +489,7 @@ namespace UnityEngine.Standin
 
         private static MethodInfo Method(Type type, string name, int parameters)
         {
-            var key = type.FullName + ":" + name + ":" + parameters;
+            var key = (type, name, parameters);
             MethodInfo found;
             if (methods.TryGetValue(key, out found))
             {

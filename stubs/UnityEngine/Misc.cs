@@ -389,7 +389,20 @@ namespace UnityEngine
     /// <summary>The world and the screen share one scale here: a world unit is one pixel from the screen's centre.</summary>
     public class Camera : Behaviour
     {
-        public static Camera main { get { return Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera")) ?? Object.FindObjectOfType<Camera>(); } }
+        private static Camera found;
+
+        /// <summary>The camera tagged MainCamera; kept until it is gone, disabled or retagged, as Unity caches it.</summary>
+        public static Camera main
+        {
+            get
+            {
+                if (found == null || !found.isActiveAndEnabled || !found.CompareTag("MainCamera"))
+                {
+                    found = Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera")) ?? Object.FindObjectOfType<Camera>();
+                }
+                return found;
+            }
+        }
 
         public float orthographicSize { get; set; } = 5f;
         public bool orthographic { get; set; } = true;

@@ -363,6 +363,7 @@ namespace UnityEngine
         internal bool awoken;
         internal bool started;
         internal bool live;
+        internal Action[] frameCalls;
 
         public bool enabled
         {

@@ -82,10 +82,10 @@ namespace UI.ModalWindows.CloseArea
             // Hide is wired to two MessageKit messages so the window closes on either event; the
             // observers are never removed here.
             MessageKit.addObserver(16, Hide);
-            MessageKit.addObserver(4, ResetViewVisibility);
+            MessageKit<Player>.addObserver(4, ResetViewVisibility);
         }
 
-        void ResetViewVisibility()
+        void ResetViewVisibility(Player nextPlayer)
         {
             Hide();
         }

@@ -132,9 +132,9 @@ namespace Assets.Scripts.Player.Ai.Behaviours
                     emissaryByPlayers.Add(player.PlayerId,
                         area.EmissaryOnArea.Count(x => x.Player.PlayerId.Equals(player.PlayerId)));
                 }
-                // Max over an empty sequence throws, so at least one non-AI player is assumed.
+                // Without a non-AI player the human count is 0.
                 var maxValue = emissaryByPlayers.Where(x => !Singleton<GameWorkflow>.Instance.Players.FirstOrDefault(y => y.PlayerId == x.Key).IsAi)
-                    .Max(t => t.Value);
+                    .Select(t => t.Value).DefaultIfEmpty().Max();
                 var aiValue = emissaryByPlayers.Where(x => x.Key == Singleton<GameWorkflow>.Instance.CurrentPlayerTurn.PlayerId)
                     .Select(t => t.Value)
                     .FirstOrDefault();
