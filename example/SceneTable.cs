@@ -47,6 +47,7 @@ namespace Example
         {
             BuildServices();
             new GameObject("Network", typeof(GOTNetworkManager), typeof(NotificationManager), typeof(GameServiceManager));
+            new GameObject("GameWorkflow", typeof(GameWorkflow));
             BuildAddons();
             var ui = BuildUi(typeof(UIMenuManager));
 
@@ -59,7 +60,7 @@ namespace Example
                 mainMenu.ModesImages = Parts<Image>(p.gameObject, "ModeImage", 4).ToArray();
                 mainMenu.ModesButtonsImages = Parts<Image>(p.gameObject, "ModeButton", 4).ToArray();
             });
-            Panel(panels, "PlayersSelect", PanelType.PlayersSelect);
+            BuildPlayerSelect(panels);
             Panel(panels, "Campaign", PanelType.Campaign);
             Panel(panels, "CustomGame", PanelType.CustomGame);
             Panel(panels, "NetworkGame", PanelType.NetworkGame);
@@ -90,6 +91,38 @@ namespace Example
             Window(windows, "Waiting", ModalWindowType.Waiting, typeof(WaitingModalWindowView));
             Window(windows, "PurchaseDialog", ModalWindowType.PurchaseDialog, typeof(GetFullVersionModalWindow));
             Window(windows, "Settings", ModalWindowType.CustomGameMenu, typeof(MenuForMenuSceneModalWindowView));
+        }
+
+        /// <summary>
+        /// The setup of a local game: four seats, of which the first two are taken and the third
+        /// offers a new player, and the DLC tickboxes.
+        /// </summary>
+        private static void BuildPlayerSelect(GameObject panels)
+        {
+            var panel = Panel(panels, "PlayersSelect", PanelType.PlayersSelect, null, p => p.ContainerGameObject = Child(p.gameObject, "ContainerGameObject"));
+            var grid = Child(panel.ContainerGameObject, "Seats", typeof(CanvasGroup));
+            var seats = Enumerable.Range(1, 4).Select(id =>
+            {
+                var seat = Child(grid, "Seat" + id);
+                Child(seat, "Player").SetActive(id <= 2);
+                Child(seat, "New", typeof(Button)).SetActive(id == 3);
+                seat.SetActive(id <= 3);
+                return (PlayerSelectItemView)Add(seat, typeof(PlayerSelectItemView), c => ((PlayerSelectItemView)c).ID = id);
+            }).ToList();
+            Add(panel.gameObject, typeof(PlayerSelectView), c =>
+            {
+                var view = (PlayerSelectView)c;
+                view.PlayerGridContainer = grid.transform;
+                view.PlayerSelectItemViewList = seats.Take(2).ToList();
+                view.dlcImages = Parts<Image>(panel.ContainerGameObject, "Dlc", 2).ToArray();
+                foreach (var image in view.dlcImages)
+                {
+                    Child(image.gameObject, "Tick", typeof(Image));
+                }
+                view.tickboxSprites = Art<Sprite>(2);
+                view.backgroundMinature = Child(panel.ContainerGameObject, "BackgroundMiniature");
+                Parts<Image>(view.backgroundMinature, "Image", 3);
+            });
         }
 
         private static void BuildGame()
