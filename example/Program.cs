@@ -197,7 +197,7 @@ namespace Example
             return found.gameObject;
         }
 
-        /// <summary>Prints the active objects under an object, or every scene root, with their texts.</summary>
+        /// <summary>Prints the active objects under an object, or every scene root, with their texts and images.</summary>
         private static void Show(GameObject top, TextWriter output)
         {
             var roots = top != null ? new[] { top } : Engine.Roots.Where(g => g.activeInHierarchy).ToArray();
@@ -213,6 +213,7 @@ namespace Example
             var text = g.GetComponent<Text>();
             var input = g.GetComponent<InputField>();
             var button = g.GetComponent<Button>();
+            var image = g.GetComponent<Image>();
             if (button != null)
             {
                 line.Append(button.interactable ? " [button]" : " [button, disabled]");
@@ -220,6 +221,10 @@ namespace Example
             if (input != null)
             {
                 line.Append(" [input] \"").Append(input.text).Append('"');
+            }
+            if (image != null && image.enabled && image.sprite != null)
+            {
+                line.Append(" [image ").Append(image.sprite.name).Append(']');
             }
             if (text != null && text.enabled && text.text.Length > 0)
             {

@@ -142,8 +142,10 @@ namespace Example
             var windows = Child(ui, "Windows");
             BuildCommonWindows(windows);
             var actions = Window(windows, "Actions", ModalWindowType.Actions, typeof(ModalWindowView));
-            var actionsPanel = Child(actions.ContainerGameObject, "ActionsPanel");
-            var cancel = Child(actions.ContainerGameObject, "CancelButton", typeof(Button));
+            // Choosing an action hides the window's container and shows the cancel button beside it.
+            var actionsPanel = actions.ContainerGameObject;
+            var cancel = Child(actions.gameObject, "CancelButton", typeof(Button));
+            cancel.SetActive(false);
             EmissaryActionOperationView emissaryAction = null;
             foreach (var action in new[] { ActionType.PutEmissary, ActionType.UpgradeEmissaryToResearchStation, ActionType.UpgradeResearchStationToSpaceStatcion, ActionType.Teleport, ActionType.Research })
             {
@@ -265,7 +267,9 @@ namespace Example
                     new GridTemplate { Position = new Vector3(0.5f, 0f, 0f) },
                     new GridTemplate { Position = new Vector3(0.5f, 0.45f, 0f), Rotation = new Vector3(0f, 0f, 180f) }
                 };
-                view.CellPrefab = BuildCell().transform;
+                view.CellPrefab = BuildCell(Engine.Prefab("ExmitterAnimation")).transform;
+                view.TeleportAnim = Engine.Prefab("TeleportAnimation").transform;
+                view.CloseAreaPlayerSymbol = Engine.Prefab("CloseAreaPlayerSymbol").AddComponent<ResourceBackgroundShapeView>();
             });
             board.AddComponent<BoardDragManager>();
             var tiles = Child(board, "Tiles");
@@ -279,50 +283,89 @@ namespace Example
         }
 
         /// <summary>
-        /// A cell of the board grid, as its prefab holds it: the slots an emissary can stand on,
-        /// the mineral markers and the score texts.
+        /// A cell of the board grid, as its prefab holds it: the slots an emissary can stand on
+        /// (each slot's grandparent holds the slots' view), the mineral markers, and the canvas
+        /// with the rotate button and the score texts. What a cell shows only on demand starts
+        /// hidden.
         /// </summary>
-        private static GameObject BuildCell()
+        private static GameObject BuildCell(GameObject exmitterAnimation)
         {
             var cell = Engine.Prefab("Cell", typeof(SpriteRenderer));
             Add(cell, typeof(GridCellView), c =>
             {
                 var view = (GridCellView)c;
-                view.ScoresTextList = Parts<Text>(cell, "Score", 3);
-                view.ScoresTextList.ForEach(t => t.gameObject.SetActive(false));
+                view.Canvas = Child(cell, "Canvas");
+                view.RotateButton = Child(view.Canvas, "Rotate Button", typeof(Button));
+                view.DebugText = Child(view.Canvas, "DebugText", typeof(Text)).GetComponent<Text>();
+                view.ScoresTextList = Parts<Text>(view.Canvas, "Score", 8);
+                view.TileSlotPreview = Child(cell, "TileSlotPreview");
+                view.exmitterAnimation = exmitterAnimation;
                 view.MineralPreview = (MineralPreviewView)Add(Child(cell, "MineralPreview"), typeof(MineralPreviewView), m =>
                 {
                     var minerals = (MineralPreviewView)m;
                     minerals.GridCellView = view;
-                    minerals.TopMinerals = Parts<Transform>(m.gameObject, "TopMineral", 4).Select(t => t.gameObject).ToList();
-                    minerals.RightMinerals = Parts<Transform>(m.gameObject, "RightMineral", 4).Select(t => t.gameObject).ToList();
-                    minerals.LeftMinerals = Parts<Transform>(m.gameObject, "LeftMineral", 4).Select(t => t.gameObject).ToList();
+                    minerals.TopMinerals = Hidden(m.gameObject, "TopMineral", 4);
+                    minerals.RightMinerals = Hidden(m.gameObject, "RightMineral", 4);
+                    minerals.LeftMinerals = Hidden(m.gameObject, "LeftMineral", 4);
                 });
                 view.PreviewResources = (ResourcePreviewView)Add(Child(cell, "PreviewResources"), typeof(ResourcePreviewView), r =>
                 {
                     var resources = (ResourcePreviewView)r;
+                    var slots = Child(r.gameObject, "Slots");
                     resources.GridCellView = view;
                     resources.ResourcesSprite = Parts<SpriteRenderer>(r.gameObject, "ResourceSprite", 3);
                     resources.SlotsTile = new[] { TileSlotType.TopLeft, TileSlotType.TopRight, TileSlotType.Bottom, TileSlotType.Center, TileSlotType.Top, TileSlotType.Left, TileSlotType.Right }
-                        .Select(slot => (ResourceSlotView)Add(Child(r.gameObject, "Slot" + slot), typeof(ResourceSlotView), s =>
+                        .Select(slot => (ResourceSlotView)Add(Child(slots, "Slot" + slot), typeof(ResourceSlotView), s =>
                         {
                             ((ResourceSlotView)s).TileSlotType = slot;
                             ((ResourceSlotView)s).ResourcePreviewView = resources;
                         })).ToList();
+                    foreach (var slot in resources.SlotsTile)
+                    {
+                        slot.BackgroundShapeManager.gameObject.SetActive(false);
+                        slot.PoitnerView.gameObject.SetActive(false);
+                    }
                 });
             });
+            var cellView = cell.GetComponent<GridCellView>();
+            foreach (var hidden in new[] { cellView.Canvas, cellView.RotateButton, cellView.TileSlotPreview }.Concat(cellView.ScoresTextList.Select(t => t.gameObject)))
+            {
+                hidden.SetActive(false);
+            }
             return cell;
         }
 
         /// <summary>
-        /// The view of one tile side: child 0 takes taps, child 2 holds the tile's art.
+        /// Numbered children of one object that start hidden.
+        /// </summary>
+        private static List<GameObject> Hidden(GameObject parent, string name, int count)
+        {
+            var parts = Parts<Transform>(parent, name, count).Select(t => t.gameObject).ToList();
+            parts.ForEach(g => g.SetActive(false));
+            return parts;
+        }
+
+        /// <summary>
+        /// The view of one tile side: child 0 takes taps, child 1 is its placeholder art, named by
+        /// the side's key, and child 2 holds the tile's art elements.
         /// </summary>
         private static void BuildTileView(GameObject parent, TileSide side)
         {
             var tile = Child(parent, side.Key);
             var collider = Child(tile, "Collider", typeof(BoxCollider2D));
             var art = Child(tile, "Art", typeof(SpriteRenderer));
-            Child(tile, "TileEditor", typeof(TileEditor));
+            art.GetComponent<SpriteRenderer>().sprite = new Sprite { name = side.Key };
+            var editor = Child(tile, "TileEditor", typeof(TileEditor));
+            if (side.Crystal)
+            {
+                // The crystal's art is recoloured with the mineral it yields.
+                Add(Child(editor, "Crystal"), typeof(TileElement), c =>
+                {
+                    ((TileElement)c).Type = TileElementType.CRYSTAL;
+                    ((TileElement)c).Container = Child(c.gameObject, "Container");
+                    Child(((TileElement)c).Container, "Art", typeof(SpriteRenderer));
+                });
+            }
             Add(tile, typeof(TileView), c =>
             {
                 var view = (TileView)c;

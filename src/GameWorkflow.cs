@@ -741,6 +741,8 @@ public class GameWorkflow : Singleton<GameWorkflow>
             Configuration =
                 Campaign.Logic.CampaignManager.CurrentCampaign.Missions.First(x => x.MissionIndex == missionId).SetupMissionBaseData();
         }
+        // The players of the game left behind are dropped, so the new game seats each of them once.
+        Players = null;
         InitGamePlay(Configuration);
         UIManager.Instance._HideModalWindow(ModalWindowType.RefreshingBoard);
     }

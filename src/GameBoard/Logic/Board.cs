@@ -1127,7 +1127,9 @@ namespace GameBoard.Logic
                         if (allAreaPlanetaryControlledByPlayer[j].TilesWithEmissaryOnLevel2.Count > 0)
                             continue;
 
-                        var tiles = (allAreaPlanetaryControlledByPlayer[j].TilesWithEmissaryOnLevel1.Where(x => x.Cell.CurrentTileSide.EmissarySlot.Emissary.Player.PlayerId == playerId)).ToList();
+                        // A level-1 emissary in an exmitter's range is returned when that tile is
+                        // put down, so it is not offered.
+                        var tiles = (allAreaPlanetaryControlledByPlayer[j].TilesWithEmissaryOnLevel1.Where(x => x.Cell.CurrentTileSide.EmissarySlot.Emissary.Player.PlayerId == playerId && !x.CurrentSideOnBoard.IsInExmiterRange)).ToList();
 
                         if (tiles != null)
                             tilesToUpgradeEmissaryOnMissions.AddRange(tiles);
@@ -1151,7 +1153,7 @@ namespace GameBoard.Logic
                     {
                         if (Player.GetCurrent().CurrentResearchStation > 0)
                         {
-                            tilesToUpgradeEmissaryOnMissions.AddRange((allAreaNebulaControlledByPlayer[j].TilesWithEmissaryOnLevel1.Where(x => x.Cell.CurrentTileSide.EmissarySlot.Emissary.Player.PlayerId == playerId)).ToList());
+                            tilesToUpgradeEmissaryOnMissions.AddRange((allAreaNebulaControlledByPlayer[j].TilesWithEmissaryOnLevel1.Where(x => x.Cell.CurrentTileSide.EmissarySlot.Emissary.Player.PlayerId == playerId && !x.CurrentSideOnBoard.IsInExmiterRange)).ToList());
                         }
                     }
 

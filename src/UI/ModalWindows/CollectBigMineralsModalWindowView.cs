@@ -105,7 +105,7 @@ namespace UI.ModalWindows
 					m.Collect ();
 					// The mineral is credited to the player owning the nebula area whose
 					// InternalId matches AreaInteralId.
-					Singleton<GameWorkflow>.Instance.Players [Board.ClosedArea.NebulaAreas.Find (i => i.InternalId == m.AreaInteralId).PlayerClosedAreaId].CollectMineral (m);
+					GameWorkflow.GetPlayerById (Board.ClosedArea.NebulaAreas.Find (i => i.InternalId == m.AreaInteralId).PlayerClosedAreaId).CollectMineral (m);
 				}
 				doneSelecting = true;
 				Hide ();

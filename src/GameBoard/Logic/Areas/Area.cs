@@ -113,15 +113,15 @@ namespace GameBoard.Logic.Areas
         public abstract int EmissaryInAreaCount { get; }
 
         /// <summary>
-        /// Emissaries the closing player had in the area when it was closed; the fight counts
-        /// them at key player id - 1.
+        /// Emissaries the closing player had in the area when it was closed, as the fight counted
+        /// them.
         /// </summary>
         public int ClosingPower
         {
             get
             {
                 int count;
-                return FightData != null && FightData.EmissariesCount.TryGetValue(PlayerClosedAreaId - 1, out count) ? count : 0;
+                return FightData != null && FightData.FightPoints.TryGetValue(PlayerClosedAreaId - 1, out count) ? count : 0;
             }
         }
 
@@ -270,6 +270,17 @@ namespace GameBoard.Logic.Areas
 
                 var greenEmissaryCount = emissaries.Count(i => i.Emissary.Player.PlayerId == 4);
                 FightData.EmissariesCount[3] = greenEmissaryCount;
+
+                // The fight view reads the same counts by seat and, for each player in the fight,
+                // by player id.
+                for (var seat = 0; seat < 4; seat++)
+                {
+                    FightData.FightPoints[seat] = FightData.EmissariesCount[seat];
+                }
+                foreach (var playerId in emissaries.Select(i => i.Emissary.Player.PlayerId).Distinct())
+                {
+                    FightData.Fight[playerId] = FightData.FightPoints[playerId - 1];
+                }
             }
 
 

@@ -422,7 +422,7 @@ namespace GameBoard.Logic.Decks.Tile
             {
                 return true;
             }
-            if (slot == TileSlotType.Bottom && Tile.GetMyTopNeighborBasedOnMyTopRotation.CurrentTileSide != null && area.Tiles.Exists(i => i.CurrentSideOnBoard.Tile == Tile.GetMyTopNeighborBasedOnMyTopRotation.CurrentTileSide.Tile))
+            if (slot == TileSlotType.Top && Tile.GetMyTopNeighborBasedOnMyTopRotation.CurrentTileSide != null && area.Tiles.Exists(i => i.CurrentSideOnBoard.Tile == Tile.GetMyTopNeighborBasedOnMyTopRotation.CurrentTileSide.Tile))
             {
                 return true;
             }
@@ -915,7 +915,7 @@ namespace GameBoard.Logic.Decks.Tile
                     switch (currentSlot.Type)
                     {
                         case TileSlotType.Top:
-                            if (planet.Tiles.Contains(Tile.GetMyTopNeighborBasedOnMyTopRotation.CurrentTileSide.Tile))
+                            if (planet.Tiles.Contains(Tile.GetMyTopNeighborBasedOnMyTopRotation.CurrentTileSide?.Tile))
                             {
                                 return planet;
                             }
@@ -927,7 +927,7 @@ namespace GameBoard.Logic.Decks.Tile
                             break;
 
                         case TileSlotType.Left:
-                            if (planet.Tiles.Contains(Tile.GetMyLeftNeighborBasedOnMyTopRotation.CurrentTileSide.Tile))
+                            if (planet.Tiles.Contains(Tile.GetMyLeftNeighborBasedOnMyTopRotation.CurrentTileSide?.Tile))
                             {
                                 return planet;
                             }
@@ -939,7 +939,7 @@ namespace GameBoard.Logic.Decks.Tile
                             break;
 
                         case TileSlotType.Right:
-                            if (planet.Tiles.Contains(Tile.GetMyRightNeighborBasedOnMyTopRotation.CurrentTileSide.Tile))
+                            if (planet.Tiles.Contains(Tile.GetMyRightNeighborBasedOnMyTopRotation.CurrentTileSide?.Tile))
                             {
                                 return planet;
                             }
