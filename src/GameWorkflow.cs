@@ -844,6 +844,8 @@ public class GameWorkflow : Singleton<GameWorkflow>
         if (Configuration.SaveData == null)
         {
             CurrentPlayerTurn = Players[0];
+            // A new game deals a new shuffle, not the order a loaded save left behind.
+            Board.CustomShuffledTilesKeys = null;
             BoardView.Instance.Init();
             Board.Init(GameConfiguration.Instance.DecksConfiguration, configuration.Excludes);
             BoardView.Instance.BuildGridFromEditor();
@@ -884,6 +886,10 @@ public class GameWorkflow : Singleton<GameWorkflow>
         // The loading flag is reset only after replay, so scoring and move handling stay off for
         // the whole load.
         Board.IsBoardLoadingFromSave = false;
+        if (Configuration.SaveData != null)
+        {
+            MessageKit.post(MessageTypes.OnBoardLoadFromSaveFinished);
+        }
         MessageKit.post(MessageTypes.OnGameStart);
     }
 }

@@ -103,9 +103,9 @@ namespace UI.ModalWindows
 				foreach (Mineral a in SelectedMinerals) {
 					var m = a;
 					m.Collect ();
-					// The mineral is credited to the player owning the nebula area whose
-					// InternalId matches AreaInteralId.
-					GameWorkflow.GetPlayerById (Board.ClosedArea.NebulaAreas.Find (i => i.InternalId == m.AreaInteralId).PlayerClosedAreaId).CollectMineral (m);
+					// The mineral is credited to the player controlling the nebula area whose
+					// InternalId matches AreaInteralId, the one the window was shown for.
+					GameWorkflow.GetPlayerById (Board.ClosedArea.NebulaAreas.Find (i => i.InternalId == m.AreaInteralId).PlayerControlledId).CollectMineral (m);
 				}
 				doneSelecting = true;
 				Hide ();

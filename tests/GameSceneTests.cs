@@ -1,0 +1,412 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Assets.Scripts.Player.Ai;
+using Assets.Scripts.Workflow.Actions;
+using Example;
+using GameBoard.Logic;
+using GameBoard.Logic.Areas;
+using GameBoard.Logic.Decks.Tile;
+using GameBoard.Logic.LoadAndSave;
+using UI.ModalWindows;
+using UI.ModalWindows.CloseArea;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.Standin;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    /// <summary>
+    /// Games in scene Game, started as the seat setup starts them and played through the handlers
+    /// the scene wires to the screen, with the host's commands.
+    /// </summary>
+    public class GameSceneTests
+    {
+        private const string Hud = "UI/Panels/GamePlay/ContainerGameObject/";
+
+        /// <summary>
+        /// Tiles 1, 27, 46 and 57 show a one-planet side A and a one-edge nebula side B, 11 a
+        /// planet line and a nebula, 38 a nebula and a planet.
+        /// </summary>
+        private const string Deck = "GoT#1;GoT#11;GoT#27;GoT#38;GoT#46;GoT#57";
+
+        private static GameWorkflow Workflow
+        {
+            get { return GameWorkflow.Instance; }
+        }
+
+        /// <summary>
+        /// Starts scene Menu and hands a configuration to its GameWorkflow, as the seat setup does;
+        /// a save without moves fixes the order of the tiles.
+        /// </summary>
+        private static void StartGame(string deck, params AiType[] seats)
+        {
+            StartGame(deck, new string[0], seats);
+        }
+
+        private static void StartGame(string deck, string[] dlc, params AiType[] seats)
+        {
+            Program.Start();
+            var configuration = new GamePlayConfiguration
+            {
+                Players = seats.Select((type, i) => new PlayerTemplate
+                {
+                    PlayerId = i + 1,
+                    AiType = type,
+                    PlayerColor = new Color(i / 4f, 1f - i / 4f, 0.5f),
+                    AvatarId = type == AiType.None ? "avatar_00" + (i + 1) : new AI(type, null).GetAvatarId()
+                }).ToList(),
+                TurnTimeout = GamePlayConfiguration.InactiveTimerValue
+            };
+            configuration.DlcAvailable.AddRange(dlc);
+            if (deck != null)
+            {
+                configuration.SaveData = new SaveDataTemplate { ShuffleDecks = deck };
+            }
+            Workflow.InitGamePlay(configuration);
+            Engine.Run(2f);
+        }
+
+        /// <summary>Host commands, one a line.</summary>
+        private static void Do(params string[] lines)
+        {
+            foreach (var line in lines)
+            {
+                Program.Run(line, TextWriter.Null);
+            }
+        }
+
+        private static string Cell(int x, int y)
+        {
+            return "\"Board/CellParent/Cell [" + x + "," + y + "]";
+        }
+
+        private static GridCellView CellView(int x, int y)
+        {
+            return BoardView.Instance.CellsLocation[new Vector2(x, y)];
+        }
+
+        /// <summary>
+        /// A human's tile: opens a stack, maybe flips the tile, puts it on a highlighted cell and
+        /// turns it there.
+        /// </summary>
+        private static void PlaceTile(string stack, bool flip, int x, int y, int turns = 0)
+        {
+            Do("call " + Hud + "Stack" + stack + " StackPreviewView.ShowDetalil", "wait 1");
+            if (flip)
+            {
+                Do("call " + Hud + "TileStack TileStackView.Rotate", "wait 0.6");
+            }
+            Do("call " + Cell(x, y) + "\" GridCellView.PlaceMainPreviewedTileOnCell", "wait 0.5");
+            for (var i = 0; i < turns; i++)
+            {
+                Do("call " + Cell(x, y) + "\" GridCellView.RotatePreviewDragSprite");
+            }
+        }
+
+        private static void Action(string action)
+        {
+            var view = action == "PutEmissary" ? "EmissaryActionOperationView" : "ActionOperationView";
+            Do("call UI/Windows/Actions/ContainerGameObject/" + action + " " + view + ".Action", "wait 1.2");
+        }
+
+        /// <summary>Taps a slot of a cell and confirms it.</summary>
+        private static void ConfirmSlot(int x, int y, string slot)
+        {
+            const string confirmation = "call " + Hud + "ResourcePlacementConfirmation ResourcePlacementConfirmationView.";
+            Do(confirmation + "Show " + Cell(x, y) + "/PreviewResources/Slots/Slot" + slot + "\"", confirmation + "OnConfirmClick", "wait 0.5");
+        }
+
+        /// <summary>
+        /// Two humans: 1 puts an emissary on a nebula that 2 closes, upgrades it, collects a
+        /// mineral from it, closes a planetary system around its own emissary and sends it home.
+        /// </summary>
+        private static void PlayScript(int turns, params string[] dlc)
+        {
+            StartGame(Deck, dlc, AiType.None, AiType.None);
+            PlaceTile("FIRST", true, 15, 9, 1);
+            Action("PutEmissary");
+            ConfirmSlot(15, 9, "TopRight");
+            Do("wait 5");
+            if (turns == 1)
+            {
+                return;
+            }
+            PlaceTile("SECOUND", true, 15, 10);
+            Action("Research");
+            Do("wait 6");
+            if (turns == 2)
+            {
+                return;
+            }
+            PlaceTile("FIRST", false, 16, 9);
+            Action("UpgradeEmissaryToResearchStation");
+            ConfirmSlot(15, 9, "TopRight");
+            Do("wait 5");
+            PlaceTile("SECOUND", false, 14, 9);
+            Action("Research");
+            Do("wait 5");
+            if (turns == 4)
+            {
+                return;
+            }
+            PlaceTile("FIRST", false, 16, 8);
+            Action("PutEmissary");
+            ConfirmSlot(16, 8, "Center");
+            Do("wait 2");
+            if (turns == 5)
+            {
+                return;
+            }
+            ConfirmSlot(16, 8, "Center");
+            Do("call " + Hud + "TurnStage TurnStageView.OnContinuePressed", "wait 5");
+            PlaceTile("SECOUND", false, 14, 10);
+            Action("Research");
+            Do("wait 5");
+        }
+
+        [Theory]
+        [InlineData(AiType.Easy, AiType.Medium)]
+        [InlineData(AiType.Hard, AiType.ExmitterOverUserSimple, AiType.AlwaysCloseScoringArea)]
+        [InlineData(AiType.OverExpansive, AiType.AlwaysCloseScoringArea, AiType.Easy, AiType.Hard)]
+        public void AiSeatsPlayWholeTurnsUntilBothStacksAreEmpty(params AiType[] seats)
+        {
+            var log = new StringWriter();
+            var standardOutput = System.Console.Out;
+            System.Console.SetOut(log);
+            try
+            {
+                StartGame(null, seats);
+                for (var seconds = 0; seconds < 400 && !Workflow.IsGameFinished; seconds++)
+                {
+                    Engine.Run(1f);
+                }
+            }
+            finally
+            {
+                System.Console.SetOut(standardOutput);
+            }
+
+            Assert.Equal(TurnState.GameOver, Workflow.TurnState);
+            Assert.Equal(0, Board.Stack.FirstStackAvailableCount + Board.Stack.SecoundStackAvailableCount);
+            Assert.Equal(Board.TilesInDecks.Count, Board.OnBoardTiles.Count());
+            // Each seat placed tiles in its turns and made an action after each one.
+            Assert.All(Workflow.Players, p => Assert.Contains(Board.Moves, m => m.MoveType == MoveType.NewTileOnBoard && m.PlayerId == p.PlayerId));
+            Assert.True(Board.Moves.Count(m => m.MoveType == MoveType.Research || m.MoveType == MoveType.NewEmissaryOnBoard
+                || m.MoveType == MoveType.UpgradeEmissaryToResearchStation || m.MoveType == MoveType.UpgradeResearchStationToSpaceStation) >= Board.TilesInDecks.Count);
+            // No seat is the device's player, so no achievement is the device's.
+            Assert.DoesNotContain("achievement", log.ToString());
+        }
+
+        [Fact]
+        public void HumanTurnsGoThroughTheScreensHandlers()
+        {
+            PlayScript(1);
+            var player1 = Workflow.Players[0];
+            var nebulaTile = CellView(15, 9).GridCellLogic.CurrentTileSide;
+            Assert.Equal("GoT#1B", nebulaTile.Key);
+            Assert.Equal(TileTopPosition.ORIGIN, nebulaTile.Tile.TopRotation);
+            Assert.Same(player1, nebulaTile.EmissarySlot.Emissary.Player);
+            Assert.Equal(TileSlotType.TopRight, nebulaTile.EmissarySlot.TileSlot);
+            Assert.Equal(2, Workflow.CurrentPlayerTurn.PlayerId);
+
+            PlayScript(5);
+            player1 = Workflow.Players[0];
+            // The upgraded emissary yields a mineral at the start of the next turn of its owner.
+            Assert.Equal(2, CellView(15, 9).GridCellLogic.CurrentTileSide.EmissarySlot.Emissary.CurrentLevel);
+            Assert.Equal(1, player1.MineralsCount);
+            Assert.Equal("1", ((CollectedMineralsModalWindow)UIManager.Instance._GetModalWindow(ModalWindowType.CollectingMinerals)).collectedMineralsCount.text);
+            // Closing a system round its own emissary asks to send emissaries home first.
+            Assert.Equal(TurnState.ReturnEmissaries, Workflow.TurnState);
+            Assert.True(TurnStageView.Instance.goContinueButton.activeSelf);
+            // The history entry of player 2's closing left when player 2's next turn began.
+            Assert.Equal(0, ActionsHistoryView.instance.myGrid.transform.childCount);
+            var emissaries = player1.GetAvailableEmissary;
+
+            ConfirmSlot(16, 8, "Center");
+            Do("call " + Hud + "TurnStage TurnStageView.OnContinuePressed", "wait 5");
+
+            Assert.Equal(emissaries + 1, player1.GetAvailableEmissary);
+            Assert.Null(CellView(16, 8).GridCellLogic.CurrentTileSide.EmissarySlot.Emissary);
+            Assert.Equal(2, Workflow.CurrentPlayerTurn.PlayerId);
+            Assert.Equal(TurnState.AddTileToBoard, Workflow.TurnState);
+        }
+
+        [Fact]
+        public void ClosedNebulaScoresForItsEmissaryAndItsFightIsReplayedFromTheHistory()
+        {
+            PlayScript(2);
+            var nebula = Board.ClosedArea.NebulaAreas.Single();
+            var player1 = Workflow.Players[0];
+            Assert.Equal(2, nebula.PlayerClosedAreaId);
+            Assert.Equal(1, nebula.PlayerControlledId);
+            Assert.Equal(nebula.ScoreValue, player1.AreasScore);
+            Assert.Equal(1, nebula.FightData.FightPoints[0]);
+            Assert.Equal(0, nebula.FightData.FightPoints[1]);
+            Assert.Equal(new Dictionary<int, int> { { 1, 1 } }, nebula.FightData.Fight);
+            Assert.Equal(0, nebula.ClosingPower);
+            // One mineral a tile, shown on the nebula's cells.
+            Assert.Equal(2, nebula.MineralsCount);
+            Assert.Equal(2, CellView(15, 9).MineralPreview.HowManyIsShowed() + CellView(15, 10).MineralPreview.HowManyIsShowed());
+
+            Do("call " + Hud + "History/myGrid/HistoryButton(Clone) ActionHistoryButton.OnClick", "wait 5");
+
+            var fight = CloseAreaFightView.Instance;
+            Assert.True(fight.IsShow);
+            Assert.Same(nebula, fight._currentArea);
+            Assert.Equal("Emissaries: 1", fight.Players.Single(p => p.PlayerId == 1).EmissaryCountText.text);
+            Assert.Equal("Emissaries: 0", fight.Players.Single(p => p.PlayerId == 2).EmissaryCountText.text);
+
+            // The window closes when the turn passes on.
+            PlaceTile("FIRST", false, 16, 9);
+            Action("Research");
+            Do("wait 3");
+            Assert.False(fight.IsShow);
+        }
+
+        [Fact]
+        public void GameEndsWithTheScoreboardAndTheRestartsWork()
+        {
+            PlayScript(6);
+            var scores = Workflow.Players.Select(p => p.TotalScore).ToList();
+            Assert.Equal(TurnState.GameOver, Workflow.TurnState);
+            Assert.True(scores[0] > scores[1]);
+            Assert.True(SA_Singleton<UM_GameServiceManager>.Instance.IsAchievementUnlocked("BestOfTwo"));
+            Assert.True(Program.Find("UI/Windows/GameOver").GetComponent<GameOverModalWindowView>().ContainerGameObject.activeSelf);
+            var rows = Object.FindObjectsOfType<FinalScorePlayerItemView>();
+            Assert.Equal(scores.OrderByDescending(s => s), rows.OrderBy(r => r.transform.GetSiblingIndex()).Select(r => r.FinalScore));
+            Assert.Equal(scores[0].ToString(), rows.Single(r => r.Player.PlayerId == 1).FinalScoreText.text);
+
+            Do("call UI/Windows/GameOver GameOverModalWindowView.GoToMainMenu", "wait 6");
+            Assert.Equal(Scenes.MENU, SceneManager.GetActiveScene().name);
+
+            // Restarted in place, a game seats its players once and deals a new board.
+            PlayScript(2);
+            Do("call UI/Windows/IngameMenu IngameMenuModalWindowView.RestartGame", "wait 3");
+            Assert.Equal(new[] { 1, 2 }, Workflow.Players.Select(p => p.PlayerId));
+            Assert.Equal(Workflow.Players[0], Workflow.CurrentPlayerTurn);
+            Assert.Empty(Board.OnBoardTiles);
+            Assert.True(Board.TilesInDecks.Count > Deck.Split(';').Length);
+            Assert.Equal(0, Workflow.Players[0].TotalScore);
+        }
+
+        [Fact]
+        public void AnEmissaryOnTheTopPlanetOfATwoPlanetTileFightsForTheSystemAcrossTheTop()
+        {
+            // Tile 4 side A has two planets, linked to its top and left edges.
+            StartGame("GoT#4;GoT#1", AiType.None, AiType.None);
+            PlaceTile("FIRST", false, 15, 9, 1);
+            Action("PutEmissary");
+            ConfirmSlot(15, 9, "Top");
+            Do("wait 5");
+            PlaceTile("SECOUND", false, 15, 10);
+            Action("Research");
+            Do("wait 5");
+
+            var system = Board.ClosedArea.PlanetaryAreas.Single();
+            Assert.Equal(2, system.PlayerClosedAreaId);
+            Assert.Equal(1, system.PlayerControlledId);
+            Assert.Equal(system.ScoreValue, Workflow.Players[0].AreasScore);
+        }
+
+        [Fact]
+        public void LosersEmissariesGoHomeWhenANebulaCloses()
+        {
+            // Tiles 1 and 11 show a one-edge nebula on side B, tile 2 a nebula with two edges.
+            StartGame("GoT#1;GoT#2;GoT#11", AiType.None, AiType.None);
+            PlaceTile("FIRST", true, 15, 9, 1);
+            Action("PutEmissary");
+            ConfirmSlot(15, 9, "TopRight");
+            Do("wait 5");
+            PlaceTile("SECOUND", true, 15, 10);
+            Action("PutEmissary");
+            ConfirmSlot(15, 10, "TopRight");
+            Do("wait 5");
+            var player2 = Workflow.Players[1];
+            var emissaries = player2.GetAvailableEmissary;
+            PlaceTile("FIRST", true, 14, 10);
+            Action("PutEmissary");
+            ConfirmSlot(14, 10, "TopRight");
+            Do("wait 2");
+
+            var nebula = Board.ClosedArea.NebulaAreas.Single();
+            Assert.Equal(1, nebula.PlayerControlledId);
+            Assert.Equal(2, nebula.FightData.FightPoints[0]);
+            Assert.Equal(emissaries + 1, player2.GetAvailableEmissary);
+            Assert.Null(CellView(15, 10).GridCellLogic.CurrentTileSide.EmissarySlot.Emissary);
+        }
+
+        [Fact]
+        public void AnExmitterSendsNeighbouringEmissariesHomeAndTheirUpgradeIsNotOffered()
+        {
+            // Tile 10 side A is an exmitter.
+            StartGame("GoT#1;GoT#11;GoT#10", AiType.None, AiType.None);
+            PlaceTile("FIRST", true, 15, 9, 1);
+            Action("PutEmissary");
+            ConfirmSlot(15, 9, "TopRight");
+            Do("wait 5");
+            PlaceTile("SECOUND", true, 15, 10);
+            Action("Research");
+            Do("wait 6");
+            var player1 = Workflow.Players[0];
+            var emissaries = player1.GetAvailableEmissary;
+            PlaceTile("FIRST", true, 16, 9);
+
+            Assert.Empty(Board.GetPossibleTilesToUpgradeEmissary(UpgradeLevel.All, 1));
+            Assert.False(Program.Find("UI/Windows/Actions/ContainerGameObject/UpgradeEmissaryToResearchStation").GetComponent<UI.ModalWindows.Actions.ActionOperationView>().CanvasGroup.interactable);
+
+            Action("Research");
+            Do("wait 2");
+            Assert.Equal(emissaries + 1, player1.GetAvailableEmissary);
+            Assert.Null(CellView(15, 9).GridCellLogic.CurrentTileSide.EmissarySlot.Emissary);
+        }
+
+        [Fact]
+        public void ATeleportMovesANeighbouringEmissaryToAFreeSlot()
+        {
+            // Tile 6 side A has three planets, one on each edge; tiles 1 and 27 close two of its
+            // systems; tile 16 side A is a planet with a teleport.
+            StartGame("GoT#6;GoT#1;GoT#27;GoT#16", AiType.None, AiType.None);
+            PlaceTile("FIRST", false, 15, 9, 1);
+            Action("Research");
+            Do("wait 5");
+            PlaceTile("SECOUND", false, 15, 10);
+            Action("PutEmissary");
+            ConfirmSlot(15, 10, "Center");
+            Do("wait 2", "call " + Hud + "TurnStage TurnStageView.OnContinuePressed", "wait 5");
+            PlaceTile("FIRST", false, 14, 9);
+            Action("Research");
+            Do("wait 5");
+            var emissary = CellView(15, 10).GridCellLogic.CurrentTileSide.EmissarySlot.Emissary;
+            PlaceTile("SECOUND", true, 16, 10);
+            Assert.True(Program.Find("UI/Windows/Actions/ContainerGameObject/Teleport").GetComponent<UI.ModalWindows.Actions.ActionOperationView>().CanvasGroup.interactable);
+            Action("Teleport");
+            ConfirmSlot(15, 10, "Center");
+            // The third planet's system is still open.
+            ConfirmSlot(15, 9, "Right");
+            Do("wait 2");
+
+            var destination = CellView(15, 9).GridCellLogic.CurrentTileSide.EmissarySlot;
+            Assert.Equal(2, Board.ClosedArea.PlanetaryAreas.Count);
+            Assert.Same(emissary, destination.Emissary);
+            Assert.Equal(TileSlotType.Right, destination.TileSlot);
+            Assert.Null(CellView(15, 10).GridCellLogic.CurrentTileSide.EmissarySlot.Emissary);
+            Assert.Contains(Board.Moves, m => m.MoveType == MoveType.Teleport);
+        }
+
+        [Fact]
+        public void WithWealthOfAncientsTheOwnerOfTheNebulaPicksItsMinerals()
+        {
+            PlayScript(4, "WEALTHOFANCIENTS");
+            Do("wait 1", "call UI/Windows/CollectBigMinerals CollectBigMineralsModalWindowView.SelectMineral 0",
+                "call UI/Windows/CollectBigMinerals CollectBigMineralsModalWindowView.Continue", "wait 1");
+
+            Assert.Equal(1, Workflow.Players[0].MineralsCount);
+            Assert.Equal(0, Workflow.Players[1].MineralsCount);
+            Assert.Equal(TurnState.AddTileToBoard, Workflow.TurnState);
+        }
+    }
+}
