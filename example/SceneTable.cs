@@ -170,8 +170,11 @@ namespace Example
                 var view = (CloseAreaFightView)w;
                 view.Players = Enumerable.Range(1, 4).Select(id => (CloseAreaPlayerView)Add(Child(w.gameObject, "Player" + id), typeof(CloseAreaPlayerView), c => ((CloseAreaPlayerView)c).PlayerId = id)).ToList();
                 view.turnStageWindow = (TurnStageView)Add(turnStage, typeof(TurnStageView), c => ((TurnStageView)c).fightViewWindow = view);
+                view.turnStageWindow.goContinueButton.SetActive(false);
             });
             fight.gameObject.AddComponent<Animator>();
+            Hide(new[] { fight.PlanetaryView.gameObject, fight.NebulaView.gameObject, fight.OuterSpaceView.gameObject, fight.Container, fight.ButtonForceHideWindow, fight.ButtonContinueGameObject }
+                .Concat(fight.Players.Select(p => p.gameObject)).ToArray());
             var minerals = (CollectedMineralsModalWindow)Window(windows, "CollectingMinerals", ModalWindowType.CollectingMinerals, typeof(CollectedMineralsModalWindow));
             var mineralButton = Engine.Prefab("MineralButton", typeof(Image), typeof(Button));
             mineralButton.GetComponent<Button>().targetGraphic = mineralButton.GetComponent<Image>();
@@ -204,12 +207,14 @@ namespace Example
                     view.FirstStackRectTransform = stacks[0].GetComponent<RectTransform>();
                     view.SecondStackRectTransform = stacks[1].GetComponent<RectTransform>();
                     view.DebugStackCount = Child(c.gameObject, "DebugStackCount", typeof(Text));
+                    view.DebugStackCount.SetActive(false);
                 });
             }
             for (var playerId = 1; playerId <= 4; playerId++)
             {
                 var id = playerId;
-                Add(Child(hud, "Player" + playerId), typeof(PlayerTurnView), c => ((PlayerTurnView)c).PlayerId = id);
+                var turnView = (PlayerTurnView)Add(Child(hud, "Player" + playerId), typeof(PlayerTurnView), c => ((PlayerTurnView)c).PlayerId = id);
+                Hide(turnView.SelectiveObject, turnView.HumanPlayerObject, turnView.chatObj);
             }
             foreach (var resource in new[] { ResourcesType.Emissary, ResourcesType.ResearchStation, ResourcesType.SpaceStation })
             {
@@ -328,11 +333,19 @@ namespace Example
                 });
             });
             var cellView = cell.GetComponent<GridCellView>();
-            foreach (var hidden in new[] { cellView.Canvas, cellView.RotateButton, cellView.TileSlotPreview }.Concat(cellView.ScoresTextList.Select(t => t.gameObject)))
+            Hide(new[] { cellView.Canvas, cellView.RotateButton, cellView.TileSlotPreview }.Concat(cellView.ScoresTextList.Select(t => t.gameObject)).ToArray());
+            return cell;
+        }
+
+        /// <summary>
+        /// Objects that a view shows only on demand start hidden.
+        /// </summary>
+        private static void Hide(params GameObject[] objects)
+        {
+            foreach (var hidden in objects)
             {
                 hidden.SetActive(false);
             }
-            return cell;
         }
 
         /// <summary>
@@ -341,7 +354,7 @@ namespace Example
         private static List<GameObject> Hidden(GameObject parent, string name, int count)
         {
             var parts = Parts<Transform>(parent, name, count).Select(t => t.gameObject).ToList();
-            parts.ForEach(g => g.SetActive(false));
+            Hide(parts.ToArray());
             return parts;
         }
 

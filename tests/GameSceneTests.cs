@@ -113,6 +113,31 @@ namespace Tests
             Do("call UI/Windows/Actions/ContainerGameObject/" + action + " " + view + ".Action", "wait 1.2");
         }
 
+        private static void Research()
+        {
+            Action("Research");
+            Do("wait 6");
+        }
+
+        private static void PutEmissary(int x, int y, string slot, int seconds)
+        {
+            Action("PutEmissary");
+            ConfirmSlot(x, y, slot);
+            Do("wait " + seconds);
+        }
+
+        /// <summary>
+        /// Player 1 puts the nebula side of the first tile of stack one on the first cell, with an
+        /// emissary; player 2 closes that nebula with the nebula side of the first tile of stack two.
+        /// </summary>
+        private static void EmissaryOnClosedNebula()
+        {
+            PlaceTile("FIRST", true, 15, 9, 1);
+            PutEmissary(15, 9, "TopRight", 5);
+            PlaceTile("SECOUND", true, 15, 10);
+            Research();
+        }
+
         /// <summary>Taps a slot of a cell and confirms it.</summary>
         private static void ConfirmSlot(int x, int y, string slot)
         {
@@ -122,22 +147,13 @@ namespace Tests
 
         /// <summary>
         /// Two humans: 1 puts an emissary on a nebula that 2 closes, upgrades it, collects a
-        /// mineral from it, closes a planetary system around its own emissary and sends it home.
+        /// mineral from it, closes a planetary system round its own emissary and sends it home,
+        /// and the last tile ends the game.
         /// </summary>
         private static void PlayScript(int turns, params string[] dlc)
         {
             StartGame(Deck, dlc, AiType.None, AiType.None);
-            PlaceTile("FIRST", true, 15, 9, 1);
-            Action("PutEmissary");
-            ConfirmSlot(15, 9, "TopRight");
-            Do("wait 5");
-            if (turns == 1)
-            {
-                return;
-            }
-            PlaceTile("SECOUND", true, 15, 10);
-            Action("Research");
-            Do("wait 6");
+            EmissaryOnClosedNebula();
             if (turns == 2)
             {
                 return;
@@ -147,16 +163,13 @@ namespace Tests
             ConfirmSlot(15, 9, "TopRight");
             Do("wait 5");
             PlaceTile("SECOUND", false, 14, 9);
-            Action("Research");
-            Do("wait 5");
+            Research();
             if (turns == 4)
             {
                 return;
             }
             PlaceTile("FIRST", false, 16, 8);
-            Action("PutEmissary");
-            ConfirmSlot(16, 8, "Center");
-            Do("wait 2");
+            PutEmissary(16, 8, "Center", 2);
             if (turns == 5)
             {
                 return;
@@ -164,8 +177,7 @@ namespace Tests
             ConfirmSlot(16, 8, "Center");
             Do("call " + Hud + "TurnStage TurnStageView.OnContinuePressed", "wait 5");
             PlaceTile("SECOUND", false, 14, 10);
-            Action("Research");
-            Do("wait 5");
+            Research();
         }
 
         [Theory]
@@ -204,7 +216,9 @@ namespace Tests
         [Fact]
         public void HumanTurnsGoThroughTheScreensHandlers()
         {
-            PlayScript(1);
+            StartGame(Deck, AiType.None, AiType.None);
+            PlaceTile("FIRST", true, 15, 9, 1);
+            PutEmissary(15, 9, "TopRight", 5);
             var player1 = Workflow.Players[0];
             var nebulaTile = CellView(15, 9).GridCellLogic.CurrentTileSide;
             Assert.Equal("GoT#1B", nebulaTile.Key);
@@ -262,8 +276,7 @@ namespace Tests
 
             // The window closes when the turn passes on.
             PlaceTile("FIRST", false, 16, 9);
-            Action("Research");
-            Do("wait 3");
+            Research();
             Assert.False(fight.IsShow);
         }
 
@@ -299,12 +312,9 @@ namespace Tests
             // Tile 4 side A has two planets, linked to its top and left edges.
             StartGame("GoT#4;GoT#1", AiType.None, AiType.None);
             PlaceTile("FIRST", false, 15, 9, 1);
-            Action("PutEmissary");
-            ConfirmSlot(15, 9, "Top");
-            Do("wait 5");
+            PutEmissary(15, 9, "Top", 5);
             PlaceTile("SECOUND", false, 15, 10);
-            Action("Research");
-            Do("wait 5");
+            Research();
 
             var system = Board.ClosedArea.PlanetaryAreas.Single();
             Assert.Equal(2, system.PlayerClosedAreaId);
@@ -318,19 +328,13 @@ namespace Tests
             // Tiles 1 and 11 show a one-edge nebula on side B, tile 2 a nebula with two edges.
             StartGame("GoT#1;GoT#2;GoT#11", AiType.None, AiType.None);
             PlaceTile("FIRST", true, 15, 9, 1);
-            Action("PutEmissary");
-            ConfirmSlot(15, 9, "TopRight");
-            Do("wait 5");
+            PutEmissary(15, 9, "TopRight", 5);
             PlaceTile("SECOUND", true, 15, 10);
-            Action("PutEmissary");
-            ConfirmSlot(15, 10, "TopRight");
-            Do("wait 5");
+            PutEmissary(15, 10, "TopRight", 5);
             var player2 = Workflow.Players[1];
             var emissaries = player2.GetAvailableEmissary;
             PlaceTile("FIRST", true, 14, 10);
-            Action("PutEmissary");
-            ConfirmSlot(14, 10, "TopRight");
-            Do("wait 2");
+            PutEmissary(14, 10, "TopRight", 2);
 
             var nebula = Board.ClosedArea.NebulaAreas.Single();
             Assert.Equal(1, nebula.PlayerControlledId);
@@ -344,13 +348,7 @@ namespace Tests
         {
             // Tile 10 side A is an exmitter.
             StartGame("GoT#1;GoT#11;GoT#10", AiType.None, AiType.None);
-            PlaceTile("FIRST", true, 15, 9, 1);
-            Action("PutEmissary");
-            ConfirmSlot(15, 9, "TopRight");
-            Do("wait 5");
-            PlaceTile("SECOUND", true, 15, 10);
-            Action("Research");
-            Do("wait 6");
+            EmissaryOnClosedNebula();
             var player1 = Workflow.Players[0];
             var emissaries = player1.GetAvailableEmissary;
             PlaceTile("FIRST", true, 16, 9);
@@ -358,8 +356,7 @@ namespace Tests
             Assert.Empty(Board.GetPossibleTilesToUpgradeEmissary(UpgradeLevel.All, 1));
             Assert.False(Program.Find("UI/Windows/Actions/ContainerGameObject/UpgradeEmissaryToResearchStation").GetComponent<UI.ModalWindows.Actions.ActionOperationView>().CanvasGroup.interactable);
 
-            Action("Research");
-            Do("wait 2");
+            Research();
             Assert.Equal(emissaries + 1, player1.GetAvailableEmissary);
             Assert.Null(CellView(15, 9).GridCellLogic.CurrentTileSide.EmissarySlot.Emissary);
         }
@@ -371,15 +368,12 @@ namespace Tests
             // systems; tile 16 side A is a planet with a teleport.
             StartGame("GoT#6;GoT#1;GoT#27;GoT#16", AiType.None, AiType.None);
             PlaceTile("FIRST", false, 15, 9, 1);
-            Action("Research");
-            Do("wait 5");
+            Research();
             PlaceTile("SECOUND", false, 15, 10);
-            Action("PutEmissary");
-            ConfirmSlot(15, 10, "Center");
-            Do("wait 2", "call " + Hud + "TurnStage TurnStageView.OnContinuePressed", "wait 5");
+            PutEmissary(15, 10, "Center", 2);
+            Do("call " + Hud + "TurnStage TurnStageView.OnContinuePressed", "wait 5");
             PlaceTile("FIRST", false, 14, 9);
-            Action("Research");
-            Do("wait 5");
+            Research();
             var emissary = CellView(15, 10).GridCellLogic.CurrentTileSide.EmissarySlot.Emissary;
             PlaceTile("SECOUND", true, 16, 10);
             Assert.True(Program.Find("UI/Windows/Actions/ContainerGameObject/Teleport").GetComponent<UI.ModalWindows.Actions.ActionOperationView>().CanvasGroup.interactable);
