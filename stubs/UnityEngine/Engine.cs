@@ -1,9 +1,10 @@
 // Stand-in for the Unity engine's runtime: the scene's objects, the lifecycle messages (Awake, OnEnable, Start,
 // Update, LateUpdate, FixedUpdate, OnDisable, OnDestroy), the frame loop with simulated time, Destroy at the end of
 // a frame, Instantiate, prefabs kept outside the scene, scene loading from what the host registers, and the
-// inspector data of a complete scene: a null public or [SerializeField] field of a component the stand-in adds gets what a scene would have put there
-// (an empty string; a child object of the field's name holding a GameObject, Transform or other component; a blank Sprite,
-// Texture2D, Material or AudioClip; an empty array or list; an instance of a [Serializable] class).
+// inspector data of a complete scene: a null public or [SerializeField] field of a component the stand-in adds
+// gets what a scene would have put there (an empty string; a child object of the field's name holding a
+// GameObject, Transform or other component; a blank Sprite, Texture2D, Material or AudioClip; an empty array or
+// list; an instance of a [Serializable] class).
 using System;
 using System.Collections;
 using System.Collections.Generic;
