@@ -402,5 +402,27 @@ namespace Tests
             Assert.Equal(0, Workflow.Players[1].MineralsCount);
             Assert.Equal(TurnState.AddTileToBoard, Workflow.TurnState);
         }
+
+        [Fact]
+        public void AnEmissaryOnATradeOutpostBuysTwoUpgrades()
+        {
+            // Tile 14 side B is a nebula with a trade outpost.
+            StartGame("GoT#1;GoT#11;GoT#14;GoT#27", AiType.None, AiType.None);
+            EmissaryOnClosedNebula();
+            PlaceTile("FIRST", true, 16, 9);
+            PutEmissary(16, 9, "Center", 2);
+            Assert.Equal(TurnState.TradeOutpost, Workflow.TurnState);
+
+            const string upgrade = "call UI/Windows/TradeOutpost/ContainerGameObject/Upgrade TradeOutpostActionOperationView.Action";
+            Do(upgrade, "wait 0.5");
+            ConfirmSlot(15, 9, "TopRight");
+            Do(upgrade, "wait 0.5");
+            ConfirmSlot(15, 9, "TopRight");
+            Do("wait 5");
+
+            Assert.Equal(3, CellView(15, 9).GridCellLogic.CurrentTileSide.EmissarySlot.Emissary.CurrentLevel);
+            Assert.Equal(2, Board.Moves.Count(m => m.UpgradeFromTradeOutpost));
+            Assert.Equal(2, Workflow.CurrentPlayerTurn.PlayerId);
+        }
     }
 }
