@@ -52,7 +52,8 @@ namespace Assets.Scripts.Player.Ai.Behaviours
         {
             foreach (var level in new[] { UpgradeLevel.SpaceStation, UpgradeLevel.ResearchStation })
             {
-                var tile = Board.GetPossibleTilesToUpgradeEmissary(level, Player.PlayerId).FirstOrDefault();
+                // The offer can hold another player's station, which this opponent leaves alone.
+                var tile = Board.GetPossibleTilesToUpgradeEmissary(level, Player.PlayerId).FirstOrDefault(t => t.CurrentSideOnBoard.EmissarySlot.Emissary.Player == Player);
                 if (tile != null)
                 {
                     Board.UpgradeEmissaryOnBoard(tile.CurrentSideOnBoard.EmissarySlot.Emissary);
