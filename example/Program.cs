@@ -85,7 +85,7 @@ namespace Example
                     field.onEndEdit.Invoke(field.text);
                     break;
                 case "finger":
-                    Finger(words[1], Number(words[2]), Number(words[3]));
+                    Finger(words[1], Number(words[2]), Number(words[3]), words.Count > 4 ? Find(words[4]) : null);
                     break;
                 case "key":
                     Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
@@ -101,24 +101,37 @@ namespace Example
             }
         }
 
-        private static void Finger(string action, float x, float y)
+        /// <summary>
+        /// A touch; over names the UI object under the finger, whose event trigger hears of it as
+        /// the event system would tell it.
+        /// </summary>
+        private static void Finger(string action, float x, float y, GameObject over)
         {
             var position = new Vector2(x, y);
             Input.mousePosition = position;
-            EventSystem.PointerOverUI = false;
+            EventSystem.PointerOverUI = over != null;
+            EventTriggerType pointerEvent;
             switch (action)
             {
                 case "down":
-                    LeanTouch.Down(position, false);
+                    LeanTouch.Down(position, over != null);
+                    pointerEvent = EventTriggerType.PointerDown;
                     break;
                 case "move":
                     LeanTouch.Move(position);
+                    pointerEvent = EventTriggerType.Drag;
                     break;
                 case "up":
                     LeanTouch.Up(position);
+                    pointerEvent = EventTriggerType.PointerUp;
                     break;
                 default:
-                    throw new ArgumentException("finger down|move|up X Y");
+                    throw new ArgumentException("finger down|move|up X Y [PATH]");
+            }
+            var trigger = over != null ? over.GetComponent<EventTrigger>() : null;
+            if (trigger != null)
+            {
+                trigger.Raise(pointerEvent);
             }
         }
 
@@ -128,7 +141,18 @@ namespace Example
             var dot = componentMethod.LastIndexOf('.');
             var typeName = componentMethod.Substring(0, dot);
             var methodName = componentMethod.Substring(dot + 1);
-            var component = target.GetComponents<Component>().FirstOrDefault(c => c.GetType().Name == typeName);
+            // A component answers to its own type's name and to those of the types it derives from.
+            var component = target.GetComponents<Component>().FirstOrDefault(c =>
+            {
+                for (var type = c.GetType(); type != null; type = type.BaseType)
+                {
+                    if (type.Name == typeName)
+                    {
+                        return true;
+                    }
+                }
+                return false;
+            });
             if (component == null)
             {
                 throw new ArgumentException(target.name + " has no " + typeName);
@@ -197,7 +221,7 @@ namespace Example
             return found.gameObject;
         }
 
-        /// <summary>Prints the active objects under an object, or every scene root, with their texts and images.</summary>
+        /// <summary>Prints the active objects under an object, or every scene root, with their texts, images and colours.</summary>
         private static void Show(GameObject top, TextWriter output)
         {
             var roots = top != null ? new[] { top } : Engine.Roots.Where(g => g.activeInHierarchy).ToArray();
@@ -225,6 +249,10 @@ namespace Example
             if (image != null && image.enabled && image.sprite != null)
             {
                 line.Append(" [image ").Append(image.sprite.name).Append(']');
+            }
+            if (image != null && image.enabled && (image.color.r != 1f || image.color.g != 1f || image.color.b != 1f))
+            {
+                line.Append(string.Format(CultureInfo.InvariantCulture, " [color {0:0.##} {1:0.##} {2:0.##}]", image.color.r, image.color.g, image.color.b));
             }
             if (text != null && text.enabled && text.text.Length > 0)
             {

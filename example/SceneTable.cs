@@ -29,10 +29,12 @@ namespace Example
     public static class SceneTable
     {
         /// <summary>
-        /// The avatars the game ships with: the players' own, the campaign's and the AI's.
+        /// The avatars and the background the game ships with: the players' own, the campaign's and
+        /// the AI's avatars, and the default background.
         /// </summary>
-        private static readonly string[] Avatars =
+        private static readonly string[] Addons =
         {
+            "background_0",
             "avatar_001", "avatar_002", "avatar_003", "avatar_004", "avatar_5", "avatar_6", "avatar_7",
             "AIAvatar_001", "AIAvatar_002", "AIAvatar_003", "AIAvatar_004", "AIAvatar_005", "AIAvatar_006", "AIAvatar_007", "AIAvatar_008", "AIAvatar_009"
         };
@@ -52,13 +54,29 @@ namespace Example
             var ui = BuildUi(typeof(UIMenuManager));
 
             var panels = Child(ui, "Panels");
-            Panel(panels, "MainMenu", PanelType.MainMenu, typeof(GameModeSelectPanelView), p =>
+            var menu = Panel(panels, "MainMenu", PanelType.MainMenu, typeof(GameModeSelectPanelView), p =>
             {
                 var mainMenu = (GameModeSelectPanelView)p;
+                p.ContainerGameObject = Child(p.gameObject, "ContainerGameObject");
                 mainMenu.panelsManager = ui.GetComponent<PanelsManager>();
                 mainMenu.ModesIcons = Art<Sprite>(4);
                 mainMenu.ModesImages = Parts<Image>(p.gameObject, "ModeImage", 4).ToArray();
-                mainMenu.ModesButtonsImages = Parts<Image>(p.gameObject, "ModeButton", 4).ToArray();
+                // One button a mode, its first child the icon that is locked or unlocked.
+                var modes = Parts<Button>(Child(p.ContainerGameObject, "grdButtons"), "Mode", 4);
+                mainMenu.grdButtons = (RectTransform)modes[0].transform.parent;
+                mainMenu.ModesButtonsImages = modes.Select(b => Child(b.gameObject, "Icon", typeof(Image)).GetComponent<Image>()).ToArray();
+            });
+            // Dragging over the menu turns to the next or previous mode.
+            var drag = new EventTrigger.Entry { eventID = EventTriggerType.Drag };
+            drag.callback.AddListener(data => ((GameModeSelectPanelView)menu).OnDrag());
+            menu.gameObject.AddComponent<EventTrigger>().triggers.Add(drag);
+            // A button whose confirmation window the scene describes on the button itself.
+            Add(Child(menu.ContainerGameObject, "ComingSoon", typeof(Button), typeof(UIButtonManager)), typeof(ConfirmationInfo), c =>
+            {
+                var info = (ConfirmationInfo)c;
+                info.confirmationObject = ui;
+                info.titleText = info.descriptionText = "Coming soon";
+                info.buttonText = "Close";
             });
             BuildPlayerSelect(panels);
             Panel(panels, "Campaign", PanelType.Campaign);
@@ -71,6 +89,7 @@ namespace Example
 
             var windows = Child(ui, "Windows");
             BuildCommonWindows(windows);
+            Window(windows, "ChangeUsername", ModalWindowType.FacebookUsername, typeof(SelectUsernameModalWindowView));
             var editProfile = Window(windows, "EditProfile", ModalWindowType.EditProfile, typeof(SelectUsernameModalWindowView));
             Window(windows, "LoginRegister", ModalWindowType.LoginRegister, typeof(LoginModalWindowView));
             Window(windows, "Register", ModalWindowType.Register, typeof(RegisterModalWindowView));
@@ -78,7 +97,17 @@ namespace Example
             Window(windows, "LoggingIn", ModalWindowType.LoggingIn, typeof(LoggingInModalWindowView), w => ((LoggingInModalWindowView)w).selectUsernameView = editProfile);
             Window(windows, "AvatarPicker", ModalWindowType.ModalAvatarIconPicker, typeof(AvatarPickerModalWindowView));
             Window(windows, "ColorPicker", ModalWindowType.ModalColorPicker, typeof(ColorModalWindowView));
-            Window(windows, "Backgrounds", ModalWindowType.Backgrounds, typeof(BackgroundModalWindowView));
+            Window(windows, "Backgrounds", ModalWindowType.Backgrounds, typeof(BackgroundModalWindowView), w =>
+            {
+                // Each slot is a button holding the background's image and, second, its lock.
+                ((BackgroundModalWindowView)w).imgBackgrounds = Parts<Button>(w.gameObject, "Slot", 4)
+                    .Select(slot => Child(slot.gameObject, "Image", typeof(Image)).GetComponent<Image>())
+                    .ToArray();
+                foreach (var image in ((BackgroundModalWindowView)w).imgBackgrounds)
+                {
+                    Child(image.transform.parent.gameObject, "Lock");
+                }
+            });
             Window(windows, "VisualTheme", ModalWindowType.VisualTheme, typeof(VisualThemeModalWindowView));
             Window(windows, "SaveAvailable", ModalWindowType.SaveAvailable, typeof(SaveAvailableModalWindowView));
             Window(windows, "CampaignSaveAvailable", ModalWindowType.CampaignSaveAvailable, typeof(SaveCampaignAvailableModalWindowView));
@@ -104,12 +133,22 @@ namespace Example
             var seats = Enumerable.Range(1, 4).Select(id =>
             {
                 var seat = Child(grid, "Seat" + id);
-                Child(seat, "Player").SetActive(id <= 2);
+                var player = Child(seat, "Player");
+                player.SetActive(id <= 2);
                 Child(seat, "New", typeof(Button)).SetActive(id == 3);
                 seat.SetActive(id <= 3);
-                return (PlayerSelectItemView)Add(seat, typeof(PlayerSelectItemView), c => ((PlayerSelectItemView)c).ID = id);
+                // The seat's name, avatar, colour and control sit on the player part it hides.
+                return (PlayerSelectItemView)Add(seat, typeof(PlayerSelectItemView), c =>
+                {
+                    var view = (PlayerSelectItemView)c;
+                    view.ID = id;
+                    view.txtName = Child(player, "Name", typeof(Text)).GetComponent<Text>();
+                    view.RaceIconImage = Child(player, "Avatar", typeof(Image)).GetComponent<Image>();
+                    view.RaceColorImage = Child(player, "Colour", typeof(Image)).GetComponent<Image>();
+                    view.PlayerControllImage = Child(player, "Control", typeof(Image)).GetComponent<Image>();
+                });
             }).ToList();
-            Add(panel.gameObject, typeof(PlayerSelectView), c =>
+            var selectView = (PlayerSelectView)Add(panel.gameObject, typeof(PlayerSelectView), c =>
             {
                 var view = (PlayerSelectView)c;
                 view.PlayerGridContainer = grid.transform;
@@ -122,7 +161,13 @@ namespace Example
                 view.tickboxSprites = Art<Sprite>(2);
                 view.backgroundMinature = Child(panel.ContainerGameObject, "BackgroundMiniature");
                 Parts<Image>(view.backgroundMinature, "Image", 3);
+                view.avPicker = (AvatarPicker)Add(Child(panel.ContainerGameObject, "avPicker"), typeof(AvatarPicker), p =>
+                    ((AvatarPicker)p).myButtons = PickerButtons(p.gameObject, b => Child(Child(b, "Frame"), "Image", typeof(Image))));
+                view.colPicker = (ColorPicker)Add(Child(panel.ContainerGameObject, "colPicker"), typeof(ColorPicker), p =>
+                    ((ColorPicker)p).myButtons = PickerButtons(p.gameObject, b => Child(b, "Image", typeof(Image))));
+                view.popup = Child(panel.ContainerGameObject, "popup");
             });
+            Hide(selectView.avPicker.gameObject, selectView.colPicker.gameObject, selectView.popup, selectView.backgroundMinature);
         }
 
         private static void BuildGame()
@@ -408,7 +453,7 @@ namespace Example
                 addons.emissaryBackground = Art<Sprite>(7);
                 addons.emissaryForeground = Art<Sprite>(7);
                 addons.emissaryIcon = Art<Sprite>(7);
-                addons.Items = Avatars.Select(id => new AddonItem { Id = id, Type = AddonType.Avatar, IconSprite = new Sprite { name = id }, IsDefault = true }).ToList();
+                addons.Items = Addons.Select(id => new AddonItem { Id = id, Type = id.Contains("background") ? AddonType.Background : AddonType.Avatar, IconSprite = new Sprite { name = id }, IsDefault = true }).ToList();
             });
         }
 
@@ -441,7 +486,7 @@ namespace Example
         /// </summary>
         private static GameObject BuildUi(Type uiManager)
         {
-            var ui = new GameObject("UI", uiManager, typeof(PanelsManager), typeof(ModalWindowsManager), typeof(UIManagersHolder), typeof(MainWindowView));
+            var ui = new GameObject("UI", uiManager, typeof(PanelsManager), typeof(ModalWindowsManager), typeof(UIManagersHolder), typeof(MainWindowView), typeof(UIButtonManager));
             var fade = Child(ui, "Fade", typeof(Image));
             fade.tag = "FadeUI";
             fade.GetComponent<Image>().enabled = false;
@@ -492,6 +537,16 @@ namespace Example
                 art[i] = new T { name = typeof(T).Name + i };
             }
             return art;
+        }
+
+        /// <summary>
+        /// The four buttons of a picker, each with the image the picker fills.
+        /// </summary>
+        private static List<Button> PickerButtons(GameObject picker, Action<GameObject> image)
+        {
+            var buttons = Parts<Button>(picker, "Button", 4);
+            buttons.ForEach(b => image(b.gameObject));
+            return buttons;
         }
 
         /// <summary>

@@ -21,10 +21,11 @@ public class AvatarPicker : MonoBehaviour
 	{
 		// Only ids that start with avatar_0 are offered.
 		var av = Singleton<AddonManager>.Instance.Items.FindAll(j => j.Type == AddonType.Avatar).Where(x => x.Id.StartsWith("avatar_0")).ToList();
+		// Set before the access check, whose reply may come at once and refilters them.
+		_avatars = av;
 		MessageKit<bool>.addObserver(MessageTypes.AccessDetermined, RefilterAvatars);
 		Configuration.AccessConfiguration.IsAccessAllowedFor(AccessOptionType.AllContent, false);
 
-		_avatars = av;
 		_loaded = true;
 	}
 

@@ -15,8 +15,8 @@ public class ConfirmationInfo : MonoBehaviour
 
     private void Awake()
     {
-        // Throws if confirmationObject is unassigned; the result is not stored.
-        IConfirmation iConfirmationDumb = (IConfirmation)confirmationObject.GetComponent(typeof(IConfirmation));
+        // Throws if confirmationObject is unassigned.
+        iConfirmationObject = (IConfirmation)confirmationObject.GetComponent(typeof(IConfirmation));
     }
 
     public bool ConfirmationObjectImplementsInterface()

@@ -42,8 +42,7 @@ public class PanelsManager : ExtendedMonoBehaviour
     private readonly float a_time = 0.05f;
     public void SwitchPanelTo(PanelType panelType)
     {
-        // The current panel is pushed before switching so going back can return to it.
-        PutPanelViewToHistory();
+        // ShowPanel pushes the current panel before switching, so going back can return to it.
         // The fade-in argument is passed on but never read by SwitchPanelsInTime.
         SwitchPanelsInTime(panelType, a_time, a_time + 0.8f);
     }
@@ -199,10 +198,15 @@ public class PanelsManager : ExtendedMonoBehaviour
         {
             return;
         }
-        // Popped entry is the target, yet SwitchPanelsInTime itself does not push, so back steps
+        // Popped entry is the target; the panel left is not pushed in its place, so back steps
         // consume history.
         PanelType previusPanelType = history.Pop();
+        var depth = history.Count;
         SwitchPanelsInTime(previusPanelType, 0.1f, 0.5f);
+        if (history.Count > depth)
+        {
+            history.Pop();
+        }
     }
 
     private void SwitchPanelWithoutDisablePrevious(PanelType canvasGroupType, float oldCanvasAlpha, bool oldCanvasInteractable)

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using PlayFab.ClientModels;
 using Prime31.MessageKitNamespace;
 using UnityEngine;
 using UnityEngine.UI;
@@ -53,7 +54,7 @@ public class PlayerSelectView : Singleton<PlayerSelectView>
         MessageKit<int, Color>.addObserver(MessageTypes.OnColorSelected, OnColorSelected);
         MessageKit<string>.addObserver(MessageTypes.OnBackgroundSelected, OnBackgroundSelected);
 
-        MessageKit.addObserver(MessageTypes.OnGetUserInventory, OnPlayerInventoryLoaded);
+        MessageKit<GetUserInventoryResult>.addObserver(MessageTypes.OnGetUserInventory, OnPlayerInventoryLoaded);
 
 
         // The first two slots are taken out of the list before Init, so the list loses its first
@@ -73,7 +74,7 @@ public class PlayerSelectView : Singleton<PlayerSelectView>
         dlcImages[1].color = Color.gray;
     }
 
-    private void OnPlayerInventoryLoaded()
+    private void OnPlayerInventoryLoaded(GetUserInventoryResult inventory)
     {
         if (dlcAvailable)
         {

@@ -8,12 +8,14 @@ using GameBoard.Logic;
 using GameBoard.Logic.Areas;
 using GameBoard.Logic.Decks.Tile;
 using GameBoard.Logic.LoadAndSave;
+using Prime31.MessageKitNamespace;
 using UI.ModalWindows;
 using UI.ModalWindows.CloseArea;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.Standin;
 using Xunit;
+using static Tests.Host;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -70,14 +72,6 @@ namespace Tests
             Engine.Run(2f);
         }
 
-        /// <summary>Host commands, one a line.</summary>
-        private static void Do(params string[] lines)
-        {
-            foreach (var line in lines)
-            {
-                Program.Run(line, TextWriter.Null);
-            }
-        }
 
         private static string Cell(int x, int y)
         {
@@ -288,7 +282,7 @@ namespace Tests
             Assert.Equal(TurnState.GameOver, Workflow.TurnState);
             Assert.True(scores[0] > scores[1]);
             Assert.True(SA_Singleton<UM_GameServiceManager>.Instance.IsAchievementUnlocked("BestOfTwo"));
-            Assert.True(Program.Find("UI/Windows/GameOver").GetComponent<GameOverModalWindowView>().ContainerGameObject.activeSelf);
+            Assert.True(UIManager.Instance._GetModalWindow(ModalWindowType.EndgameDialog).IsShowing);
             var rows = Object.FindObjectsOfType<FinalScorePlayerItemView>();
             Assert.Equal(scores.OrderByDescending(s => s), rows.OrderBy(r => r.transform.GetSiblingIndex()).Select(r => r.FinalScore));
             Assert.Equal(scores[0].ToString(), rows.Single(r => r.Player.PlayerId == 1).FinalScoreText.text);
@@ -304,6 +298,23 @@ namespace Tests
             Assert.Empty(Board.OnBoardTiles);
             Assert.True(Board.TilesInDecks.Count > Deck.Split(';').Length);
             Assert.Equal(0, Workflow.Players[0].TotalScore);
+        }
+
+        [Fact]
+        public void TheInGameMenuTurnsTileAnimationOnAndLeavesTheMusicTick()
+        {
+            StartGame(Deck, AiType.None, AiType.Medium);
+            var menu = Program.Find("UI/Windows/IngameMenu").GetComponent<IngameMenuModalWindowView>();
+            var posted = 0;
+            MessageKit.addObserver(MessageTypes.OnAnimateStatusUpdate, () => posted++);
+            Do("call UI UIButtonManager._ShowModalWindow UI/Windows/IngameMenu");
+            var musicTick = menu.imgTick2.activeSelf;
+
+            Do("call UI/Windows/IngameMenu IngameMenuModalWindowView.OnAnimationTick");
+            Assert.True(BoardView.Instance.AnimatedTilesEnabled);
+            Assert.Equal(1, posted);
+            Assert.Equal("ON", menu.animStatus.text);
+            Assert.Equal(musicTick, menu.imgTick2.activeSelf);
         }
 
         [Fact]

@@ -89,7 +89,8 @@ namespace UnityEngine.EventSystems
         PointerExit = 1,
         PointerDown = 2,
         PointerUp = 3,
-        PointerClick = 4
+        PointerClick = 4,
+        Drag = 5
     }
 
     public class EventTrigger : MonoBehaviour

@@ -15,7 +15,7 @@ namespace UI.ModalWindows
         IConfirmation _confirmationObject;
 
         /// <summary>
-        /// secoundButtonText is accepted but not applied to any text field here.
+        /// The second button shows only when it has a text.
         /// </summary>
         public void Show(IConfirmation confirmationObject, string titleText, string descriptionText, string buttonText, string secoundButtonText = "")
         {
@@ -26,6 +26,8 @@ namespace UI.ModalWindows
             TitleText.text = titleText;
             DescriptionText.text = descriptionText;
             FirstButtonText.text = buttonText;
+            SecoundButtonText.text = secoundButtonText;
+            SecoundButtonGameObject.SetActive(!string.IsNullOrEmpty(secoundButtonText));
         }
 
         public override void Hide()
@@ -37,6 +39,7 @@ namespace UI.ModalWindows
             TitleText.text = string.Empty;
             DescriptionText.text = string.Empty;
             FirstButtonText.text = string.Empty;
+            SecoundButtonText.text = string.Empty;
         }
 
         /// <summary>

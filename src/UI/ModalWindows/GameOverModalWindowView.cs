@@ -11,8 +11,9 @@ namespace UI.ModalWindows
         {
         }
 
-        public void Start()
+        protected override void Start()
         {
+            base.Start();
             MessageKit.addObserver(8, Show);
         }
 

@@ -63,12 +63,10 @@ namespace UI.ModalWindows
         {
             if (animsEnabled)
             {
-                imgTick2.SetActive(false);
                 animStatus.text = "OFF";
             }
             else
             {
-                imgTick2.SetActive(true);
                 animStatus.text = "ON";
             }
             animsEnabled = !animsEnabled;

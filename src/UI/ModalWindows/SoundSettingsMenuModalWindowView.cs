@@ -10,9 +10,10 @@ namespace UI.ModalWindows
         public GameObject imgTick2;
 
         /// <summary>
-        /// Never assigned, so volume changes are always applied, even while sound is muted.
+        /// While sound is muted, volume changes are kept for the unmute and not applied.
         /// </summary>
         private bool isMuted;
+        private float volume = 1f;
         public Text animStatus;
         #endregion
 
@@ -23,9 +24,9 @@ namespace UI.ModalWindows
         {
             base.Show();
 
-            // Options are reloaded after the ticks are shown, and the ticks are not synced from
-            // them here.
             GameOptions.Load();
+            imgTick.SetActive(GameOptions.IsSoundMuted);
+            imgTick2.SetActive(GameOptions.IsMusicMuted);
         }
 
         public void OnSoundMutePressed()
@@ -33,13 +34,14 @@ namespace UI.ModalWindows
             if (GameOptions.IsSoundMuted)
             {
                 imgTick.SetActive(false);
+                isMuted = false;
+                AudioListener.volume = volume;
                 GameOptions.IsSoundMuted = false;
             }
             else
             {
                 imgTick.SetActive(true);
-                // Muting zeroes the global volume, but unmuting does not restore it; it stays at
-                // zero until the volume slider changes.
+                isMuted = true;
                 AudioListener.volume = 0;
                 GameOptions.IsSoundMuted = true;
             }
@@ -61,6 +63,7 @@ namespace UI.ModalWindows
 
         public void OnVolumeChanged(float f)
         {
+            volume = f;
             if (!isMuted)
             {
                 AudioListener.volume = f;
