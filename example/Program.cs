@@ -221,7 +221,7 @@ namespace Example
             return found.gameObject;
         }
 
-        /// <summary>Prints the active objects under an object, or every scene root, with their texts, images and colours.</summary>
+        /// <summary>Prints the active objects under an object, or every scene root, with their texts, images, colours and dropdown choices.</summary>
         private static void Show(GameObject top, TextWriter output)
         {
             var roots = top != null ? new[] { top } : Engine.Roots.Where(g => g.activeInHierarchy).ToArray();
@@ -238,6 +238,7 @@ namespace Example
             var input = g.GetComponent<InputField>();
             var button = g.GetComponent<Button>();
             var image = g.GetComponent<Image>();
+            var dropdown = g.GetComponent<Dropdown>();
             if (button != null)
             {
                 line.Append(button.interactable ? " [button]" : " [button, disabled]");
@@ -253,6 +254,10 @@ namespace Example
             if (image != null && image.enabled && (image.color.r != 1f || image.color.g != 1f || image.color.b != 1f))
             {
                 line.Append(string.Format(CultureInfo.InvariantCulture, " [color {0:0.##} {1:0.##} {2:0.##}]", image.color.r, image.color.g, image.color.b));
+            }
+            if (dropdown != null && dropdown.options.Count > 0)
+            {
+                line.Append(" [dropdown \"").Append(dropdown.options[dropdown.value].text).Append("\" of ").Append(dropdown.options.Count).Append(']');
             }
             if (text != null && text.enabled && text.text.Length > 0)
             {

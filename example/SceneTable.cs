@@ -119,7 +119,8 @@ namespace Example
             Window(windows, "CreateRandomChallenge", ModalWindowType.CreateRandomChallenge, typeof(MatchmakingPanelView));
             Window(windows, "Waiting", ModalWindowType.Waiting, typeof(WaitingModalWindowView));
             Window(windows, "PurchaseDialog", ModalWindowType.PurchaseDialog, typeof(GetFullVersionModalWindow));
-            Window(windows, "Settings", ModalWindowType.CustomGameMenu, typeof(MenuForMenuSceneModalWindowView));
+            var settings = (MenuForMenuSceneModalWindowView)Window(windows, "Settings", ModalWindowType.CustomGameMenu, typeof(MenuForMenuSceneModalWindowView));
+            settings.ddResolutions.onValueChanged.AddListener(settings.OnSelectedResolutionChanged);
         }
 
         /// <summary>
