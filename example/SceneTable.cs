@@ -87,6 +87,10 @@ namespace Example
             Panel(panels, "Friends", PanelType.Friends, typeof(FriendsListView));
             Panel(panels, "Store", PanelType.Store, typeof(StorePanelView));
 
+            // The login button until the player is signed in, and the greeting once they are.
+            Child(ui, "LoginButton", typeof(LoginButtonHandler));
+            Add(Child(ui, "PlayerInfo"), typeof(PlayerInfoWindowHandler), c => ((PlayerInfoWindowHandler)c).active = true);
+
             var windows = Child(ui, "Windows");
             BuildCommonWindows(windows);
             Window(windows, "ChangeUsername", ModalWindowType.FacebookUsername, typeof(SelectUsernameModalWindowView));

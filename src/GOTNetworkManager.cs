@@ -228,6 +228,13 @@ public class GOTNetworkManager : Singleton<GOTNetworkManager>
     }
 
     static void LinkedDeviceToAccount(){
+        // The device now leads to the account just logged in, so the next start signs in to it.
+        PlayFabClientAPI.LinkAndroidDeviceID (new LinkAndroidDeviceIDRequest () {
+            AndroidDeviceId = SystemInfo.deviceUniqueIdentifier,
+            AndroidDevice = SystemInfo.deviceModel,
+            OS = SystemInfo.operatingSystem,
+            ForceLink = true
+        }, null, OnPlayFabError);
     }
 
     private static void OnAccountInfoSuccess(GetAccountInfoResult result){

@@ -351,19 +351,25 @@ public class NetworkAccount
     }
     private void OnUpdateUsernameResponse(PlayFabError error)
     {
-        // On code 1009 a random two-digit suffix (10 to 99) is appended and the call retried, e.g.
-        // "Bob" becomes "Bob42". Each further 1009 appends more digits, and the retry loop has no
-        // limit.
-        if (error.HttpCode == 1009 || error.GetHashCode() == 1009)
+        // On a taken name a random two-digit suffix (10 to 99) is appended and the call retried,
+        // e.g. "Bob" becomes "Bob42". Each further refusal appends more digits, and the retry loop
+        // has no limit. Any other error goes to the error observers.
+        if (error.Error == PlayFabErrorCode.UsernameNotAvailable)
         {
             //Rename player username with random numbers, for avoiding some issues
             _displayNameCached = _displayNameCached + Random.Range(10, 100);
             UpdateUserName(_displayNameCached);
         }
+        else
+        {
+            GOTNetworkManager.OnPlayFabError(error);
+        }
     }
 
     private static void OnUserTitleDisplayUpdated(UpdateUserTitleDisplayNameResult result)
     {
+        // The account's name is the one shown from now on.
+        GOTNetworkManager.PlayerAccount.Remote.TitleInfo.DisplayName = result.DisplayName;
         MessageKit.post(MessageTypes.OnUserNameTitleUpdate);
         if (Debug.isDebugBuild)
         {

@@ -6,15 +6,17 @@ using Example;
 namespace Tests
 {
     /// <summary>
-    /// The tests drive the game as the host does, with its commands; their saves go to a folder
-    /// of their own.
+    /// The tests drive the game as the host does, with its commands; their saves and the game
+    /// server's state go to a folder of their own.
     /// </summary>
     public static class Host
     {
         [ModuleInitializer]
         internal static void UseOwnDataFolder()
         {
-            Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N")));
+            var folder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", folder);
+            Environment.SetEnvironmentVariable("PLAYFAB_STANDIN_DATA", Path.Combine(folder, "server"));
         }
 
         /// <summary>Host commands, one a line.</summary>

@@ -137,12 +137,15 @@ namespace Tests
             Do("call " + MainMenu + " GameModeSelectPanelView.PreviousGameMode", "wait 1");
             Assert.Equal(Translate.GetTranslate("NETWORK_GAMES"), mode.text);
 
-            // Offline, the online modes ask for a login and the menu stays.
-            Do("call " + MainMenu + " GameModeSelectPanelView.Continue");
-            Assert.True(Window(ModalWindowType.LoginRegister).IsShowing);
-            Assert.True(Shown(MainMenu));
+            // Signed in, the online games open once the challenges are fetched.
+            Do("call " + MainMenu + " GameModeSelectPanelView.Continue", "wait 1");
+            Assert.True(Shown("UI/Panels/NetworkGameWithFriends"));
+            Assert.False(Shown(MainMenu));
 
-            // A drag to the right turns to the next mode, from the last one round to the first.
+            // Back on the menu, which starts at the campaign, a drag to the left turns round to the
+            // last mode and one to the right back to the first.
+            Do("call UI MainWindowView.SwitchToMainMenu", "wait 1", "finger down 100 100 " + MainMenu, "finger move 50 100 " + MainMenu, "finger up 50 100 " + MainMenu, "wait 1");
+            Assert.Equal(Translate.GetTranslate("NETWORK_GAMES"), mode.text);
             Do("finger down 100 100 " + MainMenu, "finger move 200 100 " + MainMenu, "finger up 200 100 " + MainMenu, "wait 1");
             Assert.Equal(Translate.GetTranslate("CAMPAIGN"), mode.text);
             Do("call " + MainMenu + " GameModeSelectPanelView.Continue", "wait 1");

@@ -23,7 +23,8 @@ namespace PlayFab
         InsufficientFunds = 1059,
         CouponCodeNotFound = 1128,
         UsersAlreadyFriends = 1183,
-        AccountAlreadyLinked = 1011
+        AccountAlreadyLinked = 1011,
+        LinkedDeviceAlreadyClaimed = 1012
     }
 
     public class PlayFabError
@@ -439,6 +440,18 @@ namespace PlayFab.ClientModels
     }
 
     public class AndroidDevicePushNotificationRegistrationResult : PlayFabResultCommon
+    {
+    }
+
+    public class LinkAndroidDeviceIDRequest
+    {
+        public string AndroidDeviceId;
+        public string OS;
+        public string AndroidDevice;
+        public bool? ForceLink;
+    }
+
+    public class LinkAndroidDeviceIDResult : PlayFabResultCommon
     {
     }
 

@@ -1,5 +1,6 @@
-// Stand-in for the PlayFab client API (a game server, not rebuilt here). Every call answers on a later frame,
-// like the real SDK; until the in-process server is written, the answer is a PlayFabError of code ServiceUnavailable.
+// Stand-in for the PlayFab client API (a game server, not rebuilt here). Every call goes to the in-process server
+// (PlayFabServer.cs) and answers on a later frame, like the real SDK: the result with its request and custom data,
+// or a PlayFabError with the server's code.
 using System;
 using PlayFab.ClientModels;
 using UnityEngine.Standin;
@@ -15,140 +16,160 @@ namespace PlayFab
     {
         public static void AddFriend(AddFriendRequest request, Action<AddFriendResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
         {
-            Answer("AddFriend", errorCallback, customData);
+            Answer(() => PlayFabServer.AddFriend(request), request, resultCallback, errorCallback, customData);
         }
 
         public static void AddUserVirtualCurrency(AddUserVirtualCurrencyRequest request, Action<ModifyUserVirtualCurrencyResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
         {
-            Answer("AddUserVirtualCurrency", errorCallback, customData);
+            Answer(() => PlayFabServer.AddUserVirtualCurrency(request), request, resultCallback, errorCallback, customData);
         }
 
         public static void AndroidDevicePushNotificationRegistration(AndroidDevicePushNotificationRegistrationRequest request, Action<AndroidDevicePushNotificationRegistrationResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
         {
-            Answer("AndroidDevicePushNotificationRegistration", errorCallback, customData);
+            Answer(() => PlayFabServer.AndroidDevicePushNotificationRegistration(request), request, resultCallback, errorCallback, customData);
         }
 
         public static void GetAccountInfo(GetAccountInfoRequest request, Action<GetAccountInfoResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
         {
-            Answer("GetAccountInfo", errorCallback, customData);
+            Answer(() => PlayFabServer.GetAccountInfo(request), request, resultCallback, errorCallback, customData);
         }
 
         public static void GetCatalogItems(GetCatalogItemsRequest request, Action<GetCatalogItemsResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
         {
-            Answer("GetCatalogItems", errorCallback, customData);
+            Answer(() => PlayFabServer.GetCatalogItems(request), request, resultCallback, errorCallback, customData);
         }
 
         public static void GetCloudScriptUrl(GetCloudScriptUrlRequest request, Action<GetCloudScriptUrlResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
         {
-            Answer("GetCloudScriptUrl", errorCallback, customData);
+            Answer(() => PlayFabServer.GetCloudScriptUrl(request), request, resultCallback, errorCallback, customData);
         }
 
         public static void GetContentDownloadUrl(GetContentDownloadUrlRequest request, Action<GetContentDownloadUrlResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
         {
-            Answer("GetContentDownloadUrl", errorCallback, customData);
+            Answer(() => PlayFabServer.GetContentDownloadUrl(request), request, resultCallback, errorCallback, customData);
         }
 
         public static void GetFriendsList(GetFriendsListRequest request, Action<GetFriendsListResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
         {
-            Answer("GetFriendsList", errorCallback, customData);
+            Answer(() => PlayFabServer.GetFriendsList(request), request, resultCallback, errorCallback, customData);
         }
 
         public static void GetLeaderboard(GetLeaderboardRequest request, Action<GetLeaderboardResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
         {
-            Answer("GetLeaderboard", errorCallback, customData);
+            Answer(() => PlayFabServer.GetLeaderboard(request), request, resultCallback, errorCallback, customData);
         }
 
         public static void GetUserCombinedInfo(GetUserCombinedInfoRequest request, Action<GetUserCombinedInfoResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
         {
-            Answer("GetUserCombinedInfo", errorCallback, customData);
+            Answer(() => PlayFabServer.GetUserCombinedInfo(request), request, resultCallback, errorCallback, customData);
         }
 
         public static void GetUserData(GetUserDataRequest request, Action<GetUserDataResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
         {
-            Answer("GetUserData", errorCallback, customData);
+            Answer(() => PlayFabServer.GetUserData(request), request, resultCallback, errorCallback, customData);
         }
 
         public static void GetUserInventory(GetUserInventoryRequest request, Action<GetUserInventoryResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
         {
-            Answer("GetUserInventory", errorCallback, customData);
+            Answer(() => PlayFabServer.GetUserInventory(request), request, resultCallback, errorCallback, customData);
         }
 
         public static void GetUserStatistics(GetUserStatisticsRequest request, Action<GetUserStatisticsResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
         {
-            Answer("GetUserStatistics", errorCallback, customData);
+            Answer(() => PlayFabServer.GetUserStatistics(request), request, resultCallback, errorCallback, customData);
+        }
+
+        public static void LinkAndroidDeviceID(LinkAndroidDeviceIDRequest request, Action<LinkAndroidDeviceIDResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
+        {
+            Answer(() => PlayFabServer.LinkAndroidDeviceID(request), request, resultCallback, errorCallback, customData);
         }
 
         public static void LinkGoogleAccount(LinkGoogleAccountRequest request, Action<LinkGoogleAccountResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
         {
-            Answer("LinkGoogleAccount", errorCallback, customData);
+            Answer(() => PlayFabServer.LinkGoogleAccount(request), request, resultCallback, errorCallback, customData);
         }
 
         public static void LoginWithAndroidDeviceID(LoginWithAndroidDeviceIDRequest request, Action<LoginResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
         {
-            Answer("LoginWithAndroidDeviceID", errorCallback, customData);
+            Answer(() => PlayFabServer.LoginWithAndroidDeviceID(request), request, resultCallback, errorCallback, customData);
         }
 
         public static void LoginWithPlayFab(LoginWithPlayFabRequest request, Action<LoginResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
         {
-            Answer("LoginWithPlayFab", errorCallback, customData);
+            Answer(() => PlayFabServer.LoginWithPlayFab(request), request, resultCallback, errorCallback, customData);
         }
 
         public static void PurchaseItem(PurchaseItemRequest request, Action<PurchaseItemResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
         {
-            Answer("PurchaseItem", errorCallback, customData);
+            Answer(() => PlayFabServer.PurchaseItem(request), request, resultCallback, errorCallback, customData);
         }
 
         public static void RedeemCoupon(RedeemCouponRequest request, Action<RedeemCouponResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
         {
-            Answer("RedeemCoupon", errorCallback, customData);
+            Answer(() => PlayFabServer.RedeemCoupon(request), request, resultCallback, errorCallback, customData);
         }
 
         public static void RegisterPlayFabUser(RegisterPlayFabUserRequest request, Action<RegisterPlayFabUserResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
         {
-            Answer("RegisterPlayFabUser", errorCallback, customData);
+            Answer(() => PlayFabServer.RegisterPlayFabUser(request), request, resultCallback, errorCallback, customData);
         }
 
         public static void RemoveFriend(RemoveFriendRequest request, Action<RemoveFriendResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
         {
-            Answer("RemoveFriend", errorCallback, customData);
+            Answer(() => PlayFabServer.RemoveFriend(request), request, resultCallback, errorCallback, customData);
         }
 
         public static void RunCloudScript(RunCloudScriptRequest request, Action<RunCloudScriptResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
         {
-            Answer("RunCloudScript", errorCallback, customData);
+            Answer(() => PlayFabServer.RunCloudScript(request), request, resultCallback, errorCallback, customData);
         }
 
         public static void SendAccountRecoveryEmail(SendAccountRecoveryEmailRequest request, Action<SendAccountRecoveryEmailResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
         {
-            Answer("SendAccountRecoveryEmail", errorCallback, customData);
+            Answer(() => PlayFabServer.SendAccountRecoveryEmail(request), request, resultCallback, errorCallback, customData);
         }
 
         public static void UpdateSharedGroupData(UpdateSharedGroupDataRequest request, Action<UpdateSharedGroupDataResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
         {
-            Answer("UpdateSharedGroupData", errorCallback, customData);
+            Answer(() => PlayFabServer.UpdateSharedGroupData(request), request, resultCallback, errorCallback, customData);
         }
 
         public static void UpdateUserData(UpdateUserDataRequest request, Action<UpdateUserDataResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
         {
-            Answer("UpdateUserData", errorCallback, customData);
+            Answer(() => PlayFabServer.UpdateUserData(request), request, resultCallback, errorCallback, customData);
         }
 
         public static void UpdateUserStatistics(UpdateUserStatisticsRequest request, Action<UpdateUserStatisticsResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
         {
-            Answer("UpdateUserStatistics", errorCallback, customData);
+            Answer(() => PlayFabServer.UpdateUserStatistics(request), request, resultCallback, errorCallback, customData);
         }
 
         public static void UpdateUserTitleDisplayName(UpdateUserTitleDisplayNameRequest request, Action<UpdateUserTitleDisplayNameResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
         {
-            Answer("UpdateUserTitleDisplayName", errorCallback, customData);
+            Answer(() => PlayFabServer.UpdateUserTitleDisplayName(request), request, resultCallback, errorCallback, customData);
         }
 
-        private static void Answer(string call, Action<PlayFabError> errorCallback, object customData)
+        private static void Answer<T>(Func<T> call, object request, Action<T> resultCallback, Action<PlayFabError> errorCallback, object customData) where T : PlayFabResultCommon
         {
-            var error = new PlayFabError { HttpCode = 503, HttpStatus = "ServiceUnavailable", Error = PlayFabErrorCode.ServiceUnavailable, ErrorMessage = call + ": the game server is not available", CustomData = customData };
+            T result = null;
+            PlayFabError error = null;
+            try
+            {
+                result = PlayFabServer.Handle(call);
+                result.Request = request;
+                result.CustomData = customData;
+            }
+            catch (PlayFabServerError refused)
+            {
+                error = new PlayFabError { HttpCode = 400, HttpStatus = "BadRequest", Error = refused.Code, ErrorMessage = refused.Message, CustomData = customData };
+            }
             Engine.NextFrame(() =>
             {
-                if (errorCallback != null)
+                if (error == null && resultCallback != null)
+                {
+                    resultCallback(result);
+                }
+                else if (error != null && errorCallback != null)
                 {
                     errorCallback(error);
                 }

@@ -52,7 +52,7 @@ namespace UI.ModalWindows
 
         private void OnGetAccountInfo(GetAccountInfoResult result)
         {
-            if (GOTNetworkManager.PlayerAccount.Remote.TitleInfo.DisplayName == string.Empty)
+            if (string.IsNullOrEmpty(GOTNetworkManager.PlayerAccount.Remote.TitleInfo.DisplayName))
                 selectUsernameView.Show();
         }
     }
