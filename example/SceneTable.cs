@@ -12,6 +12,7 @@ using UI.ModalWindows.Actions;
 using UI.ModalWindows.Campaign;
 using UI.ModalWindows.CloseArea;
 using UI.ModalWindows.LoginRegister;
+using UI._Managers;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.Standin;
@@ -235,7 +236,13 @@ namespace Example
             Window(windows, "MissionEnd", ModalWindowType.MissionEnd, typeof(MissionEndModalWindowView));
             Window(windows, "TapAndHold", ModalWindowType.TapAndHold, typeof(TapAndHoldModalWindow));
             Window(windows, "PlayerDisconnect", ModalWindowType.PlayerDisconnect, typeof(PlayerDisconnectedModalWindowView));
-            Window(windows, "RevertMoves", ModalWindowType.RevertMoves, typeof(RevertMovesModalWindowView));
+            Window(windows, "RevertMoves", ModalWindowType.RevertMoves, typeof(RevertMovesModalWindowView), w =>
+            {
+                // One button for each number of rounds to take back.
+                ((RevertMovesModalWindowView)w).RevertRoundButtons = Parts<Button>(w.gameObject, "Revert", 3).ToArray();
+                ((RevertMovesModalWindowView)w).RevertRoundCounts = new[] { 1, 2, 3 };
+            });
+            Add(Child(hud, "Rewind"), typeof(ButtonRewindManager), c => ((ButtonRewindManager)c).RewindButton = Child(c.gameObject, "RewindButton", typeof(Button)));
 
             var tileStack = (TileStackView)Add(Child(hud, "TileStack"), typeof(TileStackView), c =>
             {

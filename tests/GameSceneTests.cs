@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Assets.Scripts.Player.Ai;
@@ -11,6 +12,7 @@ using GameBoard.Logic.LoadAndSave;
 using Prime31.MessageKitNamespace;
 using UI.ModalWindows;
 using UI.ModalWindows.CloseArea;
+using UI._Managers;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.Standin;
@@ -300,6 +302,95 @@ namespace Tests
             Assert.Equal(0, Workflow.Players[0].TotalScore);
         }
 
+        /// <summary>What a game shows of itself, to compare it with the same game resumed.</summary>
+        private static string Snapshot()
+        {
+            var tiles = Board.OnBoardTiles.Select(t => t.Cell.CurrentTileSide.Key + "@" + t.Cell.SlotPosition).OrderBy(t => t);
+            var players = Workflow.Players.Select(p => p.PlayerId + ":" + p.IsAi + ":" + p.Color + ":" + p.TotalScore);
+            var stacks = new[] { Board.Stack.GetNextFromFirstStack(), Board.Stack.GetNextFromSecoundStack() }.Select(t => t == null ? "-" : t.KeyPrefix);
+            return string.Join(" ", tiles.Concat(players).Concat(stacks)) + " turn " + Workflow.CurrentPlayerTurn.PlayerId;
+        }
+
+        /// <summary>Back to the menu, and on to the local game the menu offers to resume.</summary>
+        private static void Resume()
+        {
+            Do("call UI/Windows/IngameMenu IngameMenuModalWindowView.GoToMainMenu", "wait 3",
+                "call UI/Panels/MainMenu GameModeSelectPanelView.SelectGameMode 1", "call UI/Panels/MainMenu GameModeSelectPanelView.Continue", "wait 1",
+                "call UI/Windows/SaveAvailable SaveAvailableModalWindowView.OnLoadGameClicked", "wait 3");
+        }
+
+        private static SaveDataTemplate SavedGame()
+        {
+            return JsonUtility.FromJson<SaveDataTemplate>(File.ReadAllText(Path.Combine(Application.persistentDataPath, "saveData.json")));
+        }
+
+        [Fact]
+        public void EachTurnIsSavedAndTheGameResumesAsItWas()
+        {
+            StartGame(Deck, new[] { "WORMHOLE" }, AiType.None, AiType.Medium);
+            Assert.True(Object.FindObjectOfType<ButtonRewindManager>().RewindButton.activeSelf);
+            PlaceTile("FIRST", false, 15, 9);
+            Research();
+            var saved = SavedGame();
+            Assert.Equal(Board.Moves.Count(m => m.MoveType != MoveType.NewTileInPreviewOnBoard), saved.Moves.Length);
+            Assert.Equal(1, saved.CurrentPlayerTurn);
+            var before = Snapshot();
+
+            // New game leaves the save for the seats.
+            Do("call UI/Windows/IngameMenu IngameMenuModalWindowView.GoToMainMenu", "wait 3",
+                "call UI/Panels/MainMenu GameModeSelectPanelView.SelectGameMode 1", "call UI/Panels/MainMenu GameModeSelectPanelView.Continue", "wait 1");
+            Assert.Equal(saved.TimeStemp, Program.Find("UI/Windows/SaveAvailable").GetComponent<SaveAvailableModalWindowView>().SaveDate.text);
+            Do("call UI/Windows/SaveAvailable SaveAvailableModalWindowView.OnNewGameClicked", "wait 1");
+            Assert.Equal(PanelType.PlayersSelect, Object.FindObjectOfType<PanelsManager>().GetCurrentPanelType());
+
+            // Saves read the same in a comma-decimal culture.
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Do("call UI MainWindowView.SwitchToMainMenu", "wait 1");
+                Resume();
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+            Assert.Equal(Scenes.GAME, SceneManager.GetActiveScene().name);
+            Assert.Equal(before, Snapshot());
+            Assert.Equal(new[] { AiType.None, AiType.Medium }, GameWorkflow.Configuration.Players.Select(p => p.AiType));
+            Assert.Equal(new[] { "WORMHOLE" }, GameWorkflow.Configuration.DlcAvailable);
+
+            // Play goes on from there.
+            Do("call " + Hud + "StackFIRST StackPreviewView.ShowDetalil", "wait 1");
+            var free = BoardView.Instance.CellsLocation.First(c => c.Value.TileSlotPreview.activeSelf).Key;
+            Do("call " + Cell((int)free.x, (int)free.y) + "\" GridCellView.PlaceMainPreviewedTileOnCell", "wait 0.5");
+            Assert.Equal(TurnState.Action, Workflow.TurnState);
+        }
+
+        [Fact]
+        public void RoundsTakenBackReloadTheGameAsItWasBeforeThem()
+        {
+            PlayScript(2);
+            var twoTurns = Snapshot();
+            PlaceTile("FIRST", false, 16, 9);
+            Research();
+            PlaceTile("SECOUND", false, 14, 9);
+            Research();
+            var movesAfterFourTurns = SavedGame().Moves.Length;
+            // Two humans share the screen: no rewind button, though the window still works.
+            Assert.False(Object.FindObjectOfType<ButtonRewindManager>().RewindButton.activeSelf);
+
+            Do("call UI UIButtonManager._ShowModalWindow UI/Windows/RevertMoves");
+            var window = Program.Find("UI/Windows/RevertMoves").GetComponent<RevertMovesModalWindowView>();
+            Assert.Equal(new[] { true, true, false }, window.RevertRoundButtons.Select(b => b.interactable));
+            Do("call UI/Windows/RevertMoves RevertMovesModalWindowView.RevertMoves 1", "wait 4");
+
+            Assert.Equal(twoTurns, Snapshot());
+            // The local game's save is the one taken back.
+            Assert.True(SavedGame().Moves.Length < movesAfterFourTurns);
+            Assert.Null(SaveData.SaveDataManager.Saves.Find(i => i.Type == SaveData.SaveType.CampaignGame).LocalSaveData);
+        }
+
         [Fact]
         public void TheInGameMenuTurnsTileAnimationOnAndLeavesTheMusicTick()
         {
@@ -434,6 +525,13 @@ namespace Tests
             Assert.Equal(3, CellView(15, 9).GridCellLogic.CurrentTileSide.EmissarySlot.Emissary.CurrentLevel);
             Assert.Equal(2, Board.Moves.Count(m => m.UpgradeFromTradeOutpost));
             Assert.Equal(2, Workflow.CurrentPlayerTurn.PlayerId);
+
+            // Resumed, the upgrades are replayed as the trade outpost's, without placing the tile again.
+            var moves = Board.Moves.Where(m => m.MoveType != MoveType.NewTileInPreviewOnBoard).Select(m => m.MoveType).ToList();
+            Resume();
+            Assert.Equal(moves, Board.Moves.Where(m => m.MoveType != MoveType.NewTileInPreviewOnBoard).Select(m => m.MoveType));
+            Assert.Equal(2, Board.Moves.Count(m => m.UpgradeFromTradeOutpost));
+            Assert.Equal(3, CellView(15, 9).GridCellLogic.CurrentTileSide.EmissarySlot.Emissary.CurrentLevel);
         }
     }
 }

@@ -530,7 +530,7 @@ namespace GameBoard.Logic
             {
                 Moves.ForEach(i=>i.ResearchScore=0);
             }
-            SaveDataManager.SaveBoard(SaveType.CampaignGame, saveData);
+            SaveDataManager.SaveBoard(CampaignManager.IsCampaignGame ? SaveType.CampaignGame : SaveType.LocalGame, saveData);
             
             // The configuration built from the save replaces GameWorkflow.Configuration before the
             // scene load. It keeps the current excludes, which the save data does not set here.
@@ -1301,9 +1301,11 @@ namespace GameBoard.Logic
         /// whether the upgrade happened in that state. A research-station upgrade is tried first,
         /// and otherwise it is a space-station upgrade.
         /// </summary>
-        public static void UpgradeEmissaryOnBoard(Emissary emissary, int playerId = 0)
+        public static void UpgradeEmissaryOnBoard(Emissary emissary, int playerId = 0, bool fromTradeOutpost = false)
         {
-            if (GameWorkflow.Instance.TurnState != TurnState.TradeOutpost)
+            // A replayed trade-outpost upgrade says so itself, as the turn state is not replayed.
+            fromTradeOutpost = fromTradeOutpost || GameWorkflow.Instance.TurnState == TurnState.TradeOutpost;
+            if (!fromTradeOutpost)
                 PutTileOnBoard(LatestNewTileMove, playerId);
 
 
@@ -1326,7 +1328,7 @@ namespace GameBoard.Logic
                     GoTrianLog.Log("[Board][UpgradeToSpaceStation][Logic]: Player :" + GameWorkflow.Instance.CurrentPlayerTurn.PlayerId + " Upgrade research station to station");
             }
             var _playerId = playerId == 0 ? GameWorkflow.Instance.CurrentPlayerTurn.PlayerId : playerId;
-            var moveData = new MoveData(_playerId, emissary, moveType, GameWorkflow.Instance.TurnState == TurnState.TradeOutpost);
+            var moveData = new MoveData(_playerId, emissary, moveType, fromTradeOutpost);
             Moves.Add(moveData);
 
             MessageKit<MoveData>.post(1, moveData);

@@ -43,8 +43,7 @@ namespace UI.ModalWindows
         public void OnNewGameClicked()
         {
             this.Hide();
-            // Hides and then shows this same window type again, which rereads the save data.
-            UIManager.Instance._ShowModalWindow(ModalWindowType.SaveAvailable);
+            UIManager.Instance._SwitchPanelTo(PanelType.PlayersSelect);
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 using System.Linq;
 using UnityEngine;
@@ -87,9 +88,8 @@ namespace GameBoard.Logic.LoadAndSave
 
                 temp[3] = temp[3].TrimEnd(')');
 
-                // float.Parse uses the current culture, so a comma-decimal locale reads these
-                // values differently.
-                Color color = new Color(float.Parse(temp[0]), float.Parse(temp[1]), float.Parse(temp[2]), float.Parse(temp[3]));
+                // The text has a decimal point whatever the current culture.
+                Color color = new Color(float.Parse(temp[0], CultureInfo.InvariantCulture), float.Parse(temp[1], CultureInfo.InvariantCulture), float.Parse(temp[2], CultureInfo.InvariantCulture), float.Parse(temp[3], CultureInfo.InvariantCulture));
 
                 // AiType is parsed only for AI players; a name not in the enum throws. Human
                 // players get None, which marks a seat as human.
@@ -97,6 +97,7 @@ namespace GameBoard.Logic.LoadAndSave
             }
 
             playConfig.Excludes = new List<ExcludeType>();
+            playConfig.DlcAvailable.AddRange(this.DlcAvailable);
             // Keeps this save on the config so the moves can be replayed once the game is set up.
             playConfig.SaveData = this;
 
@@ -149,7 +150,7 @@ namespace GameBoard.Logic.LoadAndSave
                     case MoveType.UpgradeResearchStationToSpaceStation:
                         Player playerUpgrade = GameWorkflow.Instance.Players.Find(j => j.PlayerId == move.PlayerId);
                         Emissary emissaryUpgrade = playerUpgrade.Emissares.FirstOrDefault(j => j.InternalId == move.EmissaryInternalId);
-                        Board.UpgradeEmissaryOnBoard(emissaryUpgrade, move.PlayerId);
+                        Board.UpgradeEmissaryOnBoard(emissaryUpgrade, move.PlayerId, move.UpgradeFromTradeOutpost);
                         break;
                     case MoveType.Research:
                         Board.FollowResearch(move.ResearchScore, move.PlayerId);
