@@ -135,12 +135,15 @@ namespace Example
             }
         }
 
-        /// <summary>Calls what a scene would wire to a button, collider or event trigger.</summary>
+        /// <summary>
+        /// Calls what a scene would wire to a button, collider or event trigger: Component.Method,
+        /// or Component.Member.Method for a method of an object the component holds.
+        /// </summary>
         private static void Call(GameObject target, string componentMethod, List<string> args)
         {
-            var dot = componentMethod.LastIndexOf('.');
-            var typeName = componentMethod.Substring(0, dot);
-            var methodName = componentMethod.Substring(dot + 1);
+            var names = componentMethod.Split('.');
+            var typeName = names[0];
+            var methodName = names[names.Length - 1];
             // A component answers to its own type's name and to those of the types it derives from.
             var component = target.GetComponents<Component>().FirstOrDefault(c =>
             {
@@ -157,7 +160,14 @@ namespace Example
             {
                 throw new ArgumentException(target.name + " has no " + typeName);
             }
-            var method = component.GetType()
+            object receiver = component;
+            foreach (var member in names.Skip(1).Take(names.Length - 2))
+            {
+                const BindingFlags any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+                var property = receiver.GetType().GetProperty(member, any);
+                receiver = property != null ? property.GetValue(receiver) : receiver.GetType().GetField(member, any).GetValue(receiver);
+            }
+            var method = receiver.GetType()
                 .GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
                 .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Count(p => !p.IsOptional) <= args.Count && m.GetParameters().Length >= args.Count);
             if (method == null)
@@ -168,7 +178,7 @@ namespace Example
             var values = parameters.Select((p, i) => i < args.Count ? Convert(args[i], p.ParameterType) : p.DefaultValue).ToArray();
             try
             {
-                method.Invoke(component, values);
+                method.Invoke(receiver, values);
             }
             catch (TargetInvocationException e)
             {

@@ -86,7 +86,26 @@ namespace Example
             Panel(panels, "NetworkGameWithFriends", PanelType.NetworkGameWithFriends, typeof(ChallengesPanelView));
             Panel(panels, "MatchmakingGame", PanelType.MatchmakingGame);
             Panel(panels, "Friends", PanelType.Friends, typeof(FriendsListView));
-            Panel(panels, "Store", PanelType.Store, typeof(StorePanelView));
+            var store = (StorePanelView)Panel(panels, "Store", PanelType.Store, typeof(StorePanelView), p =>
+            {
+                // A shop element shows, after its frame, the item's image, name and price.
+                var view = (StorePanelView)p;
+                view.shopElementPrefab = Engine.Prefab("ShopElement", typeof(RectTransform));
+                Child(view.shopElementPrefab, "Frame");
+                Child(view.shopElementPrefab, "Image", typeof(Image));
+                Child(view.shopElementPrefab, "Name", typeof(Text));
+                Child(view.shopElementPrefab, "Price", typeof(Text));
+                view.mainMenuPanel = menu;
+                view.btnStore = Child(p.gameObject, "btnStore", typeof(Button));
+                view.btnManager = ui.GetComponent<UIButtonManager>();
+            });
+            Hide(store.btnStore, store.contentsGrid);
+            // The player's galactic credits.
+            Add(Child(menu.ContainerGameObject, "Credits"), typeof(PlayerInventoryText), c =>
+            {
+                ((PlayerInventoryText)c).Prefix = "GC";
+                ((PlayerInventoryText)c).Key = "GC";
+            });
 
             // The login button until the player is signed in, and the greeting once they are.
             Child(ui, "LoginButton", typeof(LoginButtonHandler));
@@ -100,7 +119,9 @@ namespace Example
             Window(windows, "Register", ModalWindowType.Register, typeof(RegisterModalWindowView));
             Window(windows, "PasswordRecovery", ModalWindowType.PasswordRecovery, typeof(PasswordRecoveryModalWiodowView));
             Window(windows, "LoggingIn", ModalWindowType.LoggingIn, typeof(LoggingInModalWindowView), w => ((LoggingInModalWindowView)w).selectUsernameView = editProfile);
-            Window(windows, "AvatarPicker", ModalWindowType.ModalAvatarIconPicker, typeof(AvatarPickerModalWindowView));
+            Window(windows, "AvatarPicker", ModalWindowType.ModalAvatarIconPicker, typeof(AvatarPickerModalWindowView), w =>
+                ((AvatarPickerModalWindowView)w).AvatarPicker = (AvatarPicker)Add(Child(w.gameObject, "AvatarPicker"), typeof(AvatarPicker), p =>
+                    ((AvatarPicker)p).myButtons = PickerButtons(p.gameObject, 6, b => Child(Child(b, "Frame"), "Image", typeof(Image)))));
             Window(windows, "ColorPicker", ModalWindowType.ModalColorPicker, typeof(ColorModalWindowView));
             Window(windows, "Backgrounds", ModalWindowType.Backgrounds, typeof(BackgroundModalWindowView), w =>
             {
@@ -110,7 +131,7 @@ namespace Example
                     .ToArray();
                 foreach (var image in ((BackgroundModalWindowView)w).imgBackgrounds)
                 {
-                    Child(image.transform.parent.gameObject, "Lock");
+                    Hide(Child(image.transform.parent.gameObject, "Lock"));
                 }
             });
             Window(windows, "VisualTheme", ModalWindowType.VisualTheme, typeof(VisualThemeModalWindowView));
@@ -168,9 +189,9 @@ namespace Example
                 view.backgroundMinature = Child(panel.ContainerGameObject, "BackgroundMiniature");
                 Parts<Image>(view.backgroundMinature, "Image", 3);
                 view.avPicker = (AvatarPicker)Add(Child(panel.ContainerGameObject, "avPicker"), typeof(AvatarPicker), p =>
-                    ((AvatarPicker)p).myButtons = PickerButtons(p.gameObject, b => Child(Child(b, "Frame"), "Image", typeof(Image))));
+                    ((AvatarPicker)p).myButtons = PickerButtons(p.gameObject, 6, b => Child(Child(b, "Frame"), "Image", typeof(Image))));
                 view.colPicker = (ColorPicker)Add(Child(panel.ContainerGameObject, "colPicker"), typeof(ColorPicker), p =>
-                    ((ColorPicker)p).myButtons = PickerButtons(p.gameObject, b => Child(b, "Image", typeof(Image))));
+                    ((ColorPicker)p).myButtons = PickerButtons(p.gameObject, 4, b => Child(b, "Image", typeof(Image))));
                 view.popup = Child(panel.ContainerGameObject, "popup");
             });
             Hide(selectView.avPicker.gameObject, selectView.colPicker.gameObject, selectView.popup, selectView.backgroundMinature);
@@ -552,12 +573,14 @@ namespace Example
         }
 
         /// <summary>
-        /// The four buttons of a picker, each with the image the picker fills.
+        /// The buttons of a picker, each with the image the picker fills.
         /// </summary>
-        private static List<Button> PickerButtons(GameObject picker, Action<GameObject> image)
+        private static List<Button> PickerButtons(GameObject picker, int count, Action<GameObject> image)
         {
-            var buttons = Parts<Button>(picker, "Button", 4);
+            var buttons = Parts<Button>(picker, "Button", count);
             buttons.ForEach(b => image(b.gameObject));
+            // The picker shows the buttons it fills.
+            Hide(buttons.Select(b => b.gameObject).ToArray());
             return buttons;
         }
 

@@ -51,6 +51,8 @@ public class AddonManager : Singleton<AddonManager>
 
     void OnEnable()
     {
+        MessageKit<GetCatalogItemsResult>.addObserver(19, OnGetCatalogItems);
+        MessageKit<AddonItem>.addObserver(MessageTypes.OnAddonManagerItemFetched, OnItemFetched);
     }
 
     /// <summary>

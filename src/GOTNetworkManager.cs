@@ -242,6 +242,8 @@ public class GOTNetworkManager : Singleton<GOTNetworkManager>
             GoTrianLog.Log ("[GOTNetworkManager]:Account info successfull recieved");
         }
         PlayerAccount = new NetworkAccount (result.AccountInfo);
+        // The player's inventory, currencies and the title's catalog load with the account.
+        Economy = new NetworkEconomy ();
         // Calls RefreshPlayerTitleData by name via reflection after 1 s, then every 60 s; renaming
         // that method silently stops it. Each new account-info result starts another repeat.
         Instance.InvokeRepeating ("RefreshPlayerTitleData", 1, 60);

@@ -38,6 +38,7 @@ namespace PlayFab
             public Dictionary<string, SharedGroup> SharedGroups = new Dictionary<string, SharedGroup>();
             public List<CatalogItem> Catalog = new List<CatalogItem>();
             public Dictionary<string, List<ItemInstance>> Coupons = new Dictionary<string, List<ItemInstance>>();
+            public Dictionary<string, int> VirtualCurrencies = new Dictionary<string, int>();
         }
 
         private class Account
@@ -96,16 +97,17 @@ namespace PlayFab
             return result;
         }
 
-        /// <summary>A new server carries the title's catalog from TitleData.json beside the stand-in, when there is one.</summary>
+        /// <summary>The title's data and content files, shipped beside the stand-in.</summary>
+        private static string TitleFolder
+        {
+            get { return Path.Combine(AppContext.BaseDirectory, "PlayFab"); }
+        }
+
+        /// <summary>A new server carries the title's catalog and currencies from TitleData.json.</summary>
         private static State NewState()
         {
-            var titleData = Path.Combine(AppContext.BaseDirectory, "PlayFab", "TitleData.json");
-            var fresh = new State();
-            if (File.Exists(titleData))
-            {
-                fresh.Catalog = JsonConvert.DeserializeObject<State>(File.ReadAllText(titleData)).Catalog;
-            }
-            return fresh;
+            var titleData = JsonConvert.DeserializeObject<State>(File.ReadAllText(Path.Combine(TitleFolder, "TitleData.json")));
+            return new State { Catalog = titleData.Catalog, VirtualCurrencies = titleData.VirtualCurrencies };
         }
 
         // Accounts and sign-in
@@ -438,11 +440,11 @@ namespace PlayFab
             return new RedeemCouponResult { GrantedItems = granted };
         }
 
-        /// <summary>The title's content files lie in the Content folder beside the state.</summary>
+        /// <summary>The title's content files lie in the Content folder beside the title data.</summary>
         public static GetContentDownloadUrlResult GetContentDownloadUrl(GetContentDownloadUrlRequest request)
         {
             Caller();
-            var file = Path.Combine(Folder, "Content", request.Key ?? string.Empty);
+            var file = Path.Combine(TitleFolder, "Content", request.Key ?? string.Empty);
             if (request.Key == null || !File.Exists(file))
             {
                 throw new PlayFabServerError(PlayFabErrorCode.ItemNotFound, "Content not found: " + request.Key);
@@ -543,7 +545,8 @@ namespace PlayFab
 
         private static Account NewAccount()
         {
-            var account = new Account { PlayFabId = (state.NextId++).ToString("X8"), Created = DateTime.UtcNow };
+            // Each player starts with the title's currencies at their initial balance.
+            var account = new Account { PlayFabId = (state.NextId++).ToString("X8"), Created = DateTime.UtcNow, VirtualCurrency = new Dictionary<string, int>(state.VirtualCurrencies) };
             state.Accounts.Add(account);
             return account;
         }

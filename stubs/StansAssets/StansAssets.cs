@@ -58,8 +58,18 @@ public class UM_InAppPurchaseManager : SA_Singleton<UM_InAppPurchaseManager>
     public static event Action<UM_BillingConnectionResult> OnBillingConnectFinishedAction;
     public static event Action<UM_PurchaseResult> OnPurchaseFlowFinishedAction;
 
-    /// <summary>For a test only: the store reports this product as bought.</summary>
-    public static void SetPurchasedForTest(string productId) { purchased.Add(productId); }
+    /// <summary>For a test only: the store reports this product as bought, and a purchase of it goes through (or no longer).</summary>
+    public static void SetPurchasedForTest(string productId, bool bought = true)
+    {
+        if (bought)
+        {
+            purchased.Add(productId);
+        }
+        else
+        {
+            purchased.Remove(productId);
+        }
+    }
 
     public void Init()
     {
@@ -82,7 +92,7 @@ public class UM_InAppPurchaseManager : SA_Singleton<UM_InAppPurchaseManager>
         {
             if (OnPurchaseFlowFinishedAction != null)
             {
-                OnPurchaseFlowFinishedAction(new UM_PurchaseResult { isSuccess = false, product = GetProductByAndroidId(productId) });
+                OnPurchaseFlowFinishedAction(new UM_PurchaseResult { isSuccess = IsProductPurchased(productId), product = GetProductByAndroidId(productId) });
             }
         });
     }

@@ -77,6 +77,9 @@ namespace UnityEngine.Advertisements
         public static bool IsReady() { return true; }
         public static bool IsReady(string zoneId) { return true; }
 
+        /// <summary>For a test only: what the next ads report instead of Finished.</summary>
+        public static ShowResult ResultForTest { get; set; } = ShowResult.Finished;
+
         public static void Show(string zoneId = null, ShowOptions options = null)
         {
             Debug.Log("Advertisement: shown (nothing is displayed here)");
@@ -84,7 +87,7 @@ namespace UnityEngine.Advertisements
             {
                 if (options != null && options.resultCallback != null)
                 {
-                    options.resultCallback(ShowResult.Finished);
+                    options.resultCallback(ResultForTest);
                 }
             });
         }

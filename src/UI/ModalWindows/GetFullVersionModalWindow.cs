@@ -68,7 +68,6 @@ namespace UI.ModalWindows
                 Hide();
                 return;
             }
-            GameOptions.IsFreemiumContentUnlocked = false;
             Singleton<UIManager>.Instance._HideProcessingWindow();
             Singleton<UIManager>.Instance._ShowMessageWindow(Translate.GetTranslate("PURCHASE_FAILED"));
 
