@@ -20,7 +20,7 @@ namespace Tests
         /// <summary>Each test talks to a server of its own, which starts empty.</summary>
         public AccountTests()
         {
-            Environment.SetEnvironmentVariable("PLAYFAB_STANDIN_DATA", Path.Combine(Path.GetTempPath(), "game-tests-server-" + Guid.NewGuid().ToString("N")));
+            UseNewServer();
         }
 
         private static T Window<T>(string name) where T : Component

@@ -28,7 +28,7 @@ namespace Tests
         /// <summary>Each test talks to a server of its own, which starts empty.</summary>
         public EconomyTests()
         {
-            Environment.SetEnvironmentVariable("PLAYFAB_STANDIN_DATA", Path.Combine(Path.GetTempPath(), "game-tests-server-" + Guid.NewGuid().ToString("N")));
+            UseNewServer();
         }
 
         private static InformationModalWindowView Information

@@ -19,6 +19,12 @@ namespace Tests
             Environment.SetEnvironmentVariable("PLAYFAB_STANDIN_DATA", Path.Combine(folder, "server"));
         }
 
+        /// <summary>From now on the game talks to a new game server, which starts empty.</summary>
+        public static void UseNewServer()
+        {
+            Environment.SetEnvironmentVariable("PLAYFAB_STANDIN_DATA", Path.Combine(Path.GetTempPath(), "game-tests-server-" + Guid.NewGuid().ToString("N")));
+        }
+
         /// <summary>Host commands, one a line.</summary>
         public static void Do(params string[] lines)
         {
