@@ -40,6 +40,7 @@ namespace Example
         public static void Start()
         {
             SceneTable.Register();
+            Engine.DropKeptObjects();
             Engine.LoadScene(Scenes.MENU);
             Engine.Run(StartSeconds);
         }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.UI.Panels_components.Challenges;
+using Assets.Scripts.Timers;
 using Assets.Scripts.UI.Panels_components.Friends;
 using GameBoard.Logic;
 using GameBoard.Logic.Decks;
@@ -49,7 +50,12 @@ namespace Example
         private static void BuildMenu()
         {
             BuildServices();
-            new GameObject("Network", typeof(GOTNetworkManager), typeof(NotificationManager), typeof(GameServiceManager));
+            // The network object lives on through the game (its challenge polling and board refresh
+            // run in scene Game too), so a menu loaded again keeps the one it has.
+            if (UnityEngine.Object.FindObjectOfType<GOTNetworkManager>() == null)
+            {
+                UnityEngine.Object.DontDestroyOnLoad(new GameObject("Network", typeof(GOTNetworkManager), typeof(NotificationManager), typeof(GameServiceManager)));
+            }
             new GameObject("GameWorkflow", typeof(GameWorkflow));
             BuildAddons();
             var ui = BuildUi(typeof(UIMenuManager));
@@ -83,9 +89,10 @@ namespace Example
             Panel(panels, "Campaign", PanelType.Campaign);
             Panel(panels, "CustomGame", PanelType.CustomGame);
             Panel(panels, "NetworkGame", PanelType.NetworkGame);
-            Panel(panels, "NetworkGameWithFriends", PanelType.NetworkGameWithFriends, typeof(ChallengesPanelView));
+            Panel(panels, "NetworkGameWithFriends", PanelType.NetworkGameWithFriends, typeof(ChallengesPanelView), p =>
+                ((ChallengesPanelView)p).ChallengeRowPrefab = (RectTransform)Engine.Prefab("ChallengeRow", typeof(ChallengeRowView)).transform);
             Panel(panels, "MatchmakingGame", PanelType.MatchmakingGame);
-            Panel(panels, "Friends", PanelType.Friends, typeof(FriendsListView));
+            Panel(panels, "Friends", PanelType.Friends, typeof(FriendsListView), p => ((FriendsListView)p).FriendItemPrefab = FriendRow());
             var store = (StorePanelView)Panel(panels, "Store", PanelType.Store, typeof(StorePanelView), p =>
             {
                 // A shop element shows, after its frame, the item's image, name and price.
@@ -100,6 +107,14 @@ namespace Example
                 view.btnManager = ui.GetComponent<UIButtonManager>();
             });
             Hide(store.btnStore, store.contentsGrid);
+            // The badge counting the challenges where it is the player's turn.
+            Add(Child(menu.ContainerGameObject, "PendingEvents"), typeof(RefreshNetNotificationCounterTimer), c =>
+            {
+                var badge = (RefreshNetNotificationCounterTimer)c;
+                badge.Interval = 5;
+                badge.CanvasGroup = Child(c.gameObject, "Badge");
+                badge.CounterText = Child(badge.CanvasGroup, "Count", typeof(Text)).GetComponent<Text>();
+            });
             // The player's galactic credits.
             Add(Child(menu.ContainerGameObject, "Credits"), typeof(PlayerInventoryText), c =>
             {
@@ -140,13 +155,22 @@ namespace Example
             Window(windows, "ModeNotAvailable", ModalWindowType.ModeNotAvailable, typeof(ModeNotAvailableModalWindow));
             Window(windows, "FriendsList", ModalWindowType.FriendsList, typeof(FriendsModalWindowView));
             Window(windows, "AddFriend", ModalWindowType.AddFriend, typeof(AddFriendModalWindowView));
-            Window(windows, "FriendPicker", ModalWindowType.FriendPicker, typeof(FriendForChallengePickerModalWindowView));
+            Window(windows, "FriendPicker", ModalWindowType.FriendPicker, typeof(FriendForChallengePickerModalWindowView), w =>
+                ((FriendForChallengePickerModalWindowView)w).FriendButtonItemPrefab = FriendRow());
             Window(windows, "CreateChallenge", ModalWindowType.CreateChallenge, typeof(CreateChallengeModalWindowView));
             Window(windows, "CreateRandomChallenge", ModalWindowType.CreateRandomChallenge, typeof(MatchmakingPanelView));
             Window(windows, "Waiting", ModalWindowType.Waiting, typeof(WaitingModalWindowView));
             Window(windows, "PurchaseDialog", ModalWindowType.PurchaseDialog, typeof(GetFullVersionModalWindow));
             var settings = (MenuForMenuSceneModalWindowView)Window(windows, "Settings", ModalWindowType.CustomGameMenu, typeof(MenuForMenuSceneModalWindowView));
             settings.ddResolutions.onValueChanged.AddListener(settings.OnSelectedResolutionChanged);
+        }
+
+        /// <summary>
+        /// A row of a friend list, as its prefab holds it.
+        /// </summary>
+        private static RectTransform FriendRow()
+        {
+            return (RectTransform)Engine.Prefab("FriendRow", typeof(FriendRowView)).transform;
         }
 
         /// <summary>
@@ -288,12 +312,24 @@ namespace Example
                     view.DebugStackCount.SetActive(false);
                 });
             }
+            var turnViews = new List<PlayerTurnView>();
             for (var playerId = 1; playerId <= 4; playerId++)
             {
                 var id = playerId;
-                var turnView = (PlayerTurnView)Add(Child(hud, "Player" + playerId), typeof(PlayerTurnView), c => ((PlayerTurnView)c).PlayerId = id);
+                // A player's chat bubble holds its phrase in its third part.
+                var turnView = (PlayerTurnView)Add(Child(hud, "Player" + playerId), typeof(PlayerTurnView), c =>
+                {
+                    ((PlayerTurnView)c).PlayerId = id;
+                    ((PlayerTurnView)c).chatObj = Child(c.gameObject, "Chat");
+                    Child(((PlayerTurnView)c).chatObj, "Bubble", typeof(Image));
+                    Child(((PlayerTurnView)c).chatObj, "Tail", typeof(Image));
+                    Child(((PlayerTurnView)c).chatObj, "Phrase", typeof(Text));
+                });
                 Hide(turnView.SelectiveObject, turnView.HumanPlayerObject, turnView.chatObj);
+                turnViews.Add(turnView);
             }
+            // The quick chat of a challenge game.
+            Add(Child(hud, "QuickChat"), typeof(ChatView), c => ((ChatView)c).turnViews = turnViews.ToArray());
             foreach (var resource in new[] { ResourcesType.Emissary, ResourcesType.ResearchStation, ResourcesType.SpaceStation })
             {
                 var type = resource;

@@ -100,7 +100,7 @@ public class AddonManager : Singleton<AddonManager>
                     PlayFabClientAPI.GetContentDownloadUrl(new GetContentDownloadUrlRequest() { Key = iconFile },
                     urlResult =>
                     {
-                        ContentUrl.Add(item.ItemId + "Icon", urlResult.URL);
+                        ContentUrl[item.ItemId + "Icon"] = urlResult.URL;
                     },
                     GOTNetworkManager.OnPlayFabError);
 
@@ -129,7 +129,7 @@ public class AddonManager : Singleton<AddonManager>
                     PlayFabClientAPI.GetContentDownloadUrl(new GetContentDownloadUrlRequest() { Key = icon },
                      urlResult =>
                      {
-                         ContentUrl.Add(item.ItemId + "Icon", urlResult.URL);
+                         ContentUrl[item.ItemId + "Icon"] = urlResult.URL;
                      },
                      GOTNetworkManager.OnPlayFabError);
 
@@ -155,7 +155,7 @@ public class AddonManager : Singleton<AddonManager>
                     PlayFabClientAPI.GetContentDownloadUrl(new GetContentDownloadUrlRequest() { Key = miniFile },
                     urlResult =>
                     {
-                        ContentUrl.Add(item.ItemId + "Mini", urlResult.URL);
+                        ContentUrl[item.ItemId + "Mini"] = urlResult.URL;
                     },
                     GOTNetworkManager.OnPlayFabError);
 
@@ -174,7 +174,7 @@ public class AddonManager : Singleton<AddonManager>
                     PlayFabClientAPI.GetContentDownloadUrl(new GetContentDownloadUrlRequest() { Key = fullFile },
                     urlResult =>
                     {
-                        ContentUrl.Add(item.ItemId + "Full", urlResult.URL);
+                        ContentUrl[item.ItemId + "Full"] = urlResult.URL;
                     },
                     GOTNetworkManager.OnPlayFabError);
 

@@ -80,19 +80,20 @@ public class ChallangeManager : IConfirmation
 
                 for (int i = 0; i < tmp_challenge.Players.Length; i++)
                 {
-                    if (tmp_challenge.Players[0].PlayFabId == GOTNetworkManager.PlayerAccount.Remote.PlayFabId)
+                    if (tmp_challenge.Players[i].PlayFabId == GOTNetworkManager.PlayerAccount.Remote.PlayFabId)
                     {
                         tmp_playerIndex = i;
                         break;
                     }
                 }
 
-                if (tmp_playerIndex == 0 && tmp_challenge.Status.Equals("Pending"))
+                if (tmp_playerIndex == 0 && tmp_challenge.Status.Equals(ChallangeStatus.Pendding.ToString()))
                     continue;           
 
-                int tmp_currentPlayerTurn = tmp_challenge.SaveData.CurrentPlayerTurn;
+                // The synced turn is CurrentPlayer, counted from 1; the save itself stays zipped.
+                int tmp_currentPlayerTurn = tmp_challenge.CurrentPlayer;
                 
-                if (tmp_currentPlayerTurn == tmp_playerIndex)
+                if (tmp_currentPlayerTurn == tmp_playerIndex + 1)
                      tmp_value ++;
             }
 
@@ -119,7 +120,7 @@ public class ChallangeManager : IConfirmation
         }
         else
         {
-            GOTNetworkManager.PlayerAccount.UpdateUserStatistics("Lose", tmp_oldNumberOfLooses + 1);
+            GOTNetworkManager.PlayerAccount.UpdateUserStatistics("Lost", tmp_oldNumberOfLooses + 1);
         }
     }
 
@@ -699,6 +700,8 @@ public class ChallangeManager : IConfirmation
             return;
 
         ChallangeRequest tmp_newChallangeData = GetChallangeByGUID(CurrentChallange.Guid);
+        // The fetched save is zipped; the turn and the reload read it unzipped.
+        tmp_newChallangeData.SaveData = JsonUtility.FromJson<SaveDataTemplate>(Zipper.UnzipStringToString(tmp_newChallangeData.SaveDataToSave));
 
         if (!IsMyTurnInChallange(tmp_newChallangeData))
             return;
@@ -798,7 +801,7 @@ public class ChallangeManager : IConfirmation
         }
     }
 
-    void OnLevelWasLoaded(int level)
+    public void OnLevelWasLoaded(int level)
     {
         if (level == 0)
         {

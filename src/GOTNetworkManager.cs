@@ -87,6 +87,20 @@ public class GOTNetworkManager : Singleton<GOTNetworkManager>
         }, OnLoginSuccess, OnPlayFabError);
     }
 
+    /// <summary>
+    /// A scene load has cleared the message tables: the account and the options listen again, and
+    /// the challenge manager hears of the load.
+    /// </summary>
+    void OnLevelWasLoaded(int level){
+        GameOptions.ObserveChallenges ();
+        if (PlayerAccount != null) {
+            PlayerAccount.ObserveMatchmaking ();
+        }
+        if (ChallangeManager != null) {
+            ChallangeManager.OnLevelWasLoaded (level);
+        }
+    }
+
     protected override void Update(){
         if (ChallangeManager != null) {
             ChallangeManager.Update ();

@@ -29,11 +29,17 @@ public static class GameOptions
     {
         Load();
 
-        MessageKit.addObserver(MessageTypes.OnCheckForChallengesCountSync, UpdateChallengesCount);
+        ObserveChallenges();
+    }
 
-        MessageKit.addObserver(
-            MessageTypes.OnCheckForChallengesCountSync,
-            () => IsMatchmakingEnabled = GOTNetworkManager.PlayerAccount.MatchmakingEnabled);
+    /// <summary>
+    /// Keeps the challenge count and the matchmaking option in step with each challenge fetch;
+    /// called again once a scene load has cleared the message tables.
+    /// </summary>
+    public static void ObserveChallenges()
+    {
+        MessageKit.removeObserver(MessageTypes.OnChallangesListRecievied, UpdateChallengesCount);
+        MessageKit.addObserver(MessageTypes.OnChallangesListRecievied, UpdateChallengesCount);
     }
 
     /// <summary>
@@ -319,5 +325,6 @@ public static class GameOptions
     private static void UpdateChallengesCount()
     {
         NumberOfActiveNetworkEvents = GOTNetworkManager.ChallangeManager.ChallangesWhereIsMyTurnCount;
+        IsMatchmakingEnabled = GOTNetworkManager.PlayerAccount.MatchmakingEnabled;
     }
 }

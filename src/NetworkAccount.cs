@@ -26,8 +26,17 @@ public class NetworkAccount
         Remote = userAccountInfo;
         Friends = new List<FriendInfo>();
 
-        // These observers are never removed, so each instance keeps receiving matchmaking messages
-        // for as long as MessageKit holds it.
+        ObserveMatchmaking();
+    }
+
+    /// <summary>
+    /// These observers are never removed, so each instance keeps receiving matchmaking messages
+    /// for as long as MessageKit holds it; called again once a scene load has cleared the tables.
+    /// </summary>
+    public void ObserveMatchmaking()
+    {
+        MessageKit.removeObserver(MessageTypes.OnAddedToMatchmaking, OnAddedToMatchmaking);
+        MessageKit.removeObserver(MessageTypes.OnRemovedFromMatchmaking, OnRemovedFromMatchmaking);
         MessageKit.addObserver(MessageTypes.OnAddedToMatchmaking, OnAddedToMatchmaking);
         MessageKit.addObserver(MessageTypes.OnRemovedFromMatchmaking, OnRemovedFromMatchmaking);
     }
@@ -197,9 +206,7 @@ public class NetworkAccount
     /// <param name="value"></param>
     public void UpdateUserStatistics(string key, int value)
     {
-        // The dictionary is sent empty; key and value are not added, so this call changes no
-        // statistic.
-        Dictionary<string, int> stats = new Dictionary<string, int>();
+        Dictionary<string, int> stats = new Dictionary<string, int> { { key, value } };
         PlayFabClientAPI.UpdateUserStatistics(new UpdateUserStatisticsRequest
         {
             UserStatistics = stats
@@ -499,17 +506,18 @@ public class NetworkAccount
         var profile = Friends.Find(i => i.FriendPlayFabId == (result.Request as GetUserDataRequest).PlayFabId);
         if (result.Data.ContainsKey("AvatarId"))
         {
-            profile.AvatarId =
-                int.Parse(
-                    result.Data["AvatarId"].Value);
+            // Written zipped by UpdateTitleData, like the player's own avatar id.
+            int avatarId;
+            var avatarIdData = result.Data["AvatarId"].Value;
+            profile.AvatarId = int.TryParse(avatarIdData, out avatarId) ? avatarId : int.Parse(Zipper.UnzipStringToString(avatarIdData));
         }
         else
         {
             profile.AvatarId = -1;
         }
         GoTrianLog.LogWarning("GET    " + profile.TitleDisplayName + " " + profile.AvatarId);
-        // Missing avatars are set to -1, never 0, so this posts on almost every reply.
-        if (Friends.Any(i => i.AvatarId != 0))
+        // Missing avatars are set to -1, never 0, so this posts once every friend has answered.
+        if (Friends.All(i => i.AvatarId != 0))
         {
             MessageKit<List<FriendInfo>>.post(MessageTypes.OnFirendListRecieved, Friends);
         }

@@ -160,6 +160,8 @@ public class PlayerTurnView : MonoBehaviour, ITapAndHoldTrigger
 
 	private void InstanceOnOnScoreRefresh()
 	{
+		// A game reloaded in place seats new players.
+		_player = GameWorkflow.Instance.Players.Find(i => i.PlayerId == PlayerId);
 		ScoreText.text = _player.TotalScore.ToString();
 		// After a score refresh, the turn highlight is also updated from the current player.
 		InstanceOnOnNextPlayerTurn(Player.GetCurrent());

@@ -392,6 +392,28 @@ namespace Tests
         }
 
         [Fact]
+        public void AGameReloadedInPlaceFromItsSaveReplaysItOnce()
+        {
+            // As a challenge board is reloaded when the opponent has moved.
+            PlayScript(2);
+            var before = Snapshot();
+            GameWorkflow.Configuration = SavedGame().CreateGamePlayConfiguration();
+            Workflow.RestartGame(-1);
+            Do("wait 3");
+
+            Assert.Equal(before, Snapshot());
+            Assert.Equal(TurnState.AddTileToBoard, Workflow.TurnState);
+            Assert.Equal(Workflow.Players.Select(p => p.TotalScore.ToString()), new[] { 1, 2 }.Select(id => Program.Find(Hud + "Player" + id).GetComponent<PlayerTurnView>().ScoreText.text));
+
+            // The next turn is played once.
+            var moves = Board.Moves.Count;
+            PlaceTile("FIRST", false, 16, 9);
+            Research();
+            Assert.Equal(2, Workflow.CurrentPlayerTurn.PlayerId);
+            Assert.Equal(moves + 3, Board.Moves.Count);
+        }
+
+        [Fact]
         public void TheInGameMenuTurnsTileAnimationOnAndLeavesTheMusicTick()
         {
             StartGame(Deck, AiType.None, AiType.Medium);

@@ -101,6 +101,21 @@ namespace UnityEngine.Standin
             {
                 Refresh(root);
             }
+            // Then the scripts of the scene, and those kept from the last one, hear which level it is.
+            foreach (var script in LiveBehaviours().OfType<MonoBehaviour>())
+            {
+                CallByName(script, "OnLevelWasLoaded", ActiveSceneIndex, false);
+            }
+        }
+
+        /// <summary>The program starts anew: the objects kept from earlier loads go too.</summary>
+        public static void DropKeptObjects()
+        {
+            foreach (var g in kept.ToList())
+            {
+                DestroyNow(g);
+            }
+            kept.Clear();
         }
 
         /// <summary>Runs one frame: Start, FixedUpdate, Update, coroutines, Invoke, LateUpdate, end of frame, Destroy, scene loads.</summary>

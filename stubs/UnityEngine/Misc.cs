@@ -599,7 +599,35 @@ namespace UnityEngine
                 var property = base.CreateProperty(member, memberSerialization);
                 property.Readable = true;
                 property.Writable = true;
+                var type = ((FieldInfo)member).FieldType;
+                if (type.IsArray || (type.IsClass && type != typeof(string) && !typeof(Object).IsAssignableFrom(type) && type.IsDefined(typeof(SerializableAttribute))))
+                {
+                    property.ValueProvider = new ByValue(property.ValueProvider, type);
+                }
                 return property;
+            }
+        }
+
+        /// <summary>Unity writes arrays and serializable classes by value: a null one is written empty.</summary>
+        private class ByValue : IValueProvider
+        {
+            private readonly IValueProvider field;
+            private readonly Type type;
+
+            public ByValue(IValueProvider field, Type type)
+            {
+                this.field = field;
+                this.type = type;
+            }
+
+            public object GetValue(object target)
+            {
+                return field.GetValue(target) ?? (type.IsArray ? Array.CreateInstance(type.GetElementType(), 0) : Activator.CreateInstance(type));
+            }
+
+            public void SetValue(object target, object value)
+            {
+                field.SetValue(target, value);
             }
         }
     }

@@ -186,7 +186,6 @@ namespace Prime31.MessageKitNamespace
         public const int OnRestartDragEvents = 303;
         public const int OnMakeEmissaryMoveStop = 304;
         public const int OnScreenChanged = 305;
-        public const int OnCheckForChallengesCountSync = 306;
         public const int OnFreemiumContentUnlock = 307;
         public const int OnSendErrorWindowShowed = 308;
         public const int OnSendErrorWindowHided = 309;

@@ -25,7 +25,9 @@ namespace Assets.Scripts.UI.Panels_components.Challenges
             // triggers another rebuild.
             _waitingForUpdate = true;
             MessageKit.addObserver(MessageTypes.OnChallangeCreated, OnChallengeSuccessful);
-            MessageKit.addObserver(MessageTypes.OnPlayerFoundInMatchmaking, OnPlayerFoundInMatchmaking);
+            MessageKit<string>.addObserver(MessageTypes.OnPlayerFoundInMatchmaking, OnPlayerFoundInMatchmaking);
+            // Each fetch, which follows a new, accepted or removed challenge, rebuilds the list.
+            MessageKit.addObserver(MessageTypes.OnChallangesListRecievied, RebuildCurrentGamesList);
         }
 
         public override void Hide()
@@ -34,7 +36,8 @@ namespace Assets.Scripts.UI.Panels_components.Challenges
             // Stops any refresh in progress so rows are not built while the panel is hidden.
             StopAllCoroutines();
             MessageKit.removeObserver(MessageTypes.OnChallangeCreated, OnChallengeSuccessful);
-            MessageKit.removeObserver(MessageTypes.OnPlayerFoundInMatchmaking, OnPlayerFoundInMatchmaking);
+            MessageKit<string>.removeObserver(MessageTypes.OnPlayerFoundInMatchmaking, OnPlayerFoundInMatchmaking);
+            MessageKit.removeObserver(MessageTypes.OnChallangesListRecievied, RebuildCurrentGamesList);
         }
 
         private void OnPlayerInventoryLoaded()
@@ -47,6 +50,8 @@ namespace Assets.Scripts.UI.Panels_components.Challenges
 
         public void RebuildCurrentGamesList()
         {
+            // A rebuild replaces one still in progress.
+            StopAllCoroutines();
             _waitingForUpdate = false;
             StartCoroutine(RefreshChallengeListCoroutine());
         }
@@ -181,7 +186,7 @@ namespace Assets.Scripts.UI.Panels_components.Challenges
             yield return new WaitForEndOfFrame();
         }
 
-        private void OnPlayerFoundInMatchmaking()
+        private void OnPlayerFoundInMatchmaking(string playFabId)
         {
             StartCoroutine(RefreshChallengeListCoroutine());
         }
