@@ -90,6 +90,8 @@ public class GameModeSelectPanelView : PanelView
 
 	private void OnChallangesListRecieved()
 	{
+		// Only the fetch this mode asked for opens the panel, not every later one.
+		MessageKit.removeObserver(NetworkChallangesListRecievedMessage, OnChallangesListRecieved);
 		Singleton<UIManager>.Instance._HideProcessingWindow();
 		panelsManager.ShowPanel(PanelType.NetworkGameWithFriends, 0f);
 		if (!GOTNetworkManager.PlayerAccount.IsFriendsFetched)

@@ -33,21 +33,6 @@ namespace Tests
             get { return Program.Find("UI/PlayerInfo").GetComponent<PlayerInfoWindowHandler>().PlayerName.text; }
         }
 
-        /// <summary>Registers through the registration window, then waits out its lock.</summary>
-        private static void Register(string username, string email)
-        {
-            Do("call UI UIButtonManager._ShowModalWindow " + Windows + "Register",
-                "type " + Windows + "Register/usernameIF " + username, "type " + Windows + "Register/emailIF " + email,
-                "type " + Windows + "Register/passwordIF Secret12", "type " + Windows + "Register/rePasswordIF Secret12",
-                "call " + Windows + "Register RegisterModalWindowView.OnRegisterClick", "wait 3.5");
-        }
-
-        private static void LogIn(string username, string password)
-        {
-            Do("type " + Windows + "LoginRegister/usernameIF " + username, "type " + Windows + "LoginRegister/passwordIF " + password,
-                "call " + Windows + "LoginRegister LoginModalWindowView.OnLoginClick", "wait 1");
-        }
-
         [Fact]
         public void TheFirstStartCreatesTheDeviceAccountAndTheNextSignsInToIt()
         {

@@ -25,6 +25,21 @@ namespace Tests
             Environment.SetEnvironmentVariable("PLAYFAB_STANDIN_DATA", Path.Combine(Path.GetTempPath(), "game-tests-server-" + Guid.NewGuid().ToString("N")));
         }
 
+        /// <summary>Registers through the registration window, then waits out its lock.</summary>
+        public static void Register(string username, string email)
+        {
+            Do("call UI UIButtonManager._ShowModalWindow UI/Windows/Register",
+                "type UI/Windows/Register/usernameIF " + username, "type UI/Windows/Register/emailIF " + email,
+                "type UI/Windows/Register/passwordIF Secret12", "type UI/Windows/Register/rePasswordIF Secret12",
+                "call UI/Windows/Register RegisterModalWindowView.OnRegisterClick", "wait 3.5");
+        }
+
+        public static void LogIn(string username, string password)
+        {
+            Do("type UI/Windows/LoginRegister/usernameIF " + username, "type UI/Windows/LoginRegister/passwordIF " + password,
+                "call UI/Windows/LoginRegister LoginModalWindowView.OnLoginClick", "wait 1");
+        }
+
         /// <summary>Host commands, one a line.</summary>
         public static void Do(params string[] lines)
         {

@@ -145,7 +145,10 @@ namespace UnityEngine.UI
 
     public class Text : MaskableGraphic
     {
-        public string text { get; set; } = string.Empty;
+        private string value = string.Empty;
+
+        /// <summary>Like Unity's, a text set to null reads empty.</summary>
+        public string text { get { return value; } set { this.value = value ?? string.Empty; } }
         public TextAnchor alignment { get; set; }
         public int fontSize { get; set; } = 14;
         public FontStyle fontStyle { get; set; }
