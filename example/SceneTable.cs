@@ -293,8 +293,8 @@ namespace Example
             {
                 var view = (TileStackView)c;
                 view.Container = Child(c.gameObject, "Container", typeof(CanvasGroup));
-                view.tileEditorControllerFront = Child(view.Container, "Front", typeof(TileEditorController));
-                view.tileEditorControllerBack = Child(view.Container, "Back", typeof(TileEditorController));
+                view.tileEditorControllerFront = TileArt(Child(view.Container, "Front"), null).gameObject;
+                view.tileEditorControllerBack = TileArt(Child(view.Container, "Back"), null).gameObject;
                 view.emissaryActionOperationView = emissaryAction;
             });
             var stacks = new[] { Child(hud, "StackFIRST"), Child(hud, "StackSECOUND") };
@@ -304,6 +304,7 @@ namespace Example
                 Add(stacks[(int)side], typeof(StackPreviewView), c =>
                 {
                     var view = (StackPreviewView)c;
+                    view.tileEditorController = TileArt(Child(c.gameObject, "TileArt"), null);
                     view.SideStack = stackSide;
                     view.TileStackView = tileStack;
                     view.FirstStackRectTransform = stacks[0].GetComponent<RectTransform>();
@@ -482,17 +483,7 @@ namespace Example
             var collider = Child(tile, "Collider", typeof(BoxCollider2D));
             var art = Child(tile, "Art", typeof(SpriteRenderer));
             art.GetComponent<SpriteRenderer>().sprite = new Sprite { name = side.Key };
-            var editor = Child(tile, "TileEditor", typeof(TileEditor));
-            if (side.Crystal)
-            {
-                // The crystal's art is recoloured with the mineral it yields.
-                Add(Child(editor, "Crystal"), typeof(TileElement), c =>
-                {
-                    ((TileElement)c).Type = TileElementType.CRYSTAL;
-                    ((TileElement)c).Container = Child(c.gameObject, "Container");
-                    Child(((TileElement)c).Container, "Art", typeof(SpriteRenderer));
-                });
-            }
+            TileArt(Child(tile, "TileEditor"), side);
             Add(tile, typeof(TileView), c =>
             {
                 var view = (TileView)c;
@@ -509,6 +500,95 @@ namespace Example
                 });
             });
             tile.AddComponent<TileDragItem>();
+        }
+
+        /// <summary>
+        /// The places of a tile where its buildings may stand.
+        /// </summary>
+        private static readonly TileElementAreaType[] Places =
+        {
+            TileElementAreaType.CENTER, TileElementAreaType.BOTTOM, TileElementAreaType.TOP_LEFT, TileElementAreaType.TOP_RIGHT,
+            TileElementAreaType.TOP, TileElementAreaType.LEFT, TileElementAreaType.RIGHT
+        };
+
+        /// <summary>
+        /// The parts of a tile's art that its editor switches, each kind in each of its places.
+        /// </summary>
+        private static readonly (TileElementType, TileElementAreaType[])[] TileParts =
+        {
+            (TileElementType.NEBULA, new[] { TileElementAreaType.CENTER, TileElementAreaType.LEFT, TileElementAreaType.RIGHT, TileElementAreaType.TOP }),
+            (TileElementType.NEBULA_DETAILS, new[] { TileElementAreaType.TOP_LEFT, TileElementAreaType.TOP_RIGHT, TileElementAreaType.BOTTOM, TileElementAreaType.TOP, TileElementAreaType.LEFT, TileElementAreaType.RIGHT }),
+            (TileElementType.GAS, new[] { TileElementAreaType.LEFT, TileElementAreaType.RIGHT, TileElementAreaType.TOP }),
+            (TileElementType.CONNECTION, new[] { TileElementAreaType.TOP_RIGHT, TileElementAreaType.TOP_LEFT, TileElementAreaType.BOTTOM }),
+            (TileElementType.CONNECTION_PLANET, new[] { TileElementAreaType.LEFT, TileElementAreaType.RIGHT, TileElementAreaType.TOP }),
+            (TileElementType.PLANET, new[] { TileElementAreaType.CENTER }),
+            (TileElementType.PLANET_MINI, new[] { TileElementAreaType.LEFT, TileElementAreaType.RIGHT, TileElementAreaType.TOP }),
+            (TileElementType.EXMITTER, Places),
+            (TileElementType.TRADE_OUTPOST, Places),
+            (TileElementType.TELEPORT, Places),
+            (TileElementType.EXTRACTOR, Places),
+            (TileElementType.SUN, new[] { TileElementAreaType.CENTER }),
+            (TileElementType.CRYSTAL, new[] { TileElementAreaType.LEFT, TileElementAreaType.RIGHT, TileElementAreaType.TOP, TileElementAreaType.CENTER })
+        };
+
+        /// <summary>
+        /// A tile's art: its editor with every part, hidden, and the editor controller whose flags
+        /// the tile side's features set, as the art of each tile is drawn; a preview has no side.
+        /// </summary>
+        private static TileEditorController TileArt(GameObject editor, TileSide side)
+        {
+            editor.AddComponent<TileEditor>();
+            foreach (var part in TileParts)
+            {
+                foreach (var area in part.Item2)
+                {
+                    Add(Child(editor, part.Item1 + " " + area), typeof(TileElement), c =>
+                    {
+                        var element = (TileElement)c;
+                        element.Type = part.Item1;
+                        element.Area = area;
+                        element.Container = Child(c.gameObject, "Container");
+                        if (part.Item1 == TileElementType.CRYSTAL)
+                        {
+                            // A crystal's art is recoloured with the mineral it yields.
+                            Child(element.Container, "Art", typeof(SpriteRenderer));
+                        }
+                        element.Container.SetActive(false);
+                    });
+                }
+            }
+            return (TileEditorController)Add(editor, typeof(TileEditorController), c =>
+            {
+                var art = (TileEditorController)c;
+                if (side == null)
+                {
+                    return;
+                }
+                var oneBigPlanet = new[] { side.FirstPlanet, side.SecoundPlanet, side.ThirdPlanet }.Count(p => p) == 1;
+                art.planetCenter = oneBigPlanet;
+                art.miniPlanetTop = side.FirstPlanet && !oneBigPlanet;
+                art.miniPlanetRight = side.SecoundPlanet && !oneBigPlanet;
+                art.miniPlanetLeft = side.ThirdPlanet && !oneBigPlanet;
+                art.planetConnectionTop = side.TopConnection;
+                art.planetConnectionLeft = side.LeftConnection;
+                art.planetConnectionRight = side.RightConnection;
+                art.connectionBottom = side.ConnectionLeftRight;
+                art.connectionTopLeft = side.ConnectionTopleft;
+                art.connectionTopRight = side.ConnectionTopRight;
+                art.nebulaCenter = side.NebulaCentral;
+                art.nebulaTop = side.TopNebula;
+                art.nebulaLeft = side.LeftNebula;
+                art.nebulaRight = side.RightNebula;
+                art.gasTop = side.TopGas;
+                art.gasLeft = side.LeftGas;
+                art.gasRight = side.RightGas;
+                art.teleportCenter = side.Teleport;
+                art.exmitterCenter = side.Exmiter;
+                art.tradeOutpostCenter = side.TradeOutpost;
+                art.extractorCenter = side.TrianExtractor;
+                art.sunCenter = side.Sun;
+                art.crystalCenter = side.Crystal;
+            });
         }
 
         /// <summary>

@@ -137,9 +137,12 @@ public class StackPreviewView : ExtendedMonoBehaviour, IConfirmation
         UpdateProgressBar();
     }
 
+    /// <summary>
+    /// The stack shows the art of the side it previews.
+    /// </summary>
     void DelayedClone()
     {
-
+        tileEditorController.Clone(CurrentTileView.transform.GetChild(2).GetComponent<TileEditorController>());
     }
 
     /// <summary>

@@ -364,12 +364,25 @@ public class TileEditorController : MonoBehaviour
 
     void Update()
     {
-       
+        UpdateTileEditor();
     }
 
+    /// <summary>
+    /// Sends the parts whose flag changed to the tile editor.
+    /// </summary>
     void UpdateTileEditor()
     {
-
+        CheckNebulas();
+        CheckNebulasDetails();
+        CheckGases();
+        CheckConnections();
+        CheckPlanetConnections();
+        CheckPlanets();
+        CheckExmitters();
+        CheckTradeOutposts();
+        CheckTeleports();
+        CheckExtractors();
+        CheckDLC();
     }
 
     /// <summary>

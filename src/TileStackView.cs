@@ -179,16 +179,13 @@ public class TileStackView : Singleton<TileStackView>
 
     private void UpdateTilePreview()
     {
-        if (CurrentTileSide.key == _currentTileSideA.key)
-        {
-            FrontImage.sprite = _currentTileSideA.SpriteRenderer.sprite;
-            BackImage.sprite = _currentTileSideB.SpriteRenderer.sprite;
-        }
-        else
-        {
-            FrontImage.sprite = _currentTileSideB.SpriteRenderer.sprite;
-            BackImage.sprite = _currentTileSideA.SpriteRenderer.sprite;
-        }
+        var front = CurrentTileSide.key == _currentTileSideA.key ? _currentTileSideA : _currentTileSideB;
+        var back = front == _currentTileSideA ? _currentTileSideB : _currentTileSideA;
+        FrontImage.sprite = front.SpriteRenderer.sprite;
+        BackImage.sprite = back.SpriteRenderer.sprite;
+        // Each face shows the art of its side.
+        tileEditorControllerFront.GetComponent<TileEditorController>().Clone(front.transform.GetChild(2).GetComponent<TileEditorController>());
+        tileEditorControllerBack.GetComponent<TileEditorController>().Clone(back.transform.GetChild(2).GetComponent<TileEditorController>());
 
         ShowTilePreviews();
     }

@@ -27,7 +27,11 @@ namespace UnityEngine.Standin
         private static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
         private static readonly List<AsyncOperation> sceneRequests = new List<AsyncOperation>();
         private static readonly List<Action> nextFrame = new List<Action>();
-        private static readonly List<Behaviour> live = new List<Behaviour>();
+        private static readonly HashSet<Behaviour> live = new HashSet<Behaviour>();
+
+        /// <summary>The live behaviours that have a frame message, and those still to start.</summary>
+        private static readonly List<Behaviour> ticking = new List<Behaviour>();
+        private static readonly List<Behaviour> unstarted = new List<Behaviour>();
         private static int loading;
         private static int fillDepth;
 
@@ -122,7 +126,9 @@ namespace UnityEngine.Standin
         public static void Frame()
         {
             Time.Advance(FrameTime);
-            foreach (var b in LiveBehaviours().Where(b => !b.started))
+            var starting = unstarted.ToList();
+            unstarted.Clear();
+            foreach (var b in starting)
             {
                 if (b.live && !b.started)
                 {
@@ -194,7 +200,7 @@ namespace UnityEngine.Standin
         /// <summary>Sends FixedUpdate (0), Update (1) or LateUpdate (2) to every started behaviour that has it.</summary>
         private static void Broadcast(int message)
         {
-            foreach (var b in LiveBehaviours())
+            foreach (var b in ticking.ToList())
             {
                 if (b.live && b.started)
                 {
@@ -223,6 +229,31 @@ namespace UnityEngine.Standin
         private static List<Behaviour> LiveBehaviours()
         {
             return live.ToList();
+        }
+
+        private static void Live(Behaviour b, bool living)
+        {
+            var ticks = Enumerable.Range(0, 3).Any(message => FrameCall(b, message) != null);
+            if (living)
+            {
+                live.Add(b);
+                if (ticks)
+                {
+                    ticking.Add(b);
+                }
+                if (!b.started)
+                {
+                    unstarted.Add(b);
+                }
+            }
+            else
+            {
+                live.Remove(b);
+                if (ticks)
+                {
+                    ticking.Remove(b);
+                }
+            }
         }
 
         public static IEnumerable<GameObject> AllObjects(bool includeInactive)
@@ -394,13 +425,13 @@ namespace UnityEngine.Standin
             if (shouldLive && !b.live)
             {
                 b.live = true;
-                live.Add(b);
+                Live(b, true);
                 Call(b, "OnEnable");
             }
             else if (!shouldLive && b.live)
             {
                 b.live = false;
-                live.Remove(b);
+                Live(b, false);
                 Call(b, "OnDisable");
             }
         }
@@ -447,7 +478,7 @@ namespace UnityEngine.Standin
                     if (b.live)
                     {
                         b.live = false;
-                        live.Remove(b);
+                        Live(b, false);
                         Call(b, "OnDisable");
                     }
                     if (b.awoken)
