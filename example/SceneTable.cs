@@ -58,7 +58,11 @@ namespace Example
             }
             new GameObject("GameWorkflow", typeof(GameWorkflow));
             BuildAddons();
+            BuildMenuBackdrop();
+            new GameObject("UUnit", typeof(PlayFab.UUnit.UnityIncrementalTestRunner));
             var ui = BuildUi(typeof(UIMenuManager));
+            Child(ui, "GameVersion", typeof(Text), typeof(GameVersionView)).GetComponent<Text>().enabled = false;
+            Child(ui, "Rulebook", typeof(Button), typeof(Assets.Scripts.UI.Tools.RulebooksHandler));
 
             var panels = Child(ui, "Panels");
             var menu = Panel(panels, "MainMenu", PanelType.MainMenu, typeof(GameModeSelectPanelView), p =>
@@ -174,6 +178,21 @@ namespace Example
         }
 
         /// <summary>
+        /// The menu's moving backdrop: a turning nebula and ring, a moon round its planet, a
+        /// pulsing star, an animated sheet, all tilting with the device.
+        /// </summary>
+        private static void BuildMenuBackdrop()
+        {
+            var backdrop = new GameObject("Backdrop", typeof(ParallaxAccelerometer));
+            Add(Child(backdrop, "Nebula"), typeof(MainMenuNebulaAnim), c => ((MainMenuNebulaAnim)c).speed = 2);
+            Add(Child(backdrop, "Ring"), typeof(Rotate360), c => ((Rotate360)c).time = 8);
+            var planet = Child(backdrop, "Planet");
+            Add(Child(backdrop, "Moon"), typeof(RotateAround), c => ((RotateAround)c).point = planet.transform);
+            Child(backdrop, "Star", typeof(SpriteRenderer), typeof(RotateEveryLoop), typeof(SortingLayerOrderRandomizer), typeof(ScaleSwitcher), typeof(SlightMove), typeof(AlphaAnimation));
+            Child(backdrop, "Sheet", typeof(SpriteRenderer), typeof(AnimationSpriteSheet));
+        }
+
+        /// <summary>
         /// The setup of a local game: four seats, of which the first two are taken and the third
         /// offers a new player, and the DLC tickboxes.
         /// </summary>
@@ -230,6 +249,8 @@ namespace Example
             new GameObject("GameWorkflow", typeof(GameWorkflow));
             BuildAddons();
             BuildBoard();
+            Child(new GameObject("Backdrop"), "Nebula", typeof(NebulaRotation));
+            new GameObject("Feedback", typeof(SendFeedback));
             var ui = BuildUi(typeof(UIGameManager));
             var panels = Child(ui, "Panels");
             var hud = Panel(panels, "GamePlay", PanelType.GamePlay).ContainerGameObject;
@@ -296,6 +317,13 @@ namespace Example
                 view.tileEditorControllerFront = TileArt(Child(view.Container, "Front"), null).gameObject;
                 view.tileEditorControllerBack = TileArt(Child(view.Container, "Back"), null).gameObject;
                 view.emissaryActionOperationView = emissaryAction;
+            });
+            // Debug helpers: context-menu rewinds, key C copying the front preview's art to the back,
+            // a collider that names itself when clicked.
+            Add(new GameObject("Debug", typeof(Debugs.DebugCommands), typeof(BoxCollider2D), typeof(TestColliderClick)), typeof(CloneTester), c =>
+            {
+                ((CloneTester)c).tileBase = tileStack.tileEditorControllerFront.GetComponent<TileEditorController>();
+                ((CloneTester)c).tileDuplicate = tileStack.tileEditorControllerBack.GetComponent<TileEditorController>();
             });
             var stacks = new[] { Child(hud, "StackFIRST"), Child(hud, "StackSECOUND") };
             foreach (var side in new[] { TileStackSide.FIRST, TileStackSide.SECOUND })
@@ -538,6 +566,7 @@ namespace Example
         private static TileEditorController TileArt(GameObject editor, TileSide side)
         {
             editor.AddComponent<TileEditor>();
+            var looks = editor.AddComponent<ShufflerDifferential>();
             foreach (var part in TileParts)
             {
                 foreach (var area in part.Item2)
@@ -553,13 +582,22 @@ namespace Example
                             // A crystal's art is recoloured with the mineral it yields.
                             Child(element.Container, "Art", typeof(SpriteRenderer));
                         }
-                        element.Container.SetActive(false);
+                        if (part.Item1 == TileElementType.PLANET_MINI)
+                        {
+                            // Each small planet shows one of three looks, none the same as another's.
+                            Add(element.Container, typeof(Shuffler), s => ((Shuffler)s).inTileDiversityCheck = true);
+                            Parts<Transform>(element.Container, "Look", 3);
+                        }
+                        element.AnimationContainer = Child(c.gameObject, "Animation");
+                        Hide(element.Container, element.AnimationContainer);
                     });
                 }
             }
+            looks.shufflersList = editor.GetComponentsInChildren<Shuffler>(true).ToList();
             return (TileEditorController)Add(editor, typeof(TileEditorController), c =>
             {
                 var art = (TileEditorController)c;
+                art.tileEditor = editor.GetComponent<TileEditor>();
                 if (side == null)
                 {
                     return;
