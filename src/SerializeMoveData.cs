@@ -17,7 +17,7 @@ public class SerializeMoveData
     public Hashtable Data { get; private set; }
 
     [SerializeField]
-    public static SaveDataTemplate JsonSaveData { get; private set; }
+    public static SaveDataTemplate JsonSaveData { get; private set; } = new SaveDataTemplate();
 
     public SerializeMoveData(Dictionary<string, object> dictionary)
     {

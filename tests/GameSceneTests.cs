@@ -413,6 +413,36 @@ namespace Tests
             Assert.Equal(moves + 3, Board.Moves.Count);
         }
 
+        /// <summary>Which parts of a tile's art show.</summary>
+        private static List<string> Art(GameObject editor)
+        {
+            return editor.GetComponentsInChildren<TileElement>(true).Where(e => e.Container.activeSelf).Select(e => e.name).ToList();
+        }
+
+        private static GameObject SideArt(string key)
+        {
+            return BoardView.Instance.Tiles.Single(t => t.key == key).transform.GetChild(2).gameObject;
+        }
+
+        [Fact]
+        public void TileArtShowsEachSidesFeaturesAndThePreviewsShowTheArtOfTheirTile()
+        {
+            // Tile 6 side A holds three small planets.
+            StartGame("GoT#1;GoT#6;GoT#27;GoT#38", AiType.None, AiType.Medium);
+            Assert.Contains("PLANET CENTER", Art(SideArt("GoT#1A")));
+            Assert.DoesNotContain(Art(SideArt("GoT#1A")), p => p.StartsWith("NEBULA"));
+            Assert.Contains(Art(SideArt("GoT#1B")), p => p.StartsWith("NEBULA"));
+            var planets = SideArt("GoT#6A").GetComponentsInChildren<Shuffler>();
+            Assert.Equal(3, planets.Select(p => p.activeElementCount).Distinct().Count());
+
+            var stack = Program.Find(Hud + "StackFIRST").GetComponent<StackPreviewView>();
+            Assert.Equal(Art(SideArt("GoT#1A")), Art(stack.tileEditorController.gameObject));
+            Do("call " + Hud + "StackFIRST StackPreviewView.ShowDetalil", "wait 1");
+            var preview = Program.Find(Hud + "TileStack").GetComponent<TileStackView>();
+            Assert.Equal(Art(SideArt("GoT#1A")), Art(preview.tileEditorControllerFront));
+            Assert.Equal(Art(SideArt("GoT#1B")), Art(preview.tileEditorControllerBack));
+        }
+
         [Fact]
         public void TheInGameMenuTurnsTileAnimationOnAndLeavesTheMusicTick()
         {

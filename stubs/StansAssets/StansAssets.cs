@@ -175,9 +175,12 @@ public class UM_NotificationController : SA_Singleton<UM_NotificationController>
 {
     public static event Action<UM_PushRegistrationResult> OnPushIdLoadResult;
 
+    /// <summary>A device keeps its push id.</summary>
+    private static readonly string pushId = Guid.NewGuid().ToString("N");
+
     public void RetrieveDevicePushId()
     {
-        var result = new UM_PushRegistrationResult { IsSucceeded = true, deviceId = Guid.NewGuid().ToString("N") };
+        var result = new UM_PushRegistrationResult { IsSucceeded = true, deviceId = pushId };
         Engine.NextFrame(() =>
         {
             if (OnPushIdLoadResult != null)
