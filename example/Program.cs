@@ -85,6 +85,10 @@ namespace Example
                     field.text = RestAfter(line, 2);
                     field.onEndEdit.Invoke(field.text);
                     break;
+                case "finger" when words[1] == "pinch":
+                    // Two fingers spreading (above 1) or closing (below 1) for one frame.
+                    LeanTouch.PinchScale = Number(words[2]);
+                    break;
                 case "finger":
                     Finger(words[1], Number(words[2]), Number(words[3]), words.Count > 4 ? Find(words[4]) : null);
                     break;

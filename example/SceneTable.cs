@@ -523,7 +523,16 @@ namespace Example
                 {
                     var blink = (TileBorderBlinkView)b;
                     blink.ParticleEffects = Parts<ParticleSystem>(b.gameObject, "Particle", 3);
-                    blink.Ranges = new List<BorderBlinkRange> { new BorderBlinkRange(), new BorderBlinkRange(), new BorderBlinkRange() };
+                    // The three border sides of the triangle, each swept from corner to corner.
+                    var top = new Vector3(0, 0.5f, 0);
+                    var left = new Vector3(-0.5f, -0.3f, 0);
+                    var right = new Vector3(0.5f, -0.3f, 0);
+                    blink.Ranges = new List<BorderBlinkRange>
+                    {
+                        new BorderBlinkRange { FromVector = left, ToVector = top },
+                        new BorderBlinkRange { FromVector = top, ToVector = right },
+                        new BorderBlinkRange { FromVector = right, ToVector = left }
+                    };
                     blink.RandomTimeRange = new Vector2(5f, 10f);
                 });
             });

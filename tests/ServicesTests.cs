@@ -122,6 +122,13 @@ namespace Tests
 
             Do("call UI MainWindowView.SwitchToPlayerSelect", "call UI/Panels/PlayersSelect PlayerSelectView.StartGame", "wait 3");
             Assert.NotEqual(0f, Program.Find("Backdrop/Nebula").transform.localEulerAngles.z);
+            var border = BoardView.Instance.Tiles[0].BorderBlink;
+            border.RunBlinkAround();
+            Do("wait 0.5");
+            Assert.NotEqual(Vector3.zero, border.ParticleEffects[0].transform.localPosition);
+            var size = Camera.main.orthographicSize;
+            Do("finger pinch 1.25");
+            Assert.True(Camera.main.orthographicSize < size);
         }
 
         [Fact]

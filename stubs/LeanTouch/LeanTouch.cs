@@ -106,6 +106,7 @@ namespace Lean
             {
                 finger.LastScreenPosition = finger.ScreenPosition;
             }
+            PinchScale = 1f;
         }
 
         internal static void HeldDown(LeanFinger finger)
