@@ -86,7 +86,8 @@ namespace Example
                     field.onEndEdit.Invoke(field.text);
                     break;
                 case "finger" when words[1] == "pinch":
-                    // Two fingers spreading (above 1) or closing (below 1) for one frame.
+                    // Two fingers spreading (above 1) or closing (below 1) over the board for one frame.
+                    EventSystem.PointerOverUI = false;
                     LeanTouch.PinchScale = Number(words[2]);
                     break;
                 case "finger":

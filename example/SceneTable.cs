@@ -516,6 +516,8 @@ namespace Example
             {
                 var view = (TileView)c;
                 view.key = side.Key;
+                // A tile goes back to the deck it was dealt from.
+                view.DeckParent = parent.transform;
                 view.SlotCollider2D = collider.GetComponent<BoxCollider2D>();
                 view.SpriteRenderer = art.GetComponent<SpriteRenderer>();
                 view.currSide = side.Side;

@@ -126,9 +126,18 @@ namespace Tests
             border.RunBlinkAround();
             Do("wait 0.5");
             Assert.NotEqual(Vector3.zero, border.ParticleEffects[0].transform.localPosition);
-            var size = Camera.main.orthographicSize;
+            Camera.main.orthographicSize = 4.5f;
             Do("finger pinch 1.25");
-            Assert.True(Camera.main.orthographicSize < size);
+            Assert.Equal(3.6f, Camera.main.orthographicSize, 3);
+
+            // The tile is tapped onto a cell; with two tiles down, a drag pans the board.
+            Do("call UI/Panels/GamePlay/ContainerGameObject/StackFIRST StackPreviewView.ShowDetalil", "wait 1", "finger down 300 300", "finger up 300 300");
+            var free = BoardView.Instance.CellsLocation.First(c => c.Value.TileSlotPreview.activeSelf).Key;
+            Do("call \"Board/CellParent/Cell [" + free.x + "," + free.y + "]\" GridCellView.PlaceMainPreviewedTileOnCell", "wait 1",
+                "call UI/Windows/Actions/ContainerGameObject/Research ActionOperationView.Action", "wait 6");
+            var camera = Camera.main.transform.position;
+            Do("finger down 300 300", "finger move 400 350");
+            Assert.True(Camera.main.transform.position.x < camera.x);
         }
 
         [Fact]

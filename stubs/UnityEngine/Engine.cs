@@ -369,6 +369,15 @@ namespace UnityEngine.Standin
 
         internal static void Reparent(Transform t, Transform newParent)
         {
+            for (var above = newParent; above != null; above = above.parentTransform)
+            {
+                if (above == t)
+                {
+                    // As in Unity, an object cannot go under itself or one of its children.
+                    Debug.LogError("Cannot set the parent of " + t.name + " to itself or one of its children");
+                    return;
+                }
+            }
             if (t.parentTransform != null)
             {
                 t.parentTransform.children.Remove(t);
