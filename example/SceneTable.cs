@@ -300,6 +300,16 @@ namespace Example
             Window(windows, "IngameMenu", ModalWindowType.IngameMenu, typeof(IngameMenuModalWindowView));
             Window(windows, "GameOver", ModalWindowType.EndgameDialog, typeof(GameOverModalWindowView));
             Window(windows, "MissionEnd", ModalWindowType.MissionEnd, typeof(MissionEndModalWindowView));
+            Window(windows, "CampaignEnd", ModalWindowType.CampaignEnd, typeof(ModalWindowView));
+            // The mission's checklist: a row an objective, its tick second and its name third.
+            Add(Child(hud, "Objectives"), typeof(ModalWindowTutorialUI), c =>
+            {
+                var row = Engine.Prefab("ObjectiveRow");
+                Child(row, "Frame", typeof(Image));
+                Child(row, "Tick", typeof(Image)).GetComponent<Image>().enabled = false;
+                Child(row, "Name", typeof(Text));
+                ((ModalWindowTutorialUI)c).buttonPrefab = row;
+            });
             Window(windows, "TapAndHold", ModalWindowType.TapAndHold, typeof(TapAndHoldModalWindow));
             Window(windows, "PlayerDisconnect", ModalWindowType.PlayerDisconnect, typeof(PlayerDisconnectedModalWindowView));
             Window(windows, "RevertMoves", ModalWindowType.RevertMoves, typeof(RevertMovesModalWindowView), w =>
@@ -675,7 +685,19 @@ namespace Example
             Window(windows, "Processing", ModalWindowType.Processing, typeof(ModalWindowView));
             var launching = (LaunchingGameModalWindowView)Window(windows, "LaunchingGame", ModalWindowType.LaunchingGame, typeof(LaunchingGameModalWindowView));
             Window(windows, "RefreshingBoard", ModalWindowType.RefreshingBoard, typeof(ModalWindowView));
-            Window(windows, "MissionBrief", ModalWindowType.MissionBrief, typeof(TutorialMissionBriefModalWindowView), w => ((TutorialMissionBriefModalWindowView)w).launchView = launching);
+            Window(windows, "MissionBrief", ModalWindowType.MissionBrief, typeof(TutorialMissionBriefModalWindowView), w =>
+            {
+                // Each mission's brief: its title and pages, by translation key; the first mission
+                // has two pages.
+                ((TutorialMissionBriefModalWindowView)w).launchView = launching;
+                ((TutorialMissionBriefModalWindowView)w).MissionsBriefsList = Enumerable.Range(0, 10).Select(mission => new TutorialMissionBriefCollection
+                {
+                    MissionTitle = "MISSION_" + mission + "_TITLE",
+                    MissionBriefItems = Enumerable.Range(1, mission == 0 ? 2 : 1)
+                        .Select(page => new TutorialMissionBriefItem { BriefItemDescription = "MISSION_" + mission + "_BRIEF_" + page, BriefItemSprite = new Sprite { name = "Brief" + mission + "_" + page } })
+                        .ToArray()
+                }).ToArray();
+            });
             Window(windows, "SoundSettings", ModalWindowType.SoundSettings, typeof(SoundSettingsMenuModalWindowView));
         }
 

@@ -20,6 +20,7 @@ public class Mission
         ScenePosition = scenePosition;
         PlayersList = playersList;
         InitJson = initJson;
+        _startJson = initJson;
         TutorialsData = tutorialData;
     }
 
@@ -40,6 +41,13 @@ public class Mission
     /// </summary>
     [NonSerialized]
     public string InitJson;
+
+    /// <summary>
+    /// The mission's own starting board, which a restart or a new start goes back to after a
+    /// resumed save.
+    /// </summary>
+    [NonSerialized]
+    private string _startJson;
 
     /// <summary>
     /// Clears every objective before the gameplay starts, so a replay begins from nothing while the
@@ -63,11 +71,13 @@ public class Mission
     {
         // Marks this mission as current. OnGameOver and StartNextMission read it later.
         Campaign.Logic.CampaignManager.CurrentCampaign.CurrentMission = this;
+        var initJson = InitJson;
+        InitJson = _startJson;
         var configuration = new GamePlayConfiguration
         {
             Players = PlayersList,
             Excludes = Excludes,
-            SaveData = InitJson != null ? JsonUtility.FromJson<GameBoard.Logic.LoadAndSave.SaveDataTemplate>(InitJson) : null
+            SaveData = initJson != null ? JsonUtility.FromJson<GameBoard.Logic.LoadAndSave.SaveDataTemplate>(initJson) : null
         };
         Campaign.Logic.CampaignManager.IsCampaignGame = true;
         return configuration;

@@ -135,8 +135,8 @@ public class NetworkAccount
     {
         get
         {
-            // Campaign state comes only from the local save, never from the server copy.
-            var campaignData = SaveDataManager.CampaignState.LocalSaveData;
+            // The server's copy of the campaign state.
+            var campaignData = SaveDataManager.CampaignState.CloudSaveData;
             return campaignData;
         }
     }

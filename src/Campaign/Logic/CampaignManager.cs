@@ -130,8 +130,8 @@ namespace Campaign.Logic
             var path = Path.Combine(Application.persistentDataPath, "campaign.json");
             // Offline, or with no cloud campaign data, the local file is used. Online, local is
             // used only when both timestamps match exactly; if there is no local file the cloud
-            // copy is taken. When they differ, the choice goes to an observer of
-            // CampaignCloudDataComparrisonNeeded.
+            // copy is taken. When they differ, the newer one is loaded, and observers of
+            // CampaignCloudDataComparrisonNeeded hear of both.
             if (GOTNetworkManager.IsOnline && GOTNetworkManager.PlayerAccount.CampaignData != null)
             {
                 if (File.Exists(path))
@@ -155,6 +155,15 @@ namespace Campaign.Logic
                              {"cloud", cloudDto.TimeStemp}
                         };
                         MessageKit<Dictionary<string, string>>.post(MessageTypes.OnCampaignSaveConflict, campaignData);
+                        // The newer copy is the progress.
+                        if (DateTime.Compare(localtime, cloudtime) < 0)
+                        {
+                            LoadFromCloud();
+                        }
+                        else
+                        {
+                            LoadFromLocal();
+                        }
                     }
                 }
                 else

@@ -12,8 +12,9 @@ namespace UI.ModalWindows.Campaign
         public Button Next;
         public Button Restart;
 
-        public void Start()
+        protected override void Start()
         {
+            base.Start();
             // Message 201 opens this window; Show itself does nothing outside a campaign game, so
             // ordinary games ignore the message.
             Prime31.MessageKitNamespace.MessageKit.addObserver(201, Show);

@@ -60,7 +60,7 @@ namespace UI.ModalWindows.Campaign
         public void OnNewGameClicked()
         {
             Hide();
-            Singleton<UIManager>.Instance._ShowModalWindow(ModalWindowType.CampaignSaveAvailable);
+            Singleton<UIManager>.Instance._SwitchPanelTo(PanelType.Campaign);
         }
     }
 }

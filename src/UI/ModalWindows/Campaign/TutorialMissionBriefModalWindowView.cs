@@ -54,12 +54,8 @@ namespace UI.ModalWindows.Campaign
             _currentElementNumber = 0;
             ShowCurrentBriefData();
 
-            // This tests the number of briefs in the list, not the number of items in this brief,
-            // so a one-item brief can still show NEXT before PLAY.
-            if (MissionsBriefsList.Length > 1)
-            {
-                ButtonNextText.text = Translate.GetTranslate("NEXT");
-            }
+            // A brief of more than one page starts with NEXT, one of a single page with PLAY.
+            ButtonNextText.text = Translate.GetTranslate(_missionBrief.MissionBriefItems.Length > 1 ? "NEXT" : "PLAY");
 
             // Message 3 closes the window from elsewhere; Hide removes this observer again, so
             // repeated Show calls do not stack handlers only if each is paired with a Hide.
