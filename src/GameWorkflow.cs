@@ -682,7 +682,8 @@ public class GameWorkflow : Singleton<GameWorkflow>
     /// </summary>
     public void RestartGame(int missionId = -1, bool resetSaveData = false)
     {
-        if (Campaign.Logic.CampaignManager.CurrentCampaign != null &&
+        // Only a campaign game restarts as its mission; the last mission played stays current.
+        if (Campaign.Logic.CampaignManager.IsCampaignGame && Campaign.Logic.CampaignManager.CurrentCampaign != null &&
             Campaign.Logic.CampaignManager.CurrentCampaign.CurrentMission != null)
         {
             InitGameplayForMission(Campaign.Logic.CampaignManager.CurrentCampaign.CurrentMission);

@@ -16,6 +16,9 @@ using UI._Managers;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.Standin;
+using UI.ModalWindows.Campaign;
+using UnityEngine.UI;
+using Extensions;
 using Xunit;
 using static Tests.Host;
 
@@ -377,6 +380,7 @@ namespace Tests
             PlaceTile("SECOUND", false, 14, 9);
             Research();
             var movesAfterFourTurns = SavedGame().Moves.Length;
+            var campaignSave = SaveData.SaveDataManager.Saves.Find(i => i.Type == SaveData.SaveType.CampaignGame).LocalSaveData;
             // Two humans share the screen: no rewind button, though the window still works.
             Assert.False(Object.FindObjectOfType<ButtonRewindManager>().RewindButton.activeSelf);
 
@@ -388,7 +392,7 @@ namespace Tests
             Assert.Equal(twoTurns, Snapshot());
             // The local game's save is the one taken back.
             Assert.True(SavedGame().Moves.Length < movesAfterFourTurns);
-            Assert.Null(SaveData.SaveDataManager.Saves.Find(i => i.Type == SaveData.SaveType.CampaignGame).LocalSaveData);
+            Assert.Same(campaignSave, SaveData.SaveDataManager.Saves.Find(i => i.Type == SaveData.SaveType.CampaignGame).LocalSaveData);
         }
 
         [Fact]
@@ -441,6 +445,155 @@ namespace Tests
             var preview = Program.Find(Hud + "TileStack").GetComponent<TileStackView>();
             Assert.Equal(Art(SideArt("GoT#1A")), Art(preview.tileEditorControllerFront));
             Assert.Equal(Art(SideArt("GoT#1B")), Art(preview.tileEditorControllerBack));
+        }
+
+        private static CampaignDTO Campaign
+        {
+            get { return global::Campaign.Logic.CampaignManager.CurrentCampaign; }
+        }
+
+        /// <summary>A mission begun from its brief, through the pages and the ad.</summary>
+        private static void StartMission(int mission)
+        {
+            Program.Start();
+            Do("call UI MainWindowView.SwitchToCampaign", "wait 1", "call UI/Windows/MissionBrief TutorialMissionBriefModalWindowView.Show " + mission);
+            var pages = Program.Find("UI/Windows/MissionBrief").GetComponent<TutorialMissionBriefModalWindowView>().MissionsBriefsList[mission].MissionBriefItems.Length;
+            for (var page = 0; page < pages; page++)
+            {
+                Do("call UI/Windows/MissionBrief TutorialMissionBriefModalWindowView.Confirm");
+            }
+            Do("wait 4");
+        }
+
+        /// <summary>Missions left as the campaign's first start finds them.</summary>
+        private static void ForgetProgress()
+        {
+            foreach (var mission in Campaign.Missions)
+            {
+                mission.IsCompleted = false;
+                foreach (var objective in mission.TutorialsData)
+                {
+                    objective.IsCompleted = false;
+                }
+            }
+            global::Campaign.Logic.CampaignManager.Save();
+        }
+
+        [Fact]
+        public void AMissionBegunFromItsBriefTicksItsObjectivesAndKeepsThem()
+        {
+            StartMission(2);
+            try
+            {
+                Assert.Equal(Scenes.GAME, SceneManager.GetActiveScene().name);
+                Assert.Equal(new[] { AiType.None, AiType.TutorialDummy }, GameWorkflow.Configuration.Players.Select(p => p.AiType));
+                Assert.Contains(ExcludeType.Teleport, GameWorkflow.Excludes);
+                Assert.Equal(new[] { "Place an emissary", "Win the game" }, Program.Find(Hud + "Objectives/buttonsGrid").GetComponentsInChildren<Text>().Select(t => t.text));
+
+                PlaceTile("FIRST", true, 15, 9, 1);
+                PutEmissary(15, 9, "TopRight", 3);
+                Assert.True(Campaign.Missions[2].TutorialsData[0].IsCompleted);
+                Assert.Equal(1f, Program.Find(Hud + "Objectives/buttonsGrid").GetComponentsInChildren<Image>().Single(i => i.name == "Tick" && i.enabled).fillAmount);
+                var saved = JsonUtility.FromJson<Campaign.Logic.CampaignsDTO>(File.ReadAllText(Path.Combine(Application.persistentDataPath, "campaign.json")));
+                Assert.True(saved.Campaigns[0].Missions[2].TutorialsData[0].IsCompleted);
+            }
+            finally
+            {
+                ForgetProgress();
+            }
+        }
+
+        [Fact]
+        public void AMissionEndsWithItsWindowAndTheLastOneEndsTheCampaign()
+        {
+            StartMission(3);
+            try
+            {
+                MessageKit.post(MessageTypes.OnGameOver);
+                Do("wait 0.5");
+                var end = UIManager.Instance._GetModalWindow(ModalWindowType.MissionEnd);
+                Assert.True(end.IsShowing);
+                Assert.True(Campaign.Missions[3].IsCompleted);
+                Do("call UI/Windows/MissionEnd MissionEndModalWindowView.NextMission");
+                var brief = Program.Find("UI/Windows/MissionBrief").GetComponent<TutorialMissionBriefModalWindowView>();
+                Assert.Equal(Translate.GetTranslate("MISSION_4_TITLE"), brief.TitleText.text);
+                Assert.Equal(Translate.GetTranslate("PLAY"), brief.ButtonNextText.text);
+
+                // Restarted, the mission begins anew; from the menu, the last mission of a
+                // finished campaign ends it.
+                Do("call UI/Windows/MissionEnd MissionEndModalWindowView.RestartMission", "wait 3");
+                Assert.Empty(Board.Moves);
+                Do("call UI/Windows/MissionEnd MissionEndModalWindowView.GoToMainMenu", "wait 2");
+                Assert.Equal(Scenes.MENU, SceneManager.GetActiveScene().name);
+                foreach (var mission in Campaign.Missions.Take(9))
+                {
+                    mission.IsCompleted = true;
+                    mission.TutorialsData.ToList().ForEach(o => o.IsCompleted = true);
+                }
+                StartMission(9);
+                MessageKit.post(MessageTypes.OnGameOver);
+                Do("wait 0.5");
+                Assert.True(UIManager.Instance._GetModalWindow(ModalWindowType.CampaignEnd).IsShowing);
+                Assert.True(SA_Singleton<UM_GameServiceManager>.Instance.IsAchievementUnlocked(AchievementType.TrainedToConquer.GetStringAchievementId()));
+            }
+            finally
+            {
+                ForgetProgress();
+            }
+        }
+
+        [Fact]
+        public void AnUnfinishedMissionIsOfferedAndResumedAndARestartBeginsItAnew()
+        {
+            StartMission(2);
+            try
+            {
+                PlaceTile("FIRST", true, 15, 9, 1);
+                Research();
+                var board = Snapshot();
+                Do("call UI/Windows/IngameMenu IngameMenuModalWindowView.GoToMainMenu", "wait 3",
+                    "call UI/Panels/MainMenu GameModeSelectPanelView.SelectGameMode 0", "call UI/Panels/MainMenu GameModeSelectPanelView.Continue", "wait 1");
+                Assert.True(UIManager.Instance._GetModalWindow(ModalWindowType.CampaignSaveAvailable).IsShowing);
+                Do("call UI/Windows/CampaignSaveAvailable SaveCampaignAvailableModalWindowView.OnNewGameClicked", "wait 1");
+                Assert.Equal(PanelType.Campaign, Object.FindObjectOfType<PanelsManager>().GetCurrentPanelType());
+                Do("call UI MainWindowView.SwitchToMainMenu", "wait 1", "call UI/Panels/MainMenu GameModeSelectPanelView.Continue", "wait 1",
+                    "call UI/Windows/CampaignSaveAvailable SaveCampaignAvailableModalWindowView.OnLoadGameClicked", "wait 3");
+                Assert.Equal(board, Snapshot());
+                Assert.Equal(2, Campaign.CurrentMission.MissionIndex);
+
+                Do("call UI/Windows/IngameMenu IngameMenuModalWindowView.RestartGame", "wait 3");
+                Assert.Empty(Board.OnBoardTiles);
+            }
+            finally
+            {
+                ForgetProgress();
+            }
+        }
+
+        [Fact]
+        public void CampaignProgressIsSavedHereAndOnTheServerAndReadBack()
+        {
+            Program.Start();
+            var missions = Campaign.Missions;
+            try
+            {
+                missions[5].IsCompleted = true;
+                global::Campaign.Logic.CampaignManager.Save();
+                Do("wait 1");
+                missions[5].IsCompleted = false;
+                global::Campaign.Logic.CampaignManager.LoadFromLocal();
+                Assert.True(missions[5].IsCompleted);
+
+                SaveData.SaveDataManager.CampaignState.RefreshFromCloud();
+                Do("wait 1");
+                missions[5].IsCompleted = false;
+                global::Campaign.Logic.CampaignManager.LoadFromCloud();
+                Assert.True(missions[5].IsCompleted);
+            }
+            finally
+            {
+                ForgetProgress();
+            }
         }
 
         [Fact]

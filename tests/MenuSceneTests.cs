@@ -148,6 +148,8 @@ namespace Tests
             Assert.Equal(Translate.GetTranslate("NETWORK_GAMES"), mode.text);
             Do("finger down 100 100 " + MainMenu, "finger move 200 100 " + MainMenu, "finger up 200 100 " + MainMenu, "wait 1");
             Assert.Equal(Translate.GetTranslate("CAMPAIGN"), mode.text);
+            // Without an unfinished mission the campaign panel opens.
+            SaveDataManager.SaveBoard(SaveType.CampaignGame, new SaveDataTemplate { IsGameFinished = true });
             Do("call " + MainMenu + " GameModeSelectPanelView.Continue", "wait 1");
             Assert.Equal(PanelType.Campaign, CurrentPanel);
 
