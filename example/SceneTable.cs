@@ -301,8 +301,9 @@ namespace Example
             Window(windows, "GameOver", ModalWindowType.EndgameDialog, typeof(GameOverModalWindowView));
             Window(windows, "MissionEnd", ModalWindowType.MissionEnd, typeof(MissionEndModalWindowView));
             Window(windows, "CampaignEnd", ModalWindowType.CampaignEnd, typeof(ModalWindowView));
+            Window(windows, "Scoreboard", ModalWindowType.Scoreboard, typeof(ModalWindowView));
             // The mission's checklist: a row an objective, its tick second and its name third.
-            Add(Child(hud, "Objectives"), typeof(ModalWindowTutorialUI), c =>
+            var objectives = Add(Child(hud, "Objectives"), typeof(ModalWindowTutorialUI), c =>
             {
                 var row = Engine.Prefab("ObjectiveRow");
                 Child(row, "Frame", typeof(Image));
@@ -335,7 +336,7 @@ namespace Example
                 ((CloneTester)c).tileBase = tileStack.tileEditorControllerFront.GetComponent<TileEditorController>();
                 ((CloneTester)c).tileDuplicate = tileStack.tileEditorControllerBack.GetComponent<TileEditorController>();
             });
-            var stacks = new[] { Child(hud, "StackFIRST"), Child(hud, "StackSECOUND") };
+            var stacks = new[] { Child(hud, "StackFIRST", typeof(Button)), Child(hud, "StackSECOUND", typeof(Button)) };
             foreach (var side in new[] { TileStackSide.FIRST, TileStackSide.SECOUND })
             {
                 var stackSide = side;
@@ -352,11 +353,12 @@ namespace Example
                 });
             }
             var turnViews = new List<PlayerTurnView>();
+            var playerTurns = Child(hud, "PlayerTurns");
             for (var playerId = 1; playerId <= 4; playerId++)
             {
                 var id = playerId;
                 // A player's chat bubble holds its phrase in its third part.
-                var turnView = (PlayerTurnView)Add(Child(hud, "Player" + playerId), typeof(PlayerTurnView), c =>
+                var turnView = (PlayerTurnView)Add(Child(playerTurns, "Player" + playerId), typeof(PlayerTurnView), c =>
                 {
                     ((PlayerTurnView)c).PlayerId = id;
                     ((PlayerTurnView)c).chatObj = Child(c.gameObject, "Chat");
@@ -381,6 +383,17 @@ namespace Example
                 ((ActionsHistoryView)c).mineralsWindow = minerals;
                 ((ActionsHistoryView)c).buttonPrefab = Engine.Prefab("HistoryButton", typeof(EventTrigger));
                 Add(((ActionsHistoryView)c).buttonPrefab, typeof(ActionHistoryButton), b => ((ActionHistoryButton)b).mineralsWindow = minerals);
+            });
+            // The guided first mission points at the stacks, the players, the turn stage and the
+            // checklist.
+            Add(Child(hud, "Tutorial"), typeof(UI.Campaign.TutorialViewControllerMission0), c =>
+            {
+                var tutorial = (UI.Campaign.TutorialViewControllerMission0)c;
+                tutorial.StackToSelect = stacks[0];
+                tutorial.TheOtherStack = stacks[1];
+                tutorial.PlayerTurns = playerTurns;
+                tutorial.TurnStagePanel = turnStage;
+                tutorial.TutorialObjectives = objectives.gameObject;
             });
             var confirmation = Child(hud, "ResourcePlacementConfirmation");
             Add(confirmation, typeof(ResourcePlacementConfirmationView), c => ((ResourcePlacementConfirmationView)c).Container = Child(confirmation, "Container"));

@@ -191,7 +191,7 @@ namespace Tests
             Confirm();
             Assert.Equal(tile, Board.OnBoardTiles.Single().Cell.CurrentTileSide.Key);
             Assert.Equal(2, GameWorkflow.Instance.CurrentPlayerTurn.PlayerId);
-            Assert.Equal("Hello", Program.Find("UI/Panels/GamePlay/ContainerGameObject/Player1/Chat/Phrase").GetComponent<Text>().text);
+            Assert.Equal("Hello", Program.Find("UI/Panels/GamePlay/ContainerGameObject/PlayerTurns/Player1/Chat/Phrase").GetComponent<Text>().text);
 
             // A matchmaking challenge won counts on the server, the leaderboard and an achievement.
             GOTNetworkManager.ChallangeManager.CurrentChallange.IsMatchmaking = true;

@@ -407,7 +407,7 @@ namespace Tests
 
             Assert.Equal(before, Snapshot());
             Assert.Equal(TurnState.AddTileToBoard, Workflow.TurnState);
-            Assert.Equal(Workflow.Players.Select(p => p.TotalScore.ToString()), new[] { 1, 2 }.Select(id => Program.Find(Hud + "Player" + id).GetComponent<PlayerTurnView>().ScoreText.text));
+            Assert.Equal(Workflow.Players.Select(p => p.TotalScore.ToString()), new[] { 1, 2 }.Select(id => Program.Find(Hud + "PlayerTurns/Player" + id).GetComponent<PlayerTurnView>().ScoreText.text));
 
             // The next turn is played once.
             var moves = Board.Moves.Count;
