@@ -393,7 +393,7 @@ namespace Example
                 tutorial.TheOtherStack = stacks[1];
                 tutorial.PlayerTurns = playerTurns;
                 tutorial.TurnStagePanel = turnStage;
-                tutorial.TutorialObjectives = objectives.gameObject;
+                tutorial.TutorialObjectives = ((ModalWindowTutorialUI)objectives).menuContainer;
             });
             var confirmation = Child(hud, "ResourcePlacementConfirmation");
             Add(confirmation, typeof(ResourcePlacementConfirmationView), c => ((ResourcePlacementConfirmationView)c).Container = Child(confirmation, "Container"));
