@@ -307,21 +307,27 @@ public class NetworkAccount
         );
     }
 
+    /// <summary>
+    /// A stored avatar id: a plain integer is taken as is; anything else is treated as zipped
+    /// text. If unzipping does not yield an integer, int.Parse throws.
+    /// </summary>
+    private static int ParseAvatarId(string avatarIdData)
+    {
+        int avatarId;
+        if (!int.TryParse(avatarIdData, out avatarId))
+        {
+            avatarId = int.Parse(Zipper.UnzipStringToString(avatarIdData));
+        }
+        return avatarId;
+    }
+
     private void GetUserDataResponse(GetUserDataResult result)
     {
         if (result.Data.Count == 0)
             return;
         if (result.Data.ContainsKey("AvatarId"))
         {
-            var avatarIdData = result.Data["AvatarId"].Value;
-            int avatarId;
-            // A plain integer is taken as is; anything else is treated as zipped text. If
-            // unzipping does not yield an integer, int.Parse throws.
-            if (!int.TryParse(avatarIdData, out avatarId))
-            {
-                avatarId = int.Parse(Zipper.UnzipStringToString(avatarIdData));
-            }
-            _avatarId = avatarId;
+            _avatarId = ParseAvatarId(result.Data["AvatarId"].Value);
         }
         if (result.Data.ContainsKey("MatchmakingEnabled"))
         {
@@ -507,9 +513,7 @@ public class NetworkAccount
         if (result.Data.ContainsKey("AvatarId"))
         {
             // Written zipped by UpdateTitleData, like the player's own avatar id.
-            int avatarId;
-            var avatarIdData = result.Data["AvatarId"].Value;
-            profile.AvatarId = int.TryParse(avatarIdData, out avatarId) ? avatarId : int.Parse(Zipper.UnzipStringToString(avatarIdData));
+            profile.AvatarId = ParseAvatarId(result.Data["AvatarId"].Value);
         }
         else
         {
