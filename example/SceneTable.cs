@@ -301,7 +301,9 @@ namespace Example
             Window(windows, "GameOver", ModalWindowType.EndgameDialog, typeof(GameOverModalWindowView));
             Window(windows, "MissionEnd", ModalWindowType.MissionEnd, typeof(MissionEndModalWindowView));
             Window(windows, "CampaignEnd", ModalWindowType.CampaignEnd, typeof(ModalWindowView));
-            Window(windows, "Scoreboard", ModalWindowType.Scoreboard, typeof(ModalWindowView));
+            // The scoreboard opens from the players' strip and closes from its own button.
+            var scoreboard = Window(windows, "Scoreboard", ModalWindowType.Scoreboard, typeof(ModalWindowView));
+            Child(scoreboard.ContainerGameObject, "Close", typeof(Button)).GetComponent<Button>().onClick.AddListener(scoreboard.Hide);
             // The mission's checklist: a row an objective, its tick second and its name third.
             var objectives = Add(Child(hud, "Objectives"), typeof(ModalWindowTutorialUI), c =>
             {
@@ -353,7 +355,8 @@ namespace Example
                 });
             }
             var turnViews = new List<PlayerTurnView>();
-            var playerTurns = Child(hud, "PlayerTurns");
+            var playerTurns = Child(hud, "PlayerTurns", typeof(Button));
+            playerTurns.GetComponent<Button>().onClick.AddListener(scoreboard.Show);
             for (var playerId = 1; playerId <= 4; playerId++)
             {
                 var id = playerId;
@@ -394,6 +397,17 @@ namespace Example
                 tutorial.PlayerTurns = playerTurns;
                 tutorial.TurnStagePanel = turnStage;
                 tutorial.TutorialObjectives = ((ModalWindowTutorialUI)objectives).menuContainer;
+                // Its prompts, pictures and the "tap to continue" button over the screen, each
+                // under its element id.
+                foreach (var id in new[] { 0, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13, 14, 15, 16, 17, 18, 19, 20, 21, 22, 23, 25, 26, 27, 28 })
+                {
+                    TutorialItem(c.gameObject, id, typeof(Text)).GetComponent<Text>().text = Translate.GetTranslate("TUTORIAL_0_" + id);
+                }
+                for (var id = 10001; id <= 10013; id++)
+                {
+                    TutorialItem(c.gameObject, id, typeof(Image));
+                }
+                TutorialItem(c.gameObject, 1000000, typeof(Button)).GetComponent<Button>().onClick.AddListener(tutorial.Tapped);
             });
             var confirmation = Child(hud, "ResourcePlacementConfirmation");
             Add(confirmation, typeof(ResourcePlacementConfirmationView), c => ((ResourcePlacementConfirmationView)c).Container = Child(confirmation, "Container"));
@@ -501,6 +515,17 @@ namespace Example
             var cellView = cell.GetComponent<GridCellView>();
             Hide(new[] { cellView.Canvas, cellView.RotateButton, cellView.TileSlotPreview }.Concat(cellView.ScoresTextList.Select(t => t.gameObject)).ToArray());
             return cell;
+        }
+
+        /// <summary>
+        /// One element of the guided mission, hidden until its id is shown.
+        /// </summary>
+        private static GameObject TutorialItem(GameObject parent, int id, Type part)
+        {
+            var item = (UI.Campaign.TutorialInfoItem)Add(Child(parent, "Item" + id), typeof(UI.Campaign.TutorialInfoItem), c => ((UI.Campaign.TutorialInfoItem)c).ElementId = id);
+            item.Container.AddComponent(part);
+            item.Container.SetActive(false);
+            return item.Container;
         }
 
         /// <summary>

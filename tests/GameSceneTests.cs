@@ -94,7 +94,7 @@ namespace Tests
         /// </summary>
         private static void PlaceTile(string stack, bool flip, int x, int y, int turns = 0)
         {
-            Do("call " + Hud + "Stack" + stack + " StackPreviewView.ShowDetalil", "wait 1");
+            Do("wait 1", "call " + Hud + "Stack" + stack + " StackPreviewView.ShowDetalil", "wait 1");
             if (flip)
             {
                 Do("call " + Hud + "TileStack TileStackView.Rotate", "wait 0.6");
@@ -496,6 +496,100 @@ namespace Tests
                 Assert.Equal(1f, Program.Find(Hud + "Objectives/buttonsGrid").GetComponentsInChildren<Image>().Single(i => i.name == "Tick" && i.enabled).fillAmount);
                 var saved = JsonUtility.FromJson<Campaign.Logic.CampaignsDTO>(File.ReadAllText(Path.Combine(Application.persistentDataPath, "campaign.json")));
                 Assert.True(saved.Campaigns[0].Missions[2].TutorialsData[0].IsCompleted);
+            }
+            finally
+            {
+                ForgetProgress();
+            }
+        }
+
+        /// <summary>The guided mission shows these prompts, and no others.</summary>
+        private static void Prompts(params int[] ids)
+        {
+            Assert.Equal(ids.Select(id => Translate.GetTranslate("TUTORIAL_0_" + id)), Program.Find(Hud + "Tutorial").GetComponentsInChildren<Text>().Select(t => t.text));
+        }
+
+        private static void Tap()
+        {
+            Do("click " + Hud + "Tutorial/Item1000000/Container", "wait 0.2");
+        }
+
+        /// <summary>Waits out the scripted opponent's turn.</summary>
+        private static void WaitForTurn()
+        {
+            for (var i = 0; i < 40 && !(Workflow.CurrentPlayerTurn.PlayerId == 2 && Workflow.TurnState == TurnState.AddTileToBoard); i++)
+            {
+                Do("wait 0.5");
+            }
+        }
+
+        /// <summary>Lays the tile open in the preview on the first cell the test takes, and researches.</summary>
+        private static void LayPreviewedTile(System.Func<PossibleMove, bool> where)
+        {
+            var tile = Board.Stack.First.Concat(Board.Stack.Secound).Single(t => t.IsInPreview && !t.IsOnBoard);
+            var cell = Board.GetPossibleCellsToPut(tile.GetSide(TileStackView.Instance.CurrentTileSide.currSide)).First(where).Cell;
+            Do("call " + Cell((int)cell.SlotPosition.x, (int)cell.SlotPosition.y) + "\" GridCellView.PlaceMainPreviewedTileOnCell", "wait 0.5");
+            Research();
+        }
+
+        private static GridCell[] Neighbours(string key)
+        {
+            var cell = Board.OnBoardTiles.Single(t => t.Cell.CurrentTileSide.Key == key).Cell;
+            return new[] { cell.TopNeighbor, cell.LeftNeighbor, cell.RightNeighbor };
+        }
+
+        [Fact]
+        public void TheGuidedFirstMissionWalksItsStepsWithTheScriptedOpponent()
+        {
+            StartMission(0);
+            try
+            {
+                WaitForTurn();
+                Prompts(0, 2, 3);
+                Do("wait 1");
+                Tap();
+                // The guide opens the planet side of the first stack's tile and keeps it from
+                // turning over; the stacks do not open on a tap.
+                Prompts(4, 5);
+                Do("call " + Hud + "TileStack TileStackView.Rotate");
+                Assert.Equal("GoT#44B", TileStackView.Instance.CurrentTileSide.key);
+                LayPreviewedTile(m => true);
+                WaitForTurn();
+                Prompts(0, 7, 8);
+                Do("call " + Hud + "StackSECOUND StackPreviewView.ShowDetalil", "wait 1");
+                Assert.False(TileStackView.Instance.IsShow);
+                Tap();
+                Prompts(7, 8, 9);
+                LayPreviewedTile(m => m.TopPositions.Count == 1);
+                Assert.Contains(Board.ClosedArea.PlanetaryAreas, a => a.PlayerClosedAreaId == 2);
+                Prompts(0, 10, 11);
+                Tap();
+                Tap();
+                Do("wait 1");
+                Prompts(13, 14, 15, 16, 17);
+                Do("click " + Hud + "PlayerTurns", "wait 0.5", "click UI/Windows/Scoreboard/ContainerGameObject/Close", "wait 0.5");
+                Prompts(0, 18, 19, 20);
+                WaitForTurn();
+                Tap();
+                Prompts(20, 21, 22);
+                Do("call " + Hud + "TileStack TileStackView.Rotate", "wait 0.6");
+                Assert.Equal("GoT#29A", TileStackView.Instance.CurrentTileSide.key);
+                Prompts(20, 23);
+                LayPreviewedTile(m => m.TopPositions.Count == 1);
+                Assert.Equal(2, Board.ClosedArea.NebulaAreas.Single().PlayerClosedAreaId);
+                WaitForTurn();
+                // The opponent closed a planetary system with its third tile and laid its fourth
+                // beside it.
+                Assert.Contains(Neighbours("GoT#57A"), c => c.IsInUse && c.CurrentTileSide.Key == "GoT#46A");
+                Prompts(26, 27);
+                Do("call " + Hud + "StackSECOUND StackPreviewView.ShowDetalil", "wait 1");
+                Prompts(0, 17, 27, 28);
+                Tap();
+                Prompts(25);
+                LayPreviewedTile(m => Neighbours("GoT#29A").Contains(m.Cell));
+                Assert.Equal(2, Board.ClosedArea.ClosedEmptySpaces.Single().PlayerClosedAreaId);
+                Prompts();
+                Assert.All(Campaign.Missions[0].TutorialsData.Take(3), o => Assert.True(o.IsCompleted));
             }
             finally
             {
