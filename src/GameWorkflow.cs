@@ -378,6 +378,8 @@ public class GameWorkflow : Singleton<GameWorkflow>
     private void FinishGame()
     {
         IsGameFinished = true;
+        if (!Configuration.IsChallangeGame)
+            SerializeMoveData.SaveGame();
         ProcessLogingForGameEnd();
         MessageKit.post(MessageTypes.OnTurnTimerOff);
         MessageKit.post(MessageTypes.OnGameOver);
@@ -826,6 +828,7 @@ public class GameWorkflow : Singleton<GameWorkflow>
             Campaign.Logic.CampaignManager.CurrentCampaign.CurrentMission.SetupMission();
         }
 
+        IsGameFinished = false;
         CameraMove.Instance.DisableMove();
         SetPlayersCount(configuration.Players.Count);
 

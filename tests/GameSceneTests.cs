@@ -292,17 +292,35 @@ namespace Tests
             Assert.Equal(scores.OrderByDescending(s => s), rows.OrderBy(r => r.transform.GetSiblingIndex()).Select(r => r.FinalScore));
             Assert.Equal(scores[0].ToString(), rows.Single(r => r.Player.PlayerId == 1).FinalScoreText.text);
 
+            // A finished game is not offered again.
             Do("call UI/Windows/GameOver GameOverModalWindowView.GoToMainMenu", "wait 6");
             Assert.Equal(Scenes.MENU, SceneManager.GetActiveScene().name);
+            Do("call UI/Panels/MainMenu GameModeSelectPanelView.SelectGameMode 1", "call UI/Panels/MainMenu GameModeSelectPanelView.Continue", "wait 1");
+            Assert.False(UIManager.Instance._GetModalWindow(ModalWindowType.SaveAvailable).IsShowing);
+            Assert.Equal(PanelType.PlayersSelect, Object.FindObjectOfType<PanelsManager>().GetCurrentPanelType());
 
-            // Restarted in place, a game seats its players once and deals a new board.
-            PlayScript(2);
+            // Restarted in place at its end, a game seats its players once, deals a new board and
+            // is offered once a turn is saved.
+            PlayScript(6);
             Do("call UI/Windows/IngameMenu IngameMenuModalWindowView.RestartGame", "wait 3");
             Assert.Equal(new[] { 1, 2 }, Workflow.Players.Select(p => p.PlayerId));
             Assert.Equal(Workflow.Players[0], Workflow.CurrentPlayerTurn);
             Assert.Empty(Board.OnBoardTiles);
             Assert.True(Board.TilesInDecks.Count > Deck.Split(';').Length);
             Assert.Equal(0, Workflow.Players[0].TotalScore);
+            PlaceFirstTileAnywhere();
+            Research();
+            Do("call UI/Windows/IngameMenu IngameMenuModalWindowView.GoToMainMenu", "wait 3",
+                "call UI/Panels/MainMenu GameModeSelectPanelView.SelectGameMode 1", "call UI/Panels/MainMenu GameModeSelectPanelView.Continue", "wait 1");
+            Assert.True(UIManager.Instance._GetModalWindow(ModalWindowType.SaveAvailable).IsShowing);
+        }
+
+        /// <summary>Opens the first stack and puts its tile on the first highlighted cell.</summary>
+        private static void PlaceFirstTileAnywhere()
+        {
+            Do("call " + Hud + "StackFIRST StackPreviewView.ShowDetalil", "wait 1");
+            var free = BoardView.Instance.CellsLocation.First(c => c.Value.TileSlotPreview.activeSelf).Key;
+            Do("call " + Cell((int)free.x, (int)free.y) + "\" GridCellView.PlaceMainPreviewedTileOnCell", "wait 0.5");
         }
 
         /// <summary>What a game shows of itself, to compare it with the same game resumed.</summary>
@@ -364,34 +382,37 @@ namespace Tests
             Assert.Equal(new[] { "WORMHOLE" }, GameWorkflow.Configuration.DlcAvailable);
 
             // Play goes on from there.
-            Do("call " + Hud + "StackFIRST StackPreviewView.ShowDetalil", "wait 1");
-            var free = BoardView.Instance.CellsLocation.First(c => c.Value.TileSlotPreview.activeSelf).Key;
-            Do("call " + Cell((int)free.x, (int)free.y) + "\" GridCellView.PlaceMainPreviewedTileOnCell", "wait 0.5");
+            PlaceFirstTileAnywhere();
             Assert.Equal(TurnState.Action, Workflow.TurnState);
         }
 
         [Fact]
         public void RoundsTakenBackReloadTheGameAsItWasBeforeThem()
         {
-            PlayScript(2);
+            StartGame(Deck + ";GoT#2;GoT#3", AiType.None, AiType.None);
+            EmissaryOnClosedNebula();
             var twoTurns = Snapshot();
             PlaceTile("FIRST", false, 16, 9);
             Research();
             PlaceTile("SECOUND", false, 14, 9);
             Research();
-            var movesAfterFourTurns = SavedGame().Moves.Length;
+            PlaceTile("FIRST", false, 16, 8);
+            Research();
+            PlaceTile("SECOUND", false, 14, 10);
+            Research();
+            var movesAfterSixTurns = SavedGame().Moves.Length;
             var campaignSave = SaveData.SaveDataManager.Saves.Find(i => i.Type == SaveData.SaveType.CampaignGame).LocalSaveData;
             // Two humans share the screen: no rewind button, though the window still works.
             Assert.False(Object.FindObjectOfType<ButtonRewindManager>().RewindButton.activeSelf);
 
             Do("call UI UIButtonManager._ShowModalWindow UI/Windows/RevertMoves");
             var window = Program.Find("UI/Windows/RevertMoves").GetComponent<RevertMovesModalWindowView>();
-            Assert.Equal(new[] { true, true, false }, window.RevertRoundButtons.Select(b => b.interactable));
-            Do("call UI/Windows/RevertMoves RevertMovesModalWindowView.RevertMoves 1", "wait 4");
+            Assert.Equal(new[] { true, true, true }, window.RevertRoundButtons.Select(b => b.interactable));
+            Do("call UI/Windows/RevertMoves RevertMovesModalWindowView.RevertMoves 2", "wait 4");
 
             Assert.Equal(twoTurns, Snapshot());
             // The local game's save is the one taken back.
-            Assert.True(SavedGame().Moves.Length < movesAfterFourTurns);
+            Assert.True(SavedGame().Moves.Length < movesAfterSixTurns);
             Assert.Same(campaignSave, SaveData.SaveDataManager.Saves.Find(i => i.Type == SaveData.SaveType.CampaignGame).LocalSaveData);
         }
 

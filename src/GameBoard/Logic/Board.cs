@@ -486,30 +486,32 @@ namespace GameBoard.Logic
             List<MoveData> movesToRemove = new List<MoveData>();
             RevertLastTurn(currentPlayerId, movesToRemove);
 
-            // Counts further rounds back from the newest move. A round is counted each time the
-            // walk crosses into a move by the player whose turn it is.
+            // Counts further rounds back from the move before those already collected. A round is
+            // counted each time the walk leaves a turn of the player whose turn it is, and the walk
+            // stops there once enough rounds are counted.
             if (numberOfRounds > 1)
             {
                 int numOrRounds = 1;
+                int start = Moves.Count - 1 - movesToRemove.Count;
                 //Znajdz pierwszego gracza obecnie na poczatku rundy
-                int currentPlayerIdMove = Moves[Moves.Count - 1].PlayerId;
+                int currentPlayerIdMove = Moves[start].PlayerId;
 
-                for (var i = Moves.Count - 1; i >= 0; i--)
+                for (var i = start; i >= 0; i--)
                 {
                     var currentMove = Moves[i];
 
                     if (currentMove.PlayerId != currentPlayerIdMove)
                     {
-                        currentPlayerIdMove = currentMove.PlayerId;
-
                         if (currentPlayerIdMove == currentPlayerId)
                             numOrRounds++;
-                    }
 
-                    movesToRemove.Add(currentMove);
+                        currentPlayerIdMove = currentMove.PlayerId;
+                    }
 
                     if (numOrRounds >= numberOfRounds)
                         break;
+
+                    movesToRemove.Add(currentMove);
                 }
             }
 
