@@ -32,12 +32,14 @@ namespace Example
     {
         /// <summary>
         /// The avatars and the background the game ships with: the players' own, the campaign's and
-        /// the AI's avatars, and the default background.
+        /// the AI's avatars, and the default background. The seat picker offers the players' own as
+        /// "avatar_00N"; the network and the missions name them "avatar_N".
         /// </summary>
         private static readonly string[] Addons =
         {
             "background_0",
             "avatar_001", "avatar_002", "avatar_003", "avatar_004", "avatar_5", "avatar_6", "avatar_7",
+            "avatar_1", "avatar_2", "avatar_3", "avatar_4", "avatar_8",
             "AIAvatar_001", "AIAvatar_002", "AIAvatar_003", "AIAvatar_004", "AIAvatar_005", "AIAvatar_006", "AIAvatar_007", "AIAvatar_008", "AIAvatar_009"
         };
 

@@ -32,12 +32,9 @@ public class AvatarPicker : MonoBehaviour
     void RefilterAvatars(bool obj)
     {
 	    MessageKit<bool>.removeObserver(MessageTypes.AccessDetermined, RefilterAvatars);
-        // Without access, only the first four avatars are kept: parses the part of the id after
-        // its first seven characters, so that part must be numeric, and keeps numbers below 5.
-        if (!obj)
-        {
-            _avatars = _avatars.Where(x => int.Parse(x.Id.Substring(7)) < 5).ToList();
-        }
+        // Parses the part of the id after its first seven characters, so that part must be
+        // numeric, and keeps only numbers below 5.
+        _avatars = _avatars.Where(x => int.Parse(x.Id.Substring(7)) < 5).ToList();
     }
 
 	public void Show(int playerId, string[] idsToExclude = null)

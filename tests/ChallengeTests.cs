@@ -97,6 +97,29 @@ namespace Tests
         }
 
         [Fact]
+        public void AnAvatarFromTheSeatPickerIsFoundByTheFriendListAndTheChallengeWindows()
+        {
+            const string create = "UI/Windows/CreateChallenge";
+            const string matchmaking = "UI/Windows/CreateRandomChallenge";
+            LogIn("Rigel", "Secret12");
+            Do("call UI UIButtonManager._ShowModalWindow " + create, "call UI UIButtonManager._ShowModalWindow UI/Windows/AvatarPicker",
+                "click UI/Windows/AvatarPicker/AvatarPicker/Button2", "wait 1", "call UI UIButtonManager._HideModalWindow " + create);
+            Assert.Equal(3, GOTNetworkManager.PlayerAccount.AvatarId);
+
+            LogIn("Vega", "Secret12");
+            Do("call UI UIButtonManager._SwitchPanelTo " + Friends, "wait 1", "call " + Friends + " FriendsListView.Invite",
+                "call UI/Windows/AddFriend/InputText Text.set_text Rigel", "call UI/Windows/AddFriend AddFriendModalWindowView.InviteFriend", "wait 2",
+                "call UI MainWindowView.SwitchToMainMenu", "call UI UIButtonManager._SwitchPanelTo " + Friends, "wait 2");
+            Assert.Equal("avatar_3", Program.Find(Friends + "/ParentGrid").GetComponentsInChildren<FriendRowView>().Single().AvatarImage.sprite.name);
+
+            LogIn("Rigel", "Secret12");
+            Do("wait 1", "call UI UIButtonManager._ShowModalWindow " + create);
+            Assert.Equal("avatar_3", Program.Find(create).GetComponent<CreateChallengeModalWindowView>().AvatarImage.sprite.name);
+            Do("call UI UIButtonManager._HideModalWindow " + create, "call UI UIButtonManager._ShowModalWindow " + matchmaking);
+            Assert.Equal("avatar_3", Program.Find(matchmaking).GetComponent<MatchmakingPanelView>().AvatarImage.sprite.name);
+        }
+
+        [Fact]
         public void AChallengeIsStoredAndNotifiedOnceAndASecondIsRefused()
         {
             var log = new StringWriter();

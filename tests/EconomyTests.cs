@@ -83,15 +83,16 @@ namespace Tests
             MessageKit<string>.addObserver(MessageTypes.OnBackgroundSelected, selected.Add);
             Do("call UI UIButtonManager._ShowModalWindow UI/Windows/AvatarPicker");
             var offered = Program.Find("UI/Windows/AvatarPicker/AvatarPicker").GetComponent<AvatarPicker>().myButtons.Where(b => b.gameObject.activeSelf);
-            Assert.Equal(new[] { "avatar_001", "avatar_002", "avatar_003", "avatar_004", "avatar_005" }, offered.Select(b => b.GetComponentInChildren<Image>().sprite.name));
-            Do("click UI/Windows/AvatarPicker/AvatarPicker/Button4");
+            // The avatar picker offers the first four avatars only, owned or not.
+            Assert.Equal(new[] { "avatar_001", "avatar_002", "avatar_003", "avatar_004" }, offered.Select(b => b.GetComponentInChildren<Image>().sprite.name));
+            Do("click UI/Windows/AvatarPicker/AvatarPicker/Button3");
             Assert.False(UIManager.Instance._GetModalWindow(ModalWindowType.ModalAvatarIconPicker).IsShowing);
 
             Do("call UI UIButtonManager._ShowModalWindow UI/Windows/Backgrounds");
             var slots = Program.Find("UI/Windows/Backgrounds").GetComponent<BackgroundModalWindowView>().imgBackgrounds;
             Assert.Equal(new[] { false, false, true }, slots.Take(3).Select(s => s.transform.parent.GetChild(1).gameObject.activeSelf));
             Do("call UI/Windows/Backgrounds BackgroundModalWindowView.SelectBackground 1");
-            Assert.Equal(new[] { "avatar_005", "background_1" }, selected);
+            Assert.Equal(new[] { "avatar_004", "background_1" }, selected);
         }
 
         [Fact]
