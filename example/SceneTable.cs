@@ -711,7 +711,8 @@ namespace Example
         private static void BuildServices()
         {
             new GameObject("GameConfiguration", typeof(GameConfiguration));
-            new GameObject("SoundManager", typeof(SoundManager));
+            Add(new GameObject("SoundManager"), typeof(SoundManager), c =>
+                ((SoundManager)c).Sounds = Art<AudioClip>(Enum.GetValues(typeof(SoundType)).Length).ToList());
             new GameObject("Yielder", typeof(Tools.YielderBehaviour));
         }
 
@@ -746,7 +747,7 @@ namespace Example
         /// </summary>
         private static GameObject BuildUi(Type uiManager)
         {
-            var ui = new GameObject("UI", uiManager, typeof(PanelsManager), typeof(ModalWindowsManager), typeof(UIManagersHolder), typeof(MainWindowView), typeof(UIButtonManager));
+            var ui = new GameObject("UI", uiManager, typeof(PanelsManager), typeof(ModalWindowsManager), typeof(UIManagersHolder), typeof(MainWindowView), typeof(PlaySound), typeof(UIButtonManager));
             var fade = Child(ui, "Fade", typeof(Image));
             fade.tag = "FadeUI";
             fade.GetComponent<Image>().enabled = false;

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Plays the game's registered sounds, one clip per SoundType in its order.
+/// Plays the game's registered sounds, one clip per SoundType in its order, unless sound is muted.
 /// </summary>
 public class SoundManager : Singleton<SoundManager>
 {
@@ -12,6 +12,11 @@ public class SoundManager : Singleton<SoundManager>
 
     public void PlaySound(SoundType sound)
     {
+        if (GameOptions.IsSoundMuted)
+        {
+            return;
+        }
+
         var index = (int)sound;
         if (index >= Sounds.Count)
         {

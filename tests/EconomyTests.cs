@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using Ad;
 using Configuration;
 using Example;
 using PlayFab;
@@ -155,9 +155,18 @@ namespace Tests
                 GameOptions.IsFreemiumContentUnlocked = false;
             }
 
+            // Removed ads stay removed: the next start of the program, with the same data folder,
+            // shows no banner in a local game.
             Do("call UI MainWindowView.DisableAds");
-            Assert.True(AdManager.DisableAds);
-            Assert.Equal("true", GameOptions.DecryptStringData(OptionKeyType.ADSDisable));
+            var start = new ProcessStartInfo("dotnet", typeof(Program).Assembly.Location) { RedirectStandardInput = true, RedirectStandardOutput = true };
+            using (var next = Process.Start(start))
+            {
+                next.StandardInput.Write("call UI MainWindowView.SwitchToPlayerSelect\ncall UI/Panels/PlayersSelect PlayerSelectView.StartGame\nwait 3\nquit\n");
+                var output = next.StandardOutput.ReadToEnd();
+                next.WaitForExit();
+                Assert.Contains("Game was initalized", output);
+                Assert.DoesNotContain("Show banners", output);
+            }
         }
     }
 }

@@ -227,6 +227,24 @@ namespace Tests
         }
 
         [Fact]
+        public void MutedSoundPlaysNothing()
+        {
+            Program.Start();
+            var source = SoundManager.Instance.Source;
+            Do("call UI UIButtonManager._ShowModalWindow UI/Windows/Settings");
+            if (GameOptions.IsSoundMuted)
+            {
+                Do("call UI/Windows/Settings MenuForMenuSceneModalWindowView.OnMuteSoundPressed");
+            }
+            Do("call UI UIButtonManager._PlaySound");
+            Assert.NotNull(source.clip);
+
+            source.clip = null;
+            Do("call UI/Windows/Settings MenuForMenuSceneModalWindowView.OnMuteSoundPressed", "call UI UIButtonManager._PlaySound");
+            Assert.Null(source.clip);
+        }
+
+        [Fact]
         public void UnmutingTheSoundBringsBackTheVolumeSetWhileMuted()
         {
             Program.Start();

@@ -23,6 +23,14 @@ namespace Ad
         #region Methods
 
         /// <summary>
+        /// Ads removed before stay removed: the stored choice is read back at the first use.
+        /// </summary>
+        static AdManager()
+        {
+            DisableAds = GameOptions.DecryptStringData(OptionKeyType.ADSDisable) == "true";
+        }
+
+        /// <summary>
         /// IsInited is set only after both request calls have returned.
         /// </summary>
         private static void InitAdMod()
@@ -79,8 +87,8 @@ namespace Ad
         #endregion
 
         /// <summary>
-        /// Sets the in-memory flag and also stores "true" under OptionKeyType.ADSDisable. Within
-        /// this class, DisableAds is set only here.
+        /// Sets the in-memory flag and also stores "true" under OptionKeyType.ADSDisable, which the
+        /// static constructor reads back.
         /// </summary>
         public static void DisableAllAds()
         {

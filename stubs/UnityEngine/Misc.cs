@@ -285,7 +285,7 @@ namespace UnityEngine
     {
     }
 
-    /// <summary>Plays nothing here: it keeps the clip last played.</summary>
+    /// <summary>Plays nothing here: it keeps the clip last played and a one-shot logs a line.</summary>
     public class AudioSource : Behaviour
     {
         public AudioClip clip { get; set; }
@@ -295,7 +295,11 @@ namespace UnityEngine
 
         public void Play() { isPlaying = clip != null; }
         public void Stop() { isPlaying = false; }
-        public void PlayOneShot(AudioClip one) { clip = one; }
+        public void PlayOneShot(AudioClip one)
+        {
+            clip = one;
+            Debug.Log("Sound: " + one.name + " played (nothing is heard here)");
+        }
     }
 
     public class Renderer : Component
