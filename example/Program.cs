@@ -107,6 +107,9 @@ namespace Example
             }
         }
 
+        /// <summary>The UI object the finger went down on.</summary>
+        private static GameObject pressed;
+
         /// <summary>
         /// A touch; over names the UI object under the finger, whose event trigger hears of it as
         /// the event system would tell it.
@@ -138,12 +141,22 @@ namespace Example
             if (trigger != null)
             {
                 trigger.Raise(pointerEvent);
+                // A release over the object pressed is a click, as the event system tells it.
+                if (pointerEvent == EventTriggerType.PointerUp && over == pressed)
+                {
+                    trigger.Raise(EventTriggerType.PointerClick);
+                }
+            }
+            if (pointerEvent != EventTriggerType.Drag)
+            {
+                pressed = pointerEvent == EventTriggerType.PointerDown ? over : null;
             }
         }
 
         /// <summary>
-        /// Calls what a scene would wire to a button, collider or event trigger: Component.Method,
-        /// or Component.Member.Method for a method of an object the component holds.
+        /// Calls what a scene would wire to a button, collider or event trigger: a public
+        /// Component.Method, or Component.Member.Method for a public method of an object the
+        /// component holds in a public member.
         /// </summary>
         private static void Call(GameObject target, string componentMethod, List<string> args)
         {
@@ -169,16 +182,21 @@ namespace Example
             object receiver = component;
             foreach (var member in names.Skip(1).Take(names.Length - 2))
             {
-                const BindingFlags any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
-                var property = receiver.GetType().GetProperty(member, any);
-                receiver = property != null ? property.GetValue(receiver) : receiver.GetType().GetField(member, any).GetValue(receiver);
+                const BindingFlags held = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public;
+                var property = receiver.GetType().GetProperty(member, held);
+                var field = property == null ? receiver.GetType().GetField(member, held) : null;
+                if (property == null && field == null)
+                {
+                    throw new ArgumentException(receiver.GetType().Name + " has no public " + member);
+                }
+                receiver = property != null ? property.GetValue(receiver) : field.GetValue(receiver);
             }
             var method = receiver.GetType()
-                .GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                .GetMethods(BindingFlags.Instance | BindingFlags.Public)
                 .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Count(p => !p.IsOptional) <= args.Count && m.GetParameters().Length >= args.Count);
             if (method == null)
             {
-                throw new ArgumentException(typeName + " has no " + methodName + " taking " + args.Count + " arguments");
+                throw new ArgumentException(typeName + " has no public " + methodName + " taking " + args.Count + " arguments");
             }
             var parameters = method.GetParameters();
             var values = parameters.Select((p, i) => i < args.Count ? Convert(args[i], p.ParameterType) : p.DefaultValue).ToArray();

@@ -36,6 +36,13 @@ namespace Tests
             get { return (InformationModalWindowView)UIManager.Instance._GetModalWindow(ModalWindowType.Information); }
         }
 
+        /// <summary>The title gives the signed-in player credits, and the game reads its inventory again.</summary>
+        private static void AddCredits(int amount)
+        {
+            PlayFabServer.AddVirtualCurrencyForTest("GC", amount);
+            Do(Economy + "RefreshUserInventory", "wait 0.5");
+        }
+
         [Fact]
         public void CreditsBuyItemsAndTheCatalogStocksTheStore()
         {
@@ -50,12 +57,15 @@ namespace Tests
             MessageKit<List<ItemInstance>>.addObserver(MessageTypes.OnRedeemCoupon, bought.AddRange);
             MessageKit<PlayFabError>.addObserver(MessageTypes.OnPlayFabError, e => refused.Add(e.Error));
 
+            // The client cannot grant itself credits; the title can.
             Do(Economy + "PurchaseItem avatar_005 GC 100 main", Economy + "AddVirtualCurrency GC 300", "wait 0.5");
+            Assert.Equal("GC 0", credits.text);
+            AddCredits(300);
             Assert.Equal("GC 300", credits.text);
             Do(Economy + "PurchaseItem avatar_005 GC 100 main", Economy + "ReedemCoupon FREE-GAME", "wait 0.5");
             Assert.Equal("GC 200", credits.text);
             Assert.Equal(new[] { "avatar_005" }, bought.Select(i => i.ItemId));
-            Assert.Equal(new[] { PlayFabErrorCode.InsufficientFunds, PlayFabErrorCode.CouponCodeNotFound }, refused);
+            Assert.Equal(new[] { PlayFabErrorCode.InsufficientFunds, PlayFabErrorCode.APINotEnabledForGameClientAccess, PlayFabErrorCode.CouponCodeNotFound }, refused);
             Assert.Contains(GOTNetworkManager.Economy.Inventory.Inventory, i => i.ItemId == "avatar_005");
 
             Do("call UI UIButtonManager._SwitchPanelTo UI/Panels/Store", "wait 1", "call UI/Panels/Store StorePanelView.ShowItems avatars");
@@ -67,7 +77,8 @@ namespace Tests
         public void CatalogArtIsFetchedCachedAndOfferedByThePickersWhenOwned()
         {
             Program.Start();
-            Do(Economy + "AddVirtualCurrency GC 300", "wait 0.5", Economy + "PurchaseItem avatar_005 GC 100 main", Economy + "PurchaseItem background_1 GC 200 main", "wait 0.5");
+            AddCredits(300);
+            Do(Economy + "PurchaseItem avatar_005 GC 100 main", Economy + "PurchaseItem background_1 GC 200 main", "wait 0.5");
             var addons = AddonManager.Instance;
             Assert.All(NetworkEconomy.Catalog, c => Assert.Equal(c.ItemId, addons.Items.Single(i => i.Id == c.ItemId).IconSprite.name));
             Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "background_2_icon.png")));
@@ -111,11 +122,11 @@ namespace Tests
                 Assert.Equal(Translate.GetTranslate("PURCHASE_SUCCESSFUL"), Information.text.text);
                 Assert.True(GameOptions.IsFreemiumContentUnlocked);
 
-                // A code is refused, and what was bought stays.
+                // A wrong code is refused and locks the full version.
                 Do("call UI UIButtonManager._ShowModalWindow " + dialog, "type " + dialog + "/Code ABCD-1234", "call " + dialog + " GetFullVersionModalWindow.ProcessCode");
                 Assert.Equal(Translate.GetTranslate("PURCHASE_FAILED"), Information.text.text);
                 GameOptions.Load();
-                Assert.True(GameOptions.IsFreemiumContentUnlocked);
+                Assert.False(GameOptions.IsFreemiumContentUnlocked);
             }
             finally
             {

@@ -265,7 +265,7 @@ namespace Tests
             Assert.Equal(2, nebula.MineralsCount);
             Assert.Equal(2, CellView(15, 9).MineralPreview.HowManyIsShowed() + CellView(15, 10).MineralPreview.HowManyIsShowed());
 
-            Do("call " + Hud + "History/myGrid/HistoryButton(Clone) ActionHistoryButton.OnClick", "wait 5");
+            Do("finger down 0 0 " + Hud + "History/myGrid/HistoryButton(Clone)", "finger up 0 0 " + Hud + "History/myGrid/HistoryButton(Clone)", "wait 5");
 
             var fight = CloseAreaFightView.Instance;
             Assert.True(fight.IsShow);

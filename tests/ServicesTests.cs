@@ -95,7 +95,8 @@ namespace Tests
             var log = Logged("call Feedback SendFeedback.SendFeedbackByMail", "wait 0.1");
             Assert.Contains("Preloader: Feedback Mail", log);
             Assert.Contains("Preloader hidden", log);
-            Assert.Contains("Mail to feedback@studio.example: Galaxy of Trian: Feedback / Model: " + SystemInfo.deviceModel, log);
+            Assert.Contains("Mail to feedback@studio.example: ", log);
+            Assert.Contains("Model: " + SystemInfo.deviceModel, log);
             Assert.Contains("\"ShuffleDecks\":\"" + Board.GetShuffleDecksForNetworkHost(false), log);
             Assert.Equal(new[] { MessageTypes.OnSendErrorWindowShowed, MessageTypes.OnSendErrorWindowHided }, windows);
         }

@@ -21,6 +21,7 @@ namespace PlayFab
         NotAuthenticated = 1074,
         ItemNotFound = 1047,
         InsufficientFunds = 1059,
+        APINotEnabledForGameClientAccess = 1082,
         CouponCodeNotFound = 1128,
         UsersAlreadyFriends = 1183,
         AccountAlreadyLinked = 1011,

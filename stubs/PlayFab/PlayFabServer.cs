@@ -395,12 +395,21 @@ namespace PlayFab
             return new GetUserInventoryResult { Inventory = caller.Inventory.ToList(), VirtualCurrency = new Dictionary<string, int>(caller.VirtualCurrency) };
         }
 
+        /// <summary>The title lets no client grant itself currency.</summary>
         public static ModifyUserVirtualCurrencyResult AddUserVirtualCurrency(AddUserVirtualCurrencyRequest request)
         {
-            var caller = Caller();
-            Require(request.VirtualCurrency, "VirtualCurrency");
-            caller.VirtualCurrency[request.VirtualCurrency] = Balance(caller, request.VirtualCurrency) + request.Amount;
-            return new ModifyUserVirtualCurrencyResult { PlayFabId = caller.PlayFabId, VirtualCurrency = request.VirtualCurrency, BalanceChange = request.Amount, Balance = caller.VirtualCurrency[request.VirtualCurrency] };
+            Caller();
+            throw new PlayFabServerError(PlayFabErrorCode.APINotEnabledForGameClientAccess, "This method is not enabled for clients of this title");
+        }
+
+        /// <summary>For a test only: the signed-in player gets this much of a currency, as the title's own tools would give it.</summary>
+        public static void AddVirtualCurrencyForTest(string currency, int amount)
+        {
+            Handle(() =>
+            {
+                var caller = Caller();
+                return caller.VirtualCurrency[currency] = Balance(caller, currency) + amount;
+            });
         }
 
         public static PurchaseItemResult PurchaseItem(PurchaseItemRequest request)

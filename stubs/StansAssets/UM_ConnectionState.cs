@@ -1,3 +1,5 @@
+// Stand-in part of Stan's Assets (Ultimate Mobile): the game services' connection state, moved here from src/
+// with the plug-in's other code, which is not here.
 public enum UM_ConnectionState
 {
 	/// <summary>

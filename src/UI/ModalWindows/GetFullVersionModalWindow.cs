@@ -68,6 +68,7 @@ namespace UI.ModalWindows
                 Hide();
                 return;
             }
+            GameOptions.IsFreemiumContentUnlocked = false;
             Singleton<UIManager>.Instance._HideProcessingWindow();
             Singleton<UIManager>.Instance._ShowMessageWindow(Translate.GetTranslate("PURCHASE_FAILED"));
 
