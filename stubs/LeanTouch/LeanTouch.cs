@@ -108,13 +108,5 @@ namespace Lean
             }
             PinchScale = 1f;
         }
-
-        internal static void HeldDown(LeanFinger finger)
-        {
-            if (OnFingerHeldDown != null)
-            {
-                OnFingerHeldDown(finger);
-            }
-        }
     }
 }

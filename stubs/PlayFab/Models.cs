@@ -34,13 +34,10 @@ namespace PlayFab
         public string HttpStatus;
         public PlayFabErrorCode Error;
         public string ErrorMessage;
-        public Dictionary<string, List<string>> ErrorDetails;
         public object CustomData;
 
         public override string ToString() { return Error + ": " + ErrorMessage; }
     }
-
-    public delegate void ErrorCallback(PlayFabError error);
 }
 
 namespace PlayFab.ClientModels
@@ -97,7 +94,6 @@ namespace PlayFab.ClientModels
         public string FriendPlayFabId;
         public string Username;
         public string TitleDisplayName;
-        public List<string> Tags;
         public int AvatarId;
     }
 
@@ -115,7 +111,6 @@ namespace PlayFab.ClientModels
         public string ItemClass;
         public string CatalogVersion;
         public string DisplayName;
-        public string Description;
         public string ItemImageUrl;
         public string CustomData;
         public Dictionary<string, uint> VirtualCurrencyPrices;
@@ -129,10 +124,8 @@ namespace PlayFab.ClientModels
         public string CatalogVersion;
         public string DisplayName;
         public DateTime? PurchaseDate;
-        public int? RemainingUses;
         public string UnitCurrency;
         public uint UnitPrice;
-        public Dictionary<string, string> CustomData;
     }
 
     public class LoginWithAndroidDeviceIDRequest
@@ -166,7 +159,6 @@ namespace PlayFab.ClientModels
         public string Email;
         public string Password;
         public string DisplayName;
-        public bool? RequireBothUsernameAndEmail;
     }
 
     public class RegisterPlayFabUserResult : PlayFabResultCommon
@@ -204,33 +196,24 @@ namespace PlayFab.ClientModels
     {
         public string ActionId;
         public object Params;
-        public string ParamsEncoded;
     }
 
     public class RunCloudScriptResult : PlayFabResultCommon
     {
         public string ActionId;
         public int Version;
-        public int Revision;
         public object Results;
-        public string ResultsEncoded;
-        public string ActionLog;
-        public double ExecutionTime;
     }
 
     public class GetUserCombinedInfoRequest
     {
         public string PlayFabId;
-        public string Username;
-        public string Email;
-        public string TitleDisplayName;
         public bool? GetAccountInfo;
         public bool? GetInventory;
         public bool? GetVirtualCurrency;
         public bool? GetUserData;
         public List<string> UserDataKeys;
         public bool? GetReadOnlyData;
-        public List<string> ReadOnlyDataKeys;
     }
 
     public class GetUserCombinedInfoResult : PlayFabResultCommon
@@ -252,7 +235,6 @@ namespace PlayFab.ClientModels
     public class GetUserDataResult : PlayFabResultCommon
     {
         public Dictionary<string, UserDataRecord> Data;
-        public uint DataVersion;
     }
 
     public class UpdateUserDataRequest
@@ -264,7 +246,6 @@ namespace PlayFab.ClientModels
 
     public class UpdateUserDataResult : PlayFabResultCommon
     {
-        public uint DataVersion;
     }
 
     public class UpdateUserStatisticsRequest
@@ -391,10 +372,6 @@ namespace PlayFab.ClientModels
 
     public class ModifyUserVirtualCurrencyResult : PlayFabResultCommon
     {
-        public string PlayFabId;
-        public string VirtualCurrency;
-        public int BalanceChange;
-        public int Balance;
     }
 
     public class PurchaseItemRequest
@@ -403,7 +380,6 @@ namespace PlayFab.ClientModels
         public string VirtualCurrency;
         public int Price;
         public string CatalogVersion;
-        public string StoreId;
     }
 
     public class PurchaseItemResult : PlayFabResultCommon
@@ -424,8 +400,6 @@ namespace PlayFab.ClientModels
     public class GetContentDownloadUrlRequest
     {
         public string Key;
-        public string HttpMethod;
-        public bool? ThruCDN;
     }
 
     public class GetContentDownloadUrlResult : PlayFabResultCommon

@@ -10,7 +10,6 @@ namespace PlayFab.Json
     public static class JsonConvert
     {
         public static T DeserializeObject<T>(string json) { return Newtonsoft.Json.JsonConvert.DeserializeObject<T>(json); }
-        public static string SerializeObject(object obj) { return Newtonsoft.Json.JsonConvert.SerializeObject(obj); }
     }
 }
 

@@ -34,7 +34,6 @@ namespace Prime31.ZestKit
     {
         bool tick();
         void stop(bool bringToCompletion = false);
-        bool isRunning();
         object getTargetObject();
     }
 
@@ -119,7 +118,6 @@ namespace Prime31.ZestKit
             }
         }
 
-        public bool isRunning() { return running; }
         public object getTargetObject() { return target; }
 
         public void stop(bool bringToCompletion = false)

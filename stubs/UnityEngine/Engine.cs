@@ -37,7 +37,6 @@ namespace UnityEngine.Standin
 
         public static string ActiveScene { get; private set; } = string.Empty;
         public static int ActiveSceneIndex { get { return sceneNames.IndexOf(ActiveScene); } }
-        public static IEnumerable<string> SceneNames { get { return sceneNames; } }
 
         /// <summary>The host tells how a scene is built: the builder creates its root objects and components.</summary>
         public static void RegisterScene(string name, Action build)
@@ -292,19 +291,6 @@ namespace UnityEngine.Standin
             return AllObjects(false).SelectMany(g => g.components).Where(type.IsInstanceOfType).Cast<Object>();
         }
 
-        /// <summary>An object by name, or by a path of names from a scene root ("Canvas/Menu/Play").</summary>
-        public static GameObject FindByName(string name)
-        {
-            var path = name.TrimStart('/').Split('/');
-            if (path.Length == 1)
-            {
-                return AllObjects(false).FirstOrDefault(g => g.name == name);
-            }
-            var root = roots.FirstOrDefault(g => !g.destroyed && g.activeInHierarchy && g.name == path[0]);
-            var found = root == null ? null : root.transform.Find(string.Join("/", path.Skip(1)));
-            return found == null || !found.gameObject.activeInHierarchy ? null : found.gameObject;
-        }
-
         internal static void AddRoot(GameObject g) { roots.Add(g); }
 
         internal static void Attach(GameObject g, Component c)
@@ -533,14 +519,6 @@ namespace UnityEngine.Standin
                 return null;
             }
             return Invoke(target, method, method.GetParameters().Length == 0 ? null : new[] { value });
-        }
-
-        internal static void SendMessage(GameObject g, string name, object value)
-        {
-            foreach (var c in g.components.OfType<MonoBehaviour>().ToList())
-            {
-                CallByName(c, name, value, false);
-            }
         }
 
         private static MethodInfo Method(Type type, string name, int parameters)

@@ -27,9 +27,6 @@ namespace UnityEngine
         public static void LogError(object message) { Console.WriteLine("Error: " + message); }
         public static void LogError(object message, Object context) { LogError(message); }
         public static void LogException(Exception exception) { Console.WriteLine("Exception: " + exception); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
-        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
     }
 
     public enum RuntimePlatform
@@ -74,12 +71,7 @@ namespace UnityEngine
         }
 
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-        public static bool isEditor { get { return false; } }
-        public static bool isMobilePlatform { get { return false; } }
-        public static string version { get { return "1.0"; } }
-        public static bool isPlaying { get { return true; } }
         public static string loadedLevelName { get { return Engine.ActiveScene; } }
-        public static int loadedLevel { get { return Engine.ActiveSceneIndex; } }
 
         /// <summary>Set when a script asks to quit; the host ends after the frame.</summary>
         public static bool QuitRequested { get; private set; }
@@ -111,8 +103,6 @@ namespace UnityEngine
         public static int width { get; private set; } = 1280;
         public static int height { get; private set; } = 720;
         public static bool fullScreen { get; set; }
-        public static float dpi { get { return 96f; } }
-        public static int sleepTimeout { get; set; }
 
         public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
 
@@ -157,7 +147,6 @@ namespace UnityEngine
 
         public static Vector3 mousePosition { get; set; }
         public static Vector3 acceleration { get; set; }
-        public static int touchCount { get { return 0; } }
 
         /// <summary>The host presses a key; GetKeyDown sees it during the next frame.</summary>
         public static void PressKey(KeyCode key)
@@ -171,10 +160,6 @@ namespace UnityEngine
         }
 
         public static bool GetKeyDown(KeyCode key) { return downFrame == Time.frameCount && down.Contains(key); }
-        public static bool GetKey(KeyCode key) { return GetKeyDown(key); }
-        public static bool GetMouseButtonDown(int button) { return false; }
-        public static bool GetMouseButton(int button) { return false; }
-        public static float GetAxis(string axis) { return 0f; }
     }
 
     public static class SystemInfo
@@ -189,7 +174,6 @@ namespace UnityEngine
     public static class AudioListener
     {
         public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
     }
 
     public class TextAsset : Object
@@ -198,7 +182,6 @@ namespace UnityEngine
         public TextAsset(string text) { this.text = text; }
 
         public string text { get; private set; }
-        public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
         public override string ToString() { return text; }
     }
 
@@ -254,7 +237,6 @@ namespace UnityEngine
 
         public void ReadPixels(Rect source, int destX, int destY) { }
         public void Apply() { }
-        public byte[] EncodeToPNG() { return new byte[0]; }
         public bool LoadImage(byte[] data) { return data != null && data.Length > 0; }
     }
 
@@ -274,8 +256,6 @@ namespace UnityEngine
         private readonly Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
         private readonly Dictionary<string, Vector2> scales = new Dictionary<string, Vector2>();
 
-        public Color color { get; set; } = Color.white;
-
         public void SetTextureOffset(string property, Vector2 offset) { offsets[property] = offset; }
         public void SetTextureScale(string property, Vector2 scale) { scales[property] = scale; }
         public Vector2 GetTextureOffset(string property) { Vector2 v; return offsets.TryGetValue(property, out v) ? v : Vector2.zero; }
@@ -289,12 +269,6 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip { get; set; }
-        public float volume { get; set; } = 1f;
-        public bool mute { get; set; }
-        public bool isPlaying { get; private set; }
-
-        public void Play() { isPlaying = clip != null; }
-        public void Stop() { isPlaying = false; }
         public void PlayOneShot(AudioClip one)
         {
             clip = one;
@@ -354,9 +328,7 @@ namespace UnityEngine
     {
         public Collider2D collider;
         public Rigidbody2D rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
-        public Transform transform { get { return collider == null ? null : collider.transform; } }
         public Vector2 point;
-        public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
     }
 
     public struct LayerMask
@@ -409,7 +381,6 @@ namespace UnityEngine
         }
 
         public float orthographicSize { get; set; } = 5f;
-        public bool orthographic { get; set; } = true;
 
         private float UnitsPerPixel { get { return orthographicSize * 2f / Screen.height; } }
 
@@ -447,9 +418,6 @@ namespace UnityEngine
         public void SetTrigger(string name) { triggers.Add(name); }
         public void ResetTrigger(string name) { triggers.Remove(name); }
         public void SetInteger(string name, int value) { integers[name] = value; }
-        public int GetInteger(string name) { int v; return integers.TryGetValue(name, out v) ? v : 0; }
-        public void SetBool(string name, bool value) { integers[name] = value ? 1 : 0; }
-        public bool GetBool(string name) { return GetInteger(name) != 0; }
     }
 
     public class Animation : Behaviour
@@ -458,7 +426,6 @@ namespace UnityEngine
 
         public bool Play(string name) { isPlaying = true; return true; }
         public bool Play() { isPlaying = true; return true; }
-        public void Stop() { isPlaying = false; }
     }
 
     public class ParticleSystem : Component
@@ -498,8 +465,6 @@ namespace UnityEngine
         public string url { get; private set; }
         public string error { get; private set; }
         public byte[] bytes { get; private set; } = new byte[0];
-        public string text { get { return System.Text.Encoding.UTF8.GetString(bytes); } }
-        public bool isDone { get { return true; } }
         public override bool keepWaiting { get { return false; } }
 
         public Texture2D texture
@@ -575,8 +540,6 @@ namespace UnityEngine
             }
             return JsonConvert.DeserializeObject(json, type, settings);
         }
-
-        public static void FromJsonOverwrite(string json, object target) { JsonConvert.PopulateObject(json, target, settings); }
 
         /// <summary>Unity's rules: public fields and [SerializeField] private fields, never properties or dictionaries.</summary>
         private class UnityContractResolver : DefaultContractResolver

@@ -16,8 +16,6 @@ namespace UnityEngine.Events
         private readonly List<Action> listeners = new List<Action>();
 
         public void AddListener(Action call) { listeners.Add(call); }
-        public void RemoveListener(Action call) { listeners.Remove(call); }
-        public void RemoveAllListeners() { listeners.Clear(); }
 
         public void Invoke()
         {
@@ -33,8 +31,6 @@ namespace UnityEngine.Events
         private readonly List<Action<T0>> listeners = new List<Action<T0>>();
 
         public void AddListener(Action<T0> call) { listeners.Add(call); }
-        public void RemoveListener(Action<T0> call) { listeners.Remove(call); }
-        public void RemoveAllListeners() { listeners.Clear(); }
 
         public void Invoke(T0 arg)
         {
@@ -44,8 +40,6 @@ namespace UnityEngine.Events
             }
         }
     }
-
-    public delegate void UnityAction();
 }
 
 namespace UnityEngine.EventSystems
@@ -60,7 +54,6 @@ namespace UnityEngine.EventSystems
 
     public class PointerEventData : BaseEventData
     {
-        public Vector2 position { get; set; }
         public GameObject pointerPress { get; set; }
     }
 
@@ -76,11 +69,6 @@ namespace UnityEngine.EventSystems
     public interface IPointerUpHandler : IEventSystemHandler
     {
         void OnPointerUp(PointerEventData eventData);
-    }
-
-    public interface IPointerClickHandler : IEventSystemHandler
-    {
-        void OnPointerClick(PointerEventData eventData);
     }
 
     public enum EventTriggerType
@@ -119,8 +107,6 @@ namespace UnityEngine.EventSystems
 
     public class EventSystem : UIBehaviour
     {
-        public static EventSystem current { get { return FindObjectOfType<EventSystem>(); } }
-
         /// <summary>Set by the host while a typed pointer command is over the UI.</summary>
         public static bool PointerOverUI { get; set; }
 
@@ -134,8 +120,6 @@ namespace UnityEngine.UI
     public abstract class Graphic : UIBehaviour
     {
         public Color color { get; set; } = Color.white;
-        public bool raycastTarget { get; set; } = true;
-        public RectTransform rectTransform { get { return (RectTransform)transform; } }
         public virtual void SetNativeSize() { }
     }
 
@@ -150,37 +134,18 @@ namespace UnityEngine.UI
         /// <summary>Like Unity's, a text set to null reads empty.</summary>
         public string text { get { return value; } set { this.value = value ?? string.Empty; } }
         public TextAnchor alignment { get; set; }
-        public int fontSize { get; set; } = 14;
-        public FontStyle fontStyle { get; set; }
     }
 
     public class Image : MaskableGraphic
     {
-        public enum Type
-        {
-            Simple,
-            Sliced,
-            Tiled,
-            Filled
-        }
-
         public Sprite sprite { get; set; }
-        public Sprite overrideSprite { get { return sprite; } set { sprite = value; } }
         public float fillAmount { get; set; } = 1f;
-        public Type type { get; set; }
-        public bool preserveAspect { get; set; }
-    }
-
-    public class RawImage : MaskableGraphic
-    {
-        public Texture texture { get; set; }
     }
 
     public class Selectable : UIBehaviour
     {
         public bool interactable { get; set; } = true;
         public Graphic targetGraphic { get; set; }
-        public Image image { get { return targetGraphic as Image; } set { targetGraphic = value; } }
     }
 
     public class Button : Selectable
@@ -197,57 +162,6 @@ namespace UnityEngine.UI
             if (isActiveAndEnabled && interactable)
             {
                 onClick.Invoke();
-            }
-        }
-    }
-
-    public class Toggle : Selectable
-    {
-        public class ToggleEvent : Events.UnityEvent<bool>
-        {
-        }
-
-        private bool on;
-
-        public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
-
-        public bool isOn
-        {
-            get { return on; }
-            set
-            {
-                if (on != value)
-                {
-                    on = value;
-                    onValueChanged.Invoke(value);
-                }
-            }
-        }
-    }
-
-    public class Slider : Selectable
-    {
-        public class SliderEvent : Events.UnityEvent<float>
-        {
-        }
-
-        private float current;
-
-        public SliderEvent onValueChanged { get; set; } = new SliderEvent();
-        public float minValue { get; set; }
-        public float maxValue { get; set; } = 1f;
-
-        public float value
-        {
-            get { return current; }
-            set
-            {
-                var v = Mathf.Clamp(value, minValue, maxValue);
-                if (v != current)
-                {
-                    current = v;
-                    onValueChanged.Invoke(v);
-                }
             }
         }
     }
@@ -283,25 +197,10 @@ namespace UnityEngine.UI
         }
 
         public void AddOptions(List<string> texts) { options.AddRange(texts.Select(t => new OptionData(t))); }
-        public void ClearOptions() { options.Clear(); }
     }
 
     public class InputField : Selectable
     {
-        public enum ContentType
-        {
-            Standard,
-            Autocorrected,
-            IntegerNumber,
-            DecimalNumber,
-            Alphanumeric,
-            Name,
-            EmailAddress,
-            Password,
-            Pin,
-            Custom
-        }
-
         public class SubmitEvent : Events.UnityEvent<string>
         {
         }
@@ -314,10 +213,6 @@ namespace UnityEngine.UI
 
         public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
         public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
-        public ContentType contentType { get; set; }
-        public int characterLimit { get; set; }
-        public Text textComponent { get; set; }
-        public Graphic placeholder { get; set; }
 
         public string text
         {
@@ -330,39 +225,24 @@ namespace UnityEngine.UI
         }
     }
 
-    public class ScrollRect : UIBehaviour
-    {
-        public RectTransform content { get; set; }
-        public float verticalNormalizedPosition { get; set; }
-    }
-
     public abstract class LayoutGroup : UIBehaviour
     {
     }
 
     public class GridLayoutGroup : LayoutGroup
     {
-        public Vector2 cellSize { get; set; } = new Vector2(100, 100);
-        public Vector2 spacing { get; set; }
     }
 
     public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
     {
-        public float spacing { get; set; }
     }
 
     public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup
     {
     }
 
-    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup
-    {
-    }
-
     public class CanvasScaler : UIBehaviour
     {
-        public Vector2 referenceResolution { get; set; } = new Vector2(800, 600);
-        public float matchWidthOrHeight { get; set; }
     }
 }
 
@@ -379,19 +259,6 @@ namespace UnityEngine
         LowerLeft = 6,
         LowerCenter = 7,
         LowerRight = 8
-    }
-
-    public enum FontStyle
-    {
-        Normal,
-        Bold,
-        Italic,
-        BoldAndItalic
-    }
-
-    public class Canvas : Behaviour
-    {
-        public int sortingOrder { get; set; }
     }
 
     public class CanvasGroup : Behaviour
