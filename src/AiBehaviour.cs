@@ -183,6 +183,31 @@ public abstract class AiBehaviour
     }
 
     /// <summary>
+    /// The move of either side that touches the most placed tiles, or with fewest the fewest; null
+    /// when neither side fits.
+    /// </summary>
+    protected static PossibleMove MoveByNeighbours(Tile tile, bool fewest)
+    {
+        var moves = MovesOfBothSides(tile);
+        return (fewest ? moves.OrderBy(m => UsedNeighbours(m.Cell)) : moves.OrderByDescending(m => UsedNeighbours(m.Cell))).FirstOrDefault();
+    }
+
+    /// <summary>
+    /// Puts a move's tile in preview turned to its top position of that index, or as it lies when
+    /// the move has none.
+    /// </summary>
+    protected static void PutMoveInPreview(PossibleMove possibleMove, int topIndex)
+    {
+        if (possibleMove.TopPositions.Count == 0)
+        {
+            Board.PutTileInPreviewOnBoard(possibleMove.Cell.SlotPosition, possibleMove.NewTile);
+            return;
+        }
+
+        Board.PutTileInPreviewOnBoard(possibleMove.Cell.SlotPosition, possibleMove.NewTile, possibleMove.TopPositions[topIndex]);
+    }
+
+    /// <summary>
     /// Puts an emissary on the tile just placed when the rules and the player's pieces allow it.
     /// </summary>
     protected bool TryPutEmissaryOnLatestTile()

@@ -744,7 +744,7 @@ public class GameWorkflow : Singleton<GameWorkflow>
             Configuration =
                 Campaign.Logic.CampaignManager.CurrentCampaign.Missions.First(x => x.MissionIndex == missionId).SetupMissionBaseData();
         }
-        // The players of the game left behind are dropped, so the new game seats each of them once.
+        // The players are dropped here, so InitGamePlay seats each of them once.
         Players = null;
         InitGamePlay(Configuration);
         UIManager.Instance._HideModalWindow(ModalWindowType.RefreshingBoard);
@@ -848,7 +848,7 @@ public class GameWorkflow : Singleton<GameWorkflow>
         if (Configuration.SaveData == null)
         {
             CurrentPlayerTurn = Players[0];
-            // A new game deals a new shuffle, not the order a loaded save left behind.
+            // Without a custom order, Board.Init deals a new shuffle.
             Board.CustomShuffledTilesKeys = null;
             BoardView.Instance.Init();
             Board.Init(GameConfiguration.Instance.DecksConfiguration, configuration.Excludes);

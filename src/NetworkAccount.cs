@@ -30,8 +30,8 @@ public class NetworkAccount
     }
 
     /// <summary>
-    /// These observers are never removed, so each instance keeps receiving matchmaking messages
-    /// for as long as MessageKit holds it; called again once a scene load has cleared the tables.
+    /// Registers the account for the matchmaking messages, dropping an earlier registration first,
+    /// so each message is handled once; called again once a scene load has cleared the tables.
     /// </summary>
     public void ObserveMatchmaking()
     {

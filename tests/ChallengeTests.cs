@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Assets.Scripts.Timers;
 using Assets.Scripts.UI.Panels_components.Challenges;
@@ -122,20 +121,10 @@ namespace Tests
         [Fact]
         public void AChallengeIsStoredAndNotifiedOnceAndASecondIsRefused()
         {
-            var log = new StringWriter();
-            var standardOutput = System.Console.Out;
-            System.Console.SetOut(log);
-            try
-            {
-                VegaChallengesRigel();
-            }
-            finally
-            {
-                System.Console.SetOut(standardOutput);
-            }
+            var log = Logged(VegaChallengesRigel);
             Assert.Equal(Translate.GetTranslate("CHALLENGESEND"), Information);
             var rigel = GOTNetworkManager.PlayerAccount.Friends.Single().FriendPlayFabId;
-            Assert.Contains("push to " + rigel, log.ToString());
+            Assert.Contains("push to " + rigel, log);
 
             Do("call " + Friends + "/ParentGrid/FriendRow(Clone) FriendRowView.Challenge");
             Confirm();

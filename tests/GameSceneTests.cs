@@ -185,21 +185,14 @@ namespace Tests
         [InlineData(AiType.OverExpansive, AiType.AlwaysCloseScoringArea, AiType.Easy, AiType.Hard)]
         public void AiSeatsPlayWholeTurnsUntilBothStacksAreEmpty(params AiType[] seats)
         {
-            var log = new StringWriter();
-            var standardOutput = System.Console.Out;
-            System.Console.SetOut(log);
-            try
+            var log = Logged(() =>
             {
                 StartGame(null, seats);
                 for (var seconds = 0; seconds < 400 && !Workflow.IsGameFinished; seconds++)
                 {
                     Engine.Run(1f);
                 }
-            }
-            finally
-            {
-                System.Console.SetOut(standardOutput);
-            }
+            });
 
             Assert.Equal(TurnState.GameOver, Workflow.TurnState);
             Assert.Equal(0, Board.Stack.FirstStackAvailableCount + Board.Stack.SecoundStackAvailableCount);
@@ -209,7 +202,7 @@ namespace Tests
             Assert.True(Board.Moves.Count(m => m.MoveType == MoveType.Research || m.MoveType == MoveType.NewEmissaryOnBoard
                 || m.MoveType == MoveType.UpgradeEmissaryToResearchStation || m.MoveType == MoveType.UpgradeResearchStationToSpaceStation) >= Board.TilesInDecks.Count);
             // No seat is the device's player, so no achievement is the device's.
-            Assert.DoesNotContain("achievement", log.ToString());
+            Assert.DoesNotContain("achievement", log);
         }
 
         [Fact]

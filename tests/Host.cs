@@ -40,6 +40,28 @@ namespace Tests
                 "call UI/Windows/LoginRegister LoginModalWindowView.OnLoginClick", "wait 1");
         }
 
+        /// <summary>What the game and the stand-ins write while the commands run.</summary>
+        public static string Logged(params string[] lines)
+        {
+            return Logged(() => Do(lines));
+        }
+
+        public static string Logged(Action run)
+        {
+            var log = new StringWriter();
+            var standardOutput = Console.Out;
+            Console.SetOut(log);
+            try
+            {
+                run();
+            }
+            finally
+            {
+                Console.SetOut(standardOutput);
+            }
+            return log.ToString();
+        }
+
         /// <summary>Host commands, one a line.</summary>
         public static void Do(params string[] lines)
         {

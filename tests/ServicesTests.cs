@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Example;
 using Extensions;
@@ -24,28 +22,6 @@ namespace Tests
         public ServicesTests()
         {
             UseNewServer();
-        }
-
-        /// <summary>What the game and the stand-ins write while the commands run.</summary>
-        private static string Logged(params string[] lines)
-        {
-            return Logged(() => Do(lines));
-        }
-
-        private static string Logged(Action run)
-        {
-            var log = new StringWriter();
-            var standardOutput = Console.Out;
-            Console.SetOut(log);
-            try
-            {
-                run();
-            }
-            finally
-            {
-                Console.SetOut(standardOutput);
-            }
-            return log.ToString();
         }
 
         [Fact]

@@ -180,7 +180,7 @@ namespace Prime31.MessageKitNamespace
 
         public const int OnFriendsListRecievedSuccessful = 215;
 
-        //------- Ids with no number of their own before -------//
+        //------- Turn timer, drag, screen, full version and feedback -------//
         public const int OnRunGameCounter = 301;
         public const int OnTurnTimerOff = 302;
         public const int OnRestartDragEvents = 303;

@@ -77,25 +77,14 @@ namespace Assets.Scripts.Player.Ai.Behaviours
             Board.PutEmissaryOnBoard(Player.Emissares.Find(i => !i.IsOnBoard), tileSide.Tile, tileSide.GetEmissarySlots[0]);
         }
 
-        /// <summary>
-        /// The move of either side that touches the most placed tiles; null when neither side fits.
-        /// </summary>
         protected override PossibleMove GetPossbibleMoveOnTile(Tile tile)
         {
-            return MovesOfBothSides(tile)
-                .OrderByDescending(m => UsedNeighbours(m.Cell))
-                .FirstOrDefault();
+            return MoveByNeighbours(tile, false);
         }
 
         protected override void PutTileOnBoard(PossibleMove possibleMove)
         {
-            if (possibleMove.TopPositions.Count == 0)
-            {
-                Board.PutTileInPreviewOnBoard(possibleMove.Cell.SlotPosition, possibleMove.NewTile);
-                return;
-            }
-
-            Board.PutTileInPreviewOnBoard(possibleMove.Cell.SlotPosition, possibleMove.NewTile, possibleMove.TopPositions[0]);
+            PutMoveInPreview(possibleMove, 0);
         }
     }
 }

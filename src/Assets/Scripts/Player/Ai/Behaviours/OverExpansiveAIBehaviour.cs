@@ -1,4 +1,3 @@
-using System.Linq;
 using GameBoard.Logic;
 using GameBoard.Logic.Decks.Tile;
 using Random = UnityEngine.Random;
@@ -56,26 +55,14 @@ namespace Assets.Scripts.Player.Ai.Behaviours
             Board.PutEmissaryOnBoard(Player.Emissares.Find(i => !i.IsOnBoard), tileSide.Tile, slot);
         }
 
-        /// <summary>
-        /// The move of either side that touches the fewest placed tiles; null when neither fits.
-        /// </summary>
         protected override PossibleMove GetPossbibleMoveOnTile(Tile tile)
         {
-            return MovesOfBothSides(tile)
-                .OrderBy(m => UsedNeighbours(m.Cell))
-                .FirstOrDefault();
+            return MoveByNeighbours(tile, true);
         }
 
         protected override void PutTileOnBoard(PossibleMove possibleMove)
         {
-            if (possibleMove.TopPositions.Count == 0)
-            {
-                Board.PutTileInPreviewOnBoard(possibleMove.Cell.SlotPosition, possibleMove.NewTile);
-                return;
-            }
-
-            var top = possibleMove.TopPositions[Random.Range(0, possibleMove.TopPositions.Count)];
-            Board.PutTileInPreviewOnBoard(possibleMove.Cell.SlotPosition, possibleMove.NewTile, top);
+            PutMoveInPreview(possibleMove, Random.Range(0, possibleMove.TopPositions.Count));
         }
     }
 }
