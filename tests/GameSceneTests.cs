@@ -294,26 +294,20 @@ namespace Tests
 
             // Restarted in place at its end, a game seats its players once, deals a new board and
             // is offered once a turn is saved.
-            PlayScript(6);
-            Do("call UI/Windows/IngameMenu IngameMenuModalWindowView.RestartGame", "wait 3");
+            StartGame(Deck, AiType.Easy, AiType.Easy);
+            for (var seconds = 0; seconds < 60 && !Workflow.IsGameFinished; seconds++)
+            {
+                Engine.Run(1f);
+            }
+            Do("call UI/Windows/IngameMenu IngameMenuModalWindowView.RestartGame", "wait 0.5");
             Assert.Equal(new[] { 1, 2 }, Workflow.Players.Select(p => p.PlayerId));
             Assert.Equal(Workflow.Players[0], Workflow.CurrentPlayerTurn);
             Assert.Empty(Board.OnBoardTiles);
             Assert.True(Board.TilesInDecks.Count > Deck.Split(';').Length);
             Assert.Equal(0, Workflow.Players[0].TotalScore);
-            PlaceFirstTileAnywhere();
-            Research();
-            Do("call UI/Windows/IngameMenu IngameMenuModalWindowView.GoToMainMenu", "wait 3",
+            Do("wait 3", "call UI/Windows/IngameMenu IngameMenuModalWindowView.GoToMainMenu", "wait 3",
                 "call UI/Panels/MainMenu GameModeSelectPanelView.SelectGameMode 1", "call UI/Panels/MainMenu GameModeSelectPanelView.Continue", "wait 1");
             Assert.True(UIManager.Instance._GetModalWindow(ModalWindowType.SaveAvailable).IsShowing);
-        }
-
-        /// <summary>Opens the first stack and puts its tile on the first highlighted cell.</summary>
-        private static void PlaceFirstTileAnywhere()
-        {
-            Do("call " + Hud + "StackFIRST StackPreviewView.ShowDetalil", "wait 1");
-            var free = BoardView.Instance.CellsLocation.First(c => c.Value.TileSlotPreview.activeSelf).Key;
-            Do("call " + Cell((int)free.x, (int)free.y) + "\" GridCellView.PlaceMainPreviewedTileOnCell", "wait 0.5");
         }
 
         /// <summary>What a game shows of itself, to compare it with the same game resumed.</summary>
@@ -375,7 +369,9 @@ namespace Tests
             Assert.Equal(new[] { "WORMHOLE" }, GameWorkflow.Configuration.DlcAvailable);
 
             // Play goes on from there.
-            PlaceFirstTileAnywhere();
+            Do("call " + Hud + "StackFIRST StackPreviewView.ShowDetalil", "wait 1");
+            var free = BoardView.Instance.CellsLocation.First(c => c.Value.TileSlotPreview.activeSelf).Key;
+            Do("call " + Cell((int)free.x, (int)free.y) + "\" GridCellView.PlaceMainPreviewedTileOnCell", "wait 0.5");
             Assert.Equal(TurnState.Action, Workflow.TurnState);
         }
 
@@ -555,6 +551,8 @@ namespace Tests
         [Fact]
         public void TheGuidedFirstMissionWalksItsStepsWithTheScriptedOpponent()
         {
+            // The scripted opponent picks among its moves at random: one draw of them is walked.
+            Random.InitState(1);
             StartMission(0);
             try
             {

@@ -234,6 +234,8 @@ namespace UnityEngine
     {
         private static System.Random generator = new System.Random();
 
+        public static void InitState(int seed) { generator = new System.Random(seed); }
+
         /// <summary>An integer from min (inclusive) to max (exclusive), min when the range is empty.</summary>
         public static int Range(int min, int max)
         {
