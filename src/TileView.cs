@@ -55,16 +55,10 @@ public class TileView : ExtendedMonoBehaviour
     protected override void OnEnable()
     {
         base.OnEnable();
-        // The new-move observer is never removed in OnDisable, so a disabled tile is still updated
-        // when a new tile is placed.
+        // Neither observer is removed when the tile is disabled, so a hidden tile is still updated
+        // when a new tile is placed, and the clear message brings it back to the deck.
         MessageKit<MoveData>.addObserver(BoardNewMoveMessage, OnBoardNewMove);
         MessageKit.addObserver(ClearMessage, OnClear);
-    }
-
-    protected override void OnDisable()
-    {
-        base.OnDisable();
-        MessageKit.removeObserver(ClearMessage, OnClear);
     }
 
     private void OnClear()

@@ -292,22 +292,30 @@ namespace Tests
             Assert.False(UIManager.Instance._GetModalWindow(ModalWindowType.SaveAvailable).IsShowing);
             Assert.Equal(PanelType.PlayersSelect, Object.FindObjectOfType<PanelsManager>().GetCurrentPanelType());
 
-            // Restarted in place at its end, a game seats its players once, deals a new board and
-            // is offered once a turn is saved.
-            StartGame(Deck, AiType.Easy, AiType.Easy);
-            for (var seconds = 0; seconds < 60 && !Workflow.IsGameFinished; seconds++)
-            {
-                Engine.Run(1f);
-            }
-            Do("call UI/Windows/IngameMenu IngameMenuModalWindowView.RestartGame", "wait 0.5");
+            // Restarted in place at its end, a game seats its players once, deals a new board with
+            // every tile the humans played back in the deck, and is offered once a turn is saved.
+            PlayScript(6);
+            var tileViews = BoardView.Instance.Tiles.Count;
+            Do("call UI/Windows/IngameMenu IngameMenuModalWindowView.RestartGame", "wait 3");
             Assert.Equal(new[] { 1, 2 }, Workflow.Players.Select(p => p.PlayerId));
             Assert.Equal(Workflow.Players[0], Workflow.CurrentPlayerTurn);
             Assert.Empty(Board.OnBoardTiles);
             Assert.True(Board.TilesInDecks.Count > Deck.Split(';').Length);
             Assert.Equal(0, Workflow.Players[0].TotalScore);
-            Do("wait 3", "call UI/Windows/IngameMenu IngameMenuModalWindowView.GoToMainMenu", "wait 3",
+            Assert.Equal(tileViews, BoardView.Instance.Tiles.Count);
+            PlaceFirstTileAnywhere();
+            Research();
+            Do("call UI/Windows/IngameMenu IngameMenuModalWindowView.GoToMainMenu", "wait 3",
                 "call UI/Panels/MainMenu GameModeSelectPanelView.SelectGameMode 1", "call UI/Panels/MainMenu GameModeSelectPanelView.Continue", "wait 1");
             Assert.True(UIManager.Instance._GetModalWindow(ModalWindowType.SaveAvailable).IsShowing);
+        }
+
+        /// <summary>Opens the first stack and puts its tile on the first highlighted cell.</summary>
+        private static void PlaceFirstTileAnywhere()
+        {
+            Do("call " + Hud + "StackFIRST StackPreviewView.ShowDetalil", "wait 1");
+            var free = BoardView.Instance.CellsLocation.First(c => c.Value.TileSlotPreview.activeSelf).Key;
+            Do("call " + Cell((int)free.x, (int)free.y) + "\" GridCellView.PlaceMainPreviewedTileOnCell", "wait 0.5");
         }
 
         /// <summary>What a game shows of itself, to compare it with the same game resumed.</summary>
@@ -369,9 +377,7 @@ namespace Tests
             Assert.Equal(new[] { "WORMHOLE" }, GameWorkflow.Configuration.DlcAvailable);
 
             // Play goes on from there.
-            Do("call " + Hud + "StackFIRST StackPreviewView.ShowDetalil", "wait 1");
-            var free = BoardView.Instance.CellsLocation.First(c => c.Value.TileSlotPreview.activeSelf).Key;
-            Do("call " + Cell((int)free.x, (int)free.y) + "\" GridCellView.PlaceMainPreviewedTileOnCell", "wait 0.5");
+            PlaceFirstTileAnywhere();
             Assert.Equal(TurnState.Action, Workflow.TurnState);
         }
 
