@@ -71,9 +71,8 @@ public class Emissary
     /// </summary>
     public void UpgradeToResearchStation()
     {
-        // Only returns early when the level is wrong and the player also has a nonzero station
-        // limit; with a limit of 0 the upgrade goes ahead at any level.
-        if (!CanBeUpgradeToResearchStation && Player.MaxResearchStation > 0)
+        // A wrong level or a station limit of 0 refuses the upgrade.
+        if (!CanBeUpgradeToResearchStation || Player.MaxResearchStation <= 0)
         {
             return;
         }
@@ -86,7 +85,7 @@ public class Emissary
     /// </summary>
     public void UpgradeToSpaceStation()
     {
-        if (!CanBeUpgradeToSpaceStation && Player.MaxSpaceStation > 0)
+        if (!CanBeUpgradeToSpaceStation || Player.MaxSpaceStation <= 0)
         {
             return;
         }

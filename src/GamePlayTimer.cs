@@ -14,6 +14,12 @@ public class GamePlayTimer : Timer
         MessageKit.addObserver(MessageTypes.OnGameStart, OnGameStart);
         MessageKit.addObserver(MessageTypes.OnGameOver, OnGameOver);
     }
+
+    void OnDestroy()
+    {
+        MessageKit.removeObserver(MessageTypes.OnGameStart, OnGameStart);
+        MessageKit.removeObserver(MessageTypes.OnGameOver, OnGameOver);
+    }
     
     void OnGameStart()
     {

@@ -44,8 +44,7 @@ public class Player
 
         Minerals = new List<Mineral>();
 
-        // The observer is never removed here, so every Player built stays reachable from
-        // MessageKit and receives each 212 reset.
+        // OnClear removes the observer, as the players are dropped after each 212 reset.
         Prime31.MessageKitNamespace.MessageKit.addObserver(212, OnClear);
     }
 
@@ -194,6 +193,7 @@ public class Player
         // level.
         Emissares.ForEach(i => i.DeUse());
         ClosedAreas.Clear();
+        Prime31.MessageKitNamespace.MessageKit.removeObserver(212, OnClear);
     }
 
     /// <summary>

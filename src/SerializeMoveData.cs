@@ -16,7 +16,7 @@ public class SerializeMoveData
 
     public Hashtable Data { get; private set; }
 
-    [SerializeField]
+    [field: SerializeField]
     public static SaveDataTemplate JsonSaveData { get; private set; } = new SaveDataTemplate();
 
     public SerializeMoveData(Dictionary<string, object> dictionary)

@@ -739,6 +739,13 @@ namespace Tests
             Assert.Equal(2, system.PlayerClosedAreaId);
             Assert.Equal(1, system.PlayerControlledId);
             Assert.Equal(system.ScoreValue, Workflow.Players[0].AreasScore);
+
+            // Seated with no space stations, the emissary is still offered a research station.
+            GameConfiguration.Instance.ResourcesConfiguration[0].SpaceStationCount = 0;
+            GameWorkflow.Configuration = SavedGame().CreateGamePlayConfiguration();
+            Workflow.RestartGame(-1);
+            Do("wait 3");
+            Assert.Equal(new[] { CellView(15, 9).GridCellLogic.CurrentTileSide.Tile }, Board.GetPossibleTilesToUpgradeEmissary(UpgradeLevel.All, 1));
         }
 
         [Fact]
@@ -778,6 +785,8 @@ namespace Tests
             Research();
             Assert.Equal(emissaries + 1, player1.GetAvailableEmissary);
             Assert.Null(CellView(15, 9).GridCellLogic.CurrentTileSide.EmissarySlot.Emissary);
+            // The nebula it held is left with no controller.
+            Assert.Equal(0, Board.ClosedArea.NebulaAreas.Single().PlayerControlledId);
         }
 
         [Fact]

@@ -326,7 +326,9 @@ namespace GameBoard.Logic
 
                         if (wormSides > 0)
                         {
+                            // The next tile moves into this index, so it is looked at next.
                             TilesInDecks.Remove(tile);
+                            i--;
                             wormholesTilesToRemove--;
                         }
 
@@ -748,8 +750,8 @@ namespace GameBoard.Logic
                 var player      = emissary.Player;
                 
                 cells.AddDistinct(tileSide.Tile.Cell);
-                CheckControlledAreaWithTile(tileSide.Tile);
                 ReturnEmissaryToPlayer(tileSide, true);
+                CheckControlledAreaWithTile(tileSide.Tile);
                 
                 if (Debug.isDebugBuild)
                     GoTrianLog.Log("[Board][ExmiterAction][Logic]: Exmiter action on cell : " + tileSide.Tile.Cell.SlotPosition);
@@ -1113,12 +1115,13 @@ namespace GameBoard.Logic
                     if (!CampaignManager.IsCampaignGame || !CampaignManager.CurrentCampaign.CurrentMission.Excludes.Any(x => x == ExcludeType.SpaceStation))
                         if (upgradeLevel == UpgradeLevel.SpaceStation || upgradeLevel == UpgradeLevel.All)
                         {
-                            if (Player.GetCurrent().CurrentSpaceStation == 0)
-                                continue;
-
-                            var tile = (allAreaPlanetaryControlledByPlayer[j].TilesWithEmissaryOnLevel2).FirstOrDefault();
-                            if (tile != null)
-                                tilesToUpgradeEmissaryOnMissions.Add(tile);
+                            // With no space station left, the research-station check below still runs.
+                            if (Player.GetCurrent().CurrentSpaceStation > 0)
+                            {
+                                var tile = (allAreaPlanetaryControlledByPlayer[j].TilesWithEmissaryOnLevel2).FirstOrDefault();
+                                if (tile != null)
+                                    tilesToUpgradeEmissaryOnMissions.Add(tile);
+                            }
                         }
 
                     if (upgradeLevel == UpgradeLevel.ResearchStation || upgradeLevel == UpgradeLevel.All)

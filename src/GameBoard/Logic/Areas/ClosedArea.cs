@@ -309,7 +309,8 @@ namespace GameBoard.Logic.Areas
                     }
                     else if (neighbor.IsGasCentral && currentSide.IsGasCentral || neighbor.IsGasCentral && currentSide.NebulaCentral || currentSide.IsGasCentral && neighbor.NebulaCentral)
                     {
-                        resultList.Add(currentSide);
+                        if (!resultList.Exists(i => i == currentSide))
+                            resultList.Add(currentSide);
                         return;
                     }
                     else if(!currentSide.HaveConnectionGas && neighbor.IsGasCentral)

@@ -195,9 +195,8 @@ namespace GameBoard.Logic.Areas
             if (mergeables.Count < 2)
                 return;
 
-            // The new counter value is added on top of a second one taken in the constructor, so
-            // the merged id skips numbers.
-            var mergedArea = new EmptySpaceArea(NewSpaceAreaInternalId());
+            // The merged area draws its own id from the counter in the constructor.
+            var mergedArea = new EmptySpaceArea();
 
             foreach (EmptySpaceArea area in mergeables)
             {
@@ -226,12 +225,13 @@ namespace GameBoard.Logic.Areas
         }
 
         /// <summary>
-        /// Returns at once while the area is open; otherwise it adds itself to the closed list
-        /// without duplicates, credits the closing player and is recorded as a latest-created area.
+        /// Returns at once while the area is open or already listed as closed; otherwise it adds
+        /// itself to the closed list, credits the closing player and is recorded as a
+        /// latest-created area.
         /// </summary>
         public override void CheckIsClosed()
         {
-            if (!IsClosed)
+            if (!IsClosed || Board.ClosedArea.ClosedEmptySpaces.Contains(this))
                 return;
 
             Board.ClosedArea.ClosedEmptySpaces.AddDistinct(this);

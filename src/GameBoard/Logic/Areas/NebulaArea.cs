@@ -310,9 +310,9 @@ namespace GameBoard.Logic.Areas
 
         public override void CheckIsClosed()
         {
-            if (IsClosed)
+            // A re-check of an area already listed as closed changes nothing.
+            if (IsClosed && !Board.ClosedArea.NebulaAreas.Contains(this))
             {
-                // AddDistinct keeps a re-check of an already closed area from listing it twice.
                 Board.ClosedArea.NebulaAreas.AddDistinct(this);
                 // Whoever is taking the turn is recorded as the player who closed the area, before
                 // winner and minerals are worked out.
@@ -404,9 +404,8 @@ namespace GameBoard.Logic.Areas
             if (areasForElement.Count < 2)
                 return;
 
-            // The new id is drawn twice here, so the counter moves on by two and the id is drawn
-            // id plus next id.
-            NebulaArea NewInsteadArea = new NebulaArea(NewNebulaAreaInternalId());
+            // The merged area draws its own id from the counter, as every new area does.
+            NebulaArea NewInsteadArea = new NebulaArea();
             foreach (NebulaArea area in areasForElement)
             {
                 NewInsteadArea.Tiles.AddRangeDistinct(area.Tiles);

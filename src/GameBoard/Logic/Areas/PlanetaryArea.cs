@@ -171,9 +171,9 @@ namespace GameBoard.Logic.Areas {
             if (elementAreasForMerge.Count < 2)
                 return;
 
-            // The merged area takes a fresh counter id plus another fresh id, so merged areas
-            // never reuse the ids of the areas they absorb.
-            var mergedArea = new PlanetaryArea(NewPlanetaryInternalId());
+            // The merged area draws its own id from the counter, so merged areas never reuse the
+            // ids of the areas they absorb.
+            var mergedArea = new PlanetaryArea();
 
             // Each source area leaves the board list and drops its connectors; tiles, open
             // connections, elements and minerals are copied without duplicates.
@@ -201,11 +201,11 @@ namespace GameBoard.Logic.Areas {
         }
 
         /// <summary>
-        /// Does nothing until the area is closed. The closing player is recorded before the winner
-        /// is calculated and minerals are added.
+        /// Does nothing until the area is closed, nor again once it is listed as closed. The closing
+        /// player is recorded before the winner is calculated and minerals are added.
         /// </summary>
         public override void CheckIsClosed() {
-            if (!IsClosed)
+            if (!IsClosed || Board.ClosedArea.PlanetaryAreas.Contains(this))
                 return;
 
             Board.ClosedArea.PlanetaryAreas.AddDistinct(this);

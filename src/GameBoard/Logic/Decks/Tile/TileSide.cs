@@ -671,7 +671,7 @@ namespace GameBoard.Logic.Decks.Tile
                     return true;
                 }
             }
-            if (IsEmptySpace(EdgeType.LEFT) && !LeftGas)
+            if (IsEmptySpace(EdgeType.LEFT) || LeftGas)
             {
                 if (Tile.GetMyLeftNeighborBasedOnMyTopRotation.CurrentTileSide == checkedTile.CurrentSideOnBoard)
                 {

@@ -81,7 +81,7 @@ namespace Assets.Scripts.Player.Ai.Behaviours.Tutorial
                 }
             }
 
-            if (!Campaign.Logic.CampaignManager.CurrentCampaign.CurrentMission.Excludes.Any(x => x == ExcludeType.ResearchStationOnNebula))
+            if (!Campaign.Logic.CampaignManager.CurrentCampaign.CurrentMission.Excludes.Any(x => x == ExcludeType.ResearchStationOnPlanet))
             {
                 var posibleTilestoUpgrades = Board.GetPossibleTilesToUpgradeEmissary(UpgradeLevel.ResearchStation, Player.PlayerId);
                 var form = posibleTilestoUpgrades.Where(x => x.IsInClosedPlanetaryArea).Select(x => x);
