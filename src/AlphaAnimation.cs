@@ -49,6 +49,13 @@ public class AlphaAnimation : MonoBehaviour
 		Invoke("StartAnimation", UnityEngine.Random.Range(0, MaxDelayTime));
 	}
 
+	void OnDisable()
+	{
+		// The pending start and the running cycle end with the object; OnEnable begins anew.
+		CancelInvoke("StartAnimation");
+		ZestKit.instance.stopAllTweensWithTarget(spriteRenderer);
+	}
+
 	void StartAnimation()
 	{
 		CancelInvoke("StartAnimation");

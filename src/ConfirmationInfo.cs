@@ -21,7 +21,7 @@ public class ConfirmationInfo : MonoBehaviour
 
     public bool ConfirmationObjectImplementsInterface()
     {
-        if(iConfirmationObject == null)
+        if(iConfirmationObject != null)
         {
             return true;
         }

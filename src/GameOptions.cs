@@ -285,8 +285,10 @@ public static class GameOptions
 
             var rawOptionsData = MiniJSON.Json.Deserialize(options) as Dictionary<string, object>;
 
+            // An unreadable file is replaced by the default options, as a missing one is.
             if (rawOptionsData == null)
             {
+                CreateDefaultOptions();
                 return false;
             }
 

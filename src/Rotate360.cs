@@ -10,6 +10,14 @@ public class Rotate360 : MonoBehaviour
 	{
 		Rotate(null);
 	}
+
+	/// <summary>
+	/// The chain stops with the object, so enabling it again starts a single one.
+	/// </summary>
+	void OnDisable()
+	{
+		ZestKit.instance.stopAllTweensWithTarget(this.transform);
+	}
 	/// <summary>
 	/// Turns 90 degrees per quarter of time and chains itself, so one full turn takes time seconds
 	/// and never ends.

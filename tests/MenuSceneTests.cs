@@ -224,6 +224,13 @@ namespace Tests
             GameOptions.Load();
             Assert.Equal(!muted, GameOptions.IsSoundMuted);
             Assert.Equal("pilot", GameOptions.DecryptStringData(OptionKeyType.PFUserAccount));
+
+            // An unreadable file gives the default options.
+            File.WriteAllText(Path.Combine(Application.persistentDataPath, "GameOptions.json"), "not json");
+            GameOptions.Options = null;
+            GameOptions.Load();
+            Assert.False(GameOptions.IsSoundMuted);
+            Assert.Equal("defaultBackground", GameOptions.GetActviveBackgroundId());
         }
 
         [Fact]

@@ -5,6 +5,7 @@ using Extensions;
 using GameBoard.Logic;
 using PlayFab.ClientModels;
 using Prime31.MessageKitNamespace;
+using Prime31.ZestKit;
 using UnityEngine;
 using UnityEngine.Standin;
 using UnityEngine.UI;
@@ -96,6 +97,10 @@ namespace Tests
             backdrop.Find("Moon").position = moon + Vector3.right;
             Do("wait 0.5");
             Assert.NotEqual(moon + Vector3.right, backdrop.Find("Moon").position);
+            // Switched off and on, the ring turns once over.
+            backdrop.Find("Ring").gameObject.SetActive(false);
+            backdrop.Find("Ring").gameObject.SetActive(true);
+            Assert.Single(ZestKit.instance.allTweensWithTarget(backdrop.Find("Ring")));
 
             Do("call UI MainWindowView.SwitchToPlayerSelect", "call UI/Panels/PlayersSelect PlayerSelectView.StartGame", "wait 3");
             Assert.NotEqual(0f, Program.Find("Backdrop/Nebula").transform.localEulerAngles.z);

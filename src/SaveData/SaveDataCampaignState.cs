@@ -77,17 +77,26 @@ namespace SaveData
         {
             UserDataRecord cloudFile = null;
             bool finishedSyncing = false;
+            bool failed = false;
             var userDataRequest = new GetUserDataRequest { PlayFabId = GOTNetworkManager.PlayerAccount.Remote.PlayFabId, Keys = new List<string> { _cloudSaveFileId } };
             PlayFabClientAPI.GetUserData(userDataRequest, result =>
                 {
                     if (result.Data.ContainsKey(_cloudSaveFileId)) cloudFile = result.Data[_cloudSaveFileId];
                     finishedSyncing = true;
                 },
-                GOTNetworkManager.OnPlayFabError);
+                error =>
+                {
+                    failed = true;
+                    finishedSyncing = true;
+                    GOTNetworkManager.OnPlayFabError(error);
+                });
 
-            // Polls every 0.1 s for the result. finishedSyncing is set only in the success
-            // callback, so after a PlayFab error this loop never ends.
+            // Polls every 0.1 s for the result, which either callback ends.
             while (!finishedSyncing) { yield return new UnityEngine.WaitForSeconds(.1f); }
+
+            // A cloud copy that could not be read is neither loaded nor overwritten.
+            if (failed)
+                yield break;
 
             if (cloudFile == null)
             {

@@ -135,6 +135,8 @@ namespace UI.Campaign
 
         private void RegisterToTapping(Action action)
         {
+            // A step shown again on a later turn still hears one tap.
+            MessageKit.removeObserver(TapProcessedMessage, action);
             MessageKit.addObserver(TapProcessedMessage, action);
         }
 
@@ -612,6 +614,8 @@ namespace UI.Campaign
             ShowMessage(27);
             ShowImage(13);
 
+            // Shown again on a later turn, the step still hears one stack selection.
+            MessageKit.removeObserver(TutorialShowStacksMessage, HideStacks);
             MessageKit.addObserver(TutorialShowStacksMessage, HideStacks);
         }
 
