@@ -616,6 +616,7 @@ namespace Example
             (TileElementType.TRADE_OUTPOST, Places),
             (TileElementType.TELEPORT, Places),
             (TileElementType.EXTRACTOR, Places),
+            (TileElementType.WORMHOLE, Places),
             (TileElementType.SUN, new[] { TileElementAreaType.CENTER }),
             (TileElementType.CRYSTAL, new[] { TileElementAreaType.LEFT, TileElementAreaType.RIGHT, TileElementAreaType.TOP, TileElementAreaType.CENTER })
         };
@@ -685,6 +686,7 @@ namespace Example
                 art.exmitterCenter = side.Exmiter;
                 art.tradeOutpostCenter = side.TradeOutpost;
                 art.extractorCenter = side.TrianExtractor;
+                art.wormholeCenter = side.Wormhole;
                 art.sunCenter = side.Sun;
                 art.crystalCenter = side.Crystal;
             });

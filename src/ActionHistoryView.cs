@@ -62,12 +62,12 @@ public class ActionsHistoryView : MonoBehaviour
     #region Spawners
 
     /// <summary>
-    /// With four entries, the oldest is removed first. The 0.6 s wait covers RemoveButton's 0.5 s
+    /// With four entries or more, the oldest is removed first. The 0.6 s wait covers RemoveButton's 0.5 s
     /// close plus its 0.1 s move, so the new entry lands after the shift.
     /// </summary>
     public IEnumerator SpawnButtonArea(IArea a, int r)
     {
-        if (myButtons.Count == 4)
+        if (myButtons.Count >= 4)
         {
             StartCoroutine(RemoveButton());
             yield return new WaitForSeconds(0.6f);
@@ -97,7 +97,7 @@ public class ActionsHistoryView : MonoBehaviour
         if (cell.CurrentTileSide == null || cell.CurrentTileSide.EmissarySlot == null || cell.CurrentTileSide.EmissarySlot.Emissary == null) yield break;
         int playerId = cell.CurrentTileSide.EmissarySlot.Emissary.Player.PlayerId;
 
-        if (myButtons.Count == 4)
+        if (myButtons.Count >= 4)
         {
             StartCoroutine(RemoveButton());
             yield return new WaitForSeconds(0.6f);
@@ -120,7 +120,7 @@ public class ActionsHistoryView : MonoBehaviour
 
     public IEnumerator SpawnButtonMinerals(int num, int playerID)
     {
-        if (myButtons.Count == 4)
+        if (myButtons.Count >= 4)
         {
             StartCoroutine(RemoveButton());
             yield return new WaitForSeconds(0.6f);

@@ -139,8 +139,9 @@ public class BoardDragManager : Singleton<BoardDragManager>
                 return;
             }
             var ray = finger.GetRay();
-            // Casting up from the touch ray's origin detects the 2D collider under the finger.
-            var hit = Physics2D.Raycast(ray.origin, Vector2.up, float.PositiveInfinity, LayerMask);
+            // A cast with no direction from the touch ray's origin finds only the 2D collider under
+            // the finger.
+            var hit = Physics2D.Raycast(ray.origin, Vector2.zero, float.PositiveInfinity, LayerMask);
             if (hit.rigidbody == null)
             {
                 return;

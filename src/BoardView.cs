@@ -537,9 +537,8 @@ public class BoardView : Singleton<BoardView>
                     {
                         CellsLocation[tile.Cell.SlotPosition].ShowCrystalColor(mineral);
                         // The loop is left at once after the removal, so removing from the list
-                        // being iterated does not reach the next MoveNext. The removal also
-                        // shrinks the caller's tile list, here the nebula's own Tiles list as
-                        // passed from BoardViewOnOnBoardNewMove.
+                        // being iterated does not reach the next MoveNext. The list is a copy of
+                        // the nebula's tiles, made by BoardViewOnOnBoardNewMove.
                         tilesWithNebula.Remove(tile);
                         break;
                     }
@@ -693,7 +692,7 @@ public class BoardView : Singleton<BoardView>
             case MoveType.AreaCloseScore:
                 var nebula = newMove.ClosedArea as NebulaArea;
                 if (nebula != null)
-                    ShowMineralsOnClosedNebula(nebula.Tiles, nebula);
+                    ShowMineralsOnClosedNebula(nebula.Tiles.ToList(), nebula);
                 break;
             // The order matters. Neighbour cells must exist before the tile is shown, and the
             // preview is hidden last so highlighted cells reset after the placement.

@@ -30,11 +30,11 @@ public class CameraMove : Singleton<CameraMove>
 
     private void Zoom()
     {
-        if (LeanTouch.PinchScale > 0)
+        if (LeanTouch.PinchScale > 0 && LeanTouch.PinchScale != 1f)
         {
             // PinchScale above 1 means fingers spreading, so dividing shrinks the orthographic
-            // size and zooms in; a scale of 1.25 on size 5 gives 4. A zero scale is skipped to
-            // avoid dividing by it.
+            // size and zooms in; a scale of 1.25 on size 5 gives 4. A scale of 1 is no pinch and
+            // leaves a zoom set elsewhere alone; a zero scale is skipped to avoid dividing by it.
             _mainCamera.orthographicSize /= LeanTouch.PinchScale;
             // The clamp keeps the pinch result between MinZoomSize and MaxZoomSize, 3.5 to 5 by
             // default.
@@ -81,6 +81,7 @@ public class CameraMove : Singleton<CameraMove>
         base.OnDisable();
         MessageKit.removeObserver(MessageTypes.OnDragTileStart, OnDragStart);
         MessageKit.removeObserver(MessageTypes.OnDragTileStop, OnDragStop);
+        MessageKit<Player>.removeObserver(MessageTypes.OnNextPlayerTurn, OnNextTurn);
         MessageKit.removeObserver(MessageTypes.OnBoardLoadFromSaveFinished, OnBoardLoadFinished);
     }
 

@@ -150,6 +150,8 @@ public class FinalScorePlayerItemView : MonoBehaviour
 
 	public void SwitchAreasSummary()
 	{
+		// The panel opens unless it is the one shown now, whichever panel was opened last.
+		var show = !AreasSummaryContents.parent.parent.gameObject.activeSelf;
 		// Closes all three panels on every sibling row, this one included, so only one panel stays
 		// open on the board. This assumes every sibling has a FinalScorePlayerItemView.
 		for (var i = 0; i < transform.parent.childCount; i++)
@@ -160,10 +162,7 @@ public class FinalScorePlayerItemView : MonoBehaviour
 			fspiv.CloseAreasSummary();
 		}
 
-		// The toggle tracks only this row's own flag, which the Close methods never reset. Opening
-		// a different row's panel can therefore leave this row's flag out of step with what is
-		// shown.
-		_areasSummaryVisible = !_areasSummaryVisible;
+		_areasSummaryVisible = show;
 		if (_areasSummaryVisible)
 		{
 			ShowAreas();
@@ -246,6 +245,7 @@ public class FinalScorePlayerItemView : MonoBehaviour
 
 	public void SwitchControlledAreasSummary()
 	{
+		var show = !ControlledAreasSummaryContents.parent.parent.gameObject.activeSelf;
 		for (var i = 0; i < transform.parent.childCount; i++)
 		{
 			var fspiv = transform.parent.GetChild(i).GetComponent<FinalScorePlayerItemView>();
@@ -255,7 +255,7 @@ public class FinalScorePlayerItemView : MonoBehaviour
 		}
 
 
-		_controlledAreasSummaryVisible = !_controlledAreasSummaryVisible;
+		_controlledAreasSummaryVisible = show;
 		if (_controlledAreasSummaryVisible)
 		{
 			ShowControlledAreas();
@@ -342,6 +342,7 @@ public class FinalScorePlayerItemView : MonoBehaviour
 
 	public void SwitchMineralsInfo()
 	{
+		var show = !MineralsSummaryContents.parent.parent.gameObject.activeSelf;
 		for (var i = 0; i < transform.parent.childCount; i++)
 		{
 			var fspiv = transform.parent.GetChild(i).GetComponent<FinalScorePlayerItemView>();
@@ -350,7 +351,7 @@ public class FinalScorePlayerItemView : MonoBehaviour
 			fspiv.CloseAreasSummary();
 		}
 
-		_mineralsSummaryVisible = !_mineralsSummaryVisible;
+		_mineralsSummaryVisible = show;
 		if (_mineralsSummaryVisible)
 		{
 			ShowMineralsInfo();

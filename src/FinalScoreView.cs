@@ -36,6 +36,11 @@ public class FinalScoreView : MonoBehaviour
 		CleanScoreBoard();
 	}
 
+	private void OnDestroy()
+	{
+		MessageKit.removeObserver(MessageTypes.OnGameOver, InstanceOnOnGameOver);
+	}
+
 	// Update is called once per frame
 	private void Update()
 	{

@@ -21,6 +21,12 @@ public class MineralCountView : MonoBehaviour
         _currentPlayer = Singleton<GameWorkflow>.Instance.CurrentPlayerTurn;
     }
 
+    private void OnDestroy()
+    {
+        MessageKit<TurnState>.removeObserver(MessageTypes.OnTurnStateChanged, InstanceOnOnTurnStateChanged);
+        MessageKit<Player>.removeObserver(MessageTypes.OnNextPlayerTurn, InstanceOnOnNextPlayerTurn);
+    }
+
     private void InstanceOnOnNextPlayerTurn(Player currentPlayer)
     {
         _currentPlayer = currentPlayer;

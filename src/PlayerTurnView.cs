@@ -59,6 +59,15 @@ public class PlayerTurnView : MonoBehaviour, ITapAndHoldTrigger
         }
     }
 
+    void OnDestroy()
+    {
+        MessageKit<Player>.removeObserver(MessageTypes.OnNextPlayerTurn, InstanceOnOnNextPlayerTurn);
+        MessageKit.removeObserver((int) MessageTypes.OnScoreRefresh, InstanceOnOnScoreRefresh);
+        MessageKit.removeObserver(MessageTypes.OnAllPlayersTurnEnd, Instance_OnAllPlayersTurnEnd);
+        MessageKit<Dictionary<string, int>>.removeObserver(MessageTypes.OnRecievedMessageFromPlayer, OnRecievedNetworkMessageFromPlayer);
+        MessageKit.removeObserver(MessageTypes.OnClearLevel4,OnClearLevel4);
+    }
+
     IEnumerator GetAvatar()
     {
         // Polls every 0.3 s until the addon catalogue has entries. With an empty catalogue this

@@ -29,8 +29,7 @@ public class ResourceBackgroundShapeView : MonoBehaviour
 		background.color = ChangeColorBrightness(player.Color, 0.7f);
 		foreground.color = player.Color;
 
-		// The highlight is optional. The active variant and Hide never touch it, so once enabled
-		// it stays on.
+		// The highlight is optional. The active variant leaves it as it is; Hide turns it off.
 		if (highlight)
 		{
 			highlight.enabled = true;
@@ -54,6 +53,10 @@ public class ResourceBackgroundShapeView : MonoBehaviour
 	{
 		background.enabled = false;
 		foreground.enabled = false;
+		if (highlight)
+		{
+			highlight.enabled = false;
+		}
 	}
 
 	public static Color ChangeColorBrightness(Color color, float correctionFactor)

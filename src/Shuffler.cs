@@ -26,12 +26,13 @@ public class Shuffler : MonoBehaviour {
 
         activeElementCount = UnityEngine.Random.Range(0, childrenCount);
 
-		// Retries until no sibling shares the index; this never ends if siblings take every index.
+		// Steps on from the drawn index until no sibling shares it; when siblings take every
+		// index, the last one tried is kept.
 		if (inTileDiversityCheck)
 		{
-			while (!IsIndexDifferent(activeElementCount))
+			for (int tries = 1; tries < childrenCount && !IsIndexDifferent(activeElementCount); tries++)
 			{
-				activeElementCount = UnityEngine.Random.Range(0, childrenCount);
+				activeElementCount = (activeElementCount + 1) % childrenCount;
 			}
 		}
 		

@@ -91,6 +91,7 @@ public class StackPreviewView : ExtendedMonoBehaviour, IConfirmation
         {
             CurrentTileView = Singleton<BoardView>.Instance.Tiles.Find(i => i.key == CurrentTile.GetSide(side).Key);
             CurrentTileImage.sprite = CurrentTileView.SpriteRenderer.sprite;
+            CurrentTileImage.enabled = true;
             CurrentTileView.currSide = side;
             CurrentTileSide = side;
             Invoke("DelayedClone", 0.1f);
@@ -125,6 +126,8 @@ public class StackPreviewView : ExtendedMonoBehaviour, IConfirmation
                 CurrentTileSide = TileSideType.Side_A;
             }
             CurrentTileImage.sprite = CurrentTileView.SpriteRenderer.sprite;
+            // Shown again after the stack was empty, as after a restart at a game's end.
+            CurrentTileImage.enabled = true;
             Invoke("DelayedClone", 0.1f);
         }
         else

@@ -25,11 +25,14 @@ public class TapAndHoldModalWindow : ModalWindowView
 
 
 	/// <summary>
-	/// Resets any countdown and response target from a previous showing, so a plain Show never
-	/// starts the research countdown.
+	/// Stops and resets any countdown, fade and response target from a previous showing, so a
+	/// plain Show never runs the research countdown nor is hidden by an earlier fade-out.
 	/// </summary>
 	public void Show(string description, float delay, float fadeIn, float fadeOut, Vector2 size)
 	{
+		this.StopCoroutine("FadeIn");
+		this.StopCoroutine("FadeOut");
+		this.StopCoroutine("Coldown");
 		WindowRectTransform.anchoredPosition = this.OriginalPosition;
         _responseObject = null;
         _coldownTime = 0;

@@ -391,6 +391,41 @@ public class TileEditorController : MonoBehaviour
     /// </summary>
     void CheckDLC()
     {
+        if (wormholeCenter != _wormholeCenter)
+        {
+            tileEditor.UpdateTile(TileElementType.WORMHOLE, TileElementAreaType.CENTER, wormholeCenter);
+            _wormholeCenter = wormholeCenter;
+        }
+        if (wormholeBottom != _wormholeBottom)
+        {
+            tileEditor.UpdateTile(TileElementType.WORMHOLE, TileElementAreaType.BOTTOM, wormholeBottom);
+            _wormholeBottom = wormholeBottom;
+        }
+        if (wormholeTopLeft != _wormholeTopLeft)
+        {
+            tileEditor.UpdateTile(TileElementType.WORMHOLE, TileElementAreaType.TOP_LEFT, wormholeTopLeft);
+            _wormholeTopLeft = wormholeTopLeft;
+        }
+        if (wormholeTopRight != _wormholeTopRight)
+        {
+            tileEditor.UpdateTile(TileElementType.WORMHOLE, TileElementAreaType.TOP_RIGHT, wormholeTopRight);
+            _wormholeTopRight = wormholeTopRight;
+        }
+        if (wormholeTop != _wormholeTop)
+        {
+            tileEditor.UpdateTile(TileElementType.WORMHOLE, TileElementAreaType.TOP, wormholeTop);
+            _wormholeTop = wormholeTop;
+        }
+        if (wormholeLeft != _wormholeLeft)
+        {
+            tileEditor.UpdateTile(TileElementType.WORMHOLE, TileElementAreaType.LEFT, wormholeLeft);
+            _wormholeLeft = wormholeLeft;
+        }
+        if (wormholeRight != _wormholeRight)
+        {
+            tileEditor.UpdateTile(TileElementType.WORMHOLE, TileElementAreaType.RIGHT, wormholeRight);
+            _wormholeRight = wormholeRight;
+        }
         if (sunCenter != _sunCenter)
         {
             tileEditor.UpdateTile(TileElementType.SUN, TileElementAreaType.CENTER, sunCenter);

@@ -56,9 +56,18 @@ public class TileView : ExtendedMonoBehaviour
     {
         base.OnEnable();
         // Neither observer is removed when the tile is disabled, so a hidden tile is still updated
-        // when a new tile is placed, and the clear message brings it back to the deck.
+        // when a new tile is placed, and the clear message brings it back to the deck; enabled
+        // again, the tile hears each message once.
+        MessageKit<MoveData>.removeObserver(BoardNewMoveMessage, OnBoardNewMove);
+        MessageKit.removeObserver(ClearMessage, OnClear);
         MessageKit<MoveData>.addObserver(BoardNewMoveMessage, OnBoardNewMove);
         MessageKit.addObserver(ClearMessage, OnClear);
+    }
+
+    private void OnDestroy()
+    {
+        MessageKit<MoveData>.removeObserver(BoardNewMoveMessage, OnBoardNewMove);
+        MessageKit.removeObserver(ClearMessage, OnClear);
     }
 
     private void OnClear()

@@ -22,12 +22,19 @@ public class TurnStageView : MonoBehaviour
 
     void Start()
     {
-        // Instance is the last TurnStageView to start; observers are never removed.
+        // Instance is the last TurnStageView to start; the observers go with the view.
         Instance = this;
         MessageKit<TurnState>.addObserver(MessageTypes.OnTurnStateChanged, InstanceOnOnTurnStateChanged);
         MessageKit.addObserver(MessageTypes.OnActionNewEmissaryCanceled, OnActioNNewEmissaryCanceled);
         MessageKit.addObserver(MessageTypes.OnShowEmissariesToReturn, OnReturnEmissaries);
         
+    }
+
+    void OnDestroy()
+    {
+        MessageKit<TurnState>.removeObserver(MessageTypes.OnTurnStateChanged, InstanceOnOnTurnStateChanged);
+        MessageKit.removeObserver(MessageTypes.OnActionNewEmissaryCanceled, OnActioNNewEmissaryCanceled);
+        MessageKit.removeObserver(MessageTypes.OnShowEmissariesToReturn, OnReturnEmissaries);
     }
 
     private void InstanceOnOnTurnStateChanged(TurnState state)

@@ -47,6 +47,14 @@ public class UIManager : Singleton<UIManager>
         }
     }
 
+    private void OnDestroy()
+    {
+        MessageKit<TurnState>.removeObserver(2, _InstanceOnOnTurnStateChanged);
+        MessageKit.removeObserver(8, _InstanceOnOnGameOver);
+        MessageKit.removeObserver(101, _ShowProcessingWindow);
+        MessageKit.removeObserver(102, _HideProcessingWindow);
+    }
+
     public void _ShowPanel(PanelType panelType)
     {
         panelsManager.ShowPanel(panelType, 0f);

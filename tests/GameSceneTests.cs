@@ -266,6 +266,12 @@ namespace Tests
             Assert.Equal("Emissaries: 1", fight.Players.Single(p => p.PlayerId == 1).EmissaryCountText.text);
             Assert.Equal("Emissaries: 0", fight.Players.Single(p => p.PlayerId == 2).EmissaryCountText.text);
 
+            // Closed while its replay runs, the window shows no more players.
+            Do("call UI/Windows/CloseArea CloseAreaFightView.CloseWindow");
+            fight.ShowFromButton(nebula);
+            Do("wait 0.5", "call UI/Windows/CloseArea CloseAreaFightView.CloseWindow", "wait 5");
+            Assert.All(fight.Players, p => Assert.False(p.gameObject.activeSelf));
+
             // The window closes when the turn passes on.
             PlaceTile("FIRST", false, 16, 9);
             Research();
@@ -303,6 +309,7 @@ namespace Tests
             Assert.True(Board.TilesInDecks.Count > Deck.Split(';').Length);
             Assert.Equal(0, Workflow.Players[0].TotalScore);
             Assert.Equal(tileViews, BoardView.Instance.Tiles.Count);
+            Assert.True(Program.Find(Hud + "StackFIRST").GetComponent<StackPreviewView>().CurrentTileImage.enabled);
             PlaceFirstTileAnywhere();
             Research();
             Do("call UI/Windows/IngameMenu IngameMenuModalWindowView.GoToMainMenu", "wait 3",
@@ -452,6 +459,7 @@ namespace Tests
             Assert.Contains("PLANET CENTER", Art(SideArt("GoT#1A")));
             Assert.DoesNotContain(Art(SideArt("GoT#1A")), p => p.StartsWith("NEBULA"));
             Assert.Contains(Art(SideArt("GoT#1B")), p => p.StartsWith("NEBULA"));
+            Assert.Contains("WORMHOLE CENTER", Art(SideArt("GoT#55A")));
             var planets = SideArt("GoT#6A").GetComponentsInChildren<Shuffler>();
             Assert.Equal(3, planets.Select(p => p.activeElementCount).Distinct().Count());
 
@@ -767,6 +775,23 @@ namespace Tests
             Assert.Equal(2, nebula.FightData.FightPoints[0]);
             Assert.Equal(emissaries + 1, player2.GetAvailableEmissary);
             Assert.Null(CellView(15, 10).GridCellLogic.CurrentTileSide.EmissarySlot.Emissary);
+        }
+
+        [Fact]
+        public void ANebulaClosedRoundACrystalKeepsEveryTileForItsScore()
+        {
+            // Tile 52 side A is a crystal with two nebula edges.
+            StartGame("GoT#1;GoT#52;GoT#11", AiType.None, AiType.None);
+            PlaceTile("FIRST", true, 15, 9, 1);
+            Research();
+            PlaceTile("SECOUND", false, 15, 10);
+            Research();
+            PlaceTile("FIRST", true, 16, 10);
+            Research();
+
+            var nebula = Board.ClosedArea.NebulaAreas.Single();
+            Assert.Equal(3, nebula.Tiles.Count);
+            Assert.Contains(nebula.Minerals, m => m.IsBig);
         }
 
         [Fact]

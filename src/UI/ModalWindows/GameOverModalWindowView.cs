@@ -17,6 +17,11 @@ namespace UI.ModalWindows
             MessageKit.addObserver(8, Show);
         }
 
+        void OnDestroy()
+        {
+            MessageKit.removeObserver(8, Show);
+        }
+
         public override void Show()
         {
             if (!CampaignManager.IsCampaignGame)

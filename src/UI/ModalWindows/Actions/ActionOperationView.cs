@@ -47,6 +47,14 @@ namespace UI.ModalWindows.Actions
             _rectTransform = GetComponent<RectTransform>();
         }
 
+        private void OnDestroy()
+        {
+            MessageKit<Player>.removeObserver(4, Instance_OnNextPlayerTurn);
+            MessageKit<TurnState>.removeObserver(2, OnTurnStatusChanged);
+            MessageKit.removeObserver(123, AllowOnlyNebulaClosing);
+            MessageKit.removeObserver(124, AllowOnlySpaceClosing);
+        }
+
         private void OnTurnStatusChanged(TurnState obj)
         {
             if (obj != TurnState.Action && CancelButton != null && CancelButton.activeSelf)

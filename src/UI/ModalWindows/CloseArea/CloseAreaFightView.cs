@@ -80,9 +80,15 @@ namespace UI.ModalWindows.CloseArea
             _canvas = GetComponent<CanvasGroup>();
             _animator = GetComponent<Animator>();
             // Hide is wired to two MessageKit messages so the window closes on either event; the
-            // observers are never removed here.
+            // observers go with the window.
             MessageKit.addObserver(16, Hide);
             MessageKit<Player>.addObserver(4, ResetViewVisibility);
+        }
+
+        void OnDestroy()
+        {
+            MessageKit.removeObserver(16, Hide);
+            MessageKit<Player>.removeObserver(4, ResetViewVisibility);
         }
 
         void ResetViewVisibility(Player nextPlayer)
@@ -109,8 +115,8 @@ namespace UI.ModalWindows.CloseArea
             Container.SetActive(true);
             _animator.SetTrigger("ShowWindow");
             // The replay coroutine starts before the area-specific panel is chosen, so it runs for
-            // every area type.
-            StartCoroutine(ShowPlayers(area));
+            // every area type; it is started by name, so Hide can stop it.
+            StartCoroutine("ShowPlayers", area);
             ButtonForceHideWindow.SetActive(true);
 
             // Only one area panel is shown: the first matching type wins and returns.
@@ -121,9 +127,7 @@ namespace UI.ModalWindows.CloseArea
             if (nebulaArea != null) { ShowNebula(nebulaArea); return; }
 
             var outerSpaceArea = area as EmptySpaceArea;
-            // This branch tests the view field, not the cast result, so it runs for any area that
-            // is neither planetary nor nebula and may pass null to ShowOuterSpace.
-            if (OuterSpaceView != null) { ShowOuterSpace(outerSpaceArea); return; }
+            if (outerSpaceArea != null) { ShowOuterSpace(outerSpaceArea); return; }
         }
 
         /// <summary>
@@ -167,8 +171,7 @@ namespace UI.ModalWindows.CloseArea
             NebulaView.Hide();
             OuterSpaceView.Hide();
             Container.SetActive(false);
-            // StopCoroutine by name only stops coroutines started by name; ShowPlayers is started
-            // with an IEnumerator.
+            // The replay, started by name in Show, stops with the window.
             StopCoroutine("ShowPlayers");
 
             foreach (var player in Players)
