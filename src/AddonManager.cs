@@ -102,9 +102,14 @@ public class AddonManager : Singleton<AddonManager>
                     {
                         ContentUrl[item.ItemId + "Icon"] = urlResult.URL;
                     },
-                    GOTNetworkManager.OnPlayFabError);
+                    error =>
+                    {
+                        // A refused URL is recorded as missing, so the wait below ends.
+                        ContentUrl[item.ItemId + "Icon"] = null;
+                        GOTNetworkManager.OnPlayFabError(error);
+                    });
 
-                    // Waits one frame at a time until the URL callback has added the key. The next
+                    // Waits one frame at a time until either callback has added the key. The next
                     // request is sent only after this one has answered.
                     while (!ContentUrl.ContainsKey(item.ItemId + "Icon"))
                     {
@@ -131,7 +136,12 @@ public class AddonManager : Singleton<AddonManager>
                      {
                          ContentUrl[item.ItemId + "Icon"] = urlResult.URL;
                      },
-                     GOTNetworkManager.OnPlayFabError);
+                     error =>
+                     {
+                         // A refused URL is recorded as missing, so the wait below ends.
+                         ContentUrl[item.ItemId + "Icon"] = null;
+                         GOTNetworkManager.OnPlayFabError(error);
+                     });
 
 
 
@@ -157,7 +167,12 @@ public class AddonManager : Singleton<AddonManager>
                     {
                         ContentUrl[item.ItemId + "Mini"] = urlResult.URL;
                     },
-                    GOTNetworkManager.OnPlayFabError);
+                    error =>
+                    {
+                        // A refused URL is recorded as missing, so the wait below ends.
+                        ContentUrl[item.ItemId + "Mini"] = null;
+                        GOTNetworkManager.OnPlayFabError(error);
+                    });
 
                     while (!ContentUrl.ContainsKey(item.ItemId + "Mini"))
                     {
@@ -176,7 +191,12 @@ public class AddonManager : Singleton<AddonManager>
                     {
                         ContentUrl[item.ItemId + "Full"] = urlResult.URL;
                     },
-                    GOTNetworkManager.OnPlayFabError);
+                    error =>
+                    {
+                        // A refused URL is recorded as missing, so the wait below ends.
+                        ContentUrl[item.ItemId + "Full"] = null;
+                        GOTNetworkManager.OnPlayFabError(error);
+                    });
 
                     while (!ContentUrl.ContainsKey(item.ItemId + "Full"))
                     {
@@ -269,7 +289,8 @@ public class AddonManager : Singleton<AddonManager>
         }
         else
         {
-            return AddonManager.Instance.Items.Find(itm => itm.Id == "avatar_" + friend.AvatarId).IconSprite;
+            // An avatar not loaded falls back to the default one.
+            return GetAvatarByAvatarId(friend.AvatarId.ToString());
         }
     }
 
@@ -329,8 +350,9 @@ public class AddonManager : Singleton<AddonManager>
         }
         else
         {
-            // Without a catalog entry, customData stays an empty string.
+            // Without a catalog entry there are no files to fetch.
             GameAnalytics.NewErrorEvent(GAErrorSeverity.Error, "Server element missing: " + item.Id);
+            yield break;
         }
 
         var attributes = Json.Deserialize(customData) as Dictionary<string, object>;

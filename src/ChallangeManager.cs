@@ -278,6 +278,7 @@ public class ChallangeManager : IConfirmation
     {
         int _challangePlayerAvatar = 0;
         string _challangePlayerDisplayName = string.Empty;
+        bool _answered = false;
 
         PlayFabClientAPI.GetUserCombinedInfo(new GetUserCombinedInfoRequest()
         {
@@ -286,12 +287,14 @@ public class ChallangeManager : IConfirmation
             GetReadOnlyData = false,
             UserDataKeys = new List<string> { PlayerUserDataKeys.AvatarId }
         }, result => {
+            // Marked first, so a reply that cannot be read still ends the wait below.
+            _answered = true;
             _challangePlayerDisplayName = result.AccountInfo.TitleInfo.DisplayName;
 
             if (result.Data.ContainsKey(PlayerUserDataKeys.AvatarId))
             {
                 string _unzipedString = Zipper.UnzipStringToString(result.Data[PlayerUserDataKeys.AvatarId].Value);
-                _challangePlayerAvatar =  int.Parse(_unzipedString);
+                int.TryParse(_unzipedString, out _challangePlayerAvatar);
 
                 if (_challangePlayerAvatar == 0)
                     _challangePlayerAvatar = -1;
@@ -299,13 +302,21 @@ public class ChallangeManager : IConfirmation
             else
                 _challangePlayerAvatar = -1;
         },
-         null);
+         error =>
+         {
+             _answered = true;
+             GOTNetworkManager.OnPlayFabError(error);
+         });
 
 
-        while(string.IsNullOrEmpty(_challangePlayerDisplayName) || _challangePlayerAvatar == 0)
+        // An opponent without a display name is challenged all the same; a refused or unreadable
+        // reply leaves the avatar at 0, and no challenge is made.
+        while(!_answered)
         {
             yield return new UnityEngine.WaitForSeconds(0.1f);
         }
+        if (_challangePlayerAvatar == 0)
+            yield break;
 
         List<ChallangePlayer> tmp_list = new List<ChallangePlayer>();
         tmp_list.Add(new ChallangePlayer()

@@ -21,6 +21,11 @@ public class PlayerInventoryText : MonoBehaviour {
             GOTNetworkManager.Economy.RefreshUserInventory();
     }
 
+    void OnDestroy()
+    {
+        MessageKit<GetUserInventoryResult>.removeObserver(MessageTypes.OnGetUserInventory, OnGetUserInventory);
+    }
+
     void OnGetUserInventory(GetUserInventoryResult result)
     {
         // The dictionary indexer throws if Key is missing from the result.

@@ -23,9 +23,16 @@ public class PlayerTitleDataText : MonoBehaviour
             GOTNetworkManager.PlayerAccount.RefreshAllTitleData();
     }
 
+    void OnDestroy()
+    {
+        MessageKit<Dictionary<string, int>>.removeObserver(MessageTypes.OnPlayerTitleDataRefresh, OnGetUserInventory);
+    }
+
     void OnGetUserInventory(Dictionary<string, int> result)
     {
-        // Throws KeyNotFoundException if the refreshed data has no Key.
-        Text.text = Prefix + " " + result[Key];
+        // Data without Key, as a new player's, shows 0.
+        int value;
+        result.TryGetValue(Key, out value);
+        Text.text = Prefix + " " + value;
     }
 }

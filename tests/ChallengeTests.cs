@@ -130,6 +130,15 @@ namespace Tests
             Confirm();
             Assert.Equal(Translate.GetTranslate("CHALLENGE_ALREADY_EXIST"), Information);
             Assert.Single(GOTNetworkManager.ChallangeManager.Challanges);
+
+            // A player who never chose a display name, as matchmaking may find, is challenged too.
+            string deneb = null;
+            PlayFab.PlayFabClientAPI.RegisterPlayFabUser(new PlayFab.ClientModels.RegisterPlayFabUserRequest { Username = "Deneb", Email = "deneb@example.com", Password = "Secret12" },
+                r => deneb = r.PlayFabId, null);
+            Do("wait 1");
+            GOTNetworkManager.ChallangeManager.CreateChallange(deneb, null);
+            Do("wait 2");
+            Assert.Equal(2, GOTNetworkManager.ChallangeManager.Challanges.Count);
         }
 
         [Fact]
@@ -173,6 +182,30 @@ namespace Tests
             Confirm();
             Assert.Empty(GOTNetworkManager.ChallangeManager.Challanges);
             Assert.Empty(Program.Find(Challenges + "/GamesContainerGrid").GetComponentsInChildren<ChallengeRowView>());
+        }
+
+        [Fact]
+        public void AnAvatarChosenAcceptsOnlyTheChallengeThatAskedForIt()
+        {
+            VegaChallengesRigel();
+            var rigel = GOTNetworkManager.PlayerAccount.Friends.Single().FriendPlayFabId;
+            Register("Deneb", "deneb@example.com");
+            LogIn("Deneb", "Secret12");
+            GOTNetworkManager.ChallangeManager.CreateChallange(rigel, null);
+            Do("wait 2");
+
+            // Rigel begins to accept one challenge, closes the avatar picker, and accepts the other.
+            // Opened after the friends panel, the list is opened twice, as RigelAccepts does.
+            LogIn("Rigel", "Secret12");
+            ChallengeRows();
+            ChallengeRows();
+            const string row = Challenges + "/GamesContainerGrid/ChallengeRow(Clone)";
+            Do("call " + row + " ChallengeRowView.PlayChallenge");
+            Confirm();
+            Do("call UI UIButtonManager._HideModalWindow UI/Windows/AvatarPicker", "call " + row + "#2 ChallengeRowView.PlayChallenge");
+            Confirm();
+            Do("click UI/Windows/AvatarPicker/AvatarPicker/Button1", "wait 2");
+            Assert.Single(GOTNetworkManager.ChallangeManager.GetChallangeWhereIWasChallanged(ChallangeStatus.Accepted));
         }
 
         [Fact]

@@ -20,10 +20,17 @@ namespace UI.ModalWindows
         protected override void Start()
         {
             base.Start();
-            // These observers are added once in Start and never removed, so any PlayFab error on
-            // message 20 shows a message while this view exists.
+            // These observers are added once in Start and removed when the view is destroyed, so
+            // any PlayFab error on message 20 shows a message while this view exists.
             Prime31.MessageKitNamespace.MessageKit<PlayFabError>.addObserver(20, OnPlayFabErrorHandler);
             Prime31.MessageKitNamespace.MessageKit.addObserver(40, OnFriendAddedSuccessfull);
+        }
+
+        void OnDestroy()
+        {
+            Prime31.MessageKitNamespace.MessageKit<PlayFabError>.removeObserver(20, OnPlayFabErrorHandler);
+            Prime31.MessageKitNamespace.MessageKit.removeObserver(40, OnFriendAddedSuccessfull);
+            Prime31.MessageKitNamespace.MessageKit<List<FriendInfo>>.removeObserver(42, OnFriendListRecieved);
         }
 
         public override void Show()

@@ -34,7 +34,9 @@ namespace UI.ModalWindows
             MessageKit<List<FriendInfo>>.addObserver(42, OnFriendListRecieved);
             MessageKit<string>.addObserver(1043, Hide);
             base.Show();
-            StartCoroutine(LoadFriends());
+            // Started by name, so a list that arrives while it runs starts it anew.
+            StopCoroutine("LoadFriends");
+            StartCoroutine("LoadFriends");
         }
 
         private void Hide(string parameter)
@@ -59,7 +61,8 @@ namespace UI.ModalWindows
 
         public void Refresh()
         {
-            StartCoroutine(LoadFriends());
+            StopCoroutine("LoadFriends");
+            StartCoroutine("LoadFriends");
         }
 
         protected System.Collections.IEnumerator LoadFriends()

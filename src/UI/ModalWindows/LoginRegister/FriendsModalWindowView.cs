@@ -148,10 +148,12 @@ namespace UI.ModalWindows.LoginRegister
             addFriendContents.gameObject.SetActive(true);
             // Each status check answers later through message 63 or 64, so the colours only show
             // on the next rebuild of the list.
-            foreach (FriendInfo fInfo in GOTNetworkManager.PlayerAccount.Friends)
-            {
-                GOTNetworkManager.CheckUserOnlineStatus(fInfo.FriendPlayFabId);
-            }
+            // The list is null until the friends are received, as LoadFriends allows.
+            if (GOTNetworkManager.PlayerAccount.Friends != null)
+                foreach (FriendInfo fInfo in GOTNetworkManager.PlayerAccount.Friends)
+                {
+                    GOTNetworkManager.CheckUserOnlineStatus(fInfo.FriendPlayFabId);
+                }
         }
 
         public void OnFrindsListPressed()
@@ -344,10 +346,12 @@ namespace UI.ModalWindows.LoginRegister
             addFriendContents.gameObject.SetActive(false);
             actionsPopup.gameObject.SetActive(false);
             ShowChallenges();
-            foreach (FriendInfo fInfo in GOTNetworkManager.PlayerAccount.Friends)
-            {
-                GOTNetworkManager.CheckUserOnlineStatus(fInfo.FriendPlayFabId);
-            }
+            // The list is null until the friends are received, as LoadFriends allows.
+            if (GOTNetworkManager.PlayerAccount.Friends != null)
+                foreach (FriendInfo fInfo in GOTNetworkManager.PlayerAccount.Friends)
+                {
+                    GOTNetworkManager.CheckUserOnlineStatus(fInfo.FriendPlayFabId);
+                }
         }
 
         void ShowChallenges()

@@ -46,10 +46,14 @@ namespace UI.ModalWindows.LoginRegister {
 
 		/// <summary>
 		/// Only the login event is removed here; the account info handler stays attached to the
-		/// static event.
+		/// static event until the button is destroyed.
 		/// </summary>
 		void OnDisable () {
 			GOTNetworkManager.OnPlayerLoginSuccess -= GOTNetworkManager_OnPlayerLoginSuccess;
+		}
+
+		void OnDestroy () {
+			GOTNetworkManager.OnPlayerAccountInvoReceived -= GOTNetworkManager_OnPlayerInfoReceived;
 		}
 	}
 }

@@ -24,6 +24,10 @@ namespace Assets.Scripts.UI.Panels_components.Challenges
         private DialogMode _dialogMode = DialogMode.REMOVE;
         private Enums.NetworkGameStatus _gameStatus;
         private string _playFabId;
+        /// <summary>
+        /// The row whose acceptance waits for an avatar from the picker.
+        /// </summary>
+        private static ChallengeRowView _rowAwaitingAvatar;
         public Text OnlineText;
         public Image OpponentAvatarImage;
         public Text StatusText;
@@ -120,16 +124,16 @@ namespace Assets.Scripts.UI.Panels_components.Challenges
         /// Presence events are matched against _playFabId. Rows that have not yet received a
         /// request ignore them.
         /// </summary>
-        protected override void Start()
+        protected override void OnEnable()
         {
-            base.Start();
+            base.OnEnable();
             MessageKit<string>.addObserver(MessageTypes.OnPlayerIsOnline, OnPlayerIsOnline);
             MessageKit<string>.addObserver(MessageTypes.OnPlayerIsOffline, OnPlayerIsOffline);
         }
 
         /// <summary>
-        /// Unsubscribes on disable, but subscribes only in Start. A row that is disabled and then
-        /// re-enabled stops receiving presence updates.
+        /// Unsubscribes on disable and subscribes again on enable, so a row shown again keeps
+        /// receiving presence updates.
         /// </summary>
         protected override void OnDisable()
         {
@@ -179,7 +183,11 @@ namespace Assets.Scripts.UI.Panels_components.Challenges
                     break;
                 case DialogMode.ACCEPT_CHALLENGE:
                     // Accepting the challenge finishes in OnAvatarSelected, once the player has
-                    // chosen an avatar in the picker.
+                    // chosen an avatar in the picker; a row whose picker was closed unused, even
+                    // one a rebuilt list has destroyed since, no longer waits for it.
+                    if (!ReferenceEquals(_rowAwaitingAvatar, null))
+                        MessageKit<int, string>.removeObserver(MessageTypes.OnAvatarSelected, _rowAwaitingAvatar.OnAvatarSelected);
+                    _rowAwaitingAvatar = this;
                     MessageKit<int, string>.addObserver(MessageTypes.OnAvatarSelected, OnAvatarSelected);
                     Singleton<UIManager>.Instance._ShowModalWindow(ModalWindowType.ModalAvatarIconPicker);
                     break;

@@ -131,6 +131,8 @@ namespace Assets.Scripts.UI.Panels_components.Challenges
 
         public void OnPendingPressed()
         {
+            // A rebuild replaces one still in progress.
+            StopAllCoroutines();
             StartCoroutine(RefreshChallengeListCoroutine(true));
         }
 
@@ -188,6 +190,7 @@ namespace Assets.Scripts.UI.Panels_components.Challenges
 
         private void OnPlayerFoundInMatchmaking(string playFabId)
         {
+            StopAllCoroutines();
             StartCoroutine(RefreshChallengeListCoroutine());
         }
 
