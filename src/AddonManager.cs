@@ -102,12 +102,7 @@ public class AddonManager : Singleton<AddonManager>
                     {
                         ContentUrl[item.ItemId + "Icon"] = urlResult.URL;
                     },
-                    error =>
-                    {
-                        // A refused URL is recorded as missing, so the wait below ends.
-                        ContentUrl[item.ItemId + "Icon"] = null;
-                        GOTNetworkManager.OnPlayFabError(error);
-                    });
+                    OnUrlRefused(item.ItemId + "Icon"));
 
                     // Waits one frame at a time until either callback has added the key. The next
                     // request is sent only after this one has answered.
@@ -136,12 +131,7 @@ public class AddonManager : Singleton<AddonManager>
                      {
                          ContentUrl[item.ItemId + "Icon"] = urlResult.URL;
                      },
-                     error =>
-                     {
-                         // A refused URL is recorded as missing, so the wait below ends.
-                         ContentUrl[item.ItemId + "Icon"] = null;
-                         GOTNetworkManager.OnPlayFabError(error);
-                     });
+                     OnUrlRefused(item.ItemId + "Icon"));
 
 
 
@@ -167,12 +157,7 @@ public class AddonManager : Singleton<AddonManager>
                     {
                         ContentUrl[item.ItemId + "Mini"] = urlResult.URL;
                     },
-                    error =>
-                    {
-                        // A refused URL is recorded as missing, so the wait below ends.
-                        ContentUrl[item.ItemId + "Mini"] = null;
-                        GOTNetworkManager.OnPlayFabError(error);
-                    });
+                    OnUrlRefused(item.ItemId + "Mini"));
 
                     while (!ContentUrl.ContainsKey(item.ItemId + "Mini"))
                     {
@@ -191,12 +176,7 @@ public class AddonManager : Singleton<AddonManager>
                     {
                         ContentUrl[item.ItemId + "Full"] = urlResult.URL;
                     },
-                    error =>
-                    {
-                        // A refused URL is recorded as missing, so the wait below ends.
-                        ContentUrl[item.ItemId + "Full"] = null;
-                        GOTNetworkManager.OnPlayFabError(error);
-                    });
+                    OnUrlRefused(item.ItemId + "Full"));
 
                     while (!ContentUrl.ContainsKey(item.ItemId + "Full"))
                     {
@@ -207,6 +187,18 @@ public class AddonManager : Singleton<AddonManager>
         }
 
         StartCoroutine("FetchCatalogItems");
+    }
+
+    /// <summary>
+    /// A refused URL is recorded as missing under its key, so the wait for it ends.
+    /// </summary>
+    Action<PlayFabError> OnUrlRefused(string key)
+    {
+        return error =>
+        {
+            ContentUrl[key] = null;
+            GOTNetworkManager.OnPlayFabError(error);
+        };
     }
 
     /// <summary>
