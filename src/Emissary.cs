@@ -26,12 +26,12 @@ public class Emissary
     /// </summary>
     public bool CanBeUpgradeToResearchStation
     {
-        get { return CurrentLevel == 1 ? true : false; }
+        get { return CurrentLevel == 1; }
     }
 
     public bool CanBeUpgradeToSpaceStation
     {
-        get { return CurrentLevel == 2 ? true : false; }
+        get { return CurrentLevel == 2; }
     }
 
     /// <summary>

@@ -103,8 +103,6 @@ public class GameWorkflow : Singleton<GameWorkflow>
                 StartCoroutine(AiTurn());
             }
 
-            var aiCount = Players.Count(i => i.IsAi);
-
             TurnState = TurnState.AddTileToBoard;
         }
         else
@@ -339,11 +337,10 @@ public class GameWorkflow : Singleton<GameWorkflow>
                     {
                         // A failure while spawning the history button is logged and reported, but
                         // scoring carries on so the turn is not stuck.
-                        var ex = e;
-                        Debug.LogError(ex.Message);
+                        Debug.LogError(e.Message);
                         Analytics.CustomEvent("Error displaying SpawnButtonArea", new Dictionary<string, object>
                         {
-                            {"ErrorBody", ex}
+                            {"ErrorBody", e}
                         });
                     }
 

@@ -6,6 +6,7 @@ using Assets.Scripts.Extensions;
 using Campaign.Logic;
 using GameBoard.Logic;
 using GameBoard.Logic.Areas;
+using Prime31.MessageKitNamespace;
 using UnityEngine;
 
 /// <summary>
@@ -21,7 +22,7 @@ public class Player
 
     /// <summary>
     /// Creates one emissary per allowed slot, with ids 0 to emissary-1, and subscribes to
-    /// MessageKit message 212 to reset state.
+    /// OnClearLevel2 to reset state.
     /// </summary>
     public Player(int emissary, int researchStation, int spaceStation, int playerId, AiType aiType, Color color)
     {
@@ -44,8 +45,8 @@ public class Player
 
         Minerals = new List<Mineral>();
 
-        // OnClear removes the observer, as the players are dropped after each 212 reset.
-        Prime31.MessageKitNamespace.MessageKit.addObserver(212, OnClear);
+        // OnClear removes the observer, as the players are dropped after each OnClearLevel2 reset.
+        MessageKit.addObserver(MessageTypes.OnClearLevel2, OnClear);
     }
 
     public Player(int emissary, int researchStation, int spaceStation, int playerId, AiType aiType, Color color, PlayerNetwork playerNetwork) : this(emissary, researchStation, spaceStation, playerId, aiType, color)
@@ -193,7 +194,7 @@ public class Player
         // level.
         Emissares.ForEach(i => i.DeUse());
         ClosedAreas.Clear();
-        Prime31.MessageKitNamespace.MessageKit.removeObserver(212, OnClear);
+        MessageKit.removeObserver(MessageTypes.OnClearLevel2, OnClear);
     }
 
     /// <summary>

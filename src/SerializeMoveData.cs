@@ -85,11 +85,11 @@ public class SerializeMoveData
     {
         JsonSaveData.Moves = new SaveMoveDataTemplate[Board.Moves.Count(i => i.MoveType != GameBoard.Logic.MoveType.NewTileInPreviewOnBoard)];
 
-        var aiType = Board.Moves.FindAll(i => i.MoveType != GameBoard.Logic.MoveType.NewTileInPreviewOnBoard);
+        var moves = Board.Moves.FindAll(i => i.MoveType != GameBoard.Logic.MoveType.NewTileInPreviewOnBoard);
 
         for (int i = 0; i < JsonSaveData.Moves.Length; i++)
         {
-            MoveData move = aiType[i];
+            MoveData move = moves[i];
 
             JsonSaveData.Moves[i] = new SaveMoveDataTemplate();
 
@@ -171,9 +171,7 @@ public class SerializeMoveData
     /// </summary>
     public static SaveDataTemplate SerializeGame(bool getNextPlayerTurn = false)
     {
-        var time = DateTime.UtcNow;
-
-        JsonSaveData.TimeStemp = time.ToString(CultureInfo.InvariantCulture);
+        JsonSaveData.TimeStemp = DateTime.UtcNow.ToString(CultureInfo.InvariantCulture);
 
         if (!GameWorkflow.Configuration.IsChallangeGame)
         {

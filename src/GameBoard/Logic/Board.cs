@@ -138,7 +138,7 @@ namespace GameBoard.Logic
             if (loading)
             {
                 IsBoardLoadingFromSave = true;
-                MessageKit.post(205);
+                MessageKit.post(MessageTypes.OnBoardLoadFromSaveStarted);
             }
         }
 
@@ -158,10 +158,10 @@ namespace GameBoard.Logic
             IsReady = true;
 
             // -- Safely fire the board initialized event.
-            MessageKit.post(0);
-            MessageKit.addObserver(23, OnGamePreparationToRestart);
-            MessageKit.addObserver(24, OnGameRestart);
-            MessageKit.addObserver(211, OnClear);
+            MessageKit.post(MessageTypes.OnBoardInit);
+            MessageKit.addObserver(MessageTypes.OnGamePreparationToRestart, OnGamePreparationToRestart);
+            MessageKit.addObserver(MessageTypes.OnGameRestart, OnGameRestart);
+            MessageKit.addObserver(MessageTypes.OnClearLevel, OnClear);
         }
 
         /// <summary>
@@ -229,9 +229,9 @@ namespace GameBoard.Logic
             }
         }
 
-        private static void BuildDeck(String deckKey, TextAsset cvsDeckPath, List<ExcludeType> excludes)
+        private static void BuildDeck(String deckKey, TextAsset csvDeck, List<ExcludeType> excludes)
         {
-            Decks.Add(deckKey, new Deck(cvsDeckPath, deckKey, excludes));
+            Decks.Add(deckKey, new Deck(csvDeck, deckKey, excludes));
         }
 
 
@@ -278,7 +278,7 @@ namespace GameBoard.Logic
             if (InitializingListsAndDictionaries)
                 InitializeListsAndDictionaries(GameConfiguration.Instance.DecksConfiguration, new List<ExcludeType>());
 
-            List<string> shuffledTilesKeys = System.Linq.Enumerable.ToList(System.Linq.Enumerable.Select(TilesInDecks, tile => tile.KeyPrefix));
+            List<string> shuffledTilesKeys = TilesInDecks.Select(tile => tile.KeyPrefix).ToList();
 
 
             StringBuilder sb = new StringBuilder();
@@ -309,7 +309,7 @@ namespace GameBoard.Logic
         /// </summary>
         private static void CheckDLCLimitation()
         {
-            var wormholeTiles = System.Linq.Enumerable.ToList(System.Linq.Enumerable.Where(TilesInDecks, tile => tile.Sides.Count(x => x.Wormhole) > 0));
+            var wormholeTiles = TilesInDecks.Where(tile => tile.Sides.Count(x => x.Wormhole) > 0).ToList();
 
             if (GameWorkflow.Configuration.DlcAvailable.Contains("WORMHOLE"))
             {
@@ -347,7 +347,7 @@ namespace GameBoard.Logic
             // Without WEALTHOFANCIENTS, every tile with a sun or crystal side is removed.
             if (GameWorkflow.Configuration.DlcAvailable.Contains("WEALTHOFANCIENTS") == false)
             {
-                var _uranusSunTiles = System.Linq.Enumerable.ToList(System.Linq.Enumerable.Where(TilesInDecks, tile => tile.Sides.Count(x => (x.Sun || x.Crystal)) > 0));
+                var _uranusSunTiles = TilesInDecks.Where(tile => tile.Sides.Count(x => (x.Sun || x.Crystal)) > 0).ToList();
 
                 for (int i = 0; i < _uranusSunTiles.Count; i++)
                 {
@@ -695,7 +695,7 @@ namespace GameBoard.Logic
 
             LatestTileInPreview = tileSide.Tile;
             
-            MessageKit.post(13);
+            MessageKit.post(MessageTypes.OnDragInSlot);
         }
 
         /// <summary>
@@ -723,7 +723,7 @@ namespace GameBoard.Logic
                     dragItem.SetLowerSorting();
             }
 
-            MessageKit<MoveData>.post(1, moveData);
+            MessageKit<MoveData>.post(MessageTypes.OnBoardNewMove, moveData);
 
             if (moveData.TileSide.Exmiter)
                 ExmiterAction(moveData.TileSide);
@@ -746,9 +746,6 @@ namespace GameBoard.Logic
             //remove return all emissary form neighbors tiles _cells
             foreach (var tileSide in neighborsTilesSide.Where(i => i.EmissarySlot.Emissary != null))
             {
-                var emissary   = tileSide.EmissarySlot.Emissary;
-                var player      = emissary.Player;
-                
                 cells.AddDistinct(tileSide.Tile.Cell);
                 ReturnEmissaryToPlayer(tileSide, true);
                 CheckControlledAreaWithTile(tileSide.Tile);
@@ -757,7 +754,7 @@ namespace GameBoard.Logic
                     GoTrianLog.Log("[Board][ExmiterAction][Logic]: Exmiter action on cell : " + tileSide.Tile.Cell.SlotPosition);
             }
 
-            MessageKit<IEnumerable<GridCell>>.post(53, cells);
+            MessageKit<IEnumerable<GridCell>>.post(MessageTypes.OnExmitterActionInLogic, cells);
         }
 
         private static void CheckControlledAreaWithTile(Tile tile)
@@ -791,7 +788,7 @@ namespace GameBoard.Logic
             if (Debug.isDebugBuild)
                 GoTrianLog.Log("[Board][FollowReserach][Logic]: Research point: " + researchPoint);
 
-            MessageKit<MoveData>.post(1, moveData);
+            MessageKit<MoveData>.post(MessageTypes.OnBoardNewMove, moveData);
         }
 
         /// <summary>
@@ -1026,10 +1023,6 @@ namespace GameBoard.Logic
         /// </summary>
         public static List<GridCell> GetNeighborsCells(GridCell cell, bool isInUse = false)
         {
-            Vector2 location = cell.SlotPosition;
-
-            List<GridCell> neighborsCell = new List<GridCell>();
-
             return PossibleMovesManager.Instance.GetAllPossibleCells();
         }
 
@@ -1050,8 +1043,6 @@ namespace GameBoard.Logic
 
             if (!tile.CurrentSideOnBoard.TradeOutpost)
                 return (tile.CurrentSideOnBoard.HaveNebulaEmissarySlot || tile.CurrentSideOnBoard.HavePlanetyEmissarySlot) && !tile.CurrentSideOnBoard.IsInExmiterRange;
-
-            var playerTurn = GameWorkflow.Instance.CurrentPlayerTurn;
 
             if (tile.CurrentSideOnBoard.TradeOutpost)
                 return true;
@@ -1247,7 +1238,7 @@ namespace GameBoard.Logic
             if (Debug.isDebugBuild)
                 GoTrianLog.Log("[Board][Teleport Emissary][Logic]: Tile key: " + tile.CurrentSideOnBoard.Key + " TileSlotType: " + tileSlotType);
 
-            MessageKit<MoveData>.post(1, moveData);
+            MessageKit<MoveData>.post(MessageTypes.OnBoardNewMove, moveData);
         }
 
         public static void PutEmissaryOnBoard(Emissary emissary, Tile tile, TileSlotType tileSlotType, int playerId = 0)
@@ -1263,7 +1254,7 @@ namespace GameBoard.Logic
             if (Debug.isDebugBuild)
                 GoTrianLog.Log("[Board][NewEmissary][Logic]: Tile key: " + tile.CurrentSideOnBoard.Key + " TileSlotType: " + tileSlotType+ " PlayerId: "+playerId);
 
-            MessageKit<MoveData>.post(1, moveData);
+            MessageKit<MoveData>.post(MessageTypes.OnBoardNewMove, moveData);
         }
 
         /// <summary>
@@ -1274,7 +1265,7 @@ namespace GameBoard.Logic
         {
             emissary.CurrentTile.CurrentSideOnBoard.EmissarySlot?.ReturnEmissary();
 
-            if (Debug.isDebugBuild && Debug.isDebugBuild)
+            if (Debug.isDebugBuild)
             {
                 if (isExiterAction)
                     GoTrianLog.Log("[Board][ReturnEmissary][Logic][Exmiter]: emisary player: " + emissary.Player.PlayerId + " returned");
@@ -1288,7 +1279,7 @@ namespace GameBoard.Logic
             var moveData = new MoveData(emissary.Player.PlayerId, emissary, false);
             Moves.Add(moveData);
 
-            MessageKit<MoveData>.post(1, moveData);
+            MessageKit<MoveData>.post(MessageTypes.OnBoardNewMove, moveData);
         }
 
         public static void ReturnEmissaryToPlayer(Tile tile, bool isExiterAction)
@@ -1336,7 +1327,7 @@ namespace GameBoard.Logic
             var moveData = new MoveData(_playerId, emissary, moveType, fromTradeOutpost);
             Moves.Add(moveData);
 
-            MessageKit<MoveData>.post(1, moveData);
+            MessageKit<MoveData>.post(MessageTypes.OnBoardNewMove, moveData);
         }
 
         /// <summary>
@@ -1359,7 +1350,7 @@ namespace GameBoard.Logic
             GoTrianLog.Log($"[Board][PlayerCloseArea: {closedArea.AreaType})][Logic]: Player :{closedArea.PlayerClosedAreaId} " +
                            $"get score for closed area: {closedArea.ScoreValue} score. Player controlled: {closedArea.PlayerControlledId}");
 
-            MessageKit<MoveData>.post(1, moveData);
+            MessageKit<MoveData>.post(MessageTypes.OnBoardNewMove, moveData);
         }
         
         public static void CalculateClosedAreas()
@@ -1395,7 +1386,6 @@ namespace GameBoard.Logic
             CellPositions = null;
             TilesInDecks.Clear();
             TilesInDecks = null;
-            Stack = null;
             Stack = null;
             ClosedArea = null;
             IsReady = false;
@@ -1590,7 +1580,7 @@ namespace GameBoard.Logic
             if (Moves.Count == 0)
             {
                 var addCell = CellPositions[new Vector2(15, 9)];
-                PossibleMove possibleMova = new PossibleMove
+                PossibleMove possibleMove = new PossibleMove
                 {
                     Cell = addCell,
                     NewTile = newTile,
@@ -1600,7 +1590,7 @@ namespace GameBoard.Logic
                     }
                 };
 
-                possibleMoves.Add(possibleMova);
+                possibleMoves.Add(possibleMove);
                 return possibleMoves;
             }
                 

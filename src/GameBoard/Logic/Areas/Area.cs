@@ -39,8 +39,7 @@ namespace GameBoard.Logic.Areas
         /// </summary>
         public List<Tile> TilesWithResources
         {
-            get { var tilesList = EmissaryOnArea.Select(i => i.CurrentTile).ToList();
-                return tilesList; }
+            get { return EmissaryOnArea.Select(i => i.CurrentTile).ToList(); }
         }
 
         public List<Tile> TilesWithEmissaryOnLevel1
@@ -49,9 +48,8 @@ namespace GameBoard.Logic.Areas
             {
                 // Assumes every tile in EmissaryOnArea has an emissary in its slot; the same holds
                 // for levels 2 and 3 below.
-                var tilesWithLvl1 = EmissaryOnArea.Select(i => i.CurrentTile).Where(x => x.CurrentSideOnBoard.EmissarySlot.Emissary.CurrentLevel == 1)
+                return EmissaryOnArea.Select(i => i.CurrentTile).Where(x => x.CurrentSideOnBoard.EmissarySlot.Emissary.CurrentLevel == 1)
                 .ToList();
-                return tilesWithLvl1;
             }
         }
 
@@ -59,9 +57,8 @@ namespace GameBoard.Logic.Areas
         {
             get
             {
-                var tilesWithLvl2 = EmissaryOnArea.Select(i => i.CurrentTile).Where(x => x.CurrentSideOnBoard.EmissarySlot.Emissary.CurrentLevel == 2)
+                return EmissaryOnArea.Select(i => i.CurrentTile).Where(x => x.CurrentSideOnBoard.EmissarySlot.Emissary.CurrentLevel == 2)
                 .ToList();
-                return tilesWithLvl2;
             }
         }
 
@@ -69,9 +66,8 @@ namespace GameBoard.Logic.Areas
         {
             get
             {
-                var tilesWithLvl3 = EmissaryOnArea.Select(i => i.CurrentTile).Where(x => x.CurrentSideOnBoard.EmissarySlot.Emissary.CurrentLevel == 3)
+                return EmissaryOnArea.Select(i => i.CurrentTile).Where(x => x.CurrentSideOnBoard.EmissarySlot.Emissary.CurrentLevel == 3)
                 .ToList();
-                return tilesWithLvl3;
             }
         }
 
@@ -229,7 +225,7 @@ namespace GameBoard.Logic.Areas
                     }
                     if (sendToBoard)
                     {
-                        MessageKit<Dictionary<List<int>, AreaType>>.post(62,
+                        MessageKit<Dictionary<List<int>, AreaType>>.post(MessageTypes.OnAreaWasClosed,
                             new Dictionary<List<int>, AreaType>
                             {
                                 {
@@ -300,17 +296,17 @@ namespace GameBoard.Logic.Areas
 
             // Only players tied at the top count and a count of zero never wins. For example,
             // counts {0:2, 1:2, 2:1} give winners 1 and 2, while all-zero counts give no winner.
-            foreach (var pll in tmpList)
+            foreach (var seatCount in tmpList)
             {
-                if (pll.Value <= 0)
+                if (seatCount.Value <= 0)
                     continue;
 
-                if (pll.Value < tmpList[0].Value)
+                if (seatCount.Value < tmpList[0].Value)
                     continue;
 
                 // Winner ids are reported 1-based, one more than the FightData.EmissariesCount
                 // key, to match the player ids counted above.
-                listIds.Add(pll.Key + 1);
+                listIds.Add(seatCount.Key + 1);
             }
 
             FightData.PlayerWinnersId = listIds;
@@ -353,7 +349,7 @@ namespace GameBoard.Logic.Areas
             }
             if (sendToBoard)
             {
-                MessageKit<Dictionary<List<int>, AreaType>>.post(62,
+                MessageKit<Dictionary<List<int>, AreaType>>.post(MessageTypes.OnAreaWasClosed,
                     new Dictionary<List<int>, AreaType>
                     {
                         { listIds, AreaType }
@@ -496,9 +492,9 @@ namespace GameBoard.Logic.Areas
                     // With several gas elements and no nebula, each edge gets its own space area
                     // with a single open edge.
                     case 0:
-                        var peldadorSpaceArea0 = new EmptySpaceArea(0);
-                        var peldadorSpaceArea1 = new EmptySpaceArea(1);
-                        var peldadorSpaceArea2 = new EmptySpaceArea(2);
+                        var newSpaceArea0 = new EmptySpaceArea(0);
+                        var newSpaceArea1 = new EmptySpaceArea(1);
+                        var newSpaceArea2 = new EmptySpaceArea(2);
                         var myAreaElement0 = new AreaElement
                         {
                             ElementType = AreaElementType.Terminal,
@@ -517,18 +513,18 @@ namespace GameBoard.Logic.Areas
                         myAreaElement0.ConnectionTop = true;
                         myAreaElement1.ConnectionLeft = true;
                         myAreaElement2.ConnectionRight = true;
-                        peldadorSpaceArea0.AreaElements.Add(myAreaElement0);
-                        peldadorSpaceArea1.AreaElements.Add(myAreaElement1);
-                        peldadorSpaceArea2.AreaElements.Add(myAreaElement2);
-                        peldadorSpaceArea0.AddNewOpenConnections(myAreaElement0);
-                        peldadorSpaceArea1.AddNewOpenConnections(myAreaElement1);
-                        peldadorSpaceArea2.AddNewOpenConnections(myAreaElement2);
-                        Board.AllSpaceAreas.Add(peldadorSpaceArea0);
-                        Board.AllSpaceAreas.Add(peldadorSpaceArea1);
-                        Board.AllSpaceAreas.Add(peldadorSpaceArea2);
-                        peldadorSpaceArea0.AddConnections(new List<Tile> { tileSide.Tile });
-                        peldadorSpaceArea1.AddConnections(new List<Tile> { tileSide.Tile });
-                        peldadorSpaceArea2.AddConnections(new List<Tile> { tileSide.Tile });
+                        newSpaceArea0.AreaElements.Add(myAreaElement0);
+                        newSpaceArea1.AreaElements.Add(myAreaElement1);
+                        newSpaceArea2.AreaElements.Add(myAreaElement2);
+                        newSpaceArea0.AddNewOpenConnections(myAreaElement0);
+                        newSpaceArea1.AddNewOpenConnections(myAreaElement1);
+                        newSpaceArea2.AddNewOpenConnections(myAreaElement2);
+                        Board.AllSpaceAreas.Add(newSpaceArea0);
+                        Board.AllSpaceAreas.Add(newSpaceArea1);
+                        Board.AllSpaceAreas.Add(newSpaceArea2);
+                        newSpaceArea0.AddConnections(new List<Tile> { tileSide.Tile });
+                        newSpaceArea1.AddConnections(new List<Tile> { tileSide.Tile });
+                        newSpaceArea2.AddConnections(new List<Tile> { tileSide.Tile });
                         break;
                     case 1:
                         CreateTwoSpaceAreasForTileWithCentralDivide(tileSide.Tile);
@@ -699,22 +695,22 @@ namespace GameBoard.Logic.Areas
                     //Jeżeli na płytce jest jedna planeta z dwoma połączeniami planetarnymi
                     if (tileSide.PlanetsCount < 2)
                     {
-                        var peldadorPlanetaryArea = new PlanetaryArea(0);
+                        var newPlanetaryArea = new PlanetaryArea(0);
                         var myAreaElement0 = new AreaElement
                         {
                             ElementType = AreaElementType.Extension,
                             ActualTile = tileSide.Tile,
                         };
                         myAreaElement0.SetElementsPlanetaryConnectionFields();
-                        peldadorPlanetaryArea.AreaElements.Add(myAreaElement0);
-                        peldadorPlanetaryArea.AddNewOpenConnections(myAreaElement0);
-                        Board.AllPlanetaryAreas.Add(peldadorPlanetaryArea);
-                        peldadorPlanetaryArea.AddConnections(new List<Tile> { tileSide.Tile });
+                        newPlanetaryArea.AreaElements.Add(myAreaElement0);
+                        newPlanetaryArea.AddNewOpenConnections(myAreaElement0);
+                        Board.AllPlanetaryAreas.Add(newPlanetaryArea);
+                        newPlanetaryArea.AddConnections(new List<Tile> { tileSide.Tile });
                         break;
                     }
                     {
-                    var peldadorPlanetaryArea0 = new PlanetaryArea(0);
-                    var peldadorPlanetaryArea1 = new PlanetaryArea(1);
+                    var newPlanetaryArea0 = new PlanetaryArea(0);
+                    var newPlanetaryArea1 = new PlanetaryArea(1);
                     var myElement0 = new AreaElement
                     {
                         ElementType = AreaElementType.Terminal,
@@ -755,14 +751,14 @@ namespace GameBoard.Logic.Areas
                     {
                         myElement1.ConnectionRight = true;
                     }
-                    peldadorPlanetaryArea0.AreaElements.Add(myElement0);
-                    peldadorPlanetaryArea1.AreaElements.Add(myElement1);
-                    peldadorPlanetaryArea0.AddNewOpenConnections(myElement0);
-                    peldadorPlanetaryArea1.AddNewOpenConnections(myElement1);
-                    Board.AllPlanetaryAreas.Add(peldadorPlanetaryArea0);
-                    Board.AllPlanetaryAreas.Add(peldadorPlanetaryArea1);
-                    peldadorPlanetaryArea0.AddConnections(new List<Tile> { tileSide.Tile });
-                    peldadorPlanetaryArea1.AddConnections(new List<Tile> { tileSide.Tile });
+                    newPlanetaryArea0.AreaElements.Add(myElement0);
+                    newPlanetaryArea1.AreaElements.Add(myElement1);
+                    newPlanetaryArea0.AddNewOpenConnections(myElement0);
+                    newPlanetaryArea1.AddNewOpenConnections(myElement1);
+                    Board.AllPlanetaryAreas.Add(newPlanetaryArea0);
+                    Board.AllPlanetaryAreas.Add(newPlanetaryArea1);
+                    newPlanetaryArea0.AddConnections(new List<Tile> { tileSide.Tile });
+                    newPlanetaryArea1.AddConnections(new List<Tile> { tileSide.Tile });
                     }
                     break;
                 case 3:
@@ -770,9 +766,9 @@ namespace GameBoard.Logic.Areas
                     // plus an Extension for one planet, and one three-edge Fork in any other case.
                     if (tileSide.PlanetsCount == 3)
                     {
-                        var peldadorPlanetaryArea0 = new PlanetaryArea(0);
-                        var peldadorPlanetaryArea1 = new PlanetaryArea(1);
-                        var peldadorPlanetaryArea2 = new PlanetaryArea(2);
+                        var newPlanetaryArea0 = new PlanetaryArea(0);
+                        var newPlanetaryArea1 = new PlanetaryArea(1);
+                        var newPlanetaryArea2 = new PlanetaryArea(2);
                         var myElement0 = new AreaElement
                         {
                             ElementType = AreaElementType.Terminal,
@@ -791,23 +787,23 @@ namespace GameBoard.Logic.Areas
                         myElement0.ConnectionTop = true;
                         myElement1.ConnectionLeft = true;
                         myElement2.ConnectionRight = true;
-                        peldadorPlanetaryArea0.AreaElements.Add(myElement0);
-                        peldadorPlanetaryArea1.AreaElements.Add(myElement1);
-                        peldadorPlanetaryArea2.AreaElements.Add(myElement2);
-                        peldadorPlanetaryArea0.AddNewOpenConnections(myElement0);
-                        peldadorPlanetaryArea1.AddNewOpenConnections(myElement1);
-                        peldadorPlanetaryArea2.AddNewOpenConnections(myElement2);
-                        Board.AllPlanetaryAreas.Add(peldadorPlanetaryArea0);
-                        Board.AllPlanetaryAreas.Add(peldadorPlanetaryArea1);
-                        Board.AllPlanetaryAreas.Add(peldadorPlanetaryArea2);
-                        peldadorPlanetaryArea0.AddConnections(new List<Tile> { tileSide.Tile });
-                        peldadorPlanetaryArea1.AddConnections(new List<Tile> { tileSide.Tile });
-                        peldadorPlanetaryArea2.AddConnections(new List<Tile> { tileSide.Tile });
+                        newPlanetaryArea0.AreaElements.Add(myElement0);
+                        newPlanetaryArea1.AreaElements.Add(myElement1);
+                        newPlanetaryArea2.AreaElements.Add(myElement2);
+                        newPlanetaryArea0.AddNewOpenConnections(myElement0);
+                        newPlanetaryArea1.AddNewOpenConnections(myElement1);
+                        newPlanetaryArea2.AddNewOpenConnections(myElement2);
+                        Board.AllPlanetaryAreas.Add(newPlanetaryArea0);
+                        Board.AllPlanetaryAreas.Add(newPlanetaryArea1);
+                        Board.AllPlanetaryAreas.Add(newPlanetaryArea2);
+                        newPlanetaryArea0.AddConnections(new List<Tile> { tileSide.Tile });
+                        newPlanetaryArea1.AddConnections(new List<Tile> { tileSide.Tile });
+                        newPlanetaryArea2.AddConnections(new List<Tile> { tileSide.Tile });
                     }
                     else if (tileSide.PlanetsCount == 1)
                     {
-                        var peldadorPlanetaryArea0 = new PlanetaryArea(0);
-                        var peldadorPlanetaryArea1 = new PlanetaryArea(1);
+                        var newPlanetaryArea0 = new PlanetaryArea(0);
+                        var newPlanetaryArea1 = new PlanetaryArea(1);
                         var myElement0 = new AreaElement
                         {
                             ElementType = AreaElementType.Terminal,
@@ -820,18 +816,18 @@ namespace GameBoard.Logic.Areas
                         };
                         myElement0.SetElementsPlanetaryConnectionFieldsForPlanetWithExtension(true);
                         myElement1.SetElementsPlanetaryConnectionFieldsForPlanetWithExtension(false);
-                        peldadorPlanetaryArea0.AreaElements.Add(myElement0);
-                        peldadorPlanetaryArea1.AreaElements.Add(myElement1);
-                        peldadorPlanetaryArea0.AddNewOpenConnections(myElement0);
-                        peldadorPlanetaryArea1.AddNewOpenConnections(myElement1);
-                        Board.AllPlanetaryAreas.Add(peldadorPlanetaryArea0);
-                        Board.AllPlanetaryAreas.Add(peldadorPlanetaryArea1);
-                        peldadorPlanetaryArea0.AddConnections(new List<Tile> { tileSide.Tile });
-                        peldadorPlanetaryArea1.AddConnections(new List<Tile> { tileSide.Tile });
+                        newPlanetaryArea0.AreaElements.Add(myElement0);
+                        newPlanetaryArea1.AreaElements.Add(myElement1);
+                        newPlanetaryArea0.AddNewOpenConnections(myElement0);
+                        newPlanetaryArea1.AddNewOpenConnections(myElement1);
+                        Board.AllPlanetaryAreas.Add(newPlanetaryArea0);
+                        Board.AllPlanetaryAreas.Add(newPlanetaryArea1);
+                        newPlanetaryArea0.AddConnections(new List<Tile> { tileSide.Tile });
+                        newPlanetaryArea1.AddConnections(new List<Tile> { tileSide.Tile });
                     }
                     else
                     {
-                        var peldadorPlanetaryArea0 = new PlanetaryArea(0);
+                        var newPlanetaryArea0 = new PlanetaryArea(0);
                         var myElement0 = new AreaElement
                         {
                             ElementType = AreaElementType.Fork,
@@ -840,10 +836,10 @@ namespace GameBoard.Logic.Areas
                             ConnectionRight = true,
                             ConnectionTop = true,
                         };
-                        peldadorPlanetaryArea0.AreaElements.Add(myElement0);
-                        peldadorPlanetaryArea0.AddNewOpenConnections(myElement0);
-                        Board.AllPlanetaryAreas.Add(peldadorPlanetaryArea0);
-                        peldadorPlanetaryArea0.AddConnections(new List<Tile> { tileSide.Tile });
+                        newPlanetaryArea0.AreaElements.Add(myElement0);
+                        newPlanetaryArea0.AddNewOpenConnections(myElement0);
+                        Board.AllPlanetaryAreas.Add(newPlanetaryArea0);
+                        newPlanetaryArea0.AddConnections(new List<Tile> { tileSide.Tile });
                     }
                     break;
             }

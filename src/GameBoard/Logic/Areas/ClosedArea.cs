@@ -119,10 +119,9 @@ namespace GameBoard.Logic.Areas
 
         public List<PlanetaryArea> GetPlanetaryAreas(Tile tile)
         {
-            var planets =
+            return 
                 PlanetaryAreas
                     .Where(i => i.Exist(tile)).ToList();
-            return planets;
         }
 
         /// <summary>
@@ -162,9 +161,9 @@ namespace GameBoard.Logic.Areas
             {
                 nebulaArea.RefreshControlled();
             }
-            foreach (var nebulaArea in PlanetaryAreas)
+            foreach (var planetaryArea in PlanetaryAreas)
             {
-                nebulaArea.RefreshControlled();
+                planetaryArea.RefreshControlled();
             }
         }
 

@@ -128,9 +128,7 @@ namespace GameBoard.Logic.Areas
 
         public static EmptySpaceArea GetSpaceAreaForElement(AreaElement element)
         {
-            var area = Board.AllSpaceAreas.FirstOrDefault(x => x.AreaElements.Contains(element));
-
-            return area;
+            return Board.AllSpaceAreas.FirstOrDefault(x => x.AreaElements.Contains(element));
         }
 
         /// <summary>

@@ -36,15 +36,15 @@ namespace GameBoard.Logic.Areas
             {
                 foreach (var tileSide in Tiles.Select(i => i.CurrentSideOnBoard))
                 {
-                    var conectionCountTodo = tileSide.NebulaConnectionsCount;
+                    var connectionsLeft = tileSide.NebulaConnectionsCount;
                     foreach (var otherSide in Tiles.Select(i => i.CurrentSideOnBoard))
                     {
                         if (tileSide == otherSide) continue;
                         if (tileSide.IsNebulaConnected(otherSide.Tile))
-                            conectionCountTodo--;
+                            connectionsLeft--;
                     }
 
-                    if (conectionCountTodo > 0) return false;
+                    if (connectionsLeft > 0) return false;
                 }
 
                 return true;
@@ -56,14 +56,11 @@ namespace GameBoard.Logic.Areas
             get
             {
                 // Emissaries on planets or trade outposts do not count as being in the nebula.
-                var result =
+                return 
                     Tiles.Select(i => i.CurrentSideOnBoard.EmissarySlot)
-                        .ToList()
                         .Where(i => i.Emissary != null && !i.IsOnPlanet && !i.IsOnTradeOutpost)
-                        .ToList()
                         .Select(i => i.Emissary)
                         .ToList();
-                return result;
             }
         }
 
@@ -325,8 +322,7 @@ namespace GameBoard.Logic.Areas
 
         public static NebulaArea GetNebulaAreaForElement(AreaElement element)
         {
-            NebulaArea result = Board.AllNebulaAreas.FirstOrDefault(x => x.AreaElements.Contains(element));
-            return result;
+            return Board.AllNebulaAreas.FirstOrDefault(x => x.AreaElements.Contains(element));
         }
 
         protected override void SetAreaElementConnections(Tile tile)
@@ -405,25 +401,25 @@ namespace GameBoard.Logic.Areas
                 return;
 
             // The merged area draws its own id from the counter, as every new area does.
-            NebulaArea NewInsteadArea = new NebulaArea();
+            NebulaArea mergedArea = new NebulaArea();
             foreach (NebulaArea area in areasForElement)
             {
-                NewInsteadArea.Tiles.AddRangeDistinct(area.Tiles);
+                mergedArea.Tiles.AddRangeDistinct(area.Tiles);
                 // Old connectors are cleared so only the merged area remembers the originals,
                 // which RemoveConnections brings back.
                 area.InternalConnectors.Clear();
-                NewInsteadArea.OpenConnections.AddRangeDistinct(area.OpenConnections);
-                NewInsteadArea.AreaElements.AddRangeDistinct(area.AreaElements);
+                mergedArea.OpenConnections.AddRangeDistinct(area.OpenConnections);
+                mergedArea.AreaElements.AddRangeDistinct(area.AreaElements);
                 Board.AllNebulaAreas.Remove(area);
             }
 
             //nova oblast nahrazuje stare oblasti v connectorech
-            NewInsteadArea.InternalConnectors.Add(element.ActualTile.CurrentSideOnBoard, areasForElement);
-            Board.AllNebulaAreas.Add(NewInsteadArea);
-            NewInsteadArea.UpdateOpenConnections(element.ActualTile);
-            NewInsteadArea.AddNewOpenConnections(element);
+            mergedArea.InternalConnectors.Add(element.ActualTile.CurrentSideOnBoard, areasForElement);
+            Board.AllNebulaAreas.Add(mergedArea);
+            mergedArea.UpdateOpenConnections(element.ActualTile);
+            mergedArea.AddNewOpenConnections(element);
             // Closure is checked only after the open connections are updated for the joining tile.
-            NewInsteadArea.CheckIsClosed();
+            mergedArea.CheckIsClosed();
         }
 
         private static int _idCounter = 0;

@@ -36,7 +36,6 @@ namespace GameBoard.Logic.Areas {
             get {
                 var emissaries = Tiles
                     .Select(i => i.CurrentSideOnBoard.EmissarySlot)
-                    .ToList()
                     .Where(i => i.Emissary != null && i.IsOnPlanet)
                     .Select(i => i.Emissary)
                     .ToList();
@@ -97,8 +96,7 @@ namespace GameBoard.Logic.Areas {
         /// <param name="element">Elemento del area.</param>
         /// <returns>Zona encontrada.</returns>
         public static PlanetaryArea GetPlanetaryAreaForElement(AreaElement element) {
-            var area = Board.AllPlanetaryAreas.FirstOrDefault(x => x.AreaElements.Contains(element));
-            return area;
+            return Board.AllPlanetaryAreas.FirstOrDefault(x => x.AreaElements.Contains(element));
         }
 
         static int NewPlanetaryInternalId() {

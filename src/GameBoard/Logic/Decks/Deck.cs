@@ -8,12 +8,12 @@ namespace GameBoard.Logic.Decks
 {
 	public class Deck
 	{
-		private readonly string _cvsData;
+		private readonly string _csvData;
 		private readonly string _key;
 
-		public Deck(TextAsset cvsData, string key,List<ExcludeType> excludes)
+		public Deck(TextAsset csvData, string key,List<ExcludeType> excludes)
 		{
-			_cvsData = cvsData.ToString();
+			_csvData = csvData.ToString();
 			Tiles = new List<Tile.Tile>();
 			_key = key;
 			
@@ -56,7 +56,7 @@ namespace GameBoard.Logic.Decks
 		{
 			// Row 0 is a header and the last element is skipped, so input is expected to end with
 			// a newline; each tile takes two consecutive rows, side A then side B.
-			var lines = _cvsData.Split('\n');
+			var lines = _csvData.Split('\n');
 			for (var i = 1; i < lines.Length-1; i++)
 			{
 				// Rows 1 and 2 give Index 1, rows 3 and 4 give Index 2; the loop steps i by two in

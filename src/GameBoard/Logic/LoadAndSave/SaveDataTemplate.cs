@@ -79,17 +79,17 @@ namespace GameBoard.Logic.LoadAndSave
                 // Color is expected in the form Unity's Color.ToString gives, e.g. "RGBA(1.000,
                 // 0.500, 0.000, 1.000)": Substring(5) drops "RGBA(" and TrimEnd drops ")". Any
                 // other shape throws here.
-                string[] temp = t.Color.Split(',');
-                temp[0] = temp[0].Substring(5);
+                string[] rgba = t.Color.Split(',');
+                rgba[0] = rgba[0].Substring(5);
 
-                temp[1] = temp[1].Trim();
-                temp[2] = temp[2].Trim();
-                temp[3] = temp[3].Trim();
+                rgba[1] = rgba[1].Trim();
+                rgba[2] = rgba[2].Trim();
+                rgba[3] = rgba[3].Trim();
 
-                temp[3] = temp[3].TrimEnd(')');
+                rgba[3] = rgba[3].TrimEnd(')');
 
                 // The text has a decimal point whatever the current culture.
-                Color color = new Color(float.Parse(temp[0], CultureInfo.InvariantCulture), float.Parse(temp[1], CultureInfo.InvariantCulture), float.Parse(temp[2], CultureInfo.InvariantCulture), float.Parse(temp[3], CultureInfo.InvariantCulture));
+                Color color = new Color(float.Parse(rgba[0], CultureInfo.InvariantCulture), float.Parse(rgba[1], CultureInfo.InvariantCulture), float.Parse(rgba[2], CultureInfo.InvariantCulture), float.Parse(rgba[3], CultureInfo.InvariantCulture));
 
                 // AiType is parsed only for AI players; a name not in the enum throws. Human
                 // players get None, which marks a seat as human.

@@ -97,23 +97,21 @@ namespace GameBoard.Logic.PossibleMoves
         /// </summary>
         public List<PossibleMove> GetPossibleCellsToPut(TileSide newTile)
         {
-            var matchingSlots = new List<PossibleMove>();
+            var matchingMoves = new List<PossibleMove>();
             for (var i = 0; i < _slots.Count; i++)
             {
-                var s = _slots[i];
-                var move = s.GetMatchingMoves(newTile);
+                var move = _slots[i].GetMatchingMoves(newTile);
                 if (move != null)
-                    matchingSlots.Add(move);
+                    matchingMoves.Add(move);
             }
-            return matchingSlots;
+            return matchingMoves;
         }
 
         public List<GridCell> GetAllPossibleCells()
         {
-            var l = _slots.Select(x => x.Cell).ToList();
-            var r = new List<GridCell>();
-            r.AddRangeDistinct(l);
-            return r;
+            var cells = new List<GridCell>();
+            cells.AddRangeDistinct(_slots.Select(x => x.Cell));
+            return cells;
         }
 
         public List<PossibleSlot> GetAllPossibleSlots()

@@ -266,15 +266,15 @@ namespace GameBoard.Logic.PossibleMoves
                 var tile = _topNeighbour.CurrentTileSide.Tile;
                 if (ConnectionTop == PossibleConnectionType.Nebula)
                 {
-                    result.AddRange(Board.AllNebulaAreas.Where(y => y.OpenConnections.Count == 1 && y.Tiles.Contains(tile)).Select(x => (Areas.IArea)x));
+                    result.AddRange(Board.AllNebulaAreas.Where(y => y.OpenConnections.Count == 1 && y.Tiles.Contains(tile)));
                 }
                 else if (ConnectionTop == PossibleConnectionType.Planetary)
                 {
-                    result.AddRange(Board.AllPlanetaryAreas.Where(y => y.OpenConnections.Count == 1 && y.Tiles.Contains(tile)).Select(x => (Areas.IArea)x));
+                    result.AddRange(Board.AllPlanetaryAreas.Where(y => y.OpenConnections.Count == 1 && y.Tiles.Contains(tile)));
                 }
                 else
                 {
-                    result.AddRange(Board.AllSpaceAreas.Where(y => y.OpenConnections.Count == 1 && y.Tiles.Contains(tile)).Select(x => (Areas.IArea)x));
+                    result.AddRange(Board.AllSpaceAreas.Where(y => y.OpenConnections.Count == 1 && y.Tiles.Contains(tile)));
                 }
             }
 
@@ -284,15 +284,15 @@ namespace GameBoard.Logic.PossibleMoves
                 var tile = _rightNeighbour.CurrentTileSide.Tile;
                 if (ConnectionRight == PossibleConnectionType.Nebula)
                 {
-                    result.AddRange(Board.AllNebulaAreas.Where(y => y.OpenConnections.Count == 1 && y.Tiles.Contains(tile)).Select(x => (Areas.IArea)x));
+                    result.AddRange(Board.AllNebulaAreas.Where(y => y.OpenConnections.Count == 1 && y.Tiles.Contains(tile)));
                 }
                 else if (ConnectionRight == PossibleConnectionType.Planetary)
                 {
-                    result.AddRange(Board.AllPlanetaryAreas.Where(y => y.OpenConnections.Count == 1 && y.Tiles.Contains(tile)).Select(x => (Areas.IArea)x));
+                    result.AddRange(Board.AllPlanetaryAreas.Where(y => y.OpenConnections.Count == 1 && y.Tiles.Contains(tile)));
                 }
                 else
                 {
-                    result.AddRange(Board.AllSpaceAreas.Where(y => y.OpenConnections.Count == 1 && y.Tiles.Contains(tile)).Select(x => (Areas.IArea)x));
+                    result.AddRange(Board.AllSpaceAreas.Where(y => y.OpenConnections.Count == 1 && y.Tiles.Contains(tile)));
                 }
             }
 
@@ -302,15 +302,15 @@ namespace GameBoard.Logic.PossibleMoves
                 var tile = _leftNeighbour.CurrentTileSide.Tile;
                 if (ConnectionLeft == PossibleConnectionType.Nebula)
                 {
-                    result.AddRange(Board.AllNebulaAreas.Where(y => y.OpenConnections.Count == 1 && y.Tiles.Contains(tile)).Select(x => (Areas.IArea)x));
+                    result.AddRange(Board.AllNebulaAreas.Where(y => y.OpenConnections.Count == 1 && y.Tiles.Contains(tile)));
                 }
                 else if (ConnectionLeft == PossibleConnectionType.Planetary)
                 {
-                    result.AddRange(Board.AllPlanetaryAreas.Where(y => y.OpenConnections.Count == 1 && y.Tiles.Contains(tile)).Select(x => (Areas.IArea)x));
+                    result.AddRange(Board.AllPlanetaryAreas.Where(y => y.OpenConnections.Count == 1 && y.Tiles.Contains(tile)));
                 }
                 else
                 {
-                    result.AddRange(Board.AllSpaceAreas.Where(y => y.OpenConnections.Count == 1 && y.Tiles.Contains(tile)).Select(x => (Areas.IArea)x));
+                    result.AddRange(Board.AllSpaceAreas.Where(y => y.OpenConnections.Count == 1 && y.Tiles.Contains(tile)));
                 }
             }
             return result;
@@ -323,7 +323,7 @@ namespace GameBoard.Logic.PossibleMoves
         /// </summary>
         public PossibleMove GetMatchingMoves(Tile.TileSide tileSide)
         {
-            var save = new PossibleMove
+            var move = new PossibleMove
             {
                 Cell = Cell,
                 NewTile = tileSide,
@@ -332,15 +332,15 @@ namespace GameBoard.Logic.PossibleMoves
 
             // The order of these calls sets the order of TopPositions: ORIGIN, then LEFT, then
             // RIGHT.
-            CheckTopTilePosition(tileSide, save);
-            CheckLeftTilePosition(tileSide, save);
-            CheckRightTilePosition(tileSide, save);
+            CheckTopTilePosition(tileSide, move);
+            CheckLeftTilePosition(tileSide, move);
+            CheckRightTilePosition(tileSide, move);
 
-            if (save.TopPositions.Count == 0)
+            if (move.TopPositions.Count == 0)
             {
                 return null;
             }
-            return save;
+            return move;
         }
 
         /// <summary>
@@ -382,7 +382,7 @@ namespace GameBoard.Logic.PossibleMoves
             var isConnection = Cell.IsRotated ? tileSide.LeftConnection : tileSide.RightConnection;
             var isLeftNebula = tileSide.TopNebula;
             var isRightConnection = Cell.IsRotated ? tileSide.RightConnection : tileSide.LeftConnection;
-            var isLeftConnection = Cell.IsRotated ? tileSide.TopConnection : tileSide.TopConnection;
+            var isLeftConnection = tileSide.TopConnection;
 
             var result = CheckMatch(
                 isLeftNebula, isRightNebula,
@@ -405,7 +405,7 @@ namespace GameBoard.Logic.PossibleMoves
             const Tile.TileTopPosition position = Tile.TileTopPosition.RIGHT;
             var isConnection = Cell.IsRotated ? tileSide.RightConnection : tileSide.LeftConnection;
             var isLeftConnection = Cell.IsRotated ? tileSide.LeftConnection : tileSide.RightConnection;
-            var isRightConnection = Cell.IsRotated ? tileSide.TopConnection : tileSide.TopConnection;
+            var isRightConnection = tileSide.TopConnection;
             var isLeftNebula = Cell.IsRotated ? tileSide.LeftNebula : tileSide.RightNebula;
             var isNebula = Cell.IsRotated ? tileSide.RightNebula : tileSide.LeftNebula;
             var isRightNebula = tileSide.TopNebula;

@@ -35,12 +35,12 @@ namespace GameBoard.Logic.Decks.Tile
 
 		public bool IsInClosedPlanetaryArea
 		{
-			get { return Board.ClosedArea.PlanetaryAreas.Any(tile => tile.Exist(this)); }
+			get { return Board.ClosedArea.PlanetaryAreas.Any(area => area.Exist(this)); }
 		}
 
 		public bool IsInClosedNebulaArea
 		{
-			get { return Board.ClosedArea.NebulaAreas.Any(tile => tile.Exist(this)); }
+			get { return Board.ClosedArea.NebulaAreas.Any(area => area.Exist(this)); }
 		}
 
 		public TileSide UseTile(string key, GridCell cell)
@@ -58,8 +58,7 @@ namespace GameBoard.Logic.Decks.Tile
 		/// </summary>
 		public void PutEmissary(Emissary emissary, TileSlotType tileSlotType)
 		{
-			var side = CurrentSideOnBoard;
-			side.EmissarySlot.PutEmissary(emissary, tileSlotType);
+			CurrentSideOnBoard.EmissarySlot.PutEmissary(emissary, tileSlotType);
 			emissary.Use(this);
 
 		}

@@ -897,20 +897,20 @@ namespace GameBoard.Logic.Decks.Tile
 
             if (currentSlot.IsOnPlanet)
             {
-                var planetaryAreaTiles = Board.ClosedArea.PlanetaryAreas.Where(x => x.Tiles.Contains(Tile)).Select(t => t).ToList();
+                var planetaryAreas = Board.ClosedArea.PlanetaryAreas.Where(x => x.Tiles.Contains(Tile)).ToList();
 
                 // A tile in exactly one planetary area needs no edge matching.
-                if (planetaryAreaTiles.Count == 1)
+                if (planetaryAreas.Count == 1)
                 {
-                    return planetaryAreaTiles[0];
+                    return planetaryAreas[0];
                 }
 
-                if (planetaryAreaTiles.Count == 0)
+                if (planetaryAreas.Count == 0)
                 {
                     return null;
                 }
 
-                foreach (var planet in planetaryAreaTiles)
+                foreach (var planet in planetaryAreas)
                 {
                     switch (currentSlot.Type)
                     {
@@ -954,11 +954,11 @@ namespace GameBoard.Logic.Decks.Tile
             }
 
             // Planet slots that matched no area in the loop also reach this nebula lookup.
-            var nebulaAreaTiles = Board.ClosedArea.NebulaAreas.Where(x => x.Tiles.Contains(Tile)).ToList();
+            var nebulaAreas = Board.ClosedArea.NebulaAreas.Where(x => x.Tiles.Contains(Tile)).ToList();
 
-            if (nebulaAreaTiles.Count() == 1)
+            if (nebulaAreas.Count() == 1)
             {
-                return nebulaAreaTiles[0];
+                return nebulaAreas[0];
             }
             return null;
 

@@ -74,10 +74,9 @@ namespace Assets.Scripts.Player.Ai.Behaviours
                 }
                 if (areasToClose.Count <= 0)
                     continue;
-                var slot = cell;
                 // The cell came from possibleMoves, so a matching move exists; two moves on the
                 // same cell would add the same key twice and throw.
-                var move = possibleMoves.FirstOrDefault(x => x.Cell.Equals(slot.Cell));
+                var move = possibleMoves.FirstOrDefault(x => x.Cell.Equals(cell.Cell));
                 toRet.Add(move, areasToClose);
             }
             return toRet;
@@ -240,25 +239,25 @@ namespace Assets.Scripts.Player.Ai.Behaviours
             List<Tile> possibleTiles = Board.GetPossibleTilesToUpgradeEmissary(UpgradeLevel.ResearchStation, Player.PlayerId);
             // Upgrades inside closed nebula areas come before closed planetary ones; if neither
             // exists the player follows research.
-            IEnumerable<Tile> closedNebulaAreaTiles = (possibleTiles.Where(x => x.IsInClosedNebulaArea)).Select(x=>x);
+            IEnumerable<Tile> closedNebulaAreaTiles = possibleTiles.Where(x => x.IsInClosedNebulaArea);
             Tile[] allNebulas = closedNebulaAreaTiles as Tile[] ?? closedNebulaAreaTiles.ToArray();
             if (allNebulas.Any())
             {
                 // Random.Range with integers excludes the upper bound, so the index stays within
                 // the array.
                 int random = UnityEngine.Random.Range(0, allNebulas.Count());
-                Tile tile = allNebulas.ToArray()[random];
+                Tile tile = allNebulas[random];
                 Board.UpgradeEmissaryOnBoard(tile.CurrentSideOnBoard.EmissarySlot.Emissary);
                 GoTrianLog.Log("AI Made Action On Board");
                 return;
             }
             possibleTiles = Board.GetPossibleTilesToUpgradeEmissary(UpgradeLevel.ResearchStation, Player.PlayerId);
-            IEnumerable<Tile> closedPlanetaryAreaTiles = (possibleTiles.Where(x => x.IsInClosedPlanetaryArea)).Select(x => x);
+            IEnumerable<Tile> closedPlanetaryAreaTiles = possibleTiles.Where(x => x.IsInClosedPlanetaryArea);
             Tile[] allPlanectary = closedPlanetaryAreaTiles as Tile[] ?? closedPlanetaryAreaTiles.ToArray();
             if (allPlanectary.Any())
             {
                 int random = UnityEngine.Random.Range(0, allPlanectary.Count());
-                Tile tile = allPlanectary.ToArray()[random];
+                Tile tile = allPlanectary[random];
                 Board.UpgradeEmissaryOnBoard(tile.CurrentSideOnBoard.EmissarySlot.Emissary);
                 GoTrianLog.Log("AI Made Action On Board");
                 return;
@@ -299,8 +298,7 @@ namespace Assets.Scripts.Player.Ai.Behaviours
                 cells = Board.GetPossibleCellsToPut(side);
             }
 
-            var value = cells.Count > 1 ? cells[UnityEngine.Random.Range(0, cells.Count)] : cells[0];
-            return value;
+            return cells.Count > 1 ? cells[UnityEngine.Random.Range(0, cells.Count)] : cells[0];
         }
 
         protected override void PutTileOnBoard(PossibleMove possibleMove)

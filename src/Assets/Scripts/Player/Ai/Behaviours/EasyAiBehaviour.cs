@@ -86,8 +86,7 @@ namespace Assets.Scripts.Player.Ai.Behaviours
                 cells = Board.GetPossibleCellsToPut(side);
             }
 
-            PossibleMove value = cells.Count > 1 ? cells[UnityEngine.Random.Range(0, cells.Count)] : cells[0];
-            return value;
+            return cells.Count > 1 ? cells[UnityEngine.Random.Range(0, cells.Count)] : cells[0];
         }
 
         protected override void PutTileOnBoard(PossibleMove possibleMove)

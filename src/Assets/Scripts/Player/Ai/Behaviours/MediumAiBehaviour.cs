@@ -77,15 +77,15 @@ namespace Assets.Scripts.Player.Ai.Behaviours
       // Closed nebula areas are checked before closed planetary areas.
       var possibleTiles = Board.GetPossibleTilesToUpgradeEmissary(Assets.Scripts.Workflow.Actions.UpgradeLevel.ResearchStation, this.Player.PlayerId);
 
-      var filteredTiles = possibleTiles.Where(x => x.IsInClosedNebulaArea).Select(x => x);
+      var filteredTiles = possibleTiles.Where(x => x.IsInClosedNebulaArea);
 
       var tilesMatchingCondition = filteredTiles as Tile[] ?? filteredTiles.ToArray();
 
             if (tilesMatchingCondition.Any())
             {
-                  var tileToUpgrade = Random.Range(0, tilesMatchingCondition.Count());
+                  var tileIndex = Random.Range(0, tilesMatchingCondition.Count());
 
-                  var currentTile = tilesMatchingCondition.ToArray()[tileToUpgrade];
+                  var currentTile = tilesMatchingCondition[tileIndex];
 
 
                   Board.UpgradeEmissaryOnBoard(currentTile.CurrentSideOnBoard.EmissarySlot.Emissary);
@@ -99,15 +99,15 @@ namespace Assets.Scripts.Player.Ai.Behaviours
       // Queried again, this time filtered to closed planetary areas.
       possibleTiles = Board.GetPossibleTilesToUpgradeEmissary(Assets.Scripts.Workflow.Actions.UpgradeLevel.ResearchStation, this.Player.PlayerId);
 
-      var filteredTilesPlanetary = possibleTiles.Where(x => x.IsInClosedPlanetaryArea).Select(x => x);
+      var filteredTilesPlanetary = possibleTiles.Where(x => x.IsInClosedPlanetaryArea);
 
       var tilesMatchingCondition2 = filteredTilesPlanetary as Tile[] ?? filteredTilesPlanetary.ToArray();
 
             if (tilesMatchingCondition2.Any())
             {
-                  var tileToUpgrade = Random.Range(0, tilesMatchingCondition2.Count());
+                  var tileIndex = Random.Range(0, tilesMatchingCondition2.Count());
 
-                  var currentTile = tilesMatchingCondition2.ToArray()[tileToUpgrade];
+                  var currentTile = tilesMatchingCondition2[tileIndex];
 
 
                   Board.UpgradeEmissaryOnBoard(currentTile.CurrentSideOnBoard.EmissarySlot.Emissary);
@@ -158,9 +158,7 @@ namespace Assets.Scripts.Player.Ai.Behaviours
                 }
 
            // Throws if neither side has a legal cell, because index 0 is read from an empty list.
-           var move = possibleToPutSlots.Count > 1 ? possibleToPutSlots[Random.Range(0, possibleToPutSlots.Count)] : possibleToPutSlots[0];
-
-          return move;
+           return possibleToPutSlots.Count > 1 ? possibleToPutSlots[Random.Range(0, possibleToPutSlots.Count)] : possibleToPutSlots[0];
       }
 
        protected override void PutTileOnBoard(PossibleMove possibleMove)
@@ -174,9 +172,9 @@ namespace Assets.Scripts.Player.Ai.Behaviours
 return;
 }
 
-        var possibleTops = possibleMove.TopPositions.Count == 1 ? possibleMove.TopPositions[0] : possibleMove.TopPositions[Random.Range(0, possibleMove.TopPositions.Count)];
+        var topPosition = possibleMove.TopPositions.Count == 1 ? possibleMove.TopPositions[0] : possibleMove.TopPositions[Random.Range(0, possibleMove.TopPositions.Count)];
 
-        Board.PutTileInPreviewOnBoard(possibleMove.Cell.SlotPosition, possibleMove.NewTile, possibleTops);
+        Board.PutTileInPreviewOnBoard(possibleMove.Cell.SlotPosition, possibleMove.NewTile, topPosition);
             GoTrianLog.Log("AI put tile on board");
         }
     }

@@ -41,24 +41,24 @@ namespace Assets.Scripts.Player.Ai.Behaviours.Tutorial
             else if (this._moveCounter == 1)
             {
                 nextTile = Board.Stack.GetNextFromFirstStack(false);
-                var possibleMoves2 = Board.GetPossibleCellsToPut(nextTile.GetSide(TileSideType.Side_B));
-                PutTileOnBoard(possibleMoves2[0]);
+                var possibleMoves = Board.GetPossibleCellsToPut(nextTile.GetSide(TileSideType.Side_B));
+                PutTileOnBoard(possibleMoves[0]);
             }
             else if (this._moveCounter == 2)
             {
                 nextTile = Board.Stack.GetNextFromFirstStack(false);
-                var possibleMoves3 = Board.GetPossibleCellsToPut(nextTile.GetSide(TileSideType.Side_A));
+                var possibleMoves = Board.GetPossibleCellsToPut(nextTile.GetSide(TileSideType.Side_A));
                 // Takes the first cell whose placement has exactly one orientation; null is passed
                 // on if none exists.
-                var possibleMoves4 = possibleMoves3.FirstOrDefault(x => x.TopPositions.Count == 1);
-                PutTileOnBoard(possibleMoves4);
+                var possibleMove = possibleMoves.FirstOrDefault(x => x.TopPositions.Count == 1);
+                PutTileOnBoard(possibleMove);
             }
             else if (this._moveCounter == 3)
             {
                 nextTile = Board.Stack.GetNextFromFirstStack(false);
-                var possibleMoves5 = Board.GetPossibleCellsToPut(nextTile.GetSide(TileSideType.Side_A));
+                var possibleMoves = Board.GetPossibleCellsToPut(nextTile.GetSide(TileSideType.Side_A));
                 PossibleMove possibleMove = null;
-                foreach (var move in possibleMoves5)
+                foreach (var move in possibleMoves)
                 {
                     // Picks the first cell next to the tile side with key "GoT#57A" above, to the
                     // right or to the left; the bottom neighbour is not checked.
@@ -151,9 +151,7 @@ namespace Assets.Scripts.Player.Ai.Behaviours.Tutorial
             }
 
             // Throws if neither side of the tile has a legal cell.
-            var move = possibleToPutSlots.Count > 1 ? possibleToPutSlots[Random.Range(0, possibleToPutSlots.Count)] : possibleToPutSlots[0];
-
-            return move;
+            return possibleToPutSlots.Count > 1 ? possibleToPutSlots[Random.Range(0, possibleToPutSlots.Count)] : possibleToPutSlots[0];
         }
 
         protected override void PutTileOnBoard(PossibleMove possibleMove)
@@ -166,9 +164,9 @@ namespace Assets.Scripts.Player.Ai.Behaviours.Tutorial
                 return;
             }
 
-            var possibleTops = possibleMove.TopPositions.Count == 1 ? possibleMove.TopPositions[0] : possibleMove.TopPositions[Random.Range(0, possibleMove.TopPositions.Count)];
+            var topPosition = possibleMove.TopPositions.Count == 1 ? possibleMove.TopPositions[0] : possibleMove.TopPositions[Random.Range(0, possibleMove.TopPositions.Count)];
 
-            Board.PutTileInPreviewOnBoard(possibleMove.Cell.SlotPosition, possibleMove.NewTile, possibleTops);
+            Board.PutTileInPreviewOnBoard(possibleMove.Cell.SlotPosition, possibleMove.NewTile, topPosition);
         }
     }
 }

@@ -77,9 +77,7 @@ namespace Assets.Scripts.Player.Ai.Behaviours.Tutorial
             }
 
             // Throws if neither side of the tile has a legal cell.
-            var move = possibleToPutSlots.Count > 1 ? possibleToPutSlots[Random.Range(0, possibleToPutSlots.Count)] : possibleToPutSlots[0];
-
-            return move;
+            return possibleToPutSlots.Count > 1 ? possibleToPutSlots[Random.Range(0, possibleToPutSlots.Count)] : possibleToPutSlots[0];
         }
 
         protected override void PutTileOnBoard(PossibleMove possibleMove)
@@ -92,9 +90,9 @@ namespace Assets.Scripts.Player.Ai.Behaviours.Tutorial
             }
 
             // One orientation is chosen uniformly when several are allowed.
-            var possibleTops = possibleMove.TopPositions.Count == 1 ? possibleMove.TopPositions[0] : possibleMove.TopPositions[Random.Range(0, possibleMove.TopPositions.Count)];
+            var topPosition = possibleMove.TopPositions.Count == 1 ? possibleMove.TopPositions[0] : possibleMove.TopPositions[Random.Range(0, possibleMove.TopPositions.Count)];
 
-            Board.PutTileInPreviewOnBoard(possibleMove.Cell.SlotPosition, possibleMove.NewTile, possibleTops);
+            Board.PutTileInPreviewOnBoard(possibleMove.Cell.SlotPosition, possibleMove.NewTile, topPosition);
         }
     }
 }

@@ -69,12 +69,12 @@ namespace Assets.Scripts.Player.Ai.Behaviours.Tutorial
             {
                 var posibleTilestoUpgrades = Board.GetPossibleTilesToUpgradeEmissary(UpgradeLevel.ResearchStation, Player.PlayerId);
 
-                var formNebula = posibleTilestoUpgrades.Where(x => x.IsInClosedNebulaArea).Select(x => x).ToArray();
+                var nebulaTiles = posibleTilestoUpgrades.Where(x => x.IsInClosedNebulaArea).ToArray();
 
-                if (formNebula.Any())
+                if (nebulaTiles.Any())
                 {
-                    int index = UnityEngine.Random.Range(0, formNebula.Count());
-                    var tile = formNebula.ToArray()[index];
+                    int index = UnityEngine.Random.Range(0, nebulaTiles.Count());
+                    var tile = nebulaTiles[index];
 
                     Board.UpgradeEmissaryOnBoard(tile.CurrentSideOnBoard.EmissarySlot.Emissary);
                     return;
@@ -84,13 +84,13 @@ namespace Assets.Scripts.Player.Ai.Behaviours.Tutorial
             if (!Campaign.Logic.CampaignManager.CurrentCampaign.CurrentMission.Excludes.Any(x => x == ExcludeType.ResearchStationOnPlanet))
             {
                 var posibleTilestoUpgrades = Board.GetPossibleTilesToUpgradeEmissary(UpgradeLevel.ResearchStation, Player.PlayerId);
-                var form = posibleTilestoUpgrades.Where(x => x.IsInClosedPlanetaryArea).Select(x => x);
+                var planetaryTiles = posibleTilestoUpgrades.Where(x => x.IsInClosedPlanetaryArea);
 
-                var formArry = form as Tile[] ?? form.ToArray();
-                if (formArry.Any())
+                var planetaryTileArray = planetaryTiles as Tile[] ?? planetaryTiles.ToArray();
+                if (planetaryTileArray.Any())
                 {
-                    int index = UnityEngine.Random.Range(0, formArry.Count());
-                    var tile = formArry.ToArray()[index];
+                    int index = UnityEngine.Random.Range(0, planetaryTileArray.Count());
+                    var tile = planetaryTileArray[index];
 
                     Board.UpgradeEmissaryOnBoard(tile.CurrentSideOnBoard.EmissarySlot.Emissary);
                     return;
@@ -140,8 +140,7 @@ namespace Assets.Scripts.Player.Ai.Behaviours.Tutorial
 
             // Throws if neither side has a legal cell, because possibleMoves[0] is read from an
             // empty list.
-            var possibleMove = possibleMoves.Count > 1 ? possibleMoves[UnityEngine.Random.Range(0, possibleMoves.Count)] : possibleMoves[0];
-            return possibleMove;
+            return possibleMoves.Count > 1 ? possibleMoves[UnityEngine.Random.Range(0, possibleMoves.Count)] : possibleMoves[0];
         }
 
         protected override void PutTileOnBoard(PossibleMove possibleMove)
