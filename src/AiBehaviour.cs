@@ -29,7 +29,7 @@ public abstract class AiBehaviour
 
     protected static void FollowResearch()
     {
-        Board.FollowResearch(2, 0);
+        Board.FollowResearch(Assets.Scripts.GameMechanics.ResarchBaseValue, 0);
     }
 
     public virtual void PlayTileFromStacks()

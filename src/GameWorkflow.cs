@@ -715,7 +715,7 @@ public class GameWorkflow : Singleton<GameWorkflow>
         // Listeners from the current scene are dropped before the Game scene is loaded, so old
         // objects do not receive messages.
         MessageKitManager.clearAllMessageTables();
-        SceneManager.LoadScene("Game");
+        SceneManager.LoadScene(Scenes.GAME);
     }
 
     private IEnumerator RestartGameCoroutine(int missionId = -1, bool resetSaveData = false)

@@ -262,7 +262,7 @@ namespace Assets.Scripts.Player.Ai.Behaviours
                 GoTrianLog.Log("AI Made Action On Board");
                 return;
             }
-            Board.FollowResearch(2);
+            Board.FollowResearch(GameMechanics.ResarchBaseValue);
             GoTrianLog.Log("AI Made Action On Board");
         }
 

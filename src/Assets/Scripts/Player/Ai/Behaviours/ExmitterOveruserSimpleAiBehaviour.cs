@@ -136,7 +136,7 @@ namespace Assets.Scripts.Player.Ai.Behaviours
             }
 
             // Research is followed only when no emissary was placed and no upgrade was possible.
-            Board.FollowResearch(2);
+            Board.FollowResearch(GameMechanics.ResarchBaseValue);
 
       GoTrianLog.Log("AI Made Action On Board");
       }
