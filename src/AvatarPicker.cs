@@ -68,7 +68,7 @@ public class AvatarPicker : MonoBehaviour
 
     List<AddonItem> SelectAvilableAvatars(string[] idsToExclude)
 	{
-		var temp = new List<AddonItem>(_avatars);
+		var available = new List<AddonItem>(_avatars);
 		var exclude = new List<string>();
 		if (idsToExclude != null)
 		{
@@ -76,10 +76,10 @@ public class AvatarPicker : MonoBehaviour
 		}
 
 		var toRemove = new List<AddonItem>();
-		for (int i = 0; i < temp.Count; i++)
+		for (int i = 0; i < available.Count; i++)
 		{
 			//filter unlocked avatars, default always available
-			var avatar = temp[i];
+			var avatar = available[i];
 			if (!avatar.IsDefault)
 			{
 				// A non-default avatar appears only if the economy inventory has an item with the
@@ -99,10 +99,10 @@ public class AvatarPicker : MonoBehaviour
 		foreach (var avatar in toRemove)
 		{
 			// Removed after the loop so the list is not changed while it is being walked.
-			temp.Remove(avatar);
+			available.Remove(avatar);
 		}
 
-		return temp;
+		return available;
 	}
 
 	private void BindButton(Button b, int playerID, string avatarID)

@@ -17,8 +17,8 @@ public class GameModeSelectPanelView : PanelView
 {
 	// VARS
 	private const int _modeCount = 3;
-	private const int CanPlayerEnterLocalGameMessage = 72;
-	private const int NetworkChallangesListRecievedMessage = 44;
+	private const int CanPlayerEnterLocalGameMessage = MessageTypes.AccessDetermined;
+	private const int NetworkChallangesListRecievedMessage = MessageTypes.OnChallangesListRecievied;
 	private GameMode currGameMode;
     public Sprite sprLock;
 	public bool campaignEnabled;

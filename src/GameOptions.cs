@@ -225,35 +225,35 @@ public static class GameOptions
 
     private static T GetOptionValueOrDefaultByKey<T>(OptionKeyType keyType)
     {
-        var valor = string.Empty;
+        var value = string.Empty;
         if (Options.ContainsKey(keyType.ToString()))
         {
-            valor = (string)Options[keyType.ToString()];
+            value = (string)Options[keyType.ToString()];
         }
         else
         {
             if (typeof(T) == typeof(int))
             {
-                valor = "0";
+                value = "0";
             }
 
             if (typeof(T) == typeof(double))
             {
-                valor = "0";
+                value = "0";
             }
 
             if (typeof(T) == typeof(bool))
             {
-                valor = "false";
+                value = "false";
             }
 
             if (typeof(T) == typeof(string))
             {
-                valor = string.Empty;
+                value = string.Empty;
             }
         }
 
-        return (T)Convert.ChangeType(valor, typeof(T));
+        return (T)Convert.ChangeType(value, typeof(T));
     }
 
     /// <summary>

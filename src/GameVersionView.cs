@@ -9,8 +9,8 @@ using Prime31.MessageKitNamespace;
 /// </summary>
 public class GameVersionView : MonoBehaviour
 {
-    private const int DebugInformationOnMessage = 21;
-    private const int DebugInformationOffMessage = 22;
+    private const int DebugInformationOnMessage = MessageTypes.OnDebugInformationOn;
+    private const int DebugInformationOffMessage = MessageTypes.OnDebugInformationOff;
 
     private Text _text;
 

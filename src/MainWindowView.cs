@@ -24,10 +24,10 @@ public class MainWindowView : MonoBehaviour, IConfirmation {
 
 	public void ShowComingSoon()
 	{
-        var cw  = Singleton<UIManager>.Instance._GetModalWindow(ModalWindowType.Confirmation) as ConfirmationModalWindowView;
+        var confirmation = Singleton<UIManager>.Instance._GetModalWindow(ModalWindowType.Confirmation) as ConfirmationModalWindowView;
 		// This object is passed as the confirmation handler, and its confirm and cancel callbacks
 		// do nothing.
-		cw.Show(this,"Coming soon","Coming soon","Close");
+		confirmation.Show(this,"Coming soon","Coming soon","Close");
 	}
 
 	public void SwitchToNetworkGame()

@@ -101,9 +101,9 @@ public class Mission
         if (Board.IsBoardLoadingFromSave) return;
         // Takes the score of the first non-AI player. A tie with the top score still counts as a
         // win.
-        var localPlayer = Singleton<GameWorkflow>.Instance.Players.FirstOrDefault(x => !x.IsAi).TotalScore;
+        var localPlayerScore = Singleton<GameWorkflow>.Instance.Players.FirstOrDefault(x => !x.IsAi).TotalScore;
         var maxScore = Singleton<GameWorkflow>.Instance.Players.Max(x => x.TotalScore);
-        if (localPlayer >= maxScore)
+        if (localPlayerScore >= maxScore)
         {
             var item = TutorialsData.FirstOrDefault(x => x.Type == TutorialItemType.WinGame);
             if (item != null)
@@ -166,11 +166,11 @@ public class Mission
         Campaign.Logic.CampaignManager.Save();
     }
 
-    void OnNewMove(MoveData obj)
+    void OnNewMove(MoveData move)
     {
-        if (Singleton<GameWorkflow>.Instance.Players.First(x => x.PlayerId == obj.PlayerId).IsAi) return;
+        if (Singleton<GameWorkflow>.Instance.Players.First(x => x.PlayerId == move.PlayerId).IsAi) return;
         if (Board.IsBoardLoadingFromSave) return; 
-        if (obj.MoveType == MoveType.NewEmissaryOnBoard)
+        if (move.MoveType == MoveType.NewEmissaryOnBoard)
         {
             // Passes null when the mission has no UseEmissary objective, but the observer is only
             // added when that objective exists.

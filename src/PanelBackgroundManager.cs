@@ -30,9 +30,9 @@ public class PanelBackgroundManager : MonoBehaviour
     private void RefreshImage()
     {
         int activeObjectCount = 0;
-        foreach (Transform VARIABLE in parentTransform)
+        foreach (Transform child in parentTransform)
         {
-            if (VARIABLE.gameObject.activeSelf)
+            if (child.gameObject.activeSelf)
                 ++activeObjectCount;
         }
         int backgroundIndex = -1;

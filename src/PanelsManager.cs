@@ -39,12 +39,12 @@ public class PanelsManager : ExtendedMonoBehaviour
     /// <summary>
     /// Fade duration in seconds shared by all fades and the deferred deactivation.
     /// </summary>
-    private readonly float a_time = 0.05f;
+    private readonly float fadeTime = 0.05f;
     public void SwitchPanelTo(PanelType panelType)
     {
         // ShowPanel pushes the current panel before switching, so going back can return to it.
         // The fade-in argument is passed on but never read by SwitchPanelsInTime.
-        SwitchPanelsInTime(panelType, a_time, a_time + 0.8f);
+        SwitchPanelsInTime(panelType, fadeTime, fadeTime + 0.8f);
     }
 
     public PanelType? GetCurrentPanelType()
@@ -74,7 +74,7 @@ public class PanelsManager : ExtendedMonoBehaviour
         currentPanelView.PanelView.transform.SetAsLastSibling();
 
         currentPanelView.CanvasGroup
-            .ZKalphaTo(1f, a_time)
+            .ZKalphaTo(1f, fadeTime)
             .setDelay(delay)
             .start();
 
@@ -92,13 +92,13 @@ public class PanelsManager : ExtendedMonoBehaviour
 
         panelView.CanvasGroup.interactable = false;
         panelView.CanvasGroup
-            .ZKalphaTo(0f, a_time)
+            .ZKalphaTo(0f, fadeTime)
             .start();
 
         oldPanels.Add(panelView);
 
         // Deactivation waits for the fade to finish.
-        Invoke("SetOldPanelsInactive", a_time);
+        Invoke("SetOldPanelsInactive", fadeTime);
     }
 
     private void SwitchPanelsInTime(PanelType panelType, float fadeOutTime, float fadeInTime)
@@ -110,7 +110,7 @@ public class PanelsManager : ExtendedMonoBehaviour
         }
         // The new panel waits for the old one to fade out; with no current panel it appears at
         // once.
-        float delay = a_time;
+        float delay = fadeTime;
         if (currentPanelView == null)
         {
             delay = 0f;

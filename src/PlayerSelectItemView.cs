@@ -63,8 +63,8 @@ public class PlayerSelectItemView : MonoBehaviour, IColorPicker
         transform.GetChild(1).gameObject.SetActive(false);
 
         // Counts human slots before this one is added, so the first human becomes player 1.
-        var pc = Singleton<PlayerSelectView>.Instance.PlayerSelectItemViewList.FindAll(i => !i.IsAI).Count + 1;
-        txtName.text = Translate.GetTranslate("PLAYER") + " " + pc;
+        var playerNumber = Singleton<PlayerSelectView>.Instance.PlayerSelectItemViewList.FindAll(i => !i.IsAI).Count + 1;
+        txtName.text = Translate.GetTranslate("PLAYER") + " " + playerNumber;
 
         Singleton<PlayerSelectView>.Instance.PlayerSelectItemViewList.Add(this);
 
@@ -156,9 +156,9 @@ public class PlayerSelectItemView : MonoBehaviour, IColorPicker
 	    else
 	    {
             // This slot counts itself here because IsAI is already false.
-            var pc = Singleton<PlayerSelectView>.Instance.PlayerSelectItemViewList.FindAll(i => !i.IsAI).Count;
+            var playerNumber = Singleton<PlayerSelectView>.Instance.PlayerSelectItemViewList.FindAll(i => !i.IsAI).Count;
 	        SetAvatar("avatar_001");
-            txtName.text = Translate.GetTranslate("PLAYER") + " " + pc;
+            txtName.text = Translate.GetTranslate("PLAYER") + " " + playerNumber;
         }
     }
 

@@ -60,14 +60,14 @@ public class PlayerSelectView : Singleton<PlayerSelectView>
         // The first two slots are taken out of the list before Init, so the list loses its first
         // two entries here. The second slot is switched to the other control type, so the two
         // default players start with different control.
-        var test = PlayerSelectItemViewList[0];
-        var test2 = PlayerSelectItemViewList[1];
+        var firstSlot = PlayerSelectItemViewList[0];
+        var secondSlot = PlayerSelectItemViewList[1];
         PlayerSelectItemViewList.RemoveAt(0);
         PlayerSelectItemViewList.RemoveAt(0);
 
-        test.Init();
-        test2.Init();
-        test2.SwitchControl();
+        firstSlot.Init();
+        secondSlot.Init();
+        secondSlot.SwitchControl();
 
         // Expansion tickboxes stay grey until the player inventory has loaded.
         dlcImages[0].color = Color.gray;
@@ -144,9 +144,9 @@ public class PlayerSelectView : Singleton<PlayerSelectView>
                 //set an existing new slot to be active
                 PlayerGridContainer.GetChild(i).gameObject.SetActive(true);
 
-                var test = PlayerGridContainer.GetChild(i).gameObject.GetComponent<PlayerSelectItemView>();
-                test.Init();
-                test.SwitchControl();
+                var newSlot = PlayerGridContainer.GetChild(i).gameObject.GetComponent<PlayerSelectItemView>();
+                newSlot.Init();
+                newSlot.SwitchControl();
 
                 // For slots 0 to 2, the next slot is shown with its second child active and its
                 // first hidden. Slot 2 leaves slot 3's active state as it is when slot 3 is
@@ -240,7 +240,7 @@ public class PlayerSelectView : Singleton<PlayerSelectView>
 
     private void StartGameAction(bool isAllowed)
     {
-        MessageKit<bool>.removeObserver((int) MessageTypes.RewardAdsActionPerformed, StartGameAction);
+        MessageKit<bool>.removeObserver(MessageTypes.RewardAdsActionPerformed, StartGameAction);
         if (!isAllowed)
             return;
 

@@ -24,14 +24,11 @@ namespace Campaign
         /// </summary>
         public static CampaignDTO InitializeTutorialCampaign()
         {
-            var campaignTitle = Translate.GetTranslate("CAMPAIGN_FIRST_TITLE");
-            var campaignDscription = Translate.GetTranslate("CAMPAIGN_FIRST_DESCRIPTION");
-
             // Campaign id and name are fixed literals.
             int id = 1;
             string name = "Tutorial";
-            String title = campaignTitle;
-            String description = campaignDscription;
+            String title = Translate.GetTranslate("CAMPAIGN_FIRST_TITLE");
+            String description = Translate.GetTranslate("CAMPAIGN_FIRST_DESCRIPTION");
             // The size must match the ten assignments below. Each slot's first Mission argument
             // equals its index, 0 to 9.
             Mission[] missionList = new Mission[10];

@@ -117,7 +117,7 @@ namespace SaveData
             {
                 // unzip
                 var tempSaveDataUnzipped = Zipper.UnzipStringToString(saveTempData);
-                CloudSaveData = CloudSaveData = JsonUtility.FromJson<Campaign.Logic.CampaignsDTO>(tempSaveDataUnzipped);
+                CloudSaveData = JsonUtility.FromJson<Campaign.Logic.CampaignsDTO>(tempSaveDataUnzipped);
             }
 
             // A cloud save fills in for a missing local one by writing it to disk, which also

@@ -37,21 +37,21 @@ namespace UI.Campaign
         /// Message ids are shared with other MessageKit users; changing a value here breaks pairing
         /// with whoever posts or listens on it.
         /// </summary>
-        private const int TutorialStartMessage = 126;
-        private const int NextPlayerTurnMessage = 4;
-        private const int TapProcessedMessage = 113;
-        private const int ShowTutorialElementMessage = 111;
-        private const int HideTutorialElementMessage = 112;
-        private const int PlayerTurnsStageChangedMessage = 2;
-        private const int ShowWindowMessage = 121;
-        private const int HideWindowMessage = 120;
-        private const int UpdatePlayerPointsMessage = 5;
-        private const int TutorialNebulaWindowOnMessage = 127;
-        private const int TutorialRotationDoneMessage = 122;
-        private const int TutorialDragNebulaMessage = 123;
-        private const int TutorialDragClosedAreaMessage = 124;
-        private const int TutorialShowStacksMessage = 125;
-        private const int ClosedAreaRegionFinishedMessage = 62;
+        private const int TutorialStartMessage = MessageTypes.OnStackBlocked;
+        private const int NextPlayerTurnMessage = MessageTypes.OnNextPlayerTurn;
+        private const int TapProcessedMessage = MessageTypes.OnTutorialTapperTapped;
+        private const int ShowTutorialElementMessage = MessageTypes.OnTutorialInfoItemShow;
+        private const int HideTutorialElementMessage = MessageTypes.OnTutorialInfoItemHide;
+        private const int PlayerTurnsStageChangedMessage = MessageTypes.OnTurnStateChanged;
+        private const int ShowWindowMessage = MessageTypes.OnModalWindowOpen;
+        private const int HideWindowMessage = MessageTypes.OnModalWindowClosed;
+        private const int UpdatePlayerPointsMessage = MessageTypes.OnScoreRefresh;
+        private const int TutorialNebulaWindowOnMessage = MessageTypes.OnStackUnblocked;
+        private const int TutorialRotationDoneMessage = MessageTypes.OnTileOnStackRotated;
+        private const int TutorialDragNebulaMessage = MessageTypes.OnAllowOnlyNebulaClosing;
+        private const int TutorialDragClosedAreaMessage = MessageTypes.OnAllowOnlySpaceClosing;
+        private const int TutorialShowStacksMessage = MessageTypes.OnStackSelected;
+        private const int ClosedAreaRegionFinishedMessage = MessageTypes.OnAreaWasClosed;
         /// <summary>
         /// Delay in seconds before the intro listens for taps, so the tap that started the tutorial
         /// is not taken as "continue".
@@ -231,26 +231,26 @@ namespace UI.Campaign
             }
         }
 
-        private void ShowImage(int p0)
+        private void ShowImage(int imageId)
         {
             // Images and messages share one element id space; images are offset by 10000, so image
             // 1 is element 10001.
-            MessageKit<int>.post(ShowTutorialElementMessage, p0 + 10000);
+            MessageKit<int>.post(ShowTutorialElementMessage, imageId + 10000);
         }
 
-        private void ShowMessage(int p0)
+        private void ShowMessage(int messageId)
         {
-            MessageKit<int>.post(ShowTutorialElementMessage, p0);
+            MessageKit<int>.post(ShowTutorialElementMessage, messageId);
         }
 
-        private void HideMessage(int p0)
+        private void HideMessage(int messageId)
         {
-            MessageKit<int>.post(HideTutorialElementMessage, p0);
+            MessageKit<int>.post(HideTutorialElementMessage, messageId);
         }
 
-        private void HideImage(int p0)
+        private void HideImage(int imageId)
         {
-            MessageKit<int>.post(HideTutorialElementMessage, p0 + 10000);
+            MessageKit<int>.post(HideTutorialElementMessage, imageId + 10000);
         }
 
 

@@ -1,3 +1,4 @@
+using Prime31.MessageKitNamespace;
 namespace UI.ModalWindows
 {
     public class AvatarPickerModalWindowView : ModalWindowView
@@ -16,12 +17,12 @@ namespace UI.ModalWindows
             AvatarPicker.Show(0);
             // Message 59 reports the chosen avatar; the handler unsubscribes itself and closes the
             // window, so one selection ends one showing.
-            Prime31.MessageKitNamespace.MessageKit<int, string>.addObserver(59, OnAvatarSelected);
+            MessageKit<int, string>.addObserver(MessageTypes.OnAvatarSelected, OnAvatarSelected);
         }
 
         private void OnAvatarSelected(int arg1, string arg2)
         {
-            Prime31.MessageKitNamespace.MessageKit<int, string>.removeObserver(59, OnAvatarSelected);
+            MessageKit<int, string>.removeObserver(MessageTypes.OnAvatarSelected, OnAvatarSelected);
             Hide();
         }
 

@@ -5,6 +5,7 @@ using PlayFab;
 using PlayFab.ClientModels;
 using UnityEngine;
 using UnityEngine.UI;
+using Prime31.MessageKitNamespace;
 
 namespace UI.ModalWindows
 {
@@ -29,7 +30,7 @@ namespace UI.ModalWindows
 
                 // imageIds is filled in Show, so selecting before the window was shown throws on
                 // the dictionary.
-                Prime31.MessageKitNamespace.MessageKit<string>.post(71, imageIds[id]);
+                MessageKit<string>.post(MessageTypes.OnBackgroundSelected, imageIds[id]);
             }
         }
 
@@ -38,7 +39,7 @@ namespace UI.ModalWindows
             base.Start();
 
             //Load backgrounds 
-            Prime31.MessageKitNamespace.MessageKit.addObserver(51, OnAddonManagarInitialised);
+            MessageKit.addObserver(MessageTypes.OnAddonManagerFinishedFetchingInventory, OnAddonManagarInitialised);
         }
 
         public void ShowConfirmationWindow()

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using Prime31.MessageKitNamespace;
 
 namespace UI.ModalWindows.Campaign
 {
@@ -17,7 +18,7 @@ namespace UI.ModalWindows.Campaign
             base.Start();
             // Message 201 opens this window; Show itself does nothing outside a campaign game, so
             // ordinary games ignore the message.
-            Prime31.MessageKitNamespace.MessageKit.addObserver(201, Show);
+            MessageKit.addObserver(MessageTypes.OnMissionEnd, Show);
         }
 
         public override void Show()

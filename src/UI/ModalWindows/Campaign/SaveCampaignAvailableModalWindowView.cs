@@ -35,13 +35,13 @@ namespace UI.ModalWindows.Campaign
 
         public void OnLoadGameClicked()
         {
-            var tempConfiguration = _latestSaveData.CreateGamePlayConfiguration();
+            var configuration = _latestSaveData.CreateGamePlayConfiguration();
             global::Campaign.Logic.CampaignManager.Init();
 
             // First throws if the saved campaign or mission id is not found after Init, so the
             // save must match the loaded campaign data.
-            var mission = global::Campaign.Logic.CampaignManager.Campaigns.First(x => x.CampaignId == tempConfiguration.SaveData.Campaign)
-                    .Missions.First(y => y.MissionIndex == tempConfiguration.SaveData.Mission);
+            var mission = global::Campaign.Logic.CampaignManager.Campaigns.First(x => x.CampaignId == configuration.SaveData.Campaign)
+                    .Missions.First(y => y.MissionIndex == configuration.SaveData.Mission);
 
             var path = Path.Combine(Application.persistentDataPath, "saveCampaignMoveData.json");
 

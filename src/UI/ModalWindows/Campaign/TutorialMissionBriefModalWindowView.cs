@@ -4,6 +4,7 @@ using UI.Campaign;
 using UnityEngine;
 using UnityEngine.Analytics;
 using UnityEngine.UI;
+using Prime31.MessageKitNamespace;
 
 namespace UI.ModalWindows.Campaign
 {
@@ -59,7 +60,7 @@ namespace UI.ModalWindows.Campaign
 
             // Message 3 closes the window from elsewhere; Hide removes this observer again, so
             // repeated Show calls do not stack handlers only if each is paired with a Hide.
-            Prime31.MessageKitNamespace.MessageKit.addObserver(3, Hide);
+            MessageKit.addObserver(MessageTypes.OnGameStart, Hide);
         }
 
         /// <summary>
@@ -82,7 +83,7 @@ namespace UI.ModalWindows.Campaign
             DescriptionText.text = string.Empty;
             ImageSlot.sprite = null;
             ImageSlot.gameObject.SetActive(false);
-            Prime31.MessageKitNamespace.MessageKit.removeObserver(3, Hide);
+            MessageKit.removeObserver(MessageTypes.OnGameStart, Hide);
         }
 
         public void Confirm()
@@ -92,9 +93,9 @@ namespace UI.ModalWindows.Campaign
             if (_currentElementNumber >=
                 _missionBrief.MissionBriefItems.Length - 1)
             {
-                // The observer is registered before the prompt so the reply on message 73 is not
-                // missed; StartMission removes it on its first call.
-                Prime31.MessageKitNamespace.MessageKit<bool>.addObserver(73, StartMission);
+                // The observer is registered before the prompt so the RewardAdsActionPerformed reply
+                // is not missed; StartMission removes it on its first call.
+                MessageKit<bool>.addObserver(MessageTypes.RewardAdsActionPerformed, StartMission);
                 AccessConfiguration.ShowAddToProceed();
             }
             else
@@ -110,7 +111,7 @@ namespace UI.ModalWindows.Campaign
 
         private void StartMission(bool isAllowed)
         {
-            Prime31.MessageKitNamespace.MessageKit<bool>.removeObserver(73, StartMission);
+            MessageKit<bool>.removeObserver(MessageTypes.RewardAdsActionPerformed, StartMission);
 
             if (!isAllowed)
             {
