@@ -194,10 +194,10 @@ public class ActionsHistoryView : MonoBehaviour
     /// Each cell starts its own coroutine, so several emissaries spawn concurrently and may each
     /// see a count of four.
     /// </summary>
-    public void OnExmitterAction(IEnumerable<GridCell> dict)
+    public void OnExmitterAction(IEnumerable<GridCell> cells)
     {
-        foreach (GridCell a in dict)
-            StartCoroutine(SpawnButtonExmitter(a));
+        foreach (GridCell cell in cells)
+            StartCoroutine(SpawnButtonExmitter(cell));
     }
     #endregion
 

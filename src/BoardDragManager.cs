@@ -209,7 +209,6 @@ public class BoardDragManager : Singleton<BoardDragManager>
     public Vector3 GetReturnPosition()
     {
         var positionInUI = UICamera.WorldToViewportPoint(TilePreviewPosition.position);
-        var positionInGame = Camera.main.ViewportToWorldPoint(positionInUI);
-        return positionInGame;
+        return Camera.main.ViewportToWorldPoint(positionInUI);
     }
 }

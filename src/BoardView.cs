@@ -17,7 +17,7 @@ using Random = UnityEngine.Random;
 
 public class BoardView : Singleton<BoardView>
 {
-    #region Psss For Editor
+    #region For Editor
 
     public List<TileView> Tiles;
 
@@ -35,7 +35,7 @@ public class BoardView : Singleton<BoardView>
 
     #endregion
 
-    #region Inspecotor Values
+    #region Inspector Values
 
     public Transform CellParent;
 
@@ -67,8 +67,7 @@ public class BoardView : Singleton<BoardView>
             var latestTile = Board.LatestTileInPreview;
             // Throws if no view cell matches the preview tile's slot, because .transform is read
             // on the FirstOrDefault result without a null check.
-            var latestTileView = Singleton<BoardView>.Instance.Cells.FirstOrDefault(i => i.SlotPosition == latestTile.Cell.SlotPosition).transform.position;
-            return latestTileView;
+            return Singleton<BoardView>.Instance.Cells.FirstOrDefault(i => i.SlotPosition == latestTile.Cell.SlotPosition).transform.position;
         }
     }
 
@@ -188,7 +187,7 @@ public class BoardView : Singleton<BoardView>
             if (CellsLocation.ContainsKey(gridCell.SlotPosition))
             { continue; }
 
-            Transform instanceGO = Instantiate(CellPrefab, Vector3.zero, Quaternion.identity) as Transform;
+            Transform instanceGO = Instantiate(CellPrefab, Vector3.zero, Quaternion.identity);
             instanceGO.parent = CellParent;
             // The view passes !IsRotated as the template selector. An unrotated cell uses template
             // 0 and a rotated one uses template 1.
@@ -211,7 +210,7 @@ public class BoardView : Singleton<BoardView>
     /// </summary>
     private void BuildGrid()
     {
-        Transform instanceGO = Instantiate(CellPrefab, Vector3.zero, Quaternion.identity) as Transform;
+        Transform instanceGO = Instantiate(CellPrefab, Vector3.zero, Quaternion.identity);
         if (instanceGO == null)
         { return; }
         instanceGO.parent = CellParent;
@@ -237,9 +236,9 @@ public class BoardView : Singleton<BoardView>
 
         TileView[] foundTiles = FindObjectsOfType<TileView>();
 
-        foreach (TileView scen in foundTiles)
+        foreach (TileView tile in foundTiles)
         {
-            Tiles.Add(scen);
+            Tiles.Add(tile);
         }
     }
 
@@ -458,10 +457,10 @@ public class BoardView : Singleton<BoardView>
         // One teleport effect is spawned at the source cell and one at the destination, each 0.1
         // toward the camera and destroyed after 2 seconds. The source position must be read before
         // the logic move changes CurrentTile.
-        Transform t = ((GameObject) Instantiate(TeleportAnim.gameObject)).transform;
+        Transform t = Instantiate(TeleportAnim.gameObject).transform;
         t.position = CellsLocation[TeleportedEmissary.CurrentTile.CurrentSideOnBoard.Tile.Cell.SlotPosition].transform.position + Vector3.back * 0.1f;
         Destroy(t.gameObject, 2f);
-        t = ((GameObject) Instantiate(TeleportAnim.gameObject)).transform;
+        t = Instantiate(TeleportAnim.gameObject).transform;
         t.position = CellsLocation[tile.Cell.SlotPosition].transform.position + Vector3.back * 0.1f;
         Destroy(t.gameObject, 2f);
         Board.PutEmissaryOnBoardFromTeleport(TeleportedEmissary, tile, tileSlotType, TeleportedEmissary.Player); 
@@ -567,15 +566,15 @@ public class BoardView : Singleton<BoardView>
                 {
                     // A tile shows at most 4 minerals here. If every tile already shows 4,
                     // FirstOrDefault returns null and the next call throws.
-                    MineralPreviewView firstOrDefault = nebula.Tiles.Select(i => CellsLocation[i.Cell.SlotPosition].MineralPreview).FirstOrDefault(x => x.HowManyIsShowed() < 4);
-                    firstOrDefault.AddOne();
+                    MineralPreviewView preview = nebula.Tiles.Select(i => CellsLocation[i.Cell.SlotPosition].MineralPreview).FirstOrDefault(x => x.HowManyIsShowed() < 4);
+                    preview.AddOne();
                 }
                 else
                 {
                     // Only reached when more are shown than exist, so at least one tile shows one
                     // or more and a match exists.
-                    MineralPreviewView firstOrDefault = nebula.Tiles.Select(i => CellsLocation[i.Cell.SlotPosition].MineralPreview).FirstOrDefault(x => x.HowManyIsShowed() > 0);
-                    firstOrDefault.RemoveOne();
+                    MineralPreviewView preview = nebula.Tiles.Select(i => CellsLocation[i.Cell.SlotPosition].MineralPreview).FirstOrDefault(x => x.HowManyIsShowed() > 0);
+                    preview.RemoveOne();
                 }
             }
         }
@@ -593,17 +592,17 @@ public class BoardView : Singleton<BoardView>
 
             averageColorGrid += gridCell.transform.position;
 
-            // Points per tile: nebula 1, outer space 3, any other area 2.
+            // Points per tile, by area type.
             switch (area.AreaType)
             {
                 case AreaType.Nebula:
-                    score = 1;
+                    score = GameMechanics.NebulaBaseValuePerTile;
                     break;
                 case AreaType.OuterSpace:
-                    score = 3;
+                    score = GameMechanics.DarkSpaceBaseValuePerTile;
                     break;
                 default:
-                    score = 2;
+                    score = GameMechanics.PlanetarySystemBaseValuePerTile;
                     break;
             }
 
@@ -681,7 +680,7 @@ public class BoardView : Singleton<BoardView>
 
     #endregion
 
-    #region Absorver
+    #region Observers
 
     private void BoardViewOnOnBoardNewMove(MoveData newMove)
     {

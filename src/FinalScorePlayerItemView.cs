@@ -64,28 +64,28 @@ public class FinalScorePlayerItemView : MonoBehaviour
 	{
 		try
 		{
-			AddonItem a;
+			AddonItem avatar;
 			// An active challenge takes priority for the avatar lookup. Either way, the players
 			// array is indexed by PlayerId - 1, so player ids are assumed to start at 1.
 			if (GOTNetworkManager.ChallangeManager != null &&
 				GOTNetworkManager.ChallangeManager.CurrentChallange != null)
 			{
-				a =
+				avatar =
 					Singleton<AddonManager>.Instance.Items.Find(
 						it =>
 							it.Id ==
 							GOTNetworkManager.ChallangeManager.CurrentChallange.Players[
-								(int)Player.PlayerId - 1].AvatarId);
+								Player.PlayerId - 1].AvatarId);
 			}
 			else
 			{
-				a = Singleton<AddonManager>.Instance.Items.Find(it => it.Id == GameWorkflow.Configuration.Players[(int)Player.PlayerId - 1].AvatarId);
+				avatar = Singleton<AddonManager>.Instance.Items.Find(it => it.Id == GameWorkflow.Configuration.Players[Player.PlayerId - 1].AvatarId);
             }
 
 			   // Every failure on the avatar path ends up in the empty catch, so the avatar simply
 			   // keeps its prefab sprite. That covers no matching addon, a null Player and an
 			   // out-of-range index.
-			   imgAvatar.sprite = a.IconSprite;
+			   imgAvatar.sprite = avatar.IconSprite;
 
 		}
 		catch
@@ -156,10 +156,10 @@ public class FinalScorePlayerItemView : MonoBehaviour
 		// open on the board. This assumes every sibling has a FinalScorePlayerItemView.
 		for (var i = 0; i < transform.parent.childCount; i++)
 		{
-			var fspiv = transform.parent.GetChild(i).GetComponent<FinalScorePlayerItemView>();
-			fspiv.CloseMineralsInfo();
-			fspiv.CloseControlledAreasSummary();
-			fspiv.CloseAreasSummary();
+			var itemView = transform.parent.GetChild(i).GetComponent<FinalScorePlayerItemView>();
+			itemView.CloseMineralsInfo();
+			itemView.CloseControlledAreasSummary();
+			itemView.CloseAreasSummary();
 		}
 
 		_areasSummaryVisible = show;
@@ -248,10 +248,10 @@ public class FinalScorePlayerItemView : MonoBehaviour
 		var show = !ControlledAreasSummaryContents.parent.parent.gameObject.activeSelf;
 		for (var i = 0; i < transform.parent.childCount; i++)
 		{
-			var fspiv = transform.parent.GetChild(i).GetComponent<FinalScorePlayerItemView>();
-			fspiv.CloseMineralsInfo();
-			fspiv.CloseControlledAreasSummary();
-			fspiv.CloseAreasSummary();
+			var itemView = transform.parent.GetChild(i).GetComponent<FinalScorePlayerItemView>();
+			itemView.CloseMineralsInfo();
+			itemView.CloseControlledAreasSummary();
+			itemView.CloseAreasSummary();
 		}
 
 
@@ -280,7 +280,7 @@ public class FinalScorePlayerItemView : MonoBehaviour
 		ControlledAreasSummaryContents.parent.parent.gameObject.SetActive(true);
 
 		var i = 1;
-		foreach (var planeta in GameBoard.Logic.Board
+		foreach (var planetaryArea in GameBoard.Logic.Board
 			.ClosedArea.PlanetaryAreas.Where(p => p.PlayerControlledId == Player.PlayerId))
 		{
 			var item = Instantiate(ControlledPlanetarySummaryItem.gameObject).GetComponent<RectTransform>();
@@ -289,22 +289,22 @@ public class FinalScorePlayerItemView : MonoBehaviour
 			// Appends to the label already in the prefab, so each fresh instance reads "<prefab
 			// text>1", "<prefab text>2" and so on.
 			item.GetChild(0).GetComponent<Text>().text += i.ToString();
-			item.GetChild(1).GetComponent<Text>().text = planeta.PlanetsCount.ToString();
-			item.GetChild(2).GetComponent<Text>().text = planeta.EmissaryInAreaCount.ToString();
+			item.GetChild(1).GetComponent<Text>().text = planetaryArea.PlanetsCount.ToString();
+			item.GetChild(2).GetComponent<Text>().text = planetaryArea.EmissaryInAreaCount.ToString();
 			item.GetChild(3).GetComponent<Text>().text =
-				(planeta.PlanetsCount + planeta.EmissaryInAreaCount).ToString();
+				(planetaryArea.PlanetsCount + planetaryArea.EmissaryInAreaCount).ToString();
 			item.GetChild(4).GetComponent<Text>().text =
-				planeta.ResearchStationInAreaCount.ToString();
+				planetaryArea.ResearchStationInAreaCount.ToString();
 			item.GetChild(5).GetComponent<Text>().text =
-				planeta.SpaceStationInAreaCount.ToString();
+				planetaryArea.SpaceStationInAreaCount.ToString();
 			// The base value shows the space-station value if there is a space station, otherwise
 			// the research-station value if there is a research station, otherwise 0.
-			item.GetChild(6).GetComponent<Text>().text = planeta.SpaceStationInAreaCount > 0
+			item.GetChild(6).GetComponent<Text>().text = planetaryArea.SpaceStationInAreaCount > 0
 				? Assets.Scripts.GameMechanics.SpaceStationOnPlanetBaseValue.ToString()
-				: (planeta.ResearchStationInAreaCount > 0)
+				: (planetaryArea.ResearchStationInAreaCount > 0)
 					? Assets.Scripts.GameMechanics.ResearchStationOnPlanetBaseValue.ToString()
 					: "0";
-			item.GetChild(7).GetComponent<Text>().text = planeta.InfrastructureScoreValue.ToString();
+			item.GetChild(7).GetComponent<Text>().text = planetaryArea.InfrastructureScoreValue.ToString();
 			i++;
 		}
 
@@ -345,10 +345,10 @@ public class FinalScorePlayerItemView : MonoBehaviour
 		var show = !MineralsSummaryContents.parent.parent.gameObject.activeSelf;
 		for (var i = 0; i < transform.parent.childCount; i++)
 		{
-			var fspiv = transform.parent.GetChild(i).GetComponent<FinalScorePlayerItemView>();
-			fspiv.CloseMineralsInfo();
-			fspiv.CloseControlledAreasSummary();
-			fspiv.CloseAreasSummary();
+			var itemView = transform.parent.GetChild(i).GetComponent<FinalScorePlayerItemView>();
+			itemView.CloseMineralsInfo();
+			itemView.CloseControlledAreasSummary();
+			itemView.CloseAreasSummary();
 		}
 
 		_mineralsSummaryVisible = show;
@@ -386,9 +386,9 @@ public class FinalScorePlayerItemView : MonoBehaviour
 			// are (3 + big) × small. For example, 2 small with 1 big gives 8, and no small
 			// minerals give 0 whatever the big count.
 			grid.GetChild(i + 10).gameObject.GetComponent<Text>().text =
-				((3 + bigValues[i]) * values[i]).ToString();
+				((Assets.Scripts.GameMechanics.MineralBaseValue + bigValues[i]) * values[i]).ToString();
 
-			summaryTotal += (3 + bigValues[i]) * values[i];
+			summaryTotal += (Assets.Scripts.GameMechanics.MineralBaseValue + bigValues[i]) * values[i];
 		}
 
 		MineralsSummaryContents.GetChild(1).gameObject.GetComponent<Text>().text =

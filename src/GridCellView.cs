@@ -16,11 +16,11 @@ using UnityEngine.UI;
 /// </summary>
 public class GridCellView : ExtendedMonoBehaviour
 {
-    private const int ActionChosenMessage = 14;
-    private const int ActionCanceledMessage = 15;
-    private const int DebugInfoOnMessage = 21;
-    private const int DebugInfoOffMessage = 22;
-    private const int ExmitterAnimationMessage = 53;
+    private const int ActionChosenMessage = MessageTypes.OnActionChosen;
+    private const int ActionCanceledMessage = MessageTypes.OnActionCanceled;
+    private const int DebugInfoOnMessage = MessageTypes.OnDebugInformationOn;
+    private const int DebugInfoOffMessage = MessageTypes.OnDebugInformationOff;
+    private const int ExmitterAnimationMessage = MessageTypes.OnExmitterActionInLogic;
 
     /// <summary>
     /// Represents a cell's position on the board
@@ -607,8 +607,8 @@ public class GridCellView : ExtendedMonoBehaviour
 
     public void HideRotationButton()
     {
-        // The bool cast uses Unity's null check, so a destroyed button is skipped too.
-        if ((bool)RotateButton)
+        // Unity's bool conversion is its null check, so a destroyed button is skipped too.
+        if (RotateButton)
         {
             RotateButton.SetActive(false);
         }
@@ -651,10 +651,10 @@ public class GridCellView : ExtendedMonoBehaviour
         {
             // Child index 2 of the drag item is expected to hold the TileEditor. Crystal elements
             // of every area are recoloured.
-            Dictionary<TileElementAreaType, TileElement> crystaltype = TileDragItem.transform.GetChild(2).GetComponent<TileEditor>().TileElementsByType[TileElementType.CRYSTAL];
-            foreach (TileElement to in crystaltype.Values)
+            Dictionary<TileElementAreaType, TileElement> crystalElements = TileDragItem.transform.GetChild(2).GetComponent<TileEditor>().TileElementsByType[TileElementType.CRYSTAL];
+            foreach (TileElement element in crystalElements.Values)
             {
-                foreach (SpriteRenderer spriteRenderer in to.GetComponentsInChildren<SpriteRenderer>())
+                foreach (SpriteRenderer spriteRenderer in element.GetComponentsInChildren<SpriteRenderer>())
                 {
                     spriteRenderer.color = MineralColorToColor(m.Color);
                 }
@@ -682,17 +682,17 @@ public class GridCellView : ExtendedMonoBehaviour
         }
     }
 
-    private void OnExmitterActionInLogic(IEnumerable<GridCell> dict)
+    private void OnExmitterActionInLogic(IEnumerable<GridCell> cells)
     {
-        foreach (var g in dict)
+        foreach (var cell in cells)
         {
-            if (g.SlotPosition == SlotPosition)
+            if (cell.SlotPosition == SlotPosition)
             {
-                var an = Object.Instantiate(exmitterAnimation);
-                an.transform.parent = transform;
-                an.transform.localPosition = new Vector3(0, 0.2f, -0.1f);
+                var animationObject = Object.Instantiate(exmitterAnimation);
+                animationObject.transform.parent = transform;
+                animationObject.transform.localPosition = new Vector3(0, 0.2f, -0.1f);
                 // The effect instance removes itself after 2.5 s.
-                Destroy(an, 2.5f);
+                Destroy(animationObject, 2.5f);
             }
         }
     }

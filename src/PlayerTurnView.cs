@@ -28,7 +28,7 @@ public class PlayerTurnView : MonoBehaviour, ITapAndHoldTrigger
         if (GameWorkflow.Instance.Players.Exists(i => i.PlayerId == PlayerId)) 
         {
             MessageKit<Player>.addObserver(MessageTypes.OnNextPlayerTurn, InstanceOnOnNextPlayerTurn);
-            MessageKit.addObserver((int) MessageTypes.OnScoreRefresh, InstanceOnOnScoreRefresh);
+            MessageKit.addObserver(MessageTypes.OnScoreRefresh, InstanceOnOnScoreRefresh);
             MessageKit.addObserver(MessageTypes.OnAllPlayersTurnEnd, Instance_OnAllPlayersTurnEnd);
             MessageKit<Dictionary<string, int>>.addObserver(MessageTypes.OnRecievedMessageFromPlayer, OnRecievedNetworkMessageFromPlayer);
             MessageKit.addObserver(MessageTypes.OnClearLevel4,OnClearLevel4);
@@ -62,7 +62,7 @@ public class PlayerTurnView : MonoBehaviour, ITapAndHoldTrigger
     void OnDestroy()
     {
         MessageKit<Player>.removeObserver(MessageTypes.OnNextPlayerTurn, InstanceOnOnNextPlayerTurn);
-        MessageKit.removeObserver((int) MessageTypes.OnScoreRefresh, InstanceOnOnScoreRefresh);
+        MessageKit.removeObserver(MessageTypes.OnScoreRefresh, InstanceOnOnScoreRefresh);
         MessageKit.removeObserver(MessageTypes.OnAllPlayersTurnEnd, Instance_OnAllPlayersTurnEnd);
         MessageKit<Dictionary<string, int>>.removeObserver(MessageTypes.OnRecievedMessageFromPlayer, OnRecievedNetworkMessageFromPlayer);
         MessageKit.removeObserver(MessageTypes.OnClearLevel4,OnClearLevel4);
@@ -76,20 +76,20 @@ public class PlayerTurnView : MonoBehaviour, ITapAndHoldTrigger
         {
             yield return new WaitForSeconds(0.3f);
         }
-        AddonItem itm = null;
+        AddonItem avatar = null;
         if (GOTNetworkManager.ChallangeManager != null && GOTNetworkManager.ChallangeManager.CurrentChallange != null)
         {
             // Indexes the players with PlayerId - 1, which assumes IDs run 1..n in player order.
-            itm = AddonManager.Instance.Items.Find(i => i.Id == GOTNetworkManager.ChallangeManager.CurrentChallange.Players[PlayerId - 1].AvatarId);
+            avatar = AddonManager.Instance.Items.Find(i => i.Id == GOTNetworkManager.ChallangeManager.CurrentChallange.Players[PlayerId - 1].AvatarId);
         }
         else
         {
-            itm = AddonManager.Instance.Items.Find(i => i.Id == GameWorkflow.Configuration.Players[PlayerId - 1].AvatarId);
+            avatar = AddonManager.Instance.Items.Find(i => i.Id == GameWorkflow.Configuration.Players[PlayerId - 1].AvatarId);
         }
 
         // An unknown avatar is fetched only in a challenge. Outside one, the avatar sprite stays
         // as it is.
-        if (itm == null)
+        if (avatar == null)
         {
             if (GOTNetworkManager.ChallangeManager != null && GOTNetworkManager.ChallangeManager.CurrentChallange != null)
             {
@@ -101,7 +101,7 @@ public class PlayerTurnView : MonoBehaviour, ITapAndHoldTrigger
         }
         else
         {
-            Avatar.sprite = itm.IconSprite;    
+            Avatar.sprite = avatar.IconSprite;    
         }
         
     }

@@ -18,7 +18,7 @@ public class ResourceBackgroundShapeView : MonoBehaviour
 	{
 		// currentShapeId takes PlayerNumber, while the sprite arrays are indexed by PlayerId. The
 		// two arrays must have an entry for every PlayerId.
-		currentShapeId = (int)player.PlayerNumber;
+		currentShapeId = player.PlayerNumber;
 		background.sprite = Singleton<AddonManager>.Instance.emissaryBackground[player.PlayerId];
 		foreground.sprite = Singleton<AddonManager>.Instance.emissaryForeground[player.PlayerId];
 		background.enabled = true;
@@ -39,7 +39,7 @@ public class ResourceBackgroundShapeView : MonoBehaviour
 
 	public void ShowActiveBacgroundForPlayer(Player player)
 	{
-		currentShapeId = (int)player.PlayerNumber;
+		currentShapeId = player.PlayerNumber;
 		background.sprite = Singleton<AddonManager>.Instance.emissaryBackground[player.PlayerId];
 		foreground.sprite = Singleton<AddonManager>.Instance.emissaryForeground[player.PlayerId];
 		background.enabled = true;
@@ -77,7 +77,6 @@ public class ResourceBackgroundShapeView : MonoBehaviour
 		green = green * correctionFactor;
 		blue = blue * correctionFactor;
 
-		var newColor = new Color(red, green, blue);
-		return newColor;
+		return new Color(red, green, blue);
 	}
 }

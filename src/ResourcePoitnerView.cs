@@ -73,8 +73,6 @@ public class ResourcePoitnerView : ExtendedMonoBehaviour
         green *= correctionFactor;
         blue *= correctionFactor;
 
-        var newColor = new Color(red, green, blue);
-
-        return newColor;
+        return new Color(red, green, blue);
     }
 }

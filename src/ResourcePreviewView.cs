@@ -39,7 +39,7 @@ public class ResourcePreviewView : ExtendedMonoBehaviour
 		base.Start ();
         // Message 10 is also observed by each ResourceSlotView, which hides itself on it; the
         // handler here does nothing.
-        MessageKit.addObserver(10, OnActioNNewEmissaryCanceled);
+        MessageKit.addObserver(MessageTypes.OnActionNewEmissaryCanceled, OnActioNNewEmissaryCanceled);
     }
 
     public void PreviewSlotsEmissaryOnTile()

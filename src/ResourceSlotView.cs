@@ -22,7 +22,7 @@ public class ResourceSlotView : ExtendedMonoBehaviour
     protected override void Start()
 	{
 		base.Start();
-        MessageKit.addObserver(10, ResetSlot);
+        MessageKit.addObserver(MessageTypes.OnActionNewEmissaryCanceled, ResetSlot);
     }
 
     /// <summary>
@@ -253,18 +253,16 @@ public class ResourceSlotView : ExtendedMonoBehaviour
 
         if (red > 1 || green > 1 || blue > 1)
         {
-            red = (float)red / 255;
-            green = (float)green / 255;
-            blue = (float)blue / 255;
+            red = red / 255;
+            green = green / 255;
+            blue = blue / 255;
         }
 
         red *= correctionFactor;
         green *= correctionFactor;
         blue *= correctionFactor;
 
-         Color myColor = new Color(red, green, blue);
-
-        return myColor;
+         return new Color(red, green, blue);
     }
 
 

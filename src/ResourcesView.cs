@@ -20,16 +20,16 @@ public class ResourcesView : MonoBehaviour, ITapAndHoldTrigger
 	{
 		// Registered in OnEnable and removed in OnDisable with the same ids, so a disabled counter
 		// receives no updates.
-		MessageKit<TurnState>.addObserver(2, InstanceOnOnTurnStateChanged);
-		MessageKit<Player>.addObserver(4, InstanceOnOnNextPlayerTurn);
-        MessageKit.addObserver(212, OnClear);
+		MessageKit<TurnState>.addObserver(MessageTypes.OnTurnStateChanged, InstanceOnOnTurnStateChanged);
+		MessageKit<Player>.addObserver(MessageTypes.OnNextPlayerTurn, InstanceOnOnNextPlayerTurn);
+        MessageKit.addObserver(MessageTypes.OnClearLevel2, OnClear);
     }
 
 	private void OnDisable()
     {
-		MessageKit<TurnState>.removeObserver(2,InstanceOnOnTurnStateChanged);
-		MessageKit<Player>.removeObserver(4, InstanceOnOnNextPlayerTurn);
-		MessageKit.removeObserver(212, OnClear);
+		MessageKit<TurnState>.removeObserver(MessageTypes.OnTurnStateChanged,InstanceOnOnTurnStateChanged);
+		MessageKit<Player>.removeObserver(MessageTypes.OnNextPlayerTurn, InstanceOnOnNextPlayerTurn);
+		MessageKit.removeObserver(MessageTypes.OnClearLevel2, OnClear);
 	}
 
     private void Start()

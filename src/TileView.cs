@@ -9,8 +9,8 @@ using UnityEngine;
 /// </summary>
 public class TileView : ExtendedMonoBehaviour
 {
-    private const int BoardNewMoveMessage = 1;
-    private const int ClearMessage = 214;
+    private const int BoardNewMoveMessage = MessageTypes.OnBoardNewMove;
+    private const int ClearMessage = MessageTypes.OnClearLevel4;
 
     public SpriteRenderer SpriteRenderer;
     /// <summary>

@@ -31,10 +31,10 @@ public class UIManager : Singleton<UIManager>
         _fadeGameObject = GameObject.FindWithTag("FadeUI").GetComponent<Image>();
 
         // Message ids must match those the senders post; 2 carries a TurnState.
-        MessageKit<TurnState>.addObserver(2, _InstanceOnOnTurnStateChanged);
-        MessageKit.addObserver(8, _InstanceOnOnGameOver);
-        MessageKit.addObserver(101, _ShowProcessingWindow);
-        MessageKit.addObserver(102, _HideProcessingWindow);
+        MessageKit<TurnState>.addObserver(MessageTypes.OnTurnStateChanged, _InstanceOnOnTurnStateChanged);
+        MessageKit.addObserver(MessageTypes.OnGameOver, _InstanceOnOnGameOver);
+        MessageKit.addObserver(MessageTypes.OnProcessingStart, _ShowProcessingWindow);
+        MessageKit.addObserver(MessageTypes.OnProcessingEnds, _HideProcessingWindow);
 
         // Only the menu scene opens a default panel here.
         if(SceneManager.GetActiveScene().name == Scenes.MENU)
@@ -49,10 +49,10 @@ public class UIManager : Singleton<UIManager>
 
     private void OnDestroy()
     {
-        MessageKit<TurnState>.removeObserver(2, _InstanceOnOnTurnStateChanged);
-        MessageKit.removeObserver(8, _InstanceOnOnGameOver);
-        MessageKit.removeObserver(101, _ShowProcessingWindow);
-        MessageKit.removeObserver(102, _HideProcessingWindow);
+        MessageKit<TurnState>.removeObserver(MessageTypes.OnTurnStateChanged, _InstanceOnOnTurnStateChanged);
+        MessageKit.removeObserver(MessageTypes.OnGameOver, _InstanceOnOnGameOver);
+        MessageKit.removeObserver(MessageTypes.OnProcessingStart, _ShowProcessingWindow);
+        MessageKit.removeObserver(MessageTypes.OnProcessingEnds, _HideProcessingWindow);
     }
 
     public void _ShowPanel(PanelType panelType)

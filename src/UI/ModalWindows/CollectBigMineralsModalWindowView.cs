@@ -40,20 +40,20 @@ namespace UI.ModalWindows
 		public IEnumerator Show(Mineral[] minerals, int amountToSelect, int playerID){
 			ContainerGameObject.SetActive (true);
 
-			AddonItem itm;
+			AddonItem avatar;
 
 			if( GOTNetworkManager.ChallangeManager != null && GOTNetworkManager.ChallangeManager.CurrentChallange != null ){
 				// playerID is 1-based. During an active challenge, the avatar comes from the
 				// challenge's players rather than the game configuration.
-				itm = Singleton<AddonManager>.Instance.Items.Find(it=>it.Id==GOTNetworkManager.ChallangeManager.CurrentChallange.Players[playerID-1].AvatarId);
+				avatar = Singleton<AddonManager>.Instance.Items.Find(it=>it.Id==GOTNetworkManager.ChallangeManager.CurrentChallange.Players[playerID-1].AvatarId);
 			
 			} else {
-				itm = Singleton<AddonManager>.Instance.Items.Find(it=>it.Id==GameWorkflow.Configuration.Players[playerID-1].AvatarId);
+				avatar = Singleton<AddonManager>.Instance.Items.Find(it=>it.Id==GameWorkflow.Configuration.Players[playerID-1].AvatarId);
 
 			}
 
 
-			myImage.sprite = itm.IconSprite;
+			myImage.sprite = avatar.IconSprite;
 			myText.text = "Select " + amountToSelect + " minerals to harvest:";
 			doneSelecting = false;
 			mineralsToSelectCount = amountToSelect;
@@ -63,10 +63,10 @@ namespace UI.ModalWindows
 			// i is the mineral's index in minerals and serves as the id for mineralsObjectList and
 			// buttonsDictionary.
 			int i = 0;
-			foreach (Mineral a in minerals) {
-				RectTransform t = (Instantiate (buttonPrefab.gameObject) as GameObject).transform as RectTransform;
+			foreach (Mineral mineral in minerals) {
+				RectTransform t = Instantiate (buttonPrefab.gameObject).transform as RectTransform;
 				t.SetParent (mineralsGrid.transform, false);
-				BindButton (t.GetComponent<Button>(), i, a);
+				BindButton (t.GetComponent<Button>(), i, mineral);
 				buttonsDictionary.Add (i, t.GetComponent<Button>());
 				i++;
 			}
@@ -100,12 +100,11 @@ namespace UI.ModalWindows
 			// The empty available grid also allows confirming, which covers being offered fewer
 			// minerals than the amount to select.
 			if (SelectedMinerals.Count == mineralsToSelectCount||mineralsGrid.transform.childCount==0) {
-				foreach (Mineral a in SelectedMinerals) {
-					var m = a;
-					m.Collect ();
+				foreach (Mineral mineral in SelectedMinerals) {
+					mineral.Collect ();
 					// The mineral is credited to the player controlling the nebula area whose
 					// InternalId matches AreaInteralId, the one the window was shown for.
-					GameWorkflow.GetPlayerById (Board.ClosedArea.NebulaAreas.Find (i => i.InternalId == m.AreaInteralId).PlayerControlledId).CollectMineral (m);
+					GameWorkflow.GetPlayerById (Board.ClosedArea.NebulaAreas.Find (i => i.InternalId == mineral.AreaInteralId).PlayerControlledId).CollectMineral (mineral);
 				}
 				doneSelecting = true;
 				Hide ();

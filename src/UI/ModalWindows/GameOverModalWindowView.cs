@@ -14,12 +14,12 @@ namespace UI.ModalWindows
         protected override void Start()
         {
             base.Start();
-            MessageKit.addObserver(8, Show);
+            MessageKit.addObserver(MessageTypes.OnGameOver, Show);
         }
 
         void OnDestroy()
         {
-            MessageKit.removeObserver(8, Show);
+            MessageKit.removeObserver(MessageTypes.OnGameOver, Show);
         }
 
         public override void Show()

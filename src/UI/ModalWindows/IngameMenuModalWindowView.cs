@@ -71,7 +71,7 @@ namespace UI.ModalWindows
             }
             animsEnabled = !animsEnabled;
             Singleton<BoardView>.Instance.AnimatedTilesEnabled = animsEnabled;
-            MessageKit.post(67);
+            MessageKit.post(MessageTypes.OnAnimateStatusUpdate);
         }
 
         public void RestartGame()

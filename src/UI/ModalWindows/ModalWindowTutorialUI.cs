@@ -13,7 +13,7 @@ namespace UI.ModalWindows
     /// </summary>
     public class ModalWindowTutorialUI : Singleton<ModalWindowTutorialUI> {
 
-        private const int UpdateTutorialTasksMessage = 110;
+        private const int UpdateTutorialTasksMessage = MessageTypes.OnTutorialObjectiveComplete;
 
         public Text myText;
         public GameObject tooltipContainer;

@@ -13,8 +13,8 @@ namespace UI.ModalWindows
         /// Message ids shared across the project; changing them breaks any observer listening for
         /// window show or hide.
         /// </summary>
-        private const int ShowModalMessage = 121;
-        private const int HideModalMessage = 120;
+        private const int ShowModalMessage = MessageTypes.OnModalWindowOpen;
+        private const int HideModalMessage = MessageTypes.OnModalWindowClosed;
 
         #region Fileds
         public ModalWindowType WindowType;

@@ -9,7 +9,7 @@ namespace UI.ModalWindows
 
     public class RevertMovesModalWindowView : ModalWindowView
     {
-        private const int ConfigurationAccessMessage = 73;
+        private const int ConfigurationAccessMessage = MessageTypes.RewardAdsActionPerformed;
 
         #region Public Fields
 

@@ -7,7 +7,7 @@ namespace UI.ModalWindows
 
     public class WaitingModalWindowView : ModalWindowView
     {
-        private const int PlayerJoinedRoomMessage = 25;
+        private const int PlayerJoinedRoomMessage = MessageTypes.OnNetworkGamePlayerJoin;
 
         public Text descriptionText;
         

@@ -27,7 +27,7 @@ namespace UI.ModalWindows.Actions
 
         protected virtual void Awake()
         {
-            // The player is read here and then updated on message 4 at every turn change.
+            // The player is read here and then updated on OnNextPlayerTurn at every turn change.
             _player = Singleton<GameWorkflow>.Instance.CurrentPlayerTurn;
             _inactiveColor = Background.color;
             // The inactive colour is the scene's background colour at half alpha, taken before any
@@ -38,21 +38,21 @@ namespace UI.ModalWindows.Actions
 
         private void Start()
         {
-            MessageKit<Player>.addObserver(4, Instance_OnNextPlayerTurn);
-            MessageKit<TurnState>.addObserver(2, OnTurnStatusChanged);
+            MessageKit<Player>.addObserver(MessageTypes.OnNextPlayerTurn, Instance_OnNextPlayerTurn);
+            MessageKit<TurnState>.addObserver(MessageTypes.OnTurnStateChanged, OnTurnStatusChanged);
             // Messages 123 and 124 restrict Research to turns that closed a nebula or outer space;
             // both flags clear only after a successful Research.
-            MessageKit.addObserver(123, AllowOnlyNebulaClosing);
-            MessageKit.addObserver(124, AllowOnlySpaceClosing);
+            MessageKit.addObserver(MessageTypes.OnAllowOnlyNebulaClosing, AllowOnlyNebulaClosing);
+            MessageKit.addObserver(MessageTypes.OnAllowOnlySpaceClosing, AllowOnlySpaceClosing);
             _rectTransform = GetComponent<RectTransform>();
         }
 
         private void OnDestroy()
         {
-            MessageKit<Player>.removeObserver(4, Instance_OnNextPlayerTurn);
-            MessageKit<TurnState>.removeObserver(2, OnTurnStatusChanged);
-            MessageKit.removeObserver(123, AllowOnlyNebulaClosing);
-            MessageKit.removeObserver(124, AllowOnlySpaceClosing);
+            MessageKit<Player>.removeObserver(MessageTypes.OnNextPlayerTurn, Instance_OnNextPlayerTurn);
+            MessageKit<TurnState>.removeObserver(MessageTypes.OnTurnStateChanged, OnTurnStatusChanged);
+            MessageKit.removeObserver(MessageTypes.OnAllowOnlyNebulaClosing, AllowOnlyNebulaClosing);
+            MessageKit.removeObserver(MessageTypes.OnAllowOnlySpaceClosing, AllowOnlySpaceClosing);
         }
 
         private void OnTurnStatusChanged(TurnState obj)
@@ -181,7 +181,7 @@ namespace UI.ModalWindows.Actions
 
         private void ActionEmissary()
         {
-            MessageKit.post(14);
+            MessageKit.post(MessageTypes.OnActionChosen);
             Debug.Log("POST ON ACTION CHOSEN");
             TurnStageView.Instance.OnActionChosen(ActionType.PutEmissary);
             Singleton<BoardView>.Instance.PreviewEmissarySlotsOnLatestTile();
@@ -193,7 +193,7 @@ namespace UI.ModalWindows.Actions
         [ContextMenu("Research")]
         private void ActionResearch()
         {
-            MessageKit.post(14);
+            MessageKit.post(MessageTypes.OnActionChosen);
             if (_allowNebulaClosingOnly)
             {
                 if (!Board.ClosedArea.LatestAreaCreated.Any(x => x.AreaType == AreaType.Nebula))
@@ -214,21 +214,21 @@ namespace UI.ModalWindows.Actions
 
             _allowSpaceClosingOnly = false;
             _allowNebulaClosingOnly = false;
-            // Research is followed with 2 as the first argument unless emissaries are excluded
-            // from this game, in which case 0 is passed.
+            // Research is followed with the base value unless emissaries are excluded from this
+            // game, in which case 0 is passed.
             if (GameWorkflow.Excludes.Contains(ExcludeType.Emissary))
             {
                 Board.FollowResearch(0, 0);
             }
             else
             {
-                Board.FollowResearch(2, 0);
+                Board.FollowResearch(Assets.Scripts.GameMechanics.ResarchBaseValue, 0);
             }
         }
 
         protected virtual void ActionResearchStation()
         {
-            MessageKit.post(14);
+            MessageKit.post(MessageTypes.OnActionChosen);
             Singleton<BoardView>.Instance.PreviewEmissaryUpgradeOnTiles(UpgradeLevel.All);
             TurnStageView.Instance.OnActionChosen(ActionType.UpgradeEmissaryToResearchStation);
             ActionsPanel.SetActive(false);
@@ -238,7 +238,7 @@ namespace UI.ModalWindows.Actions
         protected virtual void ActionSpaceStation()
         {
             TurnStageView.Instance.OnActionChosen(ActionType.UpgradeResearchStationToSpaceStatcion);
-            MessageKit.post(14);
+            MessageKit.post(MessageTypes.OnActionChosen);
             Singleton<BoardView>.Instance.PreviewEmissaryUpgradeOnTiles(UpgradeLevel.All);
             ActionsPanel.SetActive(false);
             CancelButton.SetActive(true);
@@ -247,7 +247,7 @@ namespace UI.ModalWindows.Actions
         private void ActionTeleport()
         {
             TurnStageView.Instance.OnActionChosen(ActionType.Teleport);
-            MessageKit.post(14);
+            MessageKit.post(MessageTypes.OnActionChosen);
             Singleton<BoardView>.Instance.PreviewEmissaryForTeleport();
             ActionsPanel.SetActive(false);
             CancelButton.SetActive(true);

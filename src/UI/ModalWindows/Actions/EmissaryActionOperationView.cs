@@ -1,5 +1,6 @@
 using UI.ModalWindows.Campaign;
 using UnityEngine.UI;
+using Prime31.MessageKitNamespace;
 
 namespace UI.ModalWindows.Actions
 {
@@ -20,10 +21,10 @@ namespace UI.ModalWindows.Actions
             ActionsPanel.SetActive(true);
             CancelButton.SetActive(false);
             Singleton<CameraMove>.Instance.ZoomOutToDefault();
-            // Cancelling restores the action panel and the default zoom, then posts messages 10
-            // and 15 to undo the started action.
-            Prime31.MessageKitNamespace.MessageKit.post(10);
-            Prime31.MessageKitNamespace.MessageKit.post(15);
+            // Cancelling restores the action panel and the default zoom, then posts the cancel
+            // messages to undo the started action.
+            MessageKit.post(MessageTypes.OnActionNewEmissaryCanceled);
+            MessageKit.post(MessageTypes.OnActionCanceled);
         }
     }
 }

@@ -109,12 +109,12 @@ namespace UI.ModalWindows.Actions
             }
             // Added on enable and removed on disable, so upgrades only count while this panel is
             // shown.
-            MessageKit<MoveData>.addObserver(1, BoardOnOnBoardNewMove);
+            MessageKit<MoveData>.addObserver(MessageTypes.OnBoardNewMove, BoardOnOnBoardNewMove);
         }
 
         private void OnDisable()
         {
-            MessageKit<MoveData>.removeObserver(1, BoardOnOnBoardNewMove);
+            MessageKit<MoveData>.removeObserver(MessageTypes.OnBoardNewMove, BoardOnOnBoardNewMove);
         }
     }
 }

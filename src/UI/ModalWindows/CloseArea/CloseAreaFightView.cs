@@ -81,14 +81,14 @@ namespace UI.ModalWindows.CloseArea
             _animator = GetComponent<Animator>();
             // Hide is wired to two MessageKit messages so the window closes on either event; the
             // observers go with the window.
-            MessageKit.addObserver(16, Hide);
-            MessageKit<Player>.addObserver(4, ResetViewVisibility);
+            MessageKit.addObserver(MessageTypes.OnTurnTimout, Hide);
+            MessageKit<Player>.addObserver(MessageTypes.OnNextPlayerTurn, ResetViewVisibility);
         }
 
         void OnDestroy()
         {
-            MessageKit.removeObserver(16, Hide);
-            MessageKit<Player>.removeObserver(4, ResetViewVisibility);
+            MessageKit.removeObserver(MessageTypes.OnTurnTimout, Hide);
+            MessageKit<Player>.removeObserver(MessageTypes.OnNextPlayerTurn, ResetViewVisibility);
         }
 
         void ResetViewVisibility(Player nextPlayer)
