@@ -45,13 +45,13 @@ public class AddonManager : Singleton<AddonManager>
 
     void OnDisable()
     {
-        MessageKit<GetCatalogItemsResult>.removeObserver(19, OnGetCatalogItems);
+        MessageKit<GetCatalogItemsResult>.removeObserver(MessageTypes.OnGetCatalogItems, OnGetCatalogItems);
         MessageKit<AddonItem>.removeObserver(MessageTypes.OnAddonManagerItemFetched, OnItemFetched);
     }
 
     void OnEnable()
     {
-        MessageKit<GetCatalogItemsResult>.addObserver(19, OnGetCatalogItems);
+        MessageKit<GetCatalogItemsResult>.addObserver(MessageTypes.OnGetCatalogItems, OnGetCatalogItems);
         MessageKit<AddonItem>.addObserver(MessageTypes.OnAddonManagerItemFetched, OnItemFetched);
     }
 
@@ -233,7 +233,7 @@ public class AddonManager : Singleton<AddonManager>
     IEnumerator FetchInventoryItems()
     {
 
-        MessageKit.post(50);
+        MessageKit.post(MessageTypes.OnAddonManagerStartFetchingInventory);
 
         // The inventory may not be loaded yet, so this waits frame by frame until both Economy and
         // its Inventory exist.
@@ -295,16 +295,16 @@ public class AddonManager : Singleton<AddonManager>
     {
         string fullId;
 
-        int temp;
-        if (int.TryParse(id, out temp))
+        int number;
+        if (int.TryParse(id, out number))
         {
-            if (temp < 0)
+            if (number < 0)
             {
                 fullId = GetDefaultAvatarId();
             }
             else
             {
-                fullId = "avatar_" + temp;
+                fullId = "avatar_" + number;
             }
         }
         else

@@ -136,8 +136,7 @@ public class NetworkAccount
         get
         {
             // The server's copy of the campaign state.
-            var campaignData = SaveDataManager.CampaignState.CloudSaveData;
-            return campaignData;
+            return SaveDataManager.CampaignState.CloudSaveData;
         }
     }
 
@@ -239,15 +238,11 @@ public class NetworkAccount
 			return;
         if (result.UserStatistics.ContainsKey("Win"))
         {
-			Dictionary<string, int> userStatistics = result.UserStatistics;
-			var dynObj = userStatistics["Win"];
-            WinCount = int.Parse(dynObj.ToString());
+            WinCount = result.UserStatistics["Win"];
         }
         if (result.UserStatistics.ContainsKey("Lost"))
         {
-			Dictionary<string, int> userStatistics = result.UserStatistics;
-			var dynObj = userStatistics["Lost"];
-            LoseCount = int.Parse(dynObj.ToString());
+            LoseCount = result.UserStatistics["Lost"];
         }
         // Stats absent from the result are posted with their previous values, 0 at start.
         var response = new Dictionary<string, int>

@@ -64,7 +64,7 @@ public class StorePanelView : PanelView
 
     void InitialiseShopElement(CatalogItem i)
     {
-		RectTransform thing = Instantiate(shopElementPrefab).GetComponent<RectTransform>() as RectTransform;
+		RectTransform thing = Instantiate(shopElementPrefab).GetComponent<RectTransform>();
 
 		thing.SetParent(contentsGrid.transform);
 

@@ -5,6 +5,7 @@ using PlayFab;
 using PlayFab.ClientModels;
 using UnityEngine;
 using UnityEngine.UI;
+using Prime31.MessageKitNamespace;
 
 namespace UI.ModalWindows
 {
@@ -21,31 +22,31 @@ namespace UI.ModalWindows
         {
             base.Start();
             // These observers are added once in Start and removed when the view is destroyed, so
-            // any PlayFab error on message 20 shows a message while this view exists.
-            Prime31.MessageKitNamespace.MessageKit<PlayFabError>.addObserver(20, OnPlayFabErrorHandler);
-            Prime31.MessageKitNamespace.MessageKit.addObserver(40, OnFriendAddedSuccessfull);
+            // any PlayFab error shows a message while this view exists.
+            MessageKit<PlayFabError>.addObserver(MessageTypes.OnPlayFabError, OnPlayFabErrorHandler);
+            MessageKit.addObserver(MessageTypes.OnFriendAddSuccessfull, OnFriendAddedSuccessfull);
         }
 
         void OnDestroy()
         {
-            Prime31.MessageKitNamespace.MessageKit<PlayFabError>.removeObserver(20, OnPlayFabErrorHandler);
-            Prime31.MessageKitNamespace.MessageKit.removeObserver(40, OnFriendAddedSuccessfull);
-            Prime31.MessageKitNamespace.MessageKit<List<FriendInfo>>.removeObserver(42, OnFriendListRecieved);
+            MessageKit<PlayFabError>.removeObserver(MessageTypes.OnPlayFabError, OnPlayFabErrorHandler);
+            MessageKit.removeObserver(MessageTypes.OnFriendAddSuccessfull, OnFriendAddedSuccessfull);
+            MessageKit<List<FriendInfo>>.removeObserver(MessageTypes.OnFirendListRecieved, OnFriendListRecieved);
         }
 
         public override void Show()
         {
-            // The friend-list reply on message 42 is only handled while the window is open, and it
+            // The friend-list reply is only handled while the window is open, and it
             // closes the window with the success message.
-            Prime31.MessageKitNamespace.MessageKit<List<FriendInfo>>
-                .addObserver(42, OnFriendListRecieved);
+            MessageKit<List<FriendInfo>>
+                .addObserver(MessageTypes.OnFirendListRecieved, OnFriendListRecieved);
 
             base.Show();
         }
 
         public override void Hide()
         {
-            Prime31.MessageKitNamespace.MessageKit<List<FriendInfo>>.removeObserver(42, OnFriendListRecieved);
+            MessageKit<List<FriendInfo>>.removeObserver(MessageTypes.OnFirendListRecieved, OnFriendListRecieved);
             base.Hide();
         }
 
@@ -58,8 +59,8 @@ namespace UI.ModalWindows
 
         private void OnFriendAddedSuccessfull()
         {
-            // Success is confirmed through a fresh friend list, whose arrival on message 42 hides
-            // the processing window.
+            // Success is confirmed through a fresh friend list, whose arrival hides the processing
+            // window.
             GOTNetworkManager.PlayerAccount.GetFriendList(true, true);
         }
 

@@ -49,24 +49,24 @@ namespace UI.ModalWindows
             {
                 OnAvatarSelected(0, AddonManager.Instance.GetDefaultAvatarId());
             }
-            MessageKit<string>.addObserver(1043, OnFriendSelected);
-            MessageKit<int, string>.addObserver(59, OnAvatarSelected);
-            MessageKit<string>.addObserver(71, OnBackgroundSelected);
-            MessageKit.addObserver(48, OnChallengeCreated);
-			MessageKit.addObserver(47, OnChallengeExist);
-            MessageKit<List<FriendInfo>>.addObserver(42, OnFriendsRecieved);
+            MessageKit<string>.addObserver(MessageTypes.OnFriendSelected, OnFriendSelected);
+            MessageKit<int, string>.addObserver(MessageTypes.OnAvatarSelected, OnAvatarSelected);
+            MessageKit<string>.addObserver(MessageTypes.OnBackgroundSelected, OnBackgroundSelected);
+            MessageKit.addObserver(MessageTypes.OnChallangeCreated, OnChallengeCreated);
+			MessageKit.addObserver(MessageTypes.OnChallangeExist, OnChallengeExist);
+            MessageKit<List<FriendInfo>>.addObserver(MessageTypes.OnFirendListRecieved, OnFriendsRecieved);
             
         }
 
         public override void Hide()
         {
             base.Hide();
-            MessageKit<string>.removeObserver(1043, OnFriendSelected);
-            MessageKit<int, string>.removeObserver(59, OnAvatarSelected);
-            MessageKit<string>.removeObserver(71, OnBackgroundSelected);
-            MessageKit.removeObserver(48, OnChallengeCreated);
-			MessageKit.removeObserver(47, OnChallengeExist);
-            MessageKit<List<FriendInfo>>.removeObserver(42, OnFriendsRecieved);
+            MessageKit<string>.removeObserver(MessageTypes.OnFriendSelected, OnFriendSelected);
+            MessageKit<int, string>.removeObserver(MessageTypes.OnAvatarSelected, OnAvatarSelected);
+            MessageKit<string>.removeObserver(MessageTypes.OnBackgroundSelected, OnBackgroundSelected);
+            MessageKit.removeObserver(MessageTypes.OnChallangeCreated, OnChallengeCreated);
+			MessageKit.removeObserver(MessageTypes.OnChallangeExist, OnChallengeExist);
+            MessageKit<List<FriendInfo>>.removeObserver(MessageTypes.OnFirendListRecieved, OnFriendsRecieved);
         }
 
         /// <summary>
@@ -133,35 +133,35 @@ namespace UI.ModalWindows
              
         }
 
-        private void OnBackgroundSelected(string obj)
+        private void OnBackgroundSelected(string backgroundId)
         {
-            _backgroundId = obj;
-            BackgroundIcon.sprite = AddonManager.Instance.Items.Find(i => i.Id == obj).IconSprite;
+            _backgroundId = backgroundId;
+            BackgroundIcon.sprite = AddonManager.Instance.Items.Find(i => i.Id == backgroundId).IconSprite;
         }
 
-        private void OnFriendSelected(string obj)
+        private void OnFriendSelected(string friendPlayFabId)
         {
-            _opponentPlayFabId = obj;
+            _opponentPlayFabId = friendPlayFabId;
             OpponentAvatarImage.gameObject.SetActive(true);
             // First throws if the id is not in the fetched friend list. The opponent always shows
             // the default avatar, not the friend's own.
-            FriendInfo selectedFriend = GOTNetworkManager.PlayerAccount.Friends.First(x => x.FriendPlayFabId == obj);
+            FriendInfo selectedFriend = GOTNetworkManager.PlayerAccount.Friends.First(x => x.FriendPlayFabId == friendPlayFabId);
             OpponentsNameText.text = selectedFriend.TitleDisplayName;
             OpponentAvatarImage.sprite = AddonManager.Instance.Items.Find(x => x.Id == AddonManager.Instance.GetDefaultAvatarId()).IconSprite;
         }
     
-        private void OnAvatarSelected(int arg1, string arg2)
+        private void OnAvatarSelected(int playerId, string avatarId)
         {
             // Re-selecting the current avatar is ignored, so the account id is not rewritten.
-            if (_playersAvatarId == arg2) return;
-            _playersAvatarId = arg2;
-            AvatarImage.sprite = AddonManager.Instance.Items.Find(i => i.Id == arg2).IconSprite;
+            if (_playersAvatarId == avatarId) return;
+            _playersAvatarId = avatarId;
+            AvatarImage.sprite = AddonManager.Instance.Items.Find(i => i.Id == avatarId).IconSprite;
 
             int nAvatarId;
             // The text after the first underscore is parsed as the account avatar id, for example
             // "avatar_12" gives 12. If the id has no underscore, the whole string is parsed; if
             // parsing fails, the account is left unchanged.
-            if (int.TryParse(arg2.Substring(arg2.IndexOf('_') + 1), out nAvatarId))
+            if (int.TryParse(avatarId.Substring(avatarId.IndexOf('_') + 1), out nAvatarId))
             {
                 GOTNetworkManager.PlayerAccount.AvatarId = nAvatarId;
             }

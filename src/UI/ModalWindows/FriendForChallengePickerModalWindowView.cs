@@ -31,8 +31,8 @@ namespace UI.ModalWindows
 
         public override void Show()
         {
-            MessageKit<List<FriendInfo>>.addObserver(42, OnFriendListRecieved);
-            MessageKit<string>.addObserver(1043, Hide);
+            MessageKit<List<FriendInfo>>.addObserver(MessageTypes.OnFirendListRecieved, OnFriendListRecieved);
+            MessageKit<string>.addObserver(MessageTypes.OnFriendSelected, Hide);
             base.Show();
             // Started by name, so a list that arrives while it runs starts it anew.
             StopCoroutine("LoadFriends");
@@ -41,13 +41,13 @@ namespace UI.ModalWindows
 
         private void Hide(string parameter)
         {
-            MessageKit<string>.removeObserver(1043, Hide);
+            MessageKit<string>.removeObserver(MessageTypes.OnFriendSelected, Hide);
             Hide();
         }
 
         public override void Hide()
         {
-            MessageKit<List<FriendInfo>>.removeObserver(42, OnFriendListRecieved);
+            MessageKit<List<FriendInfo>>.removeObserver(MessageTypes.OnFirendListRecieved, OnFriendListRecieved);
             base.Hide();
         }
 
@@ -118,7 +118,7 @@ namespace UI.ModalWindows
 
         RectTransform CreateNewFriendItem()
         {
-            RectTransform item = Instantiate(FriendButtonItemPrefab, Vector3.zero, Quaternion.identity) as RectTransform;
+            RectTransform item = Instantiate(FriendButtonItemPrefab, Vector3.zero, Quaternion.identity);
             
             item.SetParent(ListGridContainer);
             item.localScale = new Vector3(1, 1, 1);

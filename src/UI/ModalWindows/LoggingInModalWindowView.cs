@@ -20,9 +20,9 @@ namespace UI.ModalWindows
         protected override void Start()
         {
             base.Start();
-            MessageKit.addObserver(60, OnFacebookLoginSuccess);
-            MessageKit.addObserver(61, OnFacebookLoginFail);
-            MessageKit<PlayFab.PlayFabError>.addObserver(20, OnPlayfabError);
+            MessageKit.addObserver(MessageTypes.OnFacebookLoginSuccessfull, OnFacebookLoginSuccess);
+            MessageKit.addObserver(MessageTypes.OnFacebookLoginFailed, OnFacebookLoginFail);
+            MessageKit<PlayFab.PlayFabError>.addObserver(MessageTypes.OnPlayFabError, OnPlayfabError);
             GOTNetworkManager.OnPlayerAccountInvoReceived += OnGetAccountInfo;
         }
 

@@ -48,7 +48,7 @@ namespace UI.ModalWindows.LoginRegister
         private List<ChallangeRequest> challengeRequests;
         private ChallangeRequest currRequest;
         /// <summary>
-        /// Online state per friend PlayFab id, filled by the message 63/64 observers; LoadFriends
+        /// Online state per friend PlayFab id, filled by the online and offline observers; LoadFriends
         /// only colours a row when its id has an entry here.
         /// </summary>
         private Dictionary<string, bool> friendsStatus;
@@ -60,14 +60,14 @@ namespace UI.ModalWindows.LoginRegister
         protected override void Start()
         {
             friendsStatus = new Dictionary<string, bool>();
-            MessageKit.addObserver(40, OnFriendAddSuccessful);
-            MessageKit<List<FriendInfo>>.addObserver(42, OnFriendListRecieved);
-            MessageKit.addObserver(41, OnFriendRemoveSucccessful);
-            MessageKit.addObserver(48, OnChallengeSuccessful);
-            MessageKit.addObserver(47, OnChallengeExists);
-            MessageKit<string>.addObserver(63, OnPlayerIsOnline);
-            MessageKit<string>.addObserver(64, OnPlayerIsOffline);
-            MessageKit<PlayFabError>.addObserver(20, OnPlayFabErrorHandler);
+            MessageKit.addObserver(MessageTypes.OnFriendAddSuccessfull, OnFriendAddSuccessful);
+            MessageKit<List<FriendInfo>>.addObserver(MessageTypes.OnFirendListRecieved, OnFriendListRecieved);
+            MessageKit.addObserver(MessageTypes.OnFriendRemoveSuccessful, OnFriendRemoveSucccessful);
+            MessageKit.addObserver(MessageTypes.OnChallangeCreated, OnChallengeSuccessful);
+            MessageKit.addObserver(MessageTypes.OnChallangeExist, OnChallengeExists);
+            MessageKit<string>.addObserver(MessageTypes.OnPlayerIsOnline, OnPlayerIsOnline);
+            MessageKit<string>.addObserver(MessageTypes.OnPlayerIsOffline, OnPlayerIsOffline);
+            MessageKit<PlayFabError>.addObserver(MessageTypes.OnPlayFabError, OnPlayFabErrorHandler);
             base.Start();
         }
 
@@ -109,7 +109,7 @@ namespace UI.ModalWindows.LoginRegister
                 return;
             foreach (FriendInfo fInfo in GOTNetworkManager.PlayerAccount.Friends)
             {
-                RectTransform label = Instantiate(FriendLabelPrefab, Vector3.zero, Quaternion.identity) as RectTransform;
+                RectTransform label = Instantiate(FriendLabelPrefab, Vector3.zero, Quaternion.identity);
                 label.SetParent(friendsContents);
                 label.localScale = new Vector3(1, 1, 1);
                 // Rows take the container's local position; with a layout group on the container,
@@ -146,8 +146,8 @@ namespace UI.ModalWindows.LoginRegister
             txtTitle.text = "Invite Friends";
             ClearContents();
             addFriendContents.gameObject.SetActive(true);
-            // Each status check answers later through message 63 or 64, so the colours only show
-            // on the next rebuild of the list.
+            // Each status check answers later through OnPlayerIsOnline or OnPlayerIsOffline, so the
+            // colours only show on the next rebuild of the list.
             // The list is null until the friends are received, as LoadFriends allows.
             if (GOTNetworkManager.PlayerAccount.Friends != null)
                 foreach (FriendInfo fInfo in GOTNetworkManager.PlayerAccount.Friends)
@@ -358,21 +358,21 @@ namespace UI.ModalWindows.LoginRegister
         {
             // Declined challenges, and the list that follows, are filtered through the arguments
             // of these calls. Outgoing rows are display only, with Players[1] as the opponent.
-            foreach (ChallangeRequest chal in GOTNetworkManager.ChallangeManager.GetChallangeWhereIAmChallanger(ChallangeStatus.Declined, true))
+            foreach (ChallangeRequest challenge in GOTNetworkManager.ChallangeManager.GetChallangeWhereIAmChallanger(ChallangeStatus.Declined, true))
             {
-                RectTransform btn = Instantiate(btnChallengeList, Vector3.zero, Quaternion.identity) as RectTransform;
+                RectTransform btn = Instantiate(btnChallengeList, Vector3.zero, Quaternion.identity);
                 btn.SetParent(challengesContents);
                 btn.localScale = new Vector3(1, 1, 1);
-                btn.GetChild(1).GetComponent<Text>().text = "To: " + GOTNetworkManager.PlayerAccount.PlayfabIDToFriendName(chal.Players[1].PlayFabId) + "\n Status: " + chal.Status;
+                btn.GetChild(1).GetComponent<Text>().text = "To: " + GOTNetworkManager.PlayerAccount.PlayfabIDToFriendName(challenge.Players[1].PlayFabId) + "\n Status: " + challenge.Status;
             }
             // Incoming rows use Players[0] as the challenger and are the only clickable rows.
-            foreach (ChallangeRequest chal in GOTNetworkManager.ChallangeManager.GetChallangeWhereIWasChallanged(ChallangeStatus.Declined, true))
+            foreach (ChallangeRequest challenge in GOTNetworkManager.ChallangeManager.GetChallangeWhereIWasChallanged(ChallangeStatus.Declined, true))
             {
-                RectTransform btn = Instantiate(btnChallengeList, Vector3.zero, Quaternion.identity) as RectTransform;
+                RectTransform btn = Instantiate(btnChallengeList, Vector3.zero, Quaternion.identity);
                 btn.SetParent(challengesContents);
                 btn.localScale = new Vector3(1, 1, 1);
-                btn.GetChild(1).GetComponent<Text>().text = "From: " + GOTNetworkManager.PlayerAccount.PlayfabIDToFriendName(chal.Players[0].PlayFabId) + "\n Status: " + chal.Status;
-                AddChallengeListener(btn.GetComponent<Button>(), chal);
+                btn.GetChild(1).GetComponent<Text>().text = "From: " + GOTNetworkManager.PlayerAccount.PlayfabIDToFriendName(challenge.Players[0].PlayFabId) + "\n Status: " + challenge.Status;
+                AddChallengeListener(btn.GetComponent<Button>(), challenge);
             }
         }
 

@@ -17,10 +17,10 @@ namespace UI.ModalWindows.LoginRegister
         private void Start()
         {
             base.Start();
-            MessageKit.addObserver(49, OnRecoveryEmailSent);
+            MessageKit.addObserver(MessageTypes.OnRecoveryEmailSended, OnRecoveryEmailSent);
             // Error 20 is shared with other windows; only InvalidParams changes the text here, and
             // other errors leave "Please wait." showing.
-            MessageKit<PlayFabError>.addObserver(20, OnError);
+            MessageKit<PlayFabError>.addObserver(MessageTypes.OnPlayFabError, OnError);
         }
 
         public override void Show()

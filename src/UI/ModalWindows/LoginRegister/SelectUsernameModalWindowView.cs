@@ -12,8 +12,8 @@ namespace UI.ModalWindows.LoginRegister
     /// </summary>
     public class SelectUsernameModalWindowView : ModalWindowView
     {
-        private const int NetworkErrorMessage = 20;
-        private const int PlayerNameChangedMessage = 30;
+        private const int NetworkErrorMessage = MessageTypes.OnPlayFabError;
+        private const int PlayerNameChangedMessage = MessageTypes.OnUserNameTitleUpdate;
 
         public Text txtConsole;
         public InputField inpUsername;

@@ -108,11 +108,11 @@ namespace Assets.Scripts.UI.Panels_components.Challenges
             Configuration.AccessConfiguration.ShowAddToProceed();
         }
 
-        private void StartPlayerConfirmationProcessing(bool obj)
+        private void StartPlayerConfirmationProcessing(bool isAllowed)
         {
             // Unsubscribes at once, so each confirmation handles only one close event.
             MessageKit<bool>.removeObserver(MessageTypes.RewardAdsActionPerformed, StartPlayerConfirmationProcessing);
-            if (!obj) return;
+            if (!isAllowed) return;
             StartCoroutine(ProcessPlayerConfirmation());
         }
 
@@ -314,14 +314,14 @@ namespace Assets.Scripts.UI.Panels_components.Challenges
         }
 
         /// <summary>
-        /// arg2 is the chosen avatar id and is stored on the local player's entry. The row then
+        /// The chosen avatar id is stored on the local player's entry. The row then
         /// shows as waiting, and the accepted status is synced.
         /// </summary>
-        private void OnAvatarSelected(int arg1, string arg2)
+        private void OnAvatarSelected(int playerId, string avatarId)
         {
             MessageKit<int, string>.removeObserver(MessageTypes.OnAvatarSelected, OnAvatarSelected);
             ChallangeRequest.Players.First(x => x.PlayFabId == GOTNetworkManager.PlayerAccount.Remote.PlayFabId)
-                .AvatarId = arg2;
+                .AvatarId = avatarId;
             GameStatus = Enums.NetworkGameStatus.OpponentsTurn;
             GOTNetworkManager.ChallangeManager.SyncChallengeStatus(ChallangeRequest, ChallangeStatus.Accepted);
             Singleton<UIManager>.Instance._ShowMessageWindow(Translate.GetTranslate("CHALLENGEANSWER"));

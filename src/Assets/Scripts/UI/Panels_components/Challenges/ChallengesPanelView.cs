@@ -68,18 +68,18 @@ namespace Assets.Scripts.UI.Panels_components.Challenges
             // are added.
             ClearList();
             yield return new WaitForEndOfFrame();
-            var l = GetCurrentChallenges();
+            var challenges = GetCurrentChallenges();
             yield return new WaitForEndOfFrame();
-            foreach (var r in l)
+            foreach (var challenge in challenges)
             {
-                BuildGamesListFromCollection(r);
+                BuildGamesListFromCollection(challenge);
                 yield return new WaitForEndOfFrame();
             }
-            l = GetPedingChallenges();
+            challenges = GetPedingChallenges();
             yield return new WaitForEndOfFrame();
-            foreach (var r in l)
+            foreach (var challenge in challenges)
             {
-                BuildGamesListFromCollection(r);
+                BuildGamesListFromCollection(challenge);
                 yield return new WaitForEndOfFrame();
             }
 
@@ -142,15 +142,15 @@ namespace Assets.Scripts.UI.Panels_components.Challenges
                 return;
             // Rows without a ChallengeRowView component, or a null request, are skipped without
             // any message.
-            var uaa = Instantiate(ChallengeRowPrefab, Vector3.zero, Quaternion.identity) as RectTransform;
-            if (uaa == null)
+            var row = Instantiate(ChallengeRowPrefab, Vector3.zero, Quaternion.identity);
+            if (row == null)
                 return;
             // SetParent keeps world position, so scale and local z are reset afterwards to fit the
             // grid layout.
-            uaa.SetParent(GamesContainerGrid);
-            uaa.transform.localScale = new Vector3(1f, 1f, 1f);
-            uaa.transform.localPosition = new Vector3(uaa.localPosition.x, uaa.localPosition.y, 0f);
-            var challangeRowView = uaa.GetComponent(typeof(ChallengeRowView)) as ChallengeRowView;
+            row.SetParent(GamesContainerGrid);
+            row.transform.localScale = new Vector3(1f, 1f, 1f);
+            row.transform.localPosition = new Vector3(row.localPosition.x, row.localPosition.y, 0f);
+            var challangeRowView = row.GetComponent(typeof(ChallengeRowView)) as ChallengeRowView;
             if (challangeRowView == null)
                 return;
             var playerListString = BuildPlayerListString(challangeRequest);
@@ -168,16 +168,16 @@ namespace Assets.Scripts.UI.Panels_components.Challenges
         /// Joins every display name except the local player's with no separator. For two players
         /// this gives just the opponent's name.
         /// </summary>
-        private string BuildPlayerListString(ChallangeRequest r)
+        private string BuildPlayerListString(ChallangeRequest challenge)
         {
-            var t = string.Empty;
-            for (var i = 0; i < r.Players.Length; i++)
+            var players = string.Empty;
+            for (var i = 0; i < challenge.Players.Length; i++)
             {
-                if (r.Players[i].PlayFabId == GOTNetworkManager.PlayerAccount.Remote.PlayFabId)
+                if (challenge.Players[i].PlayFabId == GOTNetworkManager.PlayerAccount.Remote.PlayFabId)
                     continue;
-                t += r.Players[i].DisplayName;
+                players += challenge.Players[i].DisplayName;
             }
-            return t;
+            return players;
         }
 
         private IEnumerator LoadChallengeListWithDelay()

@@ -108,26 +108,26 @@ namespace Assets.Scripts.UI.Panels_components.Challenges
             yield return new WaitForEndOfFrame();
         }
 
-        private void OnBackgroundSelected(string obj)
+        private void OnBackgroundSelected(string backgroundId)
         {
-            _backgroundId = obj;
-            BackgroundIcon.sprite = Singleton<AddonManager>.Instance.Items.Find(i => i.Id == obj).IconSprite;
+            _backgroundId = backgroundId;
+            BackgroundIcon.sprite = Singleton<AddonManager>.Instance.Items.Find(i => i.Id == backgroundId).IconSprite;
         }
 
-        private void OnAvatarSelected(int arg1, string arg2)
+        private void OnAvatarSelected(int playerId, string avatarId)
         {
             // Skips repeated ids, so reselecting the same avatar costs no lookup or account write.
-            if(_playersAvatarId == arg2)
+            if(_playersAvatarId == avatarId)
                 return;
-            _playersAvatarId = arg2;
+            _playersAvatarId = avatarId;
             AvatarImage.sprite =
                 Singleton<AddonManager>.Instance.Items.Find(
-                    i => i.Id == arg2).IconSprite;
+                    i => i.Id == avatarId).IconSprite;
             int result;
             // Takes the text after the first '_' as the numeric account id, so "avatar_7" gives 7.
             // Ids without a numeric suffix leave AvatarId unchanged. Ids without any '_' are
             // parsed whole.
-            if (int.TryParse(arg2.Substring(arg2.IndexOf('_')+1), out result))
+            if (int.TryParse(avatarId.Substring(avatarId.IndexOf('_')+1), out result))
             {
                 GOTNetworkManager.PlayerAccount.AvatarId = result;
             }

@@ -133,7 +133,7 @@ namespace Assets.Scripts.UI.Panels_components.Friends
 
         private RectTransform CreateNewFriendItem()
         {
-            RectTransform result = Instantiate(FriendItemPrefab, Vector3.zero, Quaternion.identity) as RectTransform;
+            RectTransform result = Instantiate(FriendItemPrefab, Vector3.zero, Quaternion.identity);
 
             result.SetParent(ParentGrid);
             result.localScale = new Vector3(1, 1, 1);
