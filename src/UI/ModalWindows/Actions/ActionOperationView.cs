@@ -55,9 +55,9 @@ namespace UI.ModalWindows.Actions
             MessageKit.removeObserver(MessageTypes.OnAllowOnlySpaceClosing, AllowOnlySpaceClosing);
         }
 
-        private void OnTurnStatusChanged(TurnState obj)
+        private void OnTurnStatusChanged(TurnState turnState)
         {
-            if (obj != TurnState.Action && CancelButton != null && CancelButton.activeSelf)
+            if (turnState != TurnState.Action && CancelButton != null && CancelButton.activeSelf)
             {
                 CancelButton.SetActive(false);
             }
