@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using GameBoard.Logic;
 using GameBoard.Logic.Areas;
-using Prime31.MessageKitNamespace;
+using Prime31.MessageKit;
 
 /// <summary>
 /// Cast to int for the animator parameter, so reordering or inserting values changes the animations

@@ -7,7 +7,7 @@ using GameAnalyticsSDK;
 using MiniJSON;
 using PlayFab;
 using PlayFab.ClientModels;
-using Prime31.MessageKitNamespace;
+using Prime31.MessageKit;
 using Tools;
 using Catalog = PlayFab.ClientModels.CatalogItem;
 using System.Linq;

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Configuration;
-using Prime31.MessageKitNamespace;
+using Prime31.MessageKit;
 
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,7 +1,7 @@
 using System;
 using GameBoard.Logic;
 using Lean;
-using Prime31.MessageKitNamespace;
+using Prime31.MessageKit;
 using UnityEngine;
 
 /// <summary>

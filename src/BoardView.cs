@@ -9,7 +9,7 @@ using Campaign.Logic;
 using GameBoard.Logic;
 using GameBoard.Logic.Areas;
 using GameBoard.Logic.Decks.Tile;
-using Prime31.MessageKitNamespace;
+using Prime31.MessageKit;
 using Prime31.ZestKit;
 using Tools;
 using UnityEngine;

@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using GameBoard.Logic;
 using Lean;
-using Prime31.MessageKitNamespace;
+using Prime31.MessageKit;
 using Prime31.ZestKit;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Prime31.MessageKitNamespace;
+using Prime31.MessageKit;
 
 using UnityEngine;
 using UnityEngine.UI;

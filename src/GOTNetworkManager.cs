@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using GameBoard;
 using Prime31;
-using Prime31.MessageKitNamespace;
+using Prime31.MessageKit;
 using Tools;
 
 /// <summary>

@@ -4,7 +4,7 @@ using Campaign.Logic;
 using UnityEngine;
 using UnityEngine.UI;
 using Prime31;
-using Prime31.MessageKitNamespace;
+using Prime31.MessageKit;
 using Prime31.ZestKit;
 using Lean;
 

@@ -4,7 +4,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using Prime31.MessageKitNamespace;
+using Prime31.MessageKit;
 using SaveData;
 using Tools;
 using UnityEngine;

@@ -1,4 +1,4 @@
-using Prime31.MessageKitNamespace;
+using Prime31.MessageKit;
 
 /// <summary>
 /// Counts play time from a GAME_START message until a GAME_OVER message.

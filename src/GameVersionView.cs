@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using Prime31;
-using Prime31.MessageKitNamespace;
+using Prime31.MessageKit;
 
 /// <summary>
 /// Shows the game version only while debug information is on.

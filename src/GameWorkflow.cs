@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using GameBoard.Logic;
 using GameBoard.Logic.Areas;
 using System.Linq;
-using Prime31.MessageKitNamespace;
+using Prime31.MessageKit;
 using UI.ModalWindows;
 using UI.ModalWindows.CloseArea;
 using UnityEngine;

@@ -5,7 +5,7 @@ using GameBoard.Logic;
 using GameBoard.Logic.Areas;
 using GameBoard.Logic.Decks.Tile;
 using Prime31;
-using Prime31.MessageKitNamespace;
+using Prime31.MessageKit;
 using Prime31.ZestKit;
 using UnityEngine;
 using UnityEngine.UI;

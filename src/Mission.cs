@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using GameBoard.Logic;
-using Prime31.MessageKitNamespace;
+using Prime31.MessageKit;
 using UnityEngine;
 using UnityEngine.Analytics;
 

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using Campaign.Logic;
-using Prime31.MessageKitNamespace;
+using Prime31.MessageKit;
 using PlayFab;
 using PlayFab.ClientModels;
 using SaveData;

@@ -6,7 +6,7 @@ using Assets.Scripts.Extensions;
 using Campaign.Logic;
 using GameBoard.Logic;
 using GameBoard.Logic.Areas;
-using Prime31.MessageKitNamespace;
+using Prime31.MessageKit;
 using UnityEngine;
 
 /// <summary>

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using PlayFab.ClientModels;
-using Prime31.MessageKitNamespace;
+using Prime31.MessageKit;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,6 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using Prime31.MessageKitNamespace;
+using Prime31.MessageKit;
 using Prime31.ZestKit;
 using UnityEngine;
 using UnityEngine.UI;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Prime31;
-using Prime31.MessageKitNamespace;
+using Prime31.MessageKit;
 using Tools;
 using UnityEngine.Advertisements;
 using UnityEngine;

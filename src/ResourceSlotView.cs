@@ -1,6 +1,6 @@
 using System;
 using Prime31;
-using Prime31.MessageKitNamespace;
+using Prime31.MessageKit;
 using Prime31.ZestKit;
 using UnityEngine;
 

@@ -2,7 +2,7 @@ using Tools;
 using UnityEngine;
 using UnityEngine.UI;
 
-using Prime31.MessageKitNamespace;
+using Prime31.MessageKit;
 
 // ReSharper disable once CheckNamespace
 public class ResourcesView : MonoBehaviour, ITapAndHoldTrigger

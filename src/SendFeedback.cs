@@ -1,6 +1,6 @@
 using System.Collections;
 
-using Prime31.MessageKitNamespace;
+using Prime31.MessageKit;
 
 using UnityEngine;
 

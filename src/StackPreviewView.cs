@@ -6,7 +6,7 @@ using GameBoard.Logic;
 using GameBoard.Logic.Decks.Tile;
 using UnityEngine;
 using Prime31.ZestKit;
-using Prime31.MessageKitNamespace;
+using Prime31.MessageKit;
 using Tools;
 using UI;
 using UI.ModalWindows.Actions;

@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using Prime31.MessageKitNamespace;
+using Prime31.MessageKit;
 
 /// <summary>
 /// A tile part with static art in Container and optional animated art in AnimationContainer. Which

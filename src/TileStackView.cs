@@ -4,7 +4,7 @@ using GameBoard.Logic.Decks.Tile;
 using UnityEngine;
 using UnityEngine.UI;
 using Prime31.ZestKit;
-using Prime31.MessageKitNamespace;
+using Prime31.MessageKit;
 using UI.ModalWindows.Actions;
 
 /// <summary>

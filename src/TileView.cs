@@ -1,6 +1,6 @@
 using GameBoard.Logic;
 using Prime31;
-using Prime31.MessageKitNamespace;
+using Prime31.MessageKit;
 using UnityEngine;
 
 /// <summary>

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UI.ModalWindows;
-using Prime31.MessageKitNamespace;
+using Prime31.MessageKit;
 using Ad;
 
 /// <summary>

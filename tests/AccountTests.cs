@@ -46,7 +46,7 @@ namespace Tests
 
             // Title data written is read back and reported.
             var reported = -1;
-            Prime31.MessageKitNamespace.MessageKit<System.Collections.Generic.Dictionary<string, int>>.addObserver(Prime31.MessageKitNamespace.MessageTypes.OnPlayerTitleDataRefresh, data => reported = data["AvatarId"]);
+            Prime31.MessageKit.MessageKit<System.Collections.Generic.Dictionary<string, int>>.addObserver(Prime31.MessageKit.MessageTypes.OnPlayerTitleDataRefresh, data => reported = data["AvatarId"]);
             first.AvatarId = 3;
             Do("wait 0.5");
             Assert.Equal(3, reported);

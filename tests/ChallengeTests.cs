@@ -6,7 +6,7 @@ using Assets.Scripts.UI.Panels_components.Friends;
 using Example;
 using Extensions;
 using GameBoard.Logic;
-using Prime31.MessageKitNamespace;
+using Prime31.MessageKit;
 using UI.ModalWindows;
 using UnityEngine;
 using UnityEngine.SceneManagement;

@@ -7,7 +7,7 @@ using Configuration;
 using Example;
 using PlayFab;
 using PlayFab.ClientModels;
-using Prime31.MessageKitNamespace;
+using Prime31.MessageKit;
 using UI.ModalWindows;
 using UnityEngine;
 using UnityEngine.Advertisements;

@@ -9,7 +9,7 @@ using GameBoard.Logic;
 using GameBoard.Logic.Areas;
 using GameBoard.Logic.Decks.Tile;
 using GameBoard.Logic.LoadAndSave;
-using Prime31.MessageKitNamespace;
+using Prime31.MessageKit;
 using UI.ModalWindows;
 using UI.ModalWindows.CloseArea;
 using UI._Managers;

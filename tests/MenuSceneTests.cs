@@ -3,7 +3,7 @@ using System.Linq;
 using Assets.Scripts.Player.Ai;
 using Example;
 using GameBoard.Logic.LoadAndSave;
-using Prime31.MessageKitNamespace;
+using Prime31.MessageKit;
 using SaveData;
 using UI.ModalWindows;
 using UnityEngine;

@@ -4,7 +4,7 @@ using Example;
 using Extensions;
 using GameBoard.Logic;
 using PlayFab.ClientModels;
-using Prime31.MessageKitNamespace;
+using Prime31.MessageKit;
 using Prime31.ZestKit;
 using UnityEngine;
 using UnityEngine.Standin;
@@ -127,10 +127,10 @@ namespace Tests
         {
             Program.Start();
             var version = Program.Find("UI/GameVersion").GetComponent<Text>();
-            MessageKit.post(21);
+            MessageKit.post(MessageTypes.OnDebugInformationOn);
             Assert.True(version.enabled);
             Assert.Equal("Game Version " + GameConfiguration.Instance.GameVersionNumber, version.text);
-            MessageKit.post(22);
+            MessageKit.post(MessageTypes.OnDebugInformationOff);
             Assert.False(version.enabled);
             Assert.Contains("OpenURL: https://example.com/rules", Logged("call UI/Rulebook RulebooksHandler.ShowRulebook https://example.com/rules"));
 

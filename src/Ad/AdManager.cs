@@ -1,5 +1,5 @@
 using UnityEngine;
-using Prime31.MessageKitNamespace;
+using Prime31.MessageKit;
 using Tools;
 
 using GameAnalyticsSDK;

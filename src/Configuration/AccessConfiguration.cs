@@ -2,7 +2,7 @@ using Configuration;
 
 using GameBoard.Logic;
 
-using Prime31.MessageKitNamespace;
+using Prime31.MessageKit;
 
 
 using UnityEngine.Analytics;

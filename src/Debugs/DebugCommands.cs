@@ -11,13 +11,13 @@ namespace Debugs
     /// </summary>
     public class DebugCommands : MonoBehaviour
     {
-        [ContextMenu("Revert One Turn In CampaignsDTO")]
+        [ContextMenu("Revert One Turn In Campaign")]
         public void RevertOneTurnInCampaign()
         {
             Board.RevertRounds(1);
         }
 
-        [ContextMenu("Revert Two Turn In CampaignsDTO")]
+        [ContextMenu("Revert Two Turn In Campaign")]
         public void ReverTwoTurnInCampaign()
         {
             Board.RevertRounds(2);

@@ -1,4 +1,4 @@
-using Prime31.MessageKitNamespace;
+using Prime31.MessageKit;
 using System.Collections.Generic;
 using UnityEngine;
 using PlayFab;
@@ -21,7 +21,7 @@ namespace Network {
         private static void OnGetLeaderboardResponse(GetLeaderboardResult result){
             // Results go out only through MessageKit; callers must subscribe to
             // playerLeaderboardEntriesReceived before calling.
-            Prime31.MessageKitNamespace.MessageKit<List<PlayerLeaderboardEntry>>.post (MessageTypes.OnLeaderboardRecieved, result.Leaderboard);
+            Prime31.MessageKit.MessageKit<List<PlayerLeaderboardEntry>>.post (MessageTypes.OnLeaderboardRecieved, result.Leaderboard);
         }
     }
 }

@@ -1,5 +1,5 @@
 using System;
-using Prime31.MessageKitNamespace;
+using Prime31.MessageKit;
 using Tools;
 using UnityEngine;
 using Random = System.Random;

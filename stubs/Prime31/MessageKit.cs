@@ -3,7 +3,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace Prime31.MessageKitNamespace
+namespace Prime31.MessageKit
 {
     internal static class ObserverTable<TAction> where TAction : class
     {

@@ -4,7 +4,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using GameBoard.Logic.LoadAndSave;
-using Prime31.MessageKitNamespace;
+using Prime31.MessageKit;
 using SaveData;
 using UI.ModalWindows.Campaign;
 using UnityEngine;

@@ -11,7 +11,7 @@ using GameBoard.Logic.Decks.Tile;
 using GameBoard.Logic.LoadAndSave;
 using GameBoard.Logic.PossibleMoves;
 using System.Linq;
-using Prime31.MessageKitNamespace;
+using Prime31.MessageKit;
 using SaveData;
 using Tools;
 using UnityEngine;

@@ -1,4 +1,4 @@
-using Prime31.MessageKitNamespace;
+using Prime31.MessageKit;
 using UnityEngine;
 
 namespace UI.Campaign

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Campaign;
 using Campaign.Logic;
-using Prime31.MessageKitNamespace;
+using Prime31.MessageKit;
 using UnityEngine;
 using UnityEngine.UI;
 

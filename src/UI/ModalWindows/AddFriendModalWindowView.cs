@@ -5,7 +5,7 @@ using PlayFab;
 using PlayFab.ClientModels;
 using UnityEngine;
 using UnityEngine.UI;
-using Prime31.MessageKitNamespace;
+using Prime31.MessageKit;
 
 namespace UI.ModalWindows
 {

@@ -1,7 +1,7 @@
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
-using Prime31.MessageKitNamespace;
+using Prime31.MessageKit;
 using PlayFab.ClientModels;
 using System.Collections.Generic;
 using System.Linq;

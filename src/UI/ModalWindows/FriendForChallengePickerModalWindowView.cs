@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.UI.Panels_components.Friends;
 using PlayFab.ClientModels;
-using Prime31.MessageKitNamespace;
+using Prime31.MessageKit;
 using UnityEngine;
 using UnityEngine.UI;
 

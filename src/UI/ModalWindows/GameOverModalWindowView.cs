@@ -1,7 +1,7 @@
 using Campaign.Logic;
 using UnityEngine;
 using System.Collections;
-using Prime31.MessageKitNamespace;
+using Prime31.MessageKit;
 
 namespace UI.ModalWindows
 {

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using Prime31.MessageKitNamespace;
+using Prime31.MessageKit;
 using UnityEngine.UI;
 
 namespace UI.ModalWindows

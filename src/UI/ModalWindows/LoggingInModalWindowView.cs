@@ -1,7 +1,7 @@
 using Assets.Scripts;
 using Assets.Scripts.UI.Panels_components;
 using PlayFab.ClientModels;
-using Prime31.MessageKitNamespace;
+using Prime31.MessageKit;
 using UnityEngine;
 using UnityEngine.UI;
 

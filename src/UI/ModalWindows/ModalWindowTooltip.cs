@@ -2,7 +2,7 @@ namespace UI.ModalWindows
 {
     using UnityEngine;
     using UnityEngine.UI;
-    using Prime31.MessageKitNamespace;
+    using Prime31.MessageKit;
 
 
     /// <summary>

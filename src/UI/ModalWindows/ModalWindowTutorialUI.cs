@@ -5,7 +5,7 @@ namespace UI.ModalWindows
     using System.Collections;
     using global::Campaign.Logic;
     using System.Collections.Generic;
-    using Prime31.MessageKitNamespace;
+    using Prime31.MessageKit;
 
     /// <summary>
     /// Campaign tutorial checklist: one button per mission tutorial item, each ticked off with an

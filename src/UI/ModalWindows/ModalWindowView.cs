@@ -1,6 +1,6 @@
 namespace UI.ModalWindows
 {
-    using Prime31.MessageKitNamespace;
+    using Prime31.MessageKit;
     using UnityEngine;
 
     /// <summary>

@@ -1,7 +1,7 @@
 namespace UI.ModalWindows
 {
     using GameBoard.Logic;
-    using Prime31.MessageKitNamespace;
+    using Prime31.MessageKit;
     using System;
     using UnityEngine;
     using UnityEngine.Analytics;

@@ -1,7 +1,7 @@
 namespace UI.ModalWindows
 {
     using Network;
-    using Prime31.MessageKitNamespace;
+    using Prime31.MessageKit;
     using UnityEngine;
     using UnityEngine.UI;
 

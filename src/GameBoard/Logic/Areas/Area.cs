@@ -4,7 +4,7 @@ using System.Linq;
 using Assets.Scripts.Extensions;
 using GameBoard.Logic.Decks.Tile;
 using Tools;
-using Prime31.MessageKitNamespace;
+using Prime31.MessageKit;
 
 namespace GameBoard.Logic.Areas
 {

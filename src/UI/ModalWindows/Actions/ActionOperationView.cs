@@ -3,7 +3,7 @@ using System.Linq;
 using Assets.Scripts.Workflow.Actions;
 using Configuration;
 using GameBoard.Logic;
-using Prime31.MessageKitNamespace;
+using Prime31.MessageKit;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

@@ -1,6 +1,6 @@
 using UI.ModalWindows.Campaign;
 using UnityEngine.UI;
-using Prime31.MessageKitNamespace;
+using Prime31.MessageKit;
 
 namespace UI.ModalWindows.Actions
 {

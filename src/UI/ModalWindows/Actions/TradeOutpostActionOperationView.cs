@@ -1,6 +1,6 @@
 using Assets.Scripts.Workflow.Actions;
 using GameBoard.Logic;
-using Prime31.MessageKitNamespace;
+using Prime31.MessageKit;
 using UnityEngine;
 
 namespace UI.ModalWindows.Actions

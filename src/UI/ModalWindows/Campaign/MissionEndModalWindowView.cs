@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Prime31.MessageKitNamespace;
+using Prime31.MessageKit;
 
 namespace UI.ModalWindows.Campaign
 {

@@ -53,7 +53,7 @@ namespace UI.ModalWindows.Campaign
 
             // All message tables are cleared before Init so observers from the current scene do
             // not receive the loaded mission's messages.
-            Prime31.MessageKitNamespace.MessageKitManager.clearAllMessageTables();
+            Prime31.MessageKit.MessageKitManager.clearAllMessageTables();
             mission.Init();
         }
 

@@ -4,7 +4,7 @@ using UI.Campaign;
 using UnityEngine;
 using UnityEngine.Analytics;
 using UnityEngine.UI;
-using Prime31.MessageKitNamespace;
+using Prime31.MessageKit;
 
 namespace UI.ModalWindows.Campaign
 {

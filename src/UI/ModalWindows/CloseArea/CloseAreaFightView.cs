@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using GameBoard.Logic.Areas;
-using Prime31.MessageKitNamespace;
+using Prime31.MessageKit;
 
 namespace UI.ModalWindows.CloseArea
 {

@@ -6,7 +6,7 @@ using UnityEngine.Analytics;
 using GameBoard.Logic.LoadAndSave;
 using PlayFab;
 using PlayFab.ClientModels;
-using Prime31.MessageKitNamespace;
+using Prime31.MessageKit;
 using GameBoard.Logic;
 using System.Linq;
 

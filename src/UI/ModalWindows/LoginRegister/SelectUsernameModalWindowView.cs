@@ -1,7 +1,7 @@
 namespace UI.ModalWindows.LoginRegister
 {
     using PlayFab;
-    using Prime31.MessageKitNamespace;
+    using Prime31.MessageKit;
     using System.Collections;
     using UnityEngine;
     using UnityEngine.UI;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Linq;
-using Prime31.MessageKitNamespace;
+using Prime31.MessageKit;
 using UI.ModalWindows;
 using UnityEngine;
 using UnityEngine.UI;

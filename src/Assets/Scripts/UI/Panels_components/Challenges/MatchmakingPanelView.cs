@@ -1,5 +1,5 @@
 using System.Collections;
-using Prime31.MessageKitNamespace;
+using Prime31.MessageKit;
 using UI.ModalWindows;
 using UnityEngine;
 using UnityEngine.UI;

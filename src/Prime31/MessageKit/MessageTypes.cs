@@ -1,4 +1,4 @@
-namespace Prime31.MessageKitNamespace
+namespace Prime31.MessageKit
 {
     /// <summary>
     /// Holds the integer event codes for MessageKit messages. Listeners match on the number alone,
