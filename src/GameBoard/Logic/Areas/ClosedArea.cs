@@ -119,9 +119,8 @@ namespace GameBoard.Logic.Areas
 
         public List<PlanetaryArea> GetPlanetaryAreas(Tile tile)
         {
-            return 
-                PlanetaryAreas
-                    .Where(i => i.Exist(tile)).ToList();
+            return PlanetaryAreas
+                .Where(i => i.Exist(tile)).ToList();
         }
 
         /// <summary>

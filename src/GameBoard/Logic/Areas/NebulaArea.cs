@@ -56,11 +56,10 @@ namespace GameBoard.Logic.Areas
             get
             {
                 // Emissaries on planets or trade outposts do not count as being in the nebula.
-                return 
-                    Tiles.Select(i => i.CurrentSideOnBoard.EmissarySlot)
-                        .Where(i => i.Emissary != null && !i.IsOnPlanet && !i.IsOnTradeOutpost)
-                        .Select(i => i.Emissary)
-                        .ToList();
+                return Tiles.Select(i => i.CurrentSideOnBoard.EmissarySlot)
+                    .Where(i => i.Emissary != null && !i.IsOnPlanet && !i.IsOnTradeOutpost)
+                    .Select(i => i.Emissary)
+                    .ToList();
             }
         }
 
